@@ -1,0 +1,57 @@
+using System;
+using Daldevel.RemoteDesktopManager.Kernel;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
+using Daldevel.RemoteDesktopManager.TaskRunners;
+using RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Data;
+using Daldevel.RemoteDesktopManager.Data.Security;
+using Daldevel.RemoteDesktopManager.Data.ViewModels.DataItems;
+using Core.Graphics;
+
+namespace RemoteDesktopManager.AddOn
+{
+	public class OfficeAddOn : BaseSessionAddOn3
+	{
+
+		/// <summary>
+		/// The same GUID appears literally in AddOnID, so both must be changed together.
+		/// </summary>
+		public const string ADDON_ID = "{1619150F-6EF6-4850-98F7-5E335B72DFB2}";
+
+        public OfficeAddOn()
+        {
+        }
+
+		public override string AddOnDescription { get { return "Microsoft Office"; } }
+
+		public override Guid AddOnID { get { return new Guid("{1619150F-6EF6-4850-98F7-5E335B72DFB2}"); } }
+
+        public override SessionAddOnConnectionCategory ConnectionCategory { get { return SessionAddOnConnectionCategory.SystemTools; } }
+
+        /// <summary>
+        /// A new array is built on every read; search terms used to find the Office add-on.
+        /// </summary>
+        public override string[] Keywords { get { return new string[] { "Word", "Excel", "PowerPoint", "Microsoft", "document", }; } }
+
+        public override IImage LargeImage { get { return ImageResources.DocumentOfficeLarge; } }
+
+		public override string Name { get { return "Microsoft Office"; } }
+
+		public override IImage SmallImage { get { return ImageResources.DocumentOfficeSmall; } }
+
+		public override bool SupportEmbedded { get { return true; }  }
+
+		public override bool SupportExternal { get { return true; } }
+
+        /// <summary>
+        /// No editor on this platform; callers that open an editor get
+        /// PlatformNotSupportedException.
+        /// </summary>
+        public override ISessionEditorUserControl CreateEditor()
+        {
+            throw new PlatformNotSupportedException();
+        }
+
+    }
+}

@@ -1,0 +1,45 @@
+using System;
+using Foundation;
+using AppKit;
+using Daldevel.RemoteDesktopManager.Utils;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Configuration;
+using ObjCRuntime;
+using Client.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager;
+using Client;
+using Daldevel.RemoteDesktopManager.Business.DashBoard;
+using Daldevel.RemoteDesktopManager.UI.iOS.Help;
+using Client.Controls;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	/// <summary>
+	/// Registered under this name so the nib can instantiate the view by its Objective-C class
+	/// name.
+	/// </summary>
+	[Register ("SelectExportModeView")]
+	public class SelectExportModeView : BaseView
+	{
+		/// <summary>
+		/// Used by the runtime when it wraps an existing native instance; the base must receive the
+		/// handle unchanged.
+		/// </summary>
+		public SelectExportModeView (IntPtr handle) : base (handle)
+		{
+            
+		}
+
+		/// <summary>
+		/// Called when the view is loaded from the nib archive.
+		/// </summary>
+		[Export ("initWithCoder:")]
+		public SelectExportModeView (NSCoder coder) : base (coder)
+		{
+		}
+
+        void ReleaseDesignerOutlets()
+        {
+        }
+	}
+}

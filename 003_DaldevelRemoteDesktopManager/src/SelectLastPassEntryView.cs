@@ -1,0 +1,42 @@
+using System;
+using Foundation;
+using AppKit;
+using Daldevel.RemoteDesktopManager.Utils;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Configuration;
+using ObjCRuntime;
+using Client.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager;
+using Client;
+using Daldevel.RemoteDesktopManager.Business.DashBoard;
+using Daldevel.RemoteDesktopManager.UI.iOS.Help;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	/// <summary>
+	/// Registered so the nib can create this view class by its Objective-C name.
+	/// </summary>
+	[Register ("SelectLastPassEntryView")]
+	public class SelectLastPassEntryView : BaseView
+	{
+		/// <summary>
+		/// Used when the runtime wraps an existing native instance.
+		/// </summary>
+		public SelectLastPassEntryView (IntPtr handle) : base (handle)
+		{
+            
+		}
+
+		/// <summary>
+		/// Called when the view is loaded from the nib archive.
+		/// </summary>
+		[Export ("initWithCoder:")]
+		public SelectLastPassEntryView (NSCoder coder) : base (coder)
+		{
+		}
+
+        void ReleaseDesignerOutlets()
+        {
+        }
+	}
+}
