@@ -1,0 +1,82 @@
+using System;
+using System.Linq;
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager.Kernel
+{
+	/// <summary>
+	/// What each kind of entry supports on this client.
+	/// </summary>
+	public static class ConnectionTypeService
+	{
+		static readonly ConnectionType[] entryTypes = { ConnectionType.Group, ConnectionType.DataEntry, ConnectionType.Credential, ConnectionType.Document, ConnectionType.Contact, ConnectionType.SessionTool, ConnectionType.MacroScriptTool };
+		static readonly ConnectionType[] terminalServicesTypes = { ConnectionType.RDPConfigured, ConnectionType.RDPFile, ConnectionType.RdpCustomFile, ConnectionType.TerminalServices, ConnectionType.FreeRDP };
+		static readonly ConnectionType[] embeddedTypes = { ConnectionType.AWSConsole, ConnectionType.Document };
+
+		public static bool IsSessionType(ConnectionType type)
+		{
+			return Array.IndexOf(entryTypes, type) < 0;
+		}
+
+		public static bool SupportTerminalServices(ConnectionType type)
+		{
+			return Array.IndexOf(terminalServicesTypes, type) >= 0;
+		}
+
+		/// <summary>
+		/// Opened in a tab of the main window.
+		/// </summary>
+		public static bool SupportEmbedded(ConnectionType type, string subType)
+		{
+			return Array.IndexOf(embeddedTypes, type) >= 0;
+		}
+
+		/// <summary>
+		/// Opened in its own application, through the session's add-on.
+		/// </summary>
+		public static bool SupportExternal(ConnectionType type, string subType)
+		{
+			return type == ConnectionType.AddOn && AddOnManager.GetSessionAddOn(subType) != null;
+		}
+
+		public static bool SupportConsole(ConnectionType type, string subType)
+		{
+			return SupportTerminalServices(type);
+		}
+
+		public static bool SupportNoConsole(ConnectionType type, string subType)
+		{
+			return SupportTerminalServices(type);
+		}
+
+		public static bool SupportFullScreen(ConnectionType type, string subType)
+		{
+			return SupportEmbedded(type, subType);
+		}
+
+		public static bool SupportLogOff(ConnectionType type, string subType)
+		{
+			return SupportTerminalServices(type);
+		}
+
+		public static bool SupportNoCredentialLogon(ConnectionType type, string subType)
+		{
+			return SupportTerminalServices(type);
+		}
+
+		public static bool SupportNoCredentialLogon(Connection[] connections)
+		{
+			return connections.Length > 0 && connections.All(c => SupportNoCredentialLogon(c.ConnectionType, c.ConnectionSubType));
+		}
+
+		public static bool SupportUserSettings(ConnectionType type, string subType)
+		{
+			return IsSessionType(type);
+		}
+
+		public static bool SupportConnectionString(Connection connection)
+		{
+			return connection != null && SupportTerminalServices(connection.ConnectionType);
+		}
+	}
+}
