@@ -10,6 +10,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			get { return "Remote Desktop Manager"; }
 		}
 
+		public static ApplicationDescriptor Descriptor { get; } = new ApplicationDescriptor();
+
+		public static bool IsRemoteDesktopManager
+		{
+			get { return true; }
+		}
+
 		// The user's application-data folder; it follows HOME so that a run or a test can use its own.
 		public static string ApplicationDataFolder
 		{

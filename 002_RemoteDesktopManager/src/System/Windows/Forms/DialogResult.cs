@@ -1,0 +1,8 @@
+namespace System.Windows.Forms
+{
+	public enum DialogResult
+	{
+		OK = 1,
+		Cancel = 2
+	}
+}
