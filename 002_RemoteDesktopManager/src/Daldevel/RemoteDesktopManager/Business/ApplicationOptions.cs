@@ -5,9 +5,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// </summary>
 	public class ApplicationOptions
 	{
+		public CredentialCopyOptionMode CredentialCopyOption { get; set; }
+
 		public bool HideDetailsPanel { get; set; }
 
 		public bool HideNavigationPanel { get; set; }
+
+		public bool RDPLogOffDisableOnMultipleSelection { get; set; }
 
 		public bool ShowDashboardSectionPane { get; set; }
 	}
