@@ -1,15 +1,11 @@
 using System;
 using RemoteDesktopManager.Managers;
 using Core.Graphics;
-using Microsoft.WindowsAzure.StorageClient;
 using Daldevel.RemoteDesktopManager.Data;
 using Daldevel.RemoteDesktopManager.Data.Security;
-using Daldevel.RemoteDesktopManager.Data.ViewModels.DataItems;
 using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
-using Microsoft.WindowsAzure.StorageClient.Protocol;
-using Daldevel.RemoteDesktopManager.Data.ViewModels;
 
 
 namespace RemoteDesktopManager.AddOn

@@ -2,11 +2,9 @@ using System;
 using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.TaskRunners;
 using RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Data;
 using Daldevel.RemoteDesktopManager.Data.Security;
-using Daldevel.RemoteDesktopManager.Data.ViewModels.DataItems;
 using Core.Graphics;
 
 namespace RemoteDesktopManager.AddOn

@@ -2,7 +2,6 @@ using System;
 using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.TaskRunners;
 using RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Data;
 using Core.Graphics;

@@ -2,9 +2,6 @@ using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Services;
 using System.Linq;
-using Daldevel.Utils;
-using Newtonsoft.Json;
-using Daldevel.RemoteDesktopManager.Modules.SendKeyEditor;
 using System.Collections.Generic;
 using System;
 

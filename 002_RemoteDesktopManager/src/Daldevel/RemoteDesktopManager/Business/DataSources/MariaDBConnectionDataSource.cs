@@ -1,9 +1,6 @@
 using Daldevel.RemoteDesktopManager.Managers;
 using System;
 using System.Xml.Serialization;
-using Core.Helpers;
-using Daldevel.RemoteDesktopManager.Crypt;
-using Daldevel.RemoteDesktopManager.Presentation;
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources

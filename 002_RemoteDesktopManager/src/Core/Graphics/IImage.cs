@@ -1,0 +1,9 @@
+namespace Core.Graphics
+{
+	public interface IImage
+	{
+		int Width { get; }
+
+		int Height { get; }
+	}
+}

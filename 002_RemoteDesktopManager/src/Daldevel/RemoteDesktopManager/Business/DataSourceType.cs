@@ -1,0 +1,11 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public enum DataSourceType
+	{
+		Fake,
+		Xml,
+		SQLite,
+		MySQL,
+		MariaDB
+	}
+}

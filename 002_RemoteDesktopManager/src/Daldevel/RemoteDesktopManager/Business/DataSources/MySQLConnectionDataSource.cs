@@ -1,0 +1,71 @@
+using System;
+using System.Data.Common;
+using Core.Graphics;
+using Daldevel.RemoteDesktopManager.Managers;
+using MySqlConnector;
+
+namespace Daldevel.RemoteDesktopManager.Business.DataSources
+{
+	/// <summary>
+	/// Sessions in a MySQL-family database server.
+	/// </summary>
+	[Serializable]
+	public class MySQLConnectionDataSource : DatabaseConnectionDataSource
+	{
+		public MySQLConnectionDataSource()
+		{
+			this.Host = "localhost";
+			this.Port = 3306;
+		}
+
+		public string Host { get; set; }
+
+		public int Port { get; set; }
+
+		public string Database { get; set; }
+
+		public string UserName { get; set; }
+
+		public string Password { get; set; }
+
+		public override IImage DashboardImageLarge { get { return ImageResources.DashboardMySQLLarge; } }
+
+		public override DataSourceType DataSourceType { get { return DataSourceType.MySQL; } }
+
+		public override IImage ImageLarge { get { return ImageResources.DataSourceMySQLLarge; } }
+
+		public override IImage ImageSmall { get { return ImageResources.DataSourceMySQLSmall; } }
+
+		public override string TypeName { get { return TextResources.MySQL; } }
+
+		protected override DatabaseAttachmentSubDataSource CreateAttachmentSubDataSource()
+		{
+			return new MySQLAttachmentSubDataSource();
+		}
+
+		protected override DbConnection CreateDbConnection()
+		{
+			return new MySqlConnection(new MySqlConnectionStringBuilder
+			{
+				Server = this.Host,
+				Port = (uint)this.Port,
+				Database = this.Database,
+				UserID = this.UserName,
+				Password = this.Password
+			}.ConnectionString);
+		}
+
+		protected override SecuritySubDataSource CreateSecuritySubDataSource()
+		{
+			return new DatabaseSecuritySubDataSource();
+		}
+
+		/// <summary>
+		/// An administrator may create users on the server.
+		/// </summary>
+		public override bool IsServerAdministrator()
+		{
+			return Convert.ToInt64(this.Execute(command => command.ExecuteScalar(), "SELECT COUNT(*) FROM information_schema.USER_PRIVILEGES WHERE PRIVILEGE_TYPE = 'CREATE USER'")) > 0;
+		}
+	}
+}

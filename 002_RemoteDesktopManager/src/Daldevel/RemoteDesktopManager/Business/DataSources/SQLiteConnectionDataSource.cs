@@ -1,0 +1,41 @@
+using System.Data.Common;
+using System.IO;
+using Core.Graphics;
+using Daldevel.RemoteDesktopManager.Managers;
+using Microsoft.Data.Sqlite;
+
+namespace Daldevel.RemoteDesktopManager.Business.DataSources
+{
+	/// <summary>
+	/// Sessions in a local SQLite file, by default Connections.db in the application-data folder.
+	/// </summary>
+	public class SQLiteConnectionDataSource : DatabaseConnectionDataSource
+	{
+		public SQLiteConnectionDataSource()
+		{
+			this.FileName = Path.Combine(ApplicationManager.ApplicationDataFolder, "Connections.db");
+		}
+
+		public string FileName { get; set; }
+
+		public override IImage DashboardImageLarge { get { return ImageResources.DashboardSQLiteLarge; } }
+
+		public override DataSourceType DataSourceType { get { return DataSourceType.SQLite; } }
+
+		public override IImage ImageLarge { get { return ImageResources.DataSourceSQLiteLarge; } }
+
+		public override IImage ImageSmall { get { return ImageResources.DataSourceSQLiteSmall; } }
+
+		public override string TypeName { get { return TextResources.SQLite; } }
+
+		protected override DbConnection CreateDbConnection()
+		{
+			return new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = this.FileName }.ConnectionString);
+		}
+
+		protected override SecuritySubDataSource CreateSecuritySubDataSource()
+		{
+			return new SQLiteSecuritySubDataSource();
+		}
+	}
+}

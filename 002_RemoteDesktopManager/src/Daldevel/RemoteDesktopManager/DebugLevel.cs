@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+	public enum DebugLevel
+	{
+		Debug,
+		Info,
+		Warning,
+		Error
+	}
+}

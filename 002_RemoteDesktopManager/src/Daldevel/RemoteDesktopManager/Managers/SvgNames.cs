@@ -1,0 +1,95 @@
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	/// <summary>
+	/// Names of the vector icons.
+	/// </summary>
+	public static class SvgNames
+	{
+		public const string AdvancedSearch = "AdvancedSearch";
+		public const string AuthAnvil = "AuthAnvil";
+		public const string Backup = "Backup";
+		public const string ChangeHistory = "ChangeHistory";
+		public const string ChangePassword = "ChangePassword";
+		public const string CheckVersion = "CheckVersion";
+		public const string Close = "Close";
+		public const string CloseAll = "CloseAll";
+		public const string Cloud = "Cloud";
+		public const string CloudCreateAccount = "CloudCreateAccount";
+		public const string CloudEditAccount = "CloudEditAccount";
+		public const string Credentials = "Credentials";
+		public const string CyberArk = "CyberArk";
+		public const string CyberArkAim = "CyberArkAim";
+		public const string DPS = "DPS";
+		public const string Dashboard = "Dashboard";
+		public const string DataSource = "DataSource";
+		public const string DataSourceSettings = "DataSourceSettings";
+		public const string DatasourcePermissions = "DatasourcePermissions";
+		public const string Diagnostic = "Diagnostic";
+		public const string Exit = "Exit";
+		public const string Export = "Export";
+		public const string ExtensionManager = "ExtensionManager";
+		public const string Favorites = "Favorites";
+		public const string Forum = "Forum";
+		public const string GoOffline = "GoOffline";
+		public const string GoOnline = "GoOnline";
+		public const string GoogleDrive = "GoogleDrive";
+		public const string Group = "Group";
+		public const string Help = "Help";
+		public const string Home = "Home";
+		public const string Import = "Import";
+		public const string Information = "Information";
+		public const string InventoryReport = "InventoryReport";
+		public const string Keeper = "Keeper";
+		public const string Layout = "Layout";
+		public const string LocalLog = "LocalLog";
+		public const string Lock = "Lock";
+		public const string LogOff = "LogOff";
+		public const string Login = "Login";
+		public const string MRU = "MRU";
+		public const string Mail = "Mail";
+		public const string MultiVaultAdvancedSearch = "MultiVaultAdvancedSearch";
+		public const string MyAccountInfo = "MyAccountInfo";
+		public const string MyDataSourceInfo = "MyDataSourceInfo";
+		public const string MyPersonalCredentials = "MyPersonalCredentials";
+		public const string MyPersonalPrivateKey = "MyPersonalPrivateKey";
+		public const string Navigation = "Navigation";
+		public const string OnePassword = "OnePassword";
+		public const string Options = "Options";
+		public const string PMPro = "PMPro";
+		public const string PackDataSource = "PackDataSource";
+		public const string PasswordAnalyser = "PasswordAnalyser";
+		public const string PasswordGenerator = "PasswordGenerator";
+		public const string PersonalConnection = "PersonalConnection";
+		public const string PlayList = "PlayList";
+		public const string PleasantPasswordServer = "PleasantPasswordServer";
+		public const string Profiler = "Profiler";
+		public const string QuickConnect = "QuickConnect";
+		public const string RDMOBackupExecute = "RDMOBackupExecute";
+		public const string RDMOBackupHistory = "RDMOBackupHistory";
+		public const string RDMOBackupInfo = "RDMOBackupInfo";
+		public const string RDMOBackupRestore = "RDMOBackupRestore";
+		public const string Refresh = "Refresh";
+		public const string RegisterVersion = "RegisterVersion";
+		public const string Report = "Report";
+		public const string Repository = "Repository";
+		public const string ResetLayout = "ResetLayout";
+		public const string Roles = "Roles";
+		public const string Root = "Root";
+		public const string Run = "Run";
+		public const string Search = "Search";
+		public const string SecretServer = "SecretServer";
+		public const string SecurityGroup = "SecurityGroup";
+		public const string SecurityProvider = "SecurityProvider";
+		public const string Session = "Session";
+		public const string SessionInfo = "SessionInfo";
+		public const string SharedLog = "SharedLog";
+		public const string Teampass = "Teampass";
+		public const string Template = "Template";
+		public const string TerminalPlaybackTRP = "TerminalPlaybackTRP";
+		public const string Todo = "Todo";
+		public const string Trash = "Trash";
+		public const string User = "User";
+		public const string Vault = "Vault";
+		public const string ViewApplicationLog = "ViewApplicationLog";
+	}
+}

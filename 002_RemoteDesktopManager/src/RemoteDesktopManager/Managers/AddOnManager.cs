@@ -1,0 +1,79 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using System.Xml.Serialization;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Data;
+using Daldevel.RemoteDesktopManager.Data.Security;
+using RemoteDesktopManager.AddOn;
+using Servers;
+
+namespace RemoteDesktopManager.Managers
+{
+	/// <summary>
+	/// The add-ons the program has: session add-ons give session types (ConnectionType.AddOn with
+	/// the add-on's ID), VPN add-ons give VPN applications.
+	/// </summary>
+	public static class AddOnManager
+	{
+		public static BaseAddOn[] AddOns { get; } =
+		{
+			new AzureStorageExplorerAddOn(),
+			new OfficeAddOn(),
+			new PDFAddOn(),
+			new TheGreenBowVPNAddOn()
+		};
+
+		public static BaseSessionAddOn3[] SessionAddOns
+		{
+			get { return AddOns.OfType<BaseSessionAddOn3>().ToArray(); }
+		}
+
+		public static BaseVPNAddOn3[] VPNAddOns
+		{
+			get { return AddOns.OfType<BaseVPNAddOn3>().ToArray(); }
+		}
+
+		public static Connection CreateConnection(BaseSessionAddOn3 addOn)
+		{
+			return new Connection { ConnectionType = ConnectionType.AddOn, AddOnID = addOn.AddOnID, Name = addOn.Name };
+		}
+
+		public static BaseSessionAddOn3 FindSessionAddOn(Guid addOnID)
+		{
+			return SessionAddOns.FirstOrDefault(addOn => addOn.AddOnID == addOnID);
+		}
+
+		/// <summary>
+		/// Opens an add-on session in the add-on's program; null when it does not open.
+		/// </summary>
+		public static Process ConnectExternal(Connection connection)
+		{
+			return connection.AddOn?.ConnectExternal(connection.AddOnSettings);
+		}
+
+		/// <summary>
+		/// The catalogue entries of the add-ons, from the catalogue server.
+		/// </summary>
+		public static AddOnInfo[] GetCatalogue()
+		{
+			var request = new XElement("AddOns", AddOns.Select(addOn => new XElement("AddOn",
+				new XAttribute("ID", addOn.AddOnID),
+				new XAttribute("Name", addOn.Name),
+				new XAttribute("Description", addOn.AddOnDescription),
+				new XAttribute("Type", addOn.AddOnType),
+				new XAttribute("Version", addOn.Version))));
+			var entries = (AddOnInfo[])new XmlSerializer(typeof(AddOnInfo[])).Deserialize(new StringReader(AddOnCatalogueServer.Query(request.ToString())));
+			foreach (AddOnInfo entry in entries)
+			{
+				BaseAddOn addOn = AddOns.FirstOrDefault(a => a.AddOnID == entry.AddOnID);
+				entry.InstalledVersion = addOn?.Version ?? string.Empty;
+				entry.Status = addOn == null ? AddOnInfo.AddOnStatus.Available : entry.InstalledVersion == entry.LastVersion ? AddOnInfo.AddOnStatus.Installed : AddOnInfo.AddOnStatus.Outdated;
+			}
+
+			return entries;
+		}
+	}
+}

@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
+using RemoteDesktopManager.AddOn;
+using RemoteDesktopManager.Managers;
+using Xunit;
+
+namespace Tests
+{
+    public class AddOnTests
+    {
+        static readonly XmlSerializer Serializer = new XmlSerializer(typeof(AddOnInfo));
+
+        [Fact]
+        public void AddOnInfoRoundTripsThroughXmlWithItsDefaults()
+        {
+            var info = new AddOnInfo { Name = "PDF Document", AutoInstall = true };
+            var changes = new List<string>();
+            info.PropertyChanged += (sender, e) => changes.Add(e.PropertyName);
+            byte[] png = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, 24, 0, 0, 0, 16 };
+            info.ImageSmallBytes = png;
+            Assert.Equal(new[] { "ImageSmallBytes", "ImageSmall" }, changes);
+
+            var writer = new StringWriter();
+            Serializer.Serialize(writer, info);
+            string xml = writer.ToString();
+            Assert.DoesNotContain("<Author", xml);
+            Assert.DoesNotContain("<AutoInstall", xml);
+            Assert.Contains("<LanguageID />", xml);
+
+            var loaded = (AddOnInfo)Serializer.Deserialize(new StringReader(xml.Replace("<LanguageID />", "")));
+            Assert.Equal(("PDF Document", "", true, "PDFDocumentPage"), (loaded.Name, loaded.LanguageID, loaded.AutoInstall, loaded.TrackPageView));
+            Assert.Equal((24, 16), (loaded.ImageSmall.Width, loaded.ImageSmall.Height));
+            Assert.Null(loaded.ImageLarge);
+        }
+
+        [Fact]
+        public void CatalogueListsTheRegisteredAddOnsAsInstalled()
+        {
+            AddOnInfo[] catalogue = AddOnManager.GetCatalogue();
+            Assert.Equal(AddOnManager.AddOns.Select(a => a.AddOnID), catalogue.Select(i => i.AddOnID));
+            AddOnInfo vpn = catalogue.Single(i => i.AddOnID == new Guid(TheGreenBowVPNAddOn.ADDON_ID));
+            Assert.Equal((AddOnInfo.AddOnType.VpnAddOn, AddOnInfo.AddOnStatus.Installed, "IPSec TheGreenBow VPN"), (vpn.Type, vpn.Status, vpn.Name));
+        }
+    }
+}

@@ -1,0 +1,69 @@
+using System;
+using System.Linq;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Managers;
+using Xunit;
+
+namespace Tests
+{
+    public class DataSourceTests
+    {
+        static MariaDBConnectionDataSource MariaDB()
+        {
+            string Setting(string name) => Environment.GetEnvironmentVariable("RDM_TEST_MARIADB_" + name) ?? throw new InvalidOperationException("test.sh sets RDM_TEST_MARIADB_" + name);
+            return new MariaDBConnectionDataSource { Host = Setting("HOST"), Port = int.Parse(Setting("PORT")), Database = Setting("DATABASE"), UserName = Setting("USER"), Password = Setting("PASSWORD") };
+        }
+
+        static Connection SaveAndReload(ConnectionDataSource reopened)
+        {
+            var connection = new Connection { Name = "Web " + Guid.NewGuid(), Group = "Servers\\Linux", ConnectionType = ConnectionType.SSHShell, Host = "server1" };
+            connection.SetUserName("admin");
+            ConnectionManager.SaveConnection(connection);
+            Assert.Equal(connection.Name, ConnectionManager.FindConnection(connection.ID).Name);
+
+            reopened.Open();
+            Connection loaded = reopened.LoadConnections().Single(c => c.ID == connection.ID);
+            Assert.Equal((connection.Name, "Servers\\Linux", ConnectionType.SSHShell, "server1", "admin"), (loaded.Name, loaded.Group, loaded.ConnectionType, loaded.Host, loaded.GetUserName()));
+            ConnectionManager.DeleteConnection(loaded);
+            Assert.Null(ConnectionManager.FindConnection(connection.ID));
+            return loaded;
+        }
+
+        [Fact]
+        public void FirstStartOpensLocalSQLiteWithFullRightsAndNoUsers()
+        {
+            using var home = new TempHome();
+            Assert.True(ConnectionManager.LoadDataSource());
+            var dataSource = Assert.IsType<SQLiteConnectionDataSource>(ConnectionManager.DataSource);
+            Assert.StartsWith(home.Path, dataSource.FileName);
+            SaveAndReload(new SQLiteConnectionDataSource());
+
+            SecuritySubDataSource security = ConnectionManager.DataSource.Security;
+            Assert.Equal((true, false, false, false, true), (security.IsSystemAdministrator, security.IsSupported, security.IsUserSupported, security.IsSecurityGroupSupported, security.IsOfflineTwoFactorSupported));
+            Assert.False(dataSource.Attachment.IsSupported);
+        }
+
+        [Fact]
+        public void MariaDBStoresSessionsAndAttachmentsAndIsKeptInTheSettings()
+        {
+            using var home = new TempHome();
+            ConnectionManager.OpenDataSource(MariaDB());
+            SaveAndReload(MariaDB());
+
+            Assert.True(ConnectionManager.LoadDataSource());
+            var dataSource = Assert.IsType<MariaDBConnectionDataSource>(DataSourceManager.DataSource);
+            Assert.Equal((true, true, false), (dataSource.Security.IsSupported, dataSource.Security.IsRoleSupported, dataSource.Security.IsSystemAdministrator));
+
+            var connection = new Connection { Name = "Docs" };
+            ConnectionManager.SaveConnection(connection);
+            Assert.True(dataSource.Attachment.IsSupported && dataSource.Attachment.IsPrivateAttachmentSupported);
+            dataSource.Attachment.Add(connection, "/tmp/Report.PDF", new byte[] { 1, 2, 3 }, true);
+            ConnectionAttachment attachment = MariaDB().Attachment.Load(connection).Single();
+            Assert.Equal(("Report.PDF", "application/pdf", true), (attachment.FileName, attachment.MimeType, attachment.IsPrivate));
+            Assert.Equal(new byte[] { 1, 2, 3 }, attachment.Data);
+            ConnectionManager.DeleteConnection(connection);
+            Assert.Empty(dataSource.Attachment.Load(connection));
+        }
+    }
+}

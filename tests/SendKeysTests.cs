@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using Daldevel.RemoteDesktopManager.Kernel;
+using Xunit;
+
+namespace Tests
+{
+    public class SendKeysTests
+    {
+        [Fact]
+        public void KnownKeysReachTheKeyboardAndUnknownAreLogged()
+        {
+            using var home = new TempHome();
+            var output = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                SendKeys.Send("{ENTER}");
+                SendKeys.Send("f12");
+                SendKeys.Send("{Bogus}");
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+
+            Assert.Equal("KEY: RETURN\nKEY: F12\n", output.ToString().Replace("\r", ""));
+            Assert.Contains("Error: Failed to send keys: '{Bogus}'. Unknown key", File.ReadAllText(LogService.LogFile));
+        }
+    }
+}
