@@ -34,7 +34,7 @@ namespace Tests
         public void FirstStartOpensLocalSQLiteWithFullRightsAndNoUsers()
         {
             using var home = new TempHome();
-            Assert.True(ConnectionManager.LoadDataSource());
+            Assert.True(ConnectionManager.Open());
             var dataSource = Assert.IsType<SQLiteConnectionDataSource>(ConnectionManager.DataSource);
             Assert.StartsWith(home.Path, dataSource.FileName);
             SaveAndReload(new SQLiteConnectionDataSource());
@@ -51,7 +51,8 @@ namespace Tests
             ConnectionManager.OpenDataSource(MariaDB());
             SaveAndReload(MariaDB());
 
-            Assert.True(ConnectionManager.LoadDataSource());
+            OptionManager.LoadOptions();
+            Assert.True(ConnectionManager.Open());
             var dataSource = Assert.IsType<MariaDBConnectionDataSource>(DataSourceManager.DataSource);
             Assert.Equal((true, true, false), (dataSource.Security.IsSupported, dataSource.Security.IsRoleSupported, dataSource.Security.IsSystemAdministrator));
 

@@ -1,3 +1,5 @@
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	/// <summary>
@@ -5,6 +7,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// </summary>
 	public class ApplicationOptions
 	{
+		/// <summary>
+		/// The data source to open, with its settings; none means the local SQLite data source.
+		/// </summary>
+		public ConnectionDataSource DataSource { get; set; }
+
 		public bool HideDetailsPanel { get; set; }
 
 		public bool HideNavigationPanel { get; set; }

@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Xml.Serialization;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Kernel;
@@ -10,21 +8,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
 	/// <summary>
 	/// The open data source and its sessions. Which data source to open, with its settings, is
-	/// kept in DataSource.xml in the application-data folder; the first start opens the local
-	/// SQLite data source.
+	/// kept in the options; the first start opens the local SQLite data source.
 	/// </summary>
 	public static class ConnectionManager
 	{
-		static readonly XmlSerializer serializer = new XmlSerializer(typeof(ConnectionDataSource));
-
 		public static Connection[] Connections { get; private set; } = new Connection[0];
 
 		public static ConnectionDataSource DataSource { get; private set; }
-
-		public static string DataSourceSettingsFile
-		{
-			get { return Path.Combine(ApplicationManager.ApplicationDataFolder, "DataSource.xml"); }
-		}
 
 		public static bool IsReady
 		{
@@ -45,21 +35,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
-		/// Opens the data source that the settings name; false (logged) when it cannot be opened.
+		/// Opens the data source that the options name; false (logged) when it cannot be opened.
 		/// </summary>
-		public static bool LoadDataSource()
+		public static bool Open()
 		{
-			ConnectionDataSource dataSource = new SQLiteConnectionDataSource();
+			ConnectionDataSource dataSource = OptionManager.Options.DataSource ?? new SQLiteConnectionDataSource();
 			try
 			{
-				if (File.Exists(DataSourceSettingsFile))
-				{
-					using (var stream = File.OpenRead(DataSourceSettingsFile))
-					{
-						dataSource = (ConnectionDataSource)serializer.Deserialize(stream);
-					}
-				}
-
 				OpenDataSource(dataSource);
 				return true;
 			}
@@ -71,17 +53,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
-		/// Opens the data source, makes it the current one and keeps it in the settings.
+		/// Opens the data source, makes it the current one and keeps it in the options.
 		/// </summary>
 		public static void OpenDataSource(ConnectionDataSource dataSource)
 		{
 			dataSource.Open();
 			Connections = dataSource.LoadConnections();
 			DataSource = dataSource;
-			using (var stream = File.Create(DataSourceSettingsFile))
-			{
-				serializer.Serialize(stream, dataSource);
-			}
+			OptionManager.Options.DataSource = dataSource;
+			OptionManager.SaveOptions(false);
 
 			DataSourceChanged?.Invoke(null, EventArgs.Empty);
 		}
