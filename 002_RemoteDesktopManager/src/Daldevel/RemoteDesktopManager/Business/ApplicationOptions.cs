@@ -1,3 +1,5 @@
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	/// <summary>
@@ -6,6 +8,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 	public class ApplicationOptions
 	{
 		public CredentialCopyOptionMode CredentialCopyOption { get; set; }
+
+		/// <summary>
+		/// The data source to open, with its settings; none means the local SQLite data source.
+		/// </summary>
+		public ConnectionDataSource DataSource { get; set; }
 
 		public bool HideDetailsPanel { get; set; }
 
