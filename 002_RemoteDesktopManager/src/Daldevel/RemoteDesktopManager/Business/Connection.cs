@@ -17,6 +17,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		private string host;
 
+		private Connection[] children = new Connection[0];
+
 		public Connection()
 		{
 			this.ID = Guid.NewGuid().ToString();
@@ -55,6 +57,48 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string UserName { get; set; }
 
 		public string Password { get; set; }
+
+		/// <summary>
+		/// An add-on session's sub type is its add-on.
+		/// </summary>
+		public string ConnectionSubType
+		{
+			get { return this.AddOnID == Guid.Empty ? string.Empty : this.AddOnID.ToString(); }
+		}
+
+		public bool Console { get; set; }
+
+		public string[] AlternateHostList { get; set; }
+
+		public Connection[] Children
+		{
+			get { return this.children; }
+			set
+			{
+				this.children = value;
+				foreach (Connection child in value)
+				{
+					child.IsChild = true;
+				}
+			}
+		}
+
+		[XmlIgnore]
+		public bool IsChild { get; private set; }
+
+		public ConnectionDataEntry DataEntry { get; set; } = new ConnectionDataEntry();
+
+		public ConnectionDocument Document { get; set; } = new ConnectionDocument();
+
+		public ConnectionEvents Events { get; set; } = new ConnectionEvents();
+
+		public ConnectionGroupDetails GroupDetails { get; set; } = new ConnectionGroupDetails();
+
+		public ConnectionMetaInformation MetaInformation { get; set; } = new ConnectionMetaInformation();
+
+		public ConnectionTools Tools { get; set; } = new ConnectionTools();
+
+		public ConnectionVPN VPN { get; set; } = new ConnectionVPN();
 
 		public bool ShouldSerializeHost()
 		{

@@ -86,6 +86,12 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Web,
 		WSHellLegacy,
 		ZipFileTransfer,
-		AddOn
+		AddOn,
+		DataEntry,
+		Credential,
+		Document,
+		Contact,
+		SessionTool,
+		MacroScriptTool
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
+using RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Kernel
 {
@@ -36,7 +37,8 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 		/// </summary>
 		public static bool SupportExternal(ConnectionType type, string subType)
 		{
-			return type == ConnectionType.AddOn && AddOnManager.GetSessionAddOn(subType) != null;
+			Guid addOnID;
+			return type == ConnectionType.AddOn && Guid.TryParse(subType, out addOnID) && AddOnManager.FindSessionAddOn(addOnID) != null;
 		}
 
 		public static bool SupportConsole(ConnectionType type, string subType)

@@ -1,8 +1,0 @@
-namespace Daldevel.RemoteDesktopManager.Managers
-{
-	public enum SessionMenuMode
-	{
-		Edit,
-		ImportExport
-	}
-}
