@@ -1,25 +1,311 @@
-// Stand-in for AppKit's NSApplication: no screen here, so the application is driven by
-// commands read from standard input, one a line, until "quit" or the end of input.
+// Stand-in for AppKit's NSApplication and NSApplicationDelegate: no screen here, so the application is driven by
+// commands read from Input (standard input), one a line, and prints what a screen would show to Output.
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Foundation;
+using ObjCRuntime;
 
 namespace AppKit
 {
-	public class NSApplication
+	public class NSApplicationDelegate : NSObject
 	{
-		public static NSApplication SharedApplication { get; } = new NSApplication();
+		[Export("applicationWillFinishLaunching:")]
+		public virtual void WillFinishLaunching(NSNotification notification) { }
+		[Export("applicationDidFinishLaunching:")]
+		public virtual void DidFinishLaunching(NSNotification notification) { }
+		[Export("applicationWillTerminate:")]
+		public virtual void WillTerminate(NSNotification notification) { }
+		[Export("applicationShouldTerminate:")]
+		public virtual NSApplicationTerminateReply ApplicationShouldTerminate(NSApplication sender) => NSApplicationTerminateReply.Now;
+		[Export("applicationShouldTerminateAfterLastWindowClosed:")]
+		public virtual bool ApplicationShouldTerminateAfterLastWindowClosed(NSApplication sender) => false;
+	}
 
-		public static void Init()
+	public class NSApplication : NSResponder
+	{
+		class Run
 		{
+			public NSWindow Window;
+			public bool Sheet, Done;
+			public nint Code = (nint)(long)NSModalResponse.Cancel;
 		}
 
-		public static void Main(string[] args)
+		readonly List<NSWindow> windows = new List<NSWindow>();
+		readonly List<Run> runs = new List<Run>();
+		bool terminated;
+
+		public static TextReader Input { get; set; } = Console.In;
+		public static TextWriter Output { get; set; } = Console.Out;
+		public static NSApplication SharedApplication { get; private set; } = new NSApplication();
+
+		// A fresh application: no windows, menu or delegate.
+		public static void Init() => SharedApplication = new NSApplication();
+
+		public static void EnsureUIThread() { }
+
+		public static void Main(string[] args) => SharedApplication.Start();
+
+		public virtual NSObject WeakDelegate { get; set; }
+		public virtual NSApplicationDelegate Delegate { get => WeakDelegate as NSApplicationDelegate; set => WeakDelegate = value; }
+		public virtual NSMenu MainMenu { get; set; }
+		public virtual NSWindow[] Windows => windows.ToArray();
+		public virtual NSWindow KeyWindow => windows.LastOrDefault();
+		public virtual NSWindow MainWindow => windows.LastOrDefault(w => !(w is NSPanel) && w.SheetParent == null && !runs.Any(r => r.Window == w));
+		public virtual NSWindow ModalWindow => runs.LastOrDefault(r => !r.Sheet)?.Window;
+
+		internal void Show(NSWindow w)
+		{
+			windows.Remove(w);
+			windows.Add(w);
+		}
+
+		internal void Hide(NSWindow w) => windows.Remove(w);
+
+		// The delegate comes from Resources/MainMenu.xib (File's Owner is the application), else it is the program's NSApplicationDelegate class.
+		void Start()
+		{
+			if (WeakDelegate == null && NSBundle.MainBundle.PathForResource("MainMenu", "xib") != null)
+				NSNib.Load("MainMenu", NSBundle.MainBundle, this);
+			var type = Assembly.GetEntryAssembly()?.GetTypes().FirstOrDefault(t => typeof(NSApplicationDelegate).IsAssignableFrom(t) && !t.IsAbstract);
+			if (WeakDelegate == null && type != null)
+				Delegate = (NSApplicationDelegate)NSNib.Create(type);
+			var n = new NSNotification("NSApplicationDidFinishLaunchingNotification", this, null);
+			Delegate?.WillFinishLaunching(n);
+			Delegate?.DidFinishLaunching(n);
+			Loop(null);
+			if (!terminated)
+			{
+				terminated = true;
+				Delegate?.WillTerminate(new NSNotification("NSApplicationWillTerminateNotification", this, null));
+			}
+		}
+
+		void Loop(Run run)
 		{
 			string line;
-			while ((line = Console.In.ReadLine()) != null)
+			while (!terminated && run?.Done != true && (line = Input.ReadLine()) != null)
 			{
-				if (line.Trim() == "quit")
+				try
+				{
+					Perform(line);
+				}
+				catch (Exception e)
+				{
+					e = e is TargetInvocationException t ? t.InnerException : e;
+					Output.WriteLine("ERROR: " + e.GetType().Name + ": " + e.Message);
+				}
+			}
+		}
+
+		nint RunFor(NSWindow window, bool sheet)
+		{
+			var run = new Run { Window = window, Sheet = sheet };
+			runs.Add(run);
+			Show(window);
+			Loop(run);
+			runs.Remove(run);
+			return run.Code;
+		}
+
+		// Runs the command loop until StopModal; at the end of input the result is Cancel.
+		public virtual nint RunModalForWindow(NSWindow theWindow) => RunFor(theWindow, false);
+
+		public virtual void StopModal() => StopModalWithCode((nint)(long)NSModalResponse.Stop);
+
+		public virtual void AbortModal() => StopModalWithCode((nint)(long)NSModalResponse.Abort);
+
+		public virtual void StopModalWithCode(nint returnCode)
+		{
+			var run = runs.LastOrDefault(r => !r.Sheet && !r.Done);
+			if (run != null)
+			{
+				run.Done = true;
+				run.Code = returnCode;
+			}
+		}
+
+		public virtual void BeginSheet(NSWindow sheet, NSWindow docWindow)
+		{
+			sheet.SheetParent = docWindow;
+			if (docWindow != null)
+				docWindow.AttachedSheet = sheet;
+			Show(sheet);
+		}
+
+		internal nint RunSheet(NSWindow sheet, NSWindow docWindow)
+		{
+			BeginSheet(sheet, docWindow);
+			var code = RunFor(sheet, true);
+			if (sheet.SheetParent != null)
+				EndSheet(sheet, code);
+			return code;
+		}
+
+		public virtual void EndSheet(NSWindow sheet) => EndSheet(sheet, 0);
+
+		public virtual void EndSheet(NSWindow sheet, nint returnCode)
+		{
+			if (sheet.SheetParent != null)
+				sheet.SheetParent.AttachedSheet = null;
+			sheet.SheetParent = null;
+			Hide(sheet);
+			var run = runs.LastOrDefault(r => r.Sheet && r.Window == sheet && !r.Done);
+			if (run != null)
+			{
+				run.Done = true;
+				run.Code = returnCode;
+			}
+		}
+
+		public virtual void Terminate(NSObject sender)
+		{
+			if (terminated || (Delegate?.ApplicationShouldTerminate(this) ?? NSApplicationTerminateReply.Now) != NSApplicationTerminateReply.Now)
+				return;
+			terminated = true;
+			Delegate?.WillTerminate(new NSNotification("NSApplicationWillTerminateNotification", this, null));
+		}
+
+		public virtual void ActivateIgnoringOtherApps(bool flag) { }
+
+		// Sends an action to its target, or along the responder chain: the sender's views and their controllers, the key and main windows' controllers and delegates, the application's delegate.
+		public virtual bool SendAction(Selector theAction, NSObject theTarget, NSObject sender)
+		{
+			if (theTarget != null)
+				return Kvc.Perform(theTarget, theAction.Name, sender);
+			var chain = new List<NSObject>();
+			for (var v = sender as NSView; v != null; v = v.Superview)
+				chain.AddRange(new NSObject[] { v, v.ViewController });
+			foreach (var w in new[] { KeyWindow, MainWindow })
+				chain.AddRange(new[] { w, w?.ContentViewController, w?.WindowController, w?.WeakDelegate });
+			chain.AddRange(new[] { WeakDelegate, this });
+			return chain.Where(o => o != null).Any(o => Kvc.Perform(o, theAction.Name, sender));
+		}
+
+		// Runs one command line; false once the application has ended.
+		public bool Perform(string line)
+		{
+			line = line.Trim();
+			var sp = line.IndexOf(' ');
+			var cmd = sp < 0 ? line : line.Substring(0, sp);
+			var rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+			var args = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			var key = args.FirstOrDefault() ?? "";
+			var text = rest.Length > key.Length ? rest.Substring(key.Length + 1) : "";
+			switch (cmd)
+			{
+				case "":
+					break;
+				case "quit":
+					Terminate(this);
+					break;
+				case "menu":
+					if (rest == "")
+						MainMenu?.Print(Output, "");
+					else
+						ClickMenu(rest);
+					break;
+				case "screen":
+					if (KeyWindow == null)
+						Output.WriteLine("no window");
+					KeyWindow?.Print(Output);
+					break;
+				case "set":
+					Kvc.Set(KeyController(), key, text);
+					break;
+				case "type":
+					Field(key).Type(text);
+					break;
+				case "click":
+					Click(rest);
+					break;
+				case "select":
+				case "doubleclick":
+					Select(args.Select(int.Parse).ToArray(), cmd == "doubleclick");
+					break;
+				case "choose":
+					if (KeyWindow is NSSavePanel panel)
+						panel.Choose(args);
+					else
+						Output.WriteLine("no open or save panel");
+					break;
+				default:
+					Output.WriteLine("unknown command: " + cmd);
 					break;
 			}
+			return !terminated;
+		}
+
+		void ClickMenu(string path)
+		{
+			var menu = MainMenu;
+			NSMenuItem item = null;
+			foreach (var title in path.Split('>').Select(t => t.Trim()))
+			{
+				menu?.Open();
+				item = menu?.Items.Where(i => i.Title == title && !i.IsSeparatorItem).OrderBy(i => i.Alternate).FirstOrDefault();
+				if (item == null || item.Hidden || !item.Enabled)
+				{
+					Output.WriteLine(path + (item == null ? ": no such item" : item.Hidden ? " (hidden)" : " (disabled)"));
+					return;
+				}
+				menu = item.Submenu;
+			}
+			item.Click();
+		}
+
+		NSObject KeyController()
+		{
+			var w = KeyWindow ?? throw new InvalidOperationException("no window");
+			return (NSObject)w.ContentViewController ?? (NSObject)w.WindowController ?? w.ContentView?.ViewController;
+		}
+
+		IEnumerable<NSView> Views() => KeyWindow?.ContentView?.Descendants() ?? new NSView[0];
+
+		// The text field an outlet holds: on the key window's controllers, or on a controller of its views, or a view named after the outlet.
+		NSTextField Field(string outlet)
+		{
+			var owners = new NSObject[] { KeyWindow?.ContentViewController, KeyWindow?.WindowController }.Concat(Views().Select(v => v.ViewController));
+			var held = owners.Where(o => o != null && Kvc.Property(o.GetType(), outlet) != null).Select(o => Kvc.GetKey(o, outlet)).FirstOrDefault(v => v is NSView)
+				?? Views().FirstOrDefault(v => v.Identifier == outlet);
+			return held as NSTextField ?? (held as NSView)?.Descendants().OfType<NSTextField>().FirstOrDefault() ?? throw new InvalidOperationException("no text field " + outlet);
+		}
+
+		void Click(string title)
+		{
+			var views = Views().ToList();
+			var button = views.OfType<NSButton>().FirstOrDefault(b => !(b is NSPopUpButton) && b.Title == title);
+			var popup = views.OfType<NSPopUpButton>().FirstOrDefault(p => p.ItemTitles.Contains(title));
+			var tabs = views.OfType<NSTabView>().FirstOrDefault(t => t.Items.Any(i => i.Label == title));
+			if (button != null && !button.Enabled)
+				Output.WriteLine(title + " (disabled)");
+			else if (button != null)
+				button.PerformClick(null);
+			else if (popup != null && popup.Enabled)
+				popup.Choose(Array.IndexOf(popup.ItemTitles, title));
+			else if (tabs != null)
+				tabs.Select(tabs.Items.First(i => i.Label == title));
+			else
+				Output.WriteLine("no button " + title);
+		}
+
+		void Select(int[] rows, bool twice)
+		{
+			var views = Views().ToList();
+			var target = views.FirstOrDefault(v => v is NSTableView || v is NSCollectionView);
+			var ac = views.Where(v => v.ViewController != null).SelectMany(v => v.ViewController.NibObjects.OfType<NSArrayController>()).FirstOrDefault();
+			if (target is NSTableView t && twice)
+				t.DoubleClick(rows[0]);
+			else if (target is NSTableView t2)
+				t2.SelectRows(new NSIndexSet(rows.Select(r => (nuint)r)), false);
+			else if (target is NSCollectionView c)
+				c.Select(rows, twice ? 2 : 1);
+			else if (ac != null)
+				ac.SelectionIndexes = new NSIndexSet(rows.Select(r => (nuint)r));
+			else
+				Output.WriteLine("nothing to select");
 		}
 	}
 }

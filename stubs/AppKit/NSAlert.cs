@@ -1,0 +1,125 @@
+// Stand-in for AppKit's modal dialogs: NSAlert, NSSavePanel, NSOpenPanel; each runs the command loop until answered (`click`, `choose`).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Foundation;
+
+namespace AppKit
+{
+	public class NSAlert : NSObject
+	{
+		readonly List<NSButton> buttons = new List<NSButton>();
+		NSButton suppression;
+
+		public virtual string MessageText { get; set; } = string.Empty;
+		public virtual string InformativeText { get; set; } = string.Empty;
+		public virtual NSAlertStyle AlertStyle { get; set; }
+		public virtual NSImage Icon { get; set; }
+		public virtual bool ShowsSuppressionButton { get; set; }
+		public virtual NSButton SuppressionButton => suppression ??= Checkbox("Do not show this message again");
+		public virtual NSButton[] Buttons => buttons.ToArray();
+		public virtual NSPanel Window { get; } = new NSPanel();
+
+		public static NSAlert WithMessage(string message, string defaultButton, string alternateButton, string otherButton, string informativeText)
+		{
+			var a = new NSAlert { MessageText = message, InformativeText = informativeText ?? "" };
+			foreach (var b in new[] { defaultButton, alternateButton, otherButton }.Where(b => !string.IsNullOrEmpty(b)))
+				a.AddButton(b);
+			return a;
+		}
+
+		static NSButton Checkbox(string title)
+		{
+			var b = new NSButton { Title = title };
+			b.SetButtonType(NSButtonType.Switch);
+			return b;
+		}
+
+		public virtual NSButton AddButton(string title)
+		{
+			var code = (nint)(1000 + buttons.Count);
+			var b = new NSButton { Title = title };
+			b.Activated += (s, e) => NSApplication.SharedApplication.StopModalWithCode(code);
+			buttons.Add(b);
+			return b;
+		}
+
+		public virtual nint RunModal()
+		{
+			if (buttons.Count == 0)
+				AddButton("OK");
+			NSApplication.Output.WriteLine($"ALERT: {MessageText} | {InformativeText} [{string.Join(", ", buttons.Select(b => b.Title))}]");
+			Window.Title = MessageText;
+			var view = new NSView();
+			view.AddSubview(NSTextField.CreateLabel(InformativeText));
+			if (ShowsSuppressionButton)
+				view.AddSubview(SuppressionButton);
+			foreach (var b in buttons)
+				view.AddSubview(b);
+			Window.ContentView = view;
+			var code = NSApplication.SharedApplication.RunModalForWindow(Window);
+			Window.OrderOut(null);
+			return code;
+		}
+
+		public virtual void BeginSheet(NSWindow window) => RunModal();
+		public virtual void BeginSheetForResponse(NSWindow window, Action<nint> onEnded) => onEnded?.Invoke(RunModal());
+	}
+
+	public class NSSavePanel : NSPanel
+	{
+		public NSSavePanel()
+		{
+			Title = "Save";
+			var cancel = new NSButton { Title = "Cancel" };
+			cancel.Activated += (s, e) => NSApplication.SharedApplication.StopModalWithCode((nint)(long)NSPanelButtonType.Cancel);
+			ContentView = new NSView();
+			ContentView.AddSubview(cancel);
+		}
+
+		public static NSSavePanel SavePanel => new NSSavePanel();
+		public virtual string Message { get; set; }
+		public virtual string Prompt { get; set; }
+		public virtual string NameFieldStringValue { get; set; }
+		public virtual string[] AllowedFileTypes { get; set; }
+		public virtual bool CanCreateDirectories { get; set; }
+		public virtual NSUrl DirectoryUrl { get; set; }
+		public virtual NSUrl Url => Chosen.FirstOrDefault();
+		public virtual string Filename => Url?.Path;
+		internal NSUrl[] Chosen { get; set; } = new NSUrl[0];
+
+		public virtual nint RunModal()
+		{
+			var types = AllowedFileTypes == null ? "" : " [" + string.Join(", ", AllowedFileTypes) + "]";
+			NSApplication.Output.WriteLine($"PANEL: {Title}{(string.IsNullOrEmpty(Message) ? "" : " | " + Message)}{(string.IsNullOrEmpty(NameFieldStringValue) ? "" : " | " + NameFieldStringValue)}{types}");
+			var code = NSApplication.SharedApplication.RunModalForWindow(this);
+			OrderOut(null);
+			return code;
+		}
+
+		public virtual void Begin(Action<nint> onComplete) => onComplete?.Invoke(RunModal());
+		public virtual void BeginSheet(NSWindow window, Action<nint> onComplete) => onComplete?.Invoke(RunModal());
+
+		// `choose PATH …` answers the panel.
+		internal void Choose(string[] paths)
+		{
+			Chosen = paths.Select(NSUrl.FromFilename).ToArray();
+			NSApplication.SharedApplication.StopModalWithCode((nint)(long)NSPanelButtonType.Ok);
+		}
+	}
+
+	public class NSOpenPanel : NSSavePanel
+	{
+		public NSOpenPanel()
+		{
+			Title = "Open";
+		}
+
+		public static NSOpenPanel OpenPanel => new NSOpenPanel();
+		public virtual bool CanChooseFiles { get; set; } = true;
+		public virtual bool CanChooseDirectories { get; set; }
+		public virtual bool AllowsMultipleSelection { get; set; }
+		public virtual bool ResolvesAliases { get; set; } = true;
+		public virtual NSUrl[] Urls => Chosen;
+	}
+}

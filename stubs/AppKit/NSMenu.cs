@@ -1,0 +1,157 @@
+// Stand-in for AppKit's NSMenu, NSMenuItem and NSMenuDelegate; menus print themselves for `menu`.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	public class NSMenuDelegate : NSObject
+	{
+		public virtual void MenuWillOpen(NSMenu menu) { }
+		public virtual void MenuDidClose(NSMenu menu) { }
+		public virtual void NeedsUpdate(NSMenu menu) { }
+		public virtual void MenuWillHighlightItem(NSMenu menu, NSMenuItem item) { }
+	}
+
+	public class NSMenu : NSObject
+	{
+		readonly List<NSMenuItem> items = new List<NSMenuItem>();
+
+		public NSMenu() { }
+		public NSMenu(string aTitle) { Title = aTitle; }
+		public NSMenu(IntPtr handle) : base(handle) { }
+		public NSMenu(NSCoder coder) { }
+
+		public virtual string Title { get; set; } = string.Empty;
+		public virtual bool AutoEnablesItems { get; set; } = true;
+		public virtual NSMenuDelegate Delegate { get; set; }
+		public virtual NSMenu Supermenu { get; internal set; }
+		public virtual nint Count => items.Count;
+		public virtual NSMenuItem[] Items
+		{
+			get => items.ToArray();
+			set { RemoveAllItems(); foreach (var i in value) AddItem(i); }
+		}
+		public virtual NSMenuItem[] ItemArray() => Items;
+
+		public virtual void AddItem(NSMenuItem newItem) => InsertItem(newItem, items.Count);
+		public virtual NSMenuItem AddItem(string title, Selector action, string charCode)
+		{
+			var i = new NSMenuItem(title, action, charCode);
+			AddItem(i);
+			return i;
+		}
+		public virtual void InsertItem(NSMenuItem newItem, nint index)
+		{
+			newItem.Menu?.RemoveItem(newItem);
+			items.Insert((int)index, newItem);
+			newItem.Menu = this;
+			if (newItem.Submenu != null)
+				newItem.Submenu.Supermenu = this;
+		}
+		public virtual void RemoveItem(NSMenuItem item)
+		{
+			if (items.Remove(item))
+				item.Menu = null;
+		}
+		public virtual void RemoveItemAt(nint index) => RemoveItem(items[(int)index]);
+		public virtual void RemoveAllItems() { foreach (var i in items.ToArray()) RemoveItem(i); }
+		public virtual NSMenuItem ItemAt(nint index) => index >= 0 && index < items.Count ? items[(int)index] : null;
+		public virtual NSMenuItem ItemWithTitle(string title) => items.FirstOrDefault(i => i.Title == title);
+		public virtual NSMenuItem ItemWithTag(nint tag) => items.FirstOrDefault(i => i.Tag == tag);
+		public virtual nint IndexOf(NSMenuItem item) => items.IndexOf(item);
+		public virtual void Update() { }
+
+		// What a menu does as it opens: its delegate hears of it, then items validate.
+		internal void Open()
+		{
+			Delegate?.MenuWillOpen(this);
+			Delegate?.NeedsUpdate(this);
+			foreach (var i in items.ToArray())
+				if (i.ValidateMenuItem != null)
+					i.Enabled = i.ValidateMenuItem(i);
+		}
+
+		internal void Print(TextWriter w, string indent)
+		{
+			Open();
+			foreach (var i in items.ToArray())
+			{
+				w.WriteLine(indent + i.Describe());
+				if (i.Submenu != null && !i.Hidden)
+					i.Submenu.Print(w, indent + "  ");
+			}
+		}
+	}
+
+	public class NSMenuItem : NSObject
+	{
+		NSMenu submenu;
+
+		public NSMenuItem() { }
+		public NSMenuItem(string title) { Title = title; }
+		public NSMenuItem(string title, EventHandler handler) : this(title) { Activated += handler; }
+		public NSMenuItem(string title, string charCode) : this(title) { KeyEquivalent = charCode; }
+		public NSMenuItem(string title, string charCode, EventHandler handler) : this(title, handler) { KeyEquivalent = charCode; }
+		public NSMenuItem(string title, Selector selectorAction, string charCode) : this(title, charCode) { Action = selectorAction; }
+		public NSMenuItem(IntPtr handle) : base(handle) { }
+		public NSMenuItem(NSCoder coder) { }
+
+		public static NSMenuItem SeparatorItem => new NSMenuItem { IsSeparatorItem = true };
+
+		public virtual string Title { get; set; } = string.Empty;
+		public virtual bool Enabled { get; set; } = true;
+		public virtual bool Hidden { get; set; }
+		public virtual bool Alternate { get; set; }
+		public virtual NSCellStateValue State { get; set; }
+		public virtual string KeyEquivalent { get; set; } = string.Empty;
+		public virtual NSEventModifierMask KeyEquivalentModifierMask { get; set; }
+		public virtual nint Tag { get; set; }
+		public virtual nint IndentationLevel { get; set; }
+		public virtual NSImage Image { get; set; }
+		public virtual string ToolTip { get; set; }
+		public virtual NSObject RepresentedObject { get; set; }
+		public virtual NSObject Target { get; set; }
+		public virtual Selector Action { get; set; }
+		public virtual bool IsSeparatorItem { get; private set; }
+		public virtual NSMenu Menu { get; internal set; }
+		public virtual NSMenuItem ParentItem => Menu?.Supermenu?.Items.FirstOrDefault(i => i.Submenu == Menu);
+		public virtual bool HasSubmenu => submenu != null;
+		public Func<NSMenuItem, bool> ValidateMenuItem { get; set; }
+		public event EventHandler Activated;
+
+		public virtual NSMenu Submenu
+		{
+			get => submenu;
+			set
+			{
+				submenu = value;
+				if (value != null)
+				{
+					value.Supermenu = Menu;
+					if (string.IsNullOrEmpty(value.Title))
+						value.Title = Title;
+				}
+			}
+		}
+
+		// A click: the handler runs, or the action is sent to its target (or along the responder chain).
+		internal void Click()
+		{
+			if (Activated != null)
+				Activated(this, EventArgs.Empty);
+			else if (Action != null)
+				NSApplication.SharedApplication.SendAction(Action, Target, this);
+		}
+
+		internal string Describe()
+		{
+			if (IsSeparatorItem)
+				return "-";
+			return (State == NSCellStateValue.On ? "[x] " : "") + Title + (Enabled ? "" : " (disabled)") + (Hidden ? " (hidden)" : "") + (Alternate ? " (alternate)" : "");
+		}
+	}
+}

@@ -1,0 +1,112 @@
+// Stand-in for AppKit's NSColor, NSImage, NSEvent, NSPopover, and the system services NSPasteboard and NSWorkspace (which print what they are given).
+using System;
+using CoreGraphics;
+using Foundation;
+
+namespace AppKit
+{
+	public class NSColor : NSObject
+	{
+		NSColor(string name) { Name = name; }
+		public string Name { get; }
+		public static NSColor ControlText { get; } = new NSColor("controlText");
+		public static NSColor Text { get; } = new NSColor("text");
+		public static NSColor Black { get; } = new NSColor("black");
+		public static NSColor White { get; } = new NSColor("white");
+		public static NSColor Red { get; } = new NSColor("red");
+		public static NSColor Gray { get; } = new NSColor("gray");
+		public static NSColor Clear { get; } = new NSColor("clear");
+		public static NSColor FromRgb(nfloat red, nfloat green, nfloat blue) => new NSColor($"rgb({red},{green},{blue})");
+		public override string Description => Name;
+	}
+
+	public class NSImage : NSObject
+	{
+		public NSImage() { }
+		public NSImage(NSData data) { Data = data; }
+		public NSImage(CGSize aSize) { Size = aSize; }
+		public NSImage(string fileName) { Name = System.IO.Path.GetFileNameWithoutExtension(fileName); }
+		public NSData Data { get; }
+		public string Name { get; set; }
+		public virtual CGSize Size { get; set; }
+		public virtual bool Template { get; set; }
+		// Images the program names are blank placeholders here.
+		public static NSImage ImageNamed(string name) => new NSImage { Name = name };
+		public override string Description => Name ?? "image";
+	}
+
+	public class NSEvent : NSObject
+	{
+		public virtual nint ClickCount { get; internal set; } = 1;
+		public virtual NSEventModifierMask ModifierFlags { get; internal set; }
+		public static NSEventModifierMask CurrentModifierFlags => 0;
+	}
+
+	public class NSPopover : NSResponder
+	{
+		public NSPopover() { }
+		public NSPopover(IntPtr handle) : base(handle) { }
+		public NSPopover(NSCoder coder) { }
+		public virtual NSViewController ContentViewController { get; set; }
+		public virtual CGSize ContentSize { get; set; }
+		public virtual NSPopoverBehavior Behavior { get; set; }
+		public virtual bool Animates { get; set; }
+		public virtual bool Shown { get; private set; }
+		NSView at;
+
+		public virtual void Show(CGRect relativeToRect, NSView positioningView, NSRectEdge preferredEdge)
+		{
+			Close();
+			at = positioningView;
+			at.Popover = this;
+			Shown = true;
+		}
+
+		public virtual void Close()
+		{
+			if (at != null)
+				at.Popover = null;
+			Shown = false;
+		}
+	}
+
+	public class NSPasteboard : NSObject
+	{
+		public static readonly NSString NSPasteboardTypeString = new NSString("public.utf8-plain-text");
+		public static NSString NSStringType => NSPasteboardTypeString;
+		public static NSPasteboard GeneralPasteboard { get; } = new NSPasteboard();
+		readonly NSMutableDictionary items = new NSMutableDictionary();
+
+		public nint ClearContents()
+		{
+			items.Items.Clear();
+			return 0;
+		}
+
+		public bool SetStringForType(string str, string dataType)
+		{
+			items[dataType] = new NSString(str);
+			NSApplication.Output.WriteLine("PASTEBOARD: " + str);
+			return true;
+		}
+
+		public string GetStringForType(string dataType) => items[dataType]?.ToString();
+	}
+
+	public class NSWorkspace : NSObject
+	{
+		public static NSWorkspace SharedWorkspace { get; } = new NSWorkspace();
+
+		bool Open(string what)
+		{
+			NSApplication.Output.WriteLine("OPEN: " + what);
+			return true;
+		}
+
+		public bool OpenUrl(NSUrl url) => Open(url.AbsoluteString);
+		public bool OpenFile(string fullPath) => Open(fullPath);
+		public bool OpenFile(string fullPath, string appName) => Open(fullPath + (string.IsNullOrEmpty(appName) ? "" : " with " + appName));
+		public bool LaunchApplication(string appName) => Open(appName);
+		public bool SelectFile(string fullPath, string rootFullPath) => Open(fullPath);
+	}
+}

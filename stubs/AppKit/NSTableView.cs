@@ -1,0 +1,345 @@
+// Stand-in for AppKit's tables and collections of objects: NSTableView(+DataSource/Delegate), NSTableColumn, NSTableCellView, NSArrayController, NSTabView.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	public class NSTableViewDataSource : NSObject
+	{
+		[Export("numberOfRowsInTableView:")]
+		public virtual nint GetRowCount(NSTableView tableView) => 0;
+		[Export("tableView:objectValueForTableColumn:row:")]
+		public virtual NSObject GetObjectValue(NSTableView tableView, NSTableColumn tableColumn, nint row) => null;
+	}
+
+	public class NSTableViewDelegate : NSObject
+	{
+		[Export("tableView:viewForTableColumn:row:")]
+		public virtual NSView GetViewForItem(NSTableView tableView, NSTableColumn tableColumn, nint row) => null;
+		[Export("tableViewSelectionDidChange:")]
+		public virtual void SelectionDidChange(NSNotification notification) { }
+	}
+
+	public class NSTableColumn : NSObject
+	{
+		public NSTableColumn() { }
+		public NSTableColumn(string identifier) { Identifier = identifier; }
+		public NSTableColumn(NSCoder coder) { }
+		public virtual string Identifier { get; set; }
+		public virtual string Title { get; set; }
+		public virtual nfloat Width { get; set; }
+		public virtual bool Hidden { get; set; }
+		internal string ValuePath { get; private set; }
+
+		public override void Bind(NSString binding, NSObject observable, string keyPath, NSDictionary options)
+		{
+			var i = keyPath.IndexOf('.');
+			ValuePath = i < 0 ? null : keyPath.Substring(i + 1);
+		}
+	}
+
+	public class NSTableCellView : NSView
+	{
+		public NSTableCellView() { }
+		public NSTableCellView(IntPtr handle) : base(handle) { }
+		public NSTableCellView(NSCoder coder) { }
+		public virtual NSTextField TextField { get; set; }
+		public virtual NSImageView ImageView { get; set; }
+		public virtual NSObject ObjectValue { get; set; }
+	}
+
+	public class NSTableView : NSControl
+	{
+		readonly List<NSTableColumn> columns = new List<NSTableColumn>();
+		NSIndexSet selected = new NSIndexSet(new nuint[0]);
+
+		public NSTableView() { }
+		public NSTableView(IntPtr handle) : base(handle) { }
+		public NSTableView(NSCoder coder) { }
+		public NSTableView(CGRect frameRect) : base(frameRect) { }
+
+		public virtual NSObject WeakDataSource { get; set; }
+		public virtual NSTableViewDataSource DataSource { get => WeakDataSource as NSTableViewDataSource; set => WeakDataSource = value; }
+		public virtual NSObject WeakDelegate { get; set; }
+		public virtual NSTableViewDelegate Delegate { get => WeakDelegate as NSTableViewDelegate; set => WeakDelegate = value; }
+		public virtual Selector DoubleAction { get; set; }
+		public virtual nint ClickedRow { get; private set; } = -1;
+		internal NSArrayController Controller { get; private set; }
+
+		public virtual NSTableColumn[] TableColumns() => columns.ToArray();
+		public virtual void AddColumn(NSTableColumn tableColumn) => columns.Add(tableColumn);
+		public virtual void RemoveColumn(NSTableColumn tableColumn) => columns.Remove(tableColumn);
+		public virtual void ReloadData() { }
+		public virtual nint RowCount => Controller != null ? Controller.Items.Count : Kvc.TryCall(WeakDataSource, "numberOfRowsInTableView:", out var n, this) ? (nint)n : 0;
+		public virtual NSIndexSet SelectedRows => Controller?.SelectionIndexes ?? selected;
+		public virtual nint SelectedRow => SelectedRows.Count == 0 ? -1 : (nint)SelectedRows.FirstIndex;
+		public virtual void SelectRow(nint row, bool byExtendingSelection) => SelectRows(new NSIndexSet((nuint)row), byExtendingSelection);
+		public virtual void DeselectAll(NSObject sender) => SelectRows(new NSIndexSet(new nuint[0]), false);
+
+		public virtual void SelectRows(NSIndexSet indexes, bool byExtendingSelection)
+		{
+			var rows = byExtendingSelection ? SelectedRows.Concat(indexes) : indexes;
+			if (Controller != null)
+				Controller.SelectionIndexes = new NSIndexSet(rows);
+			else
+			{
+				selected = new NSIndexSet(rows);
+				Kvc.Perform(WeakDelegate, "tableViewSelectionDidChange:", new NSNotification("NSTableViewSelectionDidChangeNotification", this, null));
+			}
+		}
+
+		// Double-clicking a row sends the double action.
+		internal void DoubleClick(nint row)
+		{
+			SelectRow(row, false);
+			ClickedRow = row;
+			if (DoubleAction != null)
+				SendAction(DoubleAction, Target);
+			ClickedRow = -1;
+		}
+
+		public override void Bind(NSString binding, NSObject observable, string keyPath, NSDictionary options)
+		{
+			if (((string)binding).Equals("content", StringComparison.OrdinalIgnoreCase) && observable is NSArrayController ac)
+				Controller = ac;
+			else if (!((string)binding).Equals("selectionIndexes", StringComparison.OrdinalIgnoreCase))
+				base.Bind(binding, observable, keyPath, options);
+		}
+
+		string Cell(NSTableColumn c, int row)
+		{
+			if (Controller != null)
+			{
+				var o = Controller.Items[row];
+				return (c.ValuePath == null ? o : Kvc.Get(o, c.ValuePath))?.ToString();
+			}
+			if (Kvc.TryCall(WeakDataSource, "tableView:objectValueForTableColumn:row:", out var v, this, c, (nint)row) && v != null)
+				return v.ToString();
+			Kvc.TryCall(WeakDelegate, "tableView:viewForTableColumn:row:", out var view, this, c, (nint)row);
+			return view is NSTableCellView cv ? cv.TextField?.StringValue ?? cv.ObjectValue?.ToString() : (view as NSControl)?.StringValue;
+		}
+
+		internal override string Kind => "table";
+		internal override string Details => "[" + string.Join(" | ", columns.Where(c => !c.Hidden).Select(c => c.Title ?? c.Identifier)) + "]";
+
+		internal override void PrintRows(TextWriter w, string indent)
+		{
+			var shown = columns.Where(c => !c.Hidden).ToArray();
+			for (int r = 0; r < RowCount; r++)
+				w.WriteLine(indent + "row " + r + ": " + string.Join(" | ", shown.Select(c => Cell(c, r))) + (SelectedRows.Contains((nuint)r) ? " (selected)" : ""));
+		}
+
+		internal static void PrintObjects(TextWriter w, string indent, IEnumerable<NSObject> rows, NSIndexSet selection, string path)
+		{
+			int r = 0;
+			foreach (var o in rows)
+				w.WriteLine(indent + "row " + r + ": " + o + (selection.Contains((nuint)r++) ? " (selected)" : ""));
+		}
+	}
+
+	public class NSObjectController : NSObject
+	{
+		public NSObjectController() { }
+		public NSObjectController(IntPtr handle) : base(handle) { }
+		public NSObjectController(NSCoder coder) { }
+	}
+
+	public class NSArrayController : NSObjectController
+	{
+		internal List<NSObject> Items = new List<NSObject>();
+		List<int> selection = new List<int>();
+
+		public NSArrayController() { }
+		public NSArrayController(IntPtr handle) : base(handle) { }
+		public NSArrayController(NSCoder coder) { }
+
+		internal string Name { get; set; }
+		public virtual bool AvoidsEmptySelection { get; set; } = true;
+		public virtual bool SelectsInsertedObjects { get; set; } = true;
+		public virtual bool PreservesSelection { get; set; } = true;
+
+		[Export("content")]
+		public virtual NSObject Content { get => NSArray.FromNSObjects(Items.ToArray()); set => SetContent(value as IEnumerable ?? new[] { value }); }
+
+		[Export("contentArray")]
+		internal object ContentArray { get => Items.ToArray(); set => SetContent(value as IEnumerable); }
+
+		[Export("arrangedObjects")]
+		internal NSObject[] Arranged => Items.ToArray();
+
+		public virtual NSObject[] ArrangedObjects() => Items.ToArray();
+
+		[Export("selectedObjects")]
+		public virtual NSObject[] SelectedObjects
+		{
+			get => selection.Select(i => Items[i]).ToArray();
+			set => Select((value ?? new NSObject[0]).Select(o => Items.IndexOf(o)).Where(i => i >= 0));
+		}
+
+		[Export("selectionIndexes")]
+		public virtual NSIndexSet SelectionIndexes
+		{
+			get => new NSIndexSet(selection.Select(i => (nuint)i));
+			set => Select(value.Select(i => (int)i).Where(i => i < Items.Count));
+		}
+
+		[Export("selectionIndex")]
+		public virtual nuint SelectionIndex => selection.Count == 0 ? nuint.MaxValue : (nuint)selection[0];
+
+		public virtual bool SetSelectionIndex(nuint index) { SelectionIndexes = new NSIndexSet(index); return true; }
+		public virtual bool SetSelectionIndexes(NSIndexSet indexes) { SelectionIndexes = indexes; return true; }
+		public virtual bool CanRemove => selection.Count > 0;
+
+		public virtual void AddObject(NSObject obj) => AddObjects(NSArray.FromNSObjects(obj));
+
+		public virtual void AddObjects(NSArray objects)
+		{
+			Store(Items.Concat(objects.Items).ToList());
+			if (SelectsInsertedObjects)
+				SelectedObjects = objects.Items.ToArray();
+		}
+
+		public virtual void Remove(NSObject[] objects) => RemoveObjects(objects);
+		public virtual void RemoveObject(NSObject obj) => RemoveObjects(new[] { obj });
+		public virtual void RemoveObjects(NSObject[] objects) => Store(Items.Where(i => !objects.Contains(i)).ToList());
+
+		// The new content goes to the bound array (the same mutable array, or a new value), then comes back through the binding.
+		void Store(List<NSObject> items)
+		{
+			var b = BindingOf("contentArray");
+			var current = b == null ? null : Kvc.Get(b.Root, b.Path);
+			if (current is NSMutableArray m)
+			{
+				m.Items.Clear();
+				m.Items.AddRange(items);
+				(b.Root as NSObject)?.DidChangeValue(b.Path.Split('.')[0]);
+			}
+			else if (b != null)
+				Kvc.Set(b.Root, b.Path, items.ToArray());
+			if (!Items.SequenceEqual(items))
+				SetContent(items);
+		}
+
+		void SetContent(IEnumerable items)
+		{
+			var kept = SelectedObjects;
+			Items = items?.Cast<object>().Select(FromObject).ToList() ?? new List<NSObject>();
+			Notify("arrangedObjects");
+			var sel = PreservesSelection ? kept.Select(o => Items.IndexOf(o)).Where(i => i >= 0).ToList() : new List<int>();
+			Select(sel);
+		}
+
+		void Select(IEnumerable<int> indexes)
+		{
+			var sel = indexes.Distinct().OrderBy(i => i).ToList();
+			if (sel.Count == 0 && AvoidsEmptySelection && Items.Count > 0)
+				sel.Add(0);
+			if (sel.SequenceEqual(selection))
+				return;
+			WillChangeValue("selectionIndexes");
+			selection = sel;
+			DidChangeValue("selectionIndexes");
+			Notify("selectedObjects");
+			Notify("selectionIndex");
+		}
+
+		void Notify(string key)
+		{
+			WillChangeValue(key);
+			DidChangeValue(key);
+		}
+
+		internal void PrintRows(TextWriter w, string indent) => NSTableView.PrintObjects(w, indent, Items, SelectionIndexes, null);
+	}
+
+	public class NSTabViewItem : NSObject
+	{
+		NSViewController controller;
+
+		public NSTabViewItem() { }
+		public NSTabViewItem(NSObject identifier) { Identifier = identifier; }
+		public NSTabViewItem(NSCoder coder) { }
+		public virtual string Label { get; set; }
+		public virtual NSObject Identifier { get; set; }
+		public virtual NSView View { get; set; }
+		public virtual NSTabView TabView { get; internal set; }
+		public virtual NSViewController ViewController
+		{
+			get => controller;
+			set { controller = value; View = value?.View; }
+		}
+	}
+
+	public class NSTabView : NSView
+	{
+		readonly List<NSTabViewItem> items = new List<NSTabViewItem>();
+
+		public NSTabView() { }
+		public NSTabView(IntPtr handle) : base(handle) { }
+		public NSTabView(NSCoder coder) { }
+		public NSTabView(CGRect frameRect) : base(frameRect) { }
+
+		public virtual NSTabViewItem[] Items => items.ToArray();
+		public virtual nint Count => items.Count;
+		public virtual NSTabViewItem Selected { get; private set; }
+		public event EventHandler<NSTabViewItemEventArgs> DidSelect;
+
+		public virtual void Add(NSTabViewItem tabViewItem) => Insert(tabViewItem, items.Count);
+
+		public virtual void Insert(NSTabViewItem tabViewItem, nint index)
+		{
+			items.Insert((int)index, tabViewItem);
+			tabViewItem.TabView = this;
+			if (Selected == null)
+				Select(tabViewItem);
+		}
+
+		public virtual void Remove(NSTabViewItem tabViewItem)
+		{
+			items.Remove(tabViewItem);
+			tabViewItem.TabView = null;
+			if (Selected == tabViewItem)
+			{
+				Selected = null;
+				if (items.Count > 0)
+					Select(items[0]);
+			}
+		}
+
+		public virtual nint IndexOf(NSTabViewItem tabViewItem) => items.IndexOf(tabViewItem);
+		public virtual void SelectAt(nint index) => Select(items[(int)index]);
+
+		public virtual void Select(NSTabViewItem tabViewItem)
+		{
+			Selected = tabViewItem;
+			if (tabViewItem.View != null && tabViewItem.View.Superview != this)
+			{
+				foreach (var v in Subviews)
+					v.RemoveFromSuperview();
+				AddSubview(tabViewItem.View);
+			}
+			DidSelect?.Invoke(this, new NSTabViewItemEventArgs(tabViewItem));
+		}
+
+		internal override string Kind => "tabView";
+		internal override IEnumerable<NSView> Shown => Selected?.View == null ? new NSView[0] : new[] { Selected.View };
+
+		internal override void PrintRows(TextWriter w, string indent)
+		{
+			foreach (var i in items)
+				w.WriteLine(indent + "tab " + Quote(i.Label) + (i == Selected ? " (selected)" : ""));
+		}
+	}
+
+	public class NSTabViewItemEventArgs : EventArgs
+	{
+		public NSTabViewItemEventArgs(NSTabViewItem item) { Item = item; }
+		public NSTabViewItem Item { get; }
+	}
+}

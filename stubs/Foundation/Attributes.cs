@@ -1,0 +1,45 @@
+// Stand-in for Foundation's registration attributes (Register, Export, Outlet, Action, Connect).
+using System;
+
+namespace Foundation
+{
+	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface)]
+	public class RegisterAttribute : Attribute
+	{
+		public RegisterAttribute() { }
+		public RegisterAttribute(string name) { Name = name; }
+		public RegisterAttribute(string name, bool isWrapper) { Name = name; IsWrapper = isWrapper; }
+		public string Name { get; set; }
+		public bool IsWrapper { get; set; }
+	}
+
+	[AttributeUsage(AttributeTargets.Constructor | AttributeTargets.Property | AttributeTargets.Method | AttributeTargets.Field)]
+	public class ExportAttribute : Attribute
+	{
+		public ExportAttribute() { }
+		public ExportAttribute(string selector) { Selector = selector; }
+		public string Selector { get; set; }
+	}
+
+	[AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
+	public class OutletAttribute : ExportAttribute
+	{
+		public OutletAttribute() { }
+		public OutletAttribute(string name) : base(name) { }
+	}
+
+	[AttributeUsage(AttributeTargets.Method)]
+	public class ActionAttribute : ExportAttribute
+	{
+		public ActionAttribute() { }
+		public ActionAttribute(string selector) : base(selector) { }
+	}
+
+	[AttributeUsage(AttributeTargets.Property)]
+	public class ConnectAttribute : Attribute
+	{
+		public ConnectAttribute() { }
+		public ConnectAttribute(string name) { Name = name; }
+		public string Name { get; set; }
+	}
+}

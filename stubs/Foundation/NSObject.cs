@@ -1,0 +1,130 @@
+// Stand-in for Foundation's NSObject: key-value coding and observing by [Export] name, bindings, selectors.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using ObjCRuntime;
+
+namespace Foundation
+{
+	[Flags]
+	public enum NSKeyValueObservingOptions : ulong { New = 1, Old = 2, OldNew = 3, Initial = 4, Prior = 8 }
+
+	public class NSObject : IDisposable
+	{
+		static long lastHandle;
+		public static readonly NSString ChangeNewKey = new NSString("new");
+		public static readonly NSString ChangeOldKey = new NSString("old");
+		public static readonly NSString ChangeKindKey = new NSString("kind");
+
+		public NSObject()
+		{
+			Handle = new IntPtr(Interlocked.Increment(ref lastHandle));
+		}
+
+		public NSObject(IntPtr handle) : this()
+		{
+		}
+
+		public IntPtr Handle { get; }
+
+		public virtual string Description => GetType().Name;
+
+		public override string ToString() => Description;
+
+		public virtual void AwakeFromNib()
+		{
+		}
+
+		public static NSObject FromObject(object value) => Kvc.ToNSObject(value);
+
+		public virtual NSObject ValueForKey(NSString key) => FromObject(Kvc.GetKey(this, key));
+
+		public virtual NSObject ValueForKeyPath(NSString keyPath) => FromObject(Kvc.Get(this, keyPath));
+
+		public virtual void SetValueForKey(NSObject value, NSString key) => Kvc.Set(this, key, value);
+
+		public virtual void SetValueForKeyPath(NSObject value, NSString keyPath) => Kvc.Set(this, keyPath, value);
+
+		internal virtual object GetManagedValue(string key) => Kvc.Reflect(this, key);
+
+		internal virtual void SetManagedValue(string key, object value) => Kvc.ReflectSet(this, key, value);
+
+		public virtual void WillChangeValue(string forKey)
+		{
+		}
+
+		public virtual void DidChangeValue(string forKey) => Kvo.Changed(this, forKey);
+
+		public void AddObserver(NSObject observer, NSString keyPath, NSKeyValueObservingOptions options, IntPtr context) => AddObserver(observer, (string)keyPath, options, context);
+
+		public void AddObserver(NSObject observer, string keyPath, NSKeyValueObservingOptions options, IntPtr context)
+		{
+			var o = new Observation { Root = this, Path = keyPath, Observer = observer, Context = context };
+			Kvo.All.Add(o);
+			if ((options & NSKeyValueObservingOptions.Initial) != 0)
+				o.Fire();
+		}
+
+		public void RemoveObserver(NSObject observer, NSString keyPath, IntPtr context) => RemoveObserver(observer, (string)keyPath, context);
+
+		public void RemoveObserver(NSObject observer, NSString keyPath) => RemoveObserver(observer, (string)keyPath);
+
+		public void RemoveObserver(NSObject observer, string keyPath) => Kvo.All.RemoveAll(o => o.Root == this && o.Observer == observer && o.Path == keyPath);
+
+		public void RemoveObserver(NSObject observer, string keyPath, IntPtr context) => Kvo.All.RemoveAll(o => o.Root == this && o.Observer == observer && o.Path == keyPath && o.Context == context);
+
+		public virtual void ObserveValue(NSString keyPath, NSObject ofObject, NSDictionary change, IntPtr context)
+		{
+		}
+
+		public virtual void Bind(NSString binding, NSObject observable, string keyPath, NSDictionary options)
+		{
+			Unbind(binding);
+			var o = new Observation { Root = observable, Path = keyPath, Owner = this, Binding = binding };
+			o.Apply = v => SetBindingValue(o.Binding, v);
+			Kvo.All.Add(o);
+			o.Fire();
+		}
+
+		public virtual void Unbind(NSString binding) => Kvo.All.RemoveAll(o => o.Owner == this && Same(o.Binding, binding));
+
+		// The key a binding name sets on this object; controls map "value" to their own property.
+		internal virtual string BindingKey(string binding) => binding;
+
+		internal virtual void SetBindingValue(string binding, object value) => Kvc.ReflectSet(this, BindingKey(binding), value);
+
+		internal Observation BindingOf(string binding) => Kvo.All.FirstOrDefault(o => o.Owner == this && Same(o.Binding, binding));
+
+		// Sends a value the user gave this control to the key path its binding names.
+		internal void PushBinding(string binding, object value)
+		{
+			var o = BindingOf(binding);
+			if (o != null)
+				Kvc.Set(o.Root, o.Path, value);
+		}
+
+		static bool Same(string a, string b) => string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
+
+		public bool RespondsToSelector(Selector sel) => Kvc.Method(GetType(), sel?.Name) != null;
+
+		public void PerformSelector(Selector sel, NSObject obj, double delay) => Kvc.Perform(this, sel.Name, obj);
+
+		public void PerformSelector(Selector sel) => Kvc.Perform(this, sel.Name, null);
+
+		public void InvokeOnMainThread(Action action) => action();
+
+		public void BeginInvokeOnMainThread(Action action) => action();
+
+		public void Dispose()
+		{
+			Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+		protected virtual void Dispose(bool disposing)
+		{
+			Kvo.All.RemoveAll(o => o.Owner == this);
+		}
+	}
+}

@@ -1,0 +1,92 @@
+// Stand-in for Foundation's value classes: NSString, NSNumber, NSUrl, NSAttributedString, NSDate.
+using System;
+using System.Globalization;
+
+namespace Foundation
+{
+	public class NSString : NSObject
+	{
+		readonly string value;
+
+		public NSString(string str)
+		{
+			value = str ?? string.Empty;
+		}
+
+		public static implicit operator string(NSString str) => str?.value;
+
+		public static explicit operator NSString(string str) => str == null ? null : new NSString(str);
+
+		public override string ToString() => value;
+
+		public override bool Equals(object obj) => obj is NSString s && s.value == value;
+
+		public override int GetHashCode() => value.GetHashCode();
+	}
+
+	public class NSNumber : NSObject
+	{
+		internal NSNumber(object value)
+		{
+			Value = value;
+		}
+
+		public NSNumber(int value) : this((object)value) { }
+		public NSNumber(long value) : this((object)value) { }
+		public NSNumber(double value) : this((object)value) { }
+		public NSNumber(bool value) : this((object)value) { }
+
+		internal object Value { get; }
+
+		public static NSNumber FromInt32(int value) => new NSNumber(value);
+		public static NSNumber FromBoolean(bool value) => new NSNumber(value);
+		public static NSNumber FromDouble(double value) => new NSNumber(value);
+		public int Int32Value => Convert.ToInt32(Value);
+		public long Int64Value => Convert.ToInt64(Value);
+		public nint NIntValue => (nint)Convert.ToInt64(Value);
+		public double DoubleValue => Convert.ToDouble(Value);
+		public bool BoolValue => Convert.ToBoolean(Value);
+		public override string ToString() => Convert.ToString(Value, CultureInfo.InvariantCulture);
+		public override bool Equals(object obj) => obj is NSNumber n && n.DoubleValue == DoubleValue;
+		public override int GetHashCode() => DoubleValue.GetHashCode();
+	}
+
+	public class NSUrl : NSObject
+	{
+		readonly Uri uri;
+
+		public NSUrl(string urlString)
+		{
+			uri = new Uri(urlString, UriKind.RelativeOrAbsolute);
+		}
+
+		public static NSUrl FromFilename(string path) => new NSUrl(new Uri(System.IO.Path.GetFullPath(path)).AbsoluteUri);
+
+		public string AbsoluteString => uri.OriginalString;
+		public string Path => uri.IsAbsoluteUri ? uri.LocalPath : uri.OriginalString;
+		public bool IsFileUrl => uri.IsAbsoluteUri && uri.IsFile;
+		public override string ToString() => AbsoluteString;
+	}
+
+	public class NSAttributedString : NSObject
+	{
+		public NSAttributedString(string str)
+		{
+			Value = str ?? string.Empty;
+		}
+
+		public NSAttributedString(string str, NSDictionary attributes) : this(str) { }
+
+		public string Value { get; }
+		public override string ToString() => Value;
+	}
+
+	public class NSDate : NSObject
+	{
+		public static NSDate Now => (NSDate)DateTime.UtcNow;
+		public DateTime Value { get; private set; }
+		public static explicit operator DateTime(NSDate d) => d.Value;
+		public static explicit operator NSDate(DateTime d) => new NSDate { Value = d.ToUniversalTime() };
+		public override string ToString() => Value.ToString("u", CultureInfo.InvariantCulture);
+	}
+}
