@@ -16,12 +16,35 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		public static ConnectionDataSource DataSource { get; private set; }
 
+		public static DataSourceSettings DataSourceSettings
+		{
+			get { return DataSource?.Settings; }
+		}
+
 		public static bool IsReady
 		{
 			get { return DataSource != null; }
 		}
 
 		public static event EventHandler DataSourceChanged;
+
+		/// <summary>
+		/// Only sessions embedded in a tab can be closed, focused or logged off from here.
+		/// </summary>
+		public static bool CanCloseConnections(Connection[] connections)
+		{
+			return connections.Any(OpenedConnectionManager.IsOpenedEmbedded);
+		}
+
+		public static bool CanFocusConnection(Connection[] connections)
+		{
+			return connections.Length == 1 && OpenedConnectionManager.IsOpenedEmbedded(connections[0]);
+		}
+
+		public static bool CanLogOffConnections(Connection[] connections)
+		{
+			return connections.Any(c => OpenedConnectionManager.IsOpenedEmbedded(c) && ConnectionTypeService.SupportLogOff(c.ConnectionType, c.ConnectionSubType));
+		}
 
 		public static void DeleteConnection(Connection connection)
 		{

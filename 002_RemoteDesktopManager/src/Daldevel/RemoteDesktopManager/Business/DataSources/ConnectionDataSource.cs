@@ -22,6 +22,14 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		public virtual IImage ImageSmall { get { return null; } }
 
+		[XmlIgnore]
+		public LogSubDataSource Log { get; } = new LogSubDataSource();
+
+		public DataSourceSettings Settings { get; set; } = new DataSourceSettings();
+
+		[XmlIgnore]
+		public TodoSubDataSource Todo { get; } = new TodoSubDataSource();
+
 		public SecuritySubDataSource Security
 		{
 			get
