@@ -208,6 +208,8 @@ namespace Foundation
 				v = n.Value;
 			else if (v is NSString || v is NSAttributedString)
 				v = v.ToString();
+			else if (v is nint || v is nuint || v is NFloat)
+				v = v is NFloat f ? (double)f : System.Convert.ToInt64(v is nint i ? (long)i : (long)(nuint)v);
 			if (t.IsInstanceOfType(v))
 				return v;
 			var u = Nullable.GetUnderlyingType(t) ?? t;
