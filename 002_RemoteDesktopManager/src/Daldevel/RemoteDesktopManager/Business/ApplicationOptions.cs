@@ -7,6 +7,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// </summary>
 	public class ApplicationOptions
 	{
+		public CredentialCopyOptionMode CredentialCopyOption { get; set; }
+
 		/// <summary>
 		/// The data source to open, with its settings; none means the local SQLite data source.
 		/// </summary>
@@ -15,6 +17,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public bool HideDetailsPanel { get; set; }
 
 		public bool HideNavigationPanel { get; set; }
+
+		public bool RDPLogOffDisableOnMultipleSelection { get; set; }
 
 		public bool ShowDashboardSectionPane { get; set; }
 	}
