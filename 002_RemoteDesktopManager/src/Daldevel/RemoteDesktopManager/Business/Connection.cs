@@ -100,6 +100,59 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public ConnectionVPN VPN { get; set; } = new ConnectionVPN();
 
+		public ConnectionSync Sync { get; set; } = new ConnectionSync();
+
+		public ConnectionCredentials Credentials { get; set; } = new ConnectionCredentials();
+
+		public ConnectionDisplayMode DisplayMode { get; set; }
+
+		public int SubMode { get; set; }
+
+		public string TemplateName { get; set; }
+
+		public byte[] Image { get; set; }
+
+		public string ImageName { get; set; }
+
+		public CredentialSourceMode CredentialSource { get; set; }
+
+		public string CredentialConnectionID { get; set; }
+
+		public string CredentialConnectionGroup { get; set; }
+
+		[XmlIgnore]
+		public Connection CredentialConnection
+		{
+			get { return Managers.ConnectionManager.FindConnection(this.CredentialConnectionID); }
+		}
+
+		public string CredentialDynamicValue { get; set; }
+
+		public string CredentialDynamicDescription { get; set; }
+
+		public string PersonalCredentialConnectionID { get; set; }
+
+		public string JumpConnectionID { get; set; }
+
+		/// <summary>
+		/// A deep copy through the XML form; a new ID unless keepID, no children unless keepChildren.
+		/// </summary>
+		public Connection Clone(bool keepID, bool keepChildren)
+		{
+			Connection clone = FromXml(this.ToXml());
+			if (!keepID)
+			{
+				clone.ID = Guid.NewGuid().ToString();
+			}
+
+			if (!keepChildren)
+			{
+				clone.Children = new Connection[0];
+			}
+
+			return clone;
+		}
+
 		public bool ShouldSerializeHost()
 		{
 			return this.AddOn4 == null;

@@ -6,5 +6,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 	public class ConnectionVPN
 	{
 		public VPNMode Mode { get; set; }
+
+		public VPNApplication Application { get; set; }
+
+		public string ApplicationSubType { get; set; }
 	}
 }

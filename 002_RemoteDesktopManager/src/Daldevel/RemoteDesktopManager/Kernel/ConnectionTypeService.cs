@@ -41,6 +41,21 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 			return type == ConnectionType.AddOn && Guid.TryParse(subType, out addOnID) && AddOnManager.FindSessionAddOn(addOnID) != null;
 		}
 
+		public static bool SupportEmbedded(ConnectionType type, string subType, int subMode)
+		{
+			return SupportEmbedded(type, subType);
+		}
+
+		public static bool SupportExternal(ConnectionType type, string subType, int subMode)
+		{
+			return SupportExternal(type, subType);
+		}
+
+		public static bool SupportDualMonitor(ConnectionType type, string subType)
+		{
+			return SupportTerminalServices(type);
+		}
+
 		public static bool SupportConsole(ConnectionType type, string subType)
 		{
 			return SupportTerminalServices(type);
