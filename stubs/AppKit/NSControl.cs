@@ -183,6 +183,7 @@ namespace AppKit
 					content = (value as IEnumerable)?.Cast<object>().ToList();
 					Fill(content?.Select(o => o?.ToString()));
 					BindingOf("contentValues")?.Fire();
+					BindingOf("selectedObject")?.Fire();
 					break;
 				case "contentvalues":
 					Fill((value as IEnumerable)?.Cast<object>().Select(o => o?.ToString()));

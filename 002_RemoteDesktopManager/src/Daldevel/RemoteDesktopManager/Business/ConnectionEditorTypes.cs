@@ -86,14 +86,14 @@ namespace Daldevel.RemoteDesktopManager.Business
 	{
 		object TypeValue { get; }
 
-		int SubType { get; }
+		string SubType { get; }
 
 		string Name { get; }
 	}
 
 	public class ConnectionTypeDescriptor : IConnectionTypeDescriptor
 	{
-		public ConnectionTypeDescriptor(object typeValue, int subType, string name)
+		public ConnectionTypeDescriptor(object typeValue, string subType, string name)
 		{
 			TypeValue = typeValue;
 			SubType = subType;
@@ -102,7 +102,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public object TypeValue { get; private set; }
 
-		public int SubType { get; private set; }
+		public string SubType { get; private set; }
 
 		public string Name { get; private set; }
 

@@ -1,3 +1,5 @@
+using System.Linq;
+using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Managers;
 
@@ -8,6 +10,21 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 		public static ConnectionDataSource DataSource
 		{
 			get { return ConnectionManager.DataSource; }
+		}
+
+		public static Connection[] Connections
+		{
+			get { return ConnectionManager.Connections; }
+		}
+
+		public static Connection[] Credentials
+		{
+			get { return Connections.Where(c => c.ConnectionType == ConnectionType.Credential).ToArray(); }
+		}
+
+		public static Connection[] CredentialsAndCredentialDataEntries
+		{
+			get { return Connections.Where(c => c.ConnectionType == ConnectionType.Credential || (c.ConnectionType == ConnectionType.DataEntry && c.DataEntry.CommonConnectionType() == DataEntryConnectionType.Credentials)).ToArray(); }
 		}
 
 		public static DataSourceSettings DataSourceSettings

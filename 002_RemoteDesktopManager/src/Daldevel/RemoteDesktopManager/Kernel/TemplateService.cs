@@ -34,13 +34,13 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 
 		public static Connection GetDefaultTemplate(ConnectionType type, string subType)
 		{
-			return Load(DefaultTemplatesFile).FirstOrDefault(c => c.ConnectionType == type && c.ConnectionSubType == (subType ?? string.Empty))
+			return Load(DefaultTemplatesFile).FirstOrDefault(c => c.ConnectionType == type && SubType(c) == (subType ?? string.Empty))
 				?? CreateBlank(type, subType);
 		}
 
 		public static void SaveDefaultTemplate(Connection template)
 		{
-			Save(DefaultTemplatesFile, template, c => c.ConnectionType == template.ConnectionType && c.ConnectionSubType == template.ConnectionSubType);
+			Save(DefaultTemplatesFile, template, c => c.ConnectionType == template.ConnectionType && SubType(c) == SubType(template));
 		}
 
 		/// <summary>
@@ -54,10 +54,23 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 			return connection;
 		}
 
+		// A credential entry's kind is its credential type, an add-on session's its add-on.
+		static string SubType(Connection connection)
+		{
+			return connection.ConnectionType == ConnectionType.Credential ? connection.Credentials.CredentialType.ToString() : connection.ConnectionSubType;
+		}
+
 		static Connection CreateBlank(ConnectionType type, string subType)
 		{
 			Guid addOnID;
-			return new Connection { ConnectionType = type, AddOnID = Guid.TryParse(subType, out addOnID) ? addOnID : Guid.Empty, TemplateName = type.ToString() };
+			var connection = new Connection { ConnectionType = type, AddOnID = Guid.TryParse(subType, out addOnID) ? addOnID : Guid.Empty, TemplateName = (type + " " + subType).Trim() };
+			CredentialType credentialType;
+			if (type == ConnectionType.Credential && Enum.TryParse(subType, out credentialType))
+			{
+				connection.Credentials.CredentialType = credentialType;
+			}
+
+			return connection;
 		}
 
 		static Connection[] Load(string file)

@@ -1,0 +1,198 @@
+using System;
+using System.Linq;
+using AppKit;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
+using Foundation;
+
+namespace Client.Scaffolds
+{
+	/// <summary>
+	/// An enum member with its label, for pop-up buttons.
+	/// </summary>
+	public class EnumValueModel : NSObject
+	{
+		public EnumValueModel(Enum value)
+		{
+			Value = Convert.ToInt32(value);
+			Text = UIResources.ResourceManager.GetString(value.GetType().Name + "_" + value) ?? value.ToString();
+		}
+
+		public int Value { get; private set; }
+
+		public string Text { get; private set; }
+
+		public override string Description => Text;
+
+		public static NSArray FromEnum<T>() where T : struct, Enum
+		{
+			return NSArray.FromNSObjects(Enum.GetValues<T>().Select(v => (NSObject)new EnumValueModel(v)).ToArray());
+		}
+	}
+
+	/// <summary>
+	/// What the editor binds to: a session's values as observable keys.
+	/// </summary>
+	public class ConnectionModel : NSObject
+	{
+		NSArray availableCredentialConnections;
+		NSImage image;
+
+		public ConnectionModel(Connection connection)
+		{
+			Connection = connection;
+			AvailableCredentialModes = EnumValueModel.FromEnum<CredentialSourceMode>();
+			AvailableDisplayModes = EnumValueModel.FromEnum<ConnectionDisplayMode>();
+			Jump = new ConnectionJumpModel(connection);
+		}
+
+		public Connection Connection { get; private set; }
+
+		public NSArray AvailableCredentialModes { get; private set; }
+
+		public NSArray AvailableDisplayModes { get; private set; }
+
+		public ConnectionJumpModel Jump { get; private set; }
+
+		public ConnectionVPN VPN => Connection.VPN;
+
+		public override string Description => Connection.Name;
+
+		public string Name
+		{
+			get => Connection.Name;
+			set => Change("Name", () => Connection.Name = value);
+		}
+
+		public string Group
+		{
+			get => Connection.Group;
+			set => Change("Group", () => Connection.Group = value);
+		}
+
+		public string TemplateName
+		{
+			get => Connection.TemplateName;
+			set => Change("TemplateName", () => Connection.TemplateName = value);
+		}
+
+		public NSImage Image
+		{
+			get => image ??= Connection.Image == null ? null : new NSImage(NSData.FromArray(Connection.Image)) { Name = Connection.ImageName };
+			set => Change("Image", () =>
+			{
+				image = value;
+				Connection.Image = value?.Data?.ToArray();
+				Connection.ImageName = value?.Name;
+			});
+		}
+
+		public EnumValueModel CredentialSourceModeValue
+		{
+			get => Find(AvailableCredentialModes, (int)Connection.CredentialSource);
+			set => Change("CredentialSourceModeValue", () => Connection.CredentialSource = (CredentialSourceMode)(value?.Value ?? 0));
+		}
+
+		public EnumValueModel DisplayModeValue
+		{
+			get => Find(AvailableDisplayModes, (int)Connection.DisplayMode);
+			set => Change("DisplayModeValue", () => Connection.DisplayMode = (ConnectionDisplayMode)(value?.Value ?? 0));
+		}
+
+		public ConnectionDisplayMode DisplayMode => Connection.DisplayMode;
+
+		public static NSSet KeyPathsForValuesAffectingDisplayMode() => new NSSet("DisplayModeValue");
+
+		public static NSSet KeyPathsForValuesAffectingConnection() => new NSSet("CredentialConnection", "ConnectionSubType");
+
+		public int ConnectionSubMode
+		{
+			get => Connection.SubMode;
+			set => Change("ConnectionSubMode", () => Connection.SubMode = value);
+		}
+
+		public string ConnectionSubType
+		{
+			get => Connection.ConnectionSubType;
+			set => Change("ConnectionSubType", () => Connection.AddOnID = Guid.TryParse(value, out Guid id) ? id : Guid.Empty);
+		}
+
+		// The credential entries a linked session can point at.
+		public NSArray AvailableCredentialConnections => availableCredentialConnections ??= NSArray.FromNSObjects(
+			ConnectionManager.Connections.Where(c => c.ConnectionType == ConnectionType.Credential).Select(c => (NSObject)new ConnectionModel(c)).ToArray());
+
+		public ConnectionModel CredentialConnection
+		{
+			get => AvailableCredentialConnections.ToManagedArray<ConnectionModel>().FirstOrDefault(c => c.Connection.ID == Connection.CredentialConnectionID)
+				?? (Connection.CredentialConnection == null ? null : new ConnectionModel(Connection.CredentialConnection));
+			set => Change("CredentialConnection", () => Connection.CredentialConnectionID = value?.Connection.ID);
+		}
+
+		public string CredentialConnectionID => Connection.CredentialConnectionID;
+
+		public static NSSet KeyPathsForValuesAffectingCredentialConnectionID() => new NSSet("CredentialConnection");
+
+		public string CredentialConnectionGroup
+		{
+			get => Connection.CredentialConnectionGroup;
+			set => Change("CredentialConnectionGroup", () => Connection.CredentialConnectionGroup = value);
+		}
+
+		public string CredentialDynamicValue
+		{
+			get => Connection.CredentialDynamicValue;
+			set => Change("CredentialDynamicValue", () => Connection.CredentialDynamicValue = value);
+		}
+
+		public string CredentialDynamicDescription
+		{
+			get => Connection.CredentialDynamicDescription;
+			set => Change("CredentialDynamicDescription", () => Connection.CredentialDynamicDescription = value);
+		}
+
+		public ConnectionModel PersonalCredentialConnection
+		{
+			get => Connection.PersonalCredentialConnectionID == null ? null : new ConnectionModel(ConnectionManager.FindConnection(Connection.PersonalCredentialConnectionID) ?? new Connection());
+			set => Change("PersonalCredentialConnection", () => Connection.PersonalCredentialConnectionID = value?.Connection.ID);
+		}
+
+		public string EmbeddedCredentialName => Connection.Credentials.CredentialType + (string.IsNullOrEmpty(Connection.Credentials.UserName) ? "" : ": " + Connection.Credentials.UserName);
+
+		public void ResetCredentialsModel()
+		{
+			Change("EmbeddedCredentialName", () => { });
+		}
+
+		static EnumValueModel Find(NSArray values, int value)
+		{
+			return values.ToManagedArray<EnumValueModel>().FirstOrDefault(v => v.Value == value);
+		}
+
+		void Change(string key, Action change)
+		{
+			WillChangeValue(key);
+			change();
+			DidChangeValue(key);
+		}
+	}
+
+	/// <summary>
+	/// The jump host a session goes through.
+	/// </summary>
+	public class ConnectionJumpModel
+	{
+		readonly Connection connection;
+
+		public ConnectionJumpModel(Connection connection)
+		{
+			this.connection = connection;
+		}
+
+		public Connection JumpConnection
+		{
+			get => ConnectionManager.FindConnection(connection.JumpConnectionID);
+			set => connection.JumpConnectionID = value?.ID;
+		}
+	}
+}
