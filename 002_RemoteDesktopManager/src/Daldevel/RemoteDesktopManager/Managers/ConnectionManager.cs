@@ -21,6 +21,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			get { return DataSource != null; }
 		}
 
+		/// <summary>
+		/// Ready, or working from the offline cache.
+		/// </summary>
+		public static bool IsReadyOrOffline
+		{
+			get { return IsReady || OfflineService.IsOffline; }
+		}
+
 		public static event EventHandler DataSourceChanged;
 
 		public static void DeleteConnection(Connection connection)
@@ -68,7 +76,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		public static void Refresh()
 		{
-			Connections = DataSource.LoadConnections();
+			Connections = OfflineService.IsOffline ? OfflineService.LoadCache() : DataSource.LoadConnections();
 		}
 
 		public static void SaveConnection(Connection connection)

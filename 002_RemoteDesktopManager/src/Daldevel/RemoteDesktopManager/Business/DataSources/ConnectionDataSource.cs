@@ -38,6 +38,27 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		public virtual string TypeName { get { return string.Empty; } }
 
+		/// <summary>
+		/// A shared server data source, as opposed to a local file.
+		/// </summary>
+		public virtual bool IsAdvancedDataSource { get { return false; } }
+
+		public virtual BackupConnectionType BackupConnectionType { get { return this.IsAdvancedDataSource ? BackupConnectionType.None : BackupConnectionType.Normal; } }
+
+		public virtual bool IsDataSourceSettingsSupported { get { return false; } }
+
+		[XmlIgnore]
+		public virtual DataSourceLog Log { get; } = new DataSourceLog();
+
+		[XmlIgnore]
+		public virtual DataSourceTodo Todo { get; } = new DataSourceTodo();
+
+		public virtual bool SupportDataSourceInfoHtml { get { return true; } }
+
+		public virtual bool SupportMasterKey { get { return false; } }
+
+		public virtual bool SupportMultiVaultSearch { get { return false; } }
+
 		protected virtual SecuritySubDataSource CreateSecuritySubDataSource()
 		{
 			return new SecuritySubDataSource();

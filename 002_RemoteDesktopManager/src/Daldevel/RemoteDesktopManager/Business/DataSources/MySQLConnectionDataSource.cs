@@ -38,6 +38,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		public override string TypeName { get { return TextResources.MySQL; } }
 
+		public override bool IsAdvancedDataSource { get { return true; } }
+
 		protected override DatabaseAttachmentSubDataSource CreateAttachmentSubDataSource()
 		{
 			return new MySQLAttachmentSubDataSource();

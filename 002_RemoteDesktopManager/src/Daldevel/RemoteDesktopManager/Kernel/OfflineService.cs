@@ -1,0 +1,60 @@
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager.Kernel
+{
+	/// <summary>
+	/// Offline mode: the sessions of a server data source are kept in a local cache and listed
+	/// from it, read-only, until the application goes online again.
+	/// </summary>
+	public static class OfflineService
+	{
+		public static bool IsOffline { get; private set; }
+
+		public static bool IsOnlineOrWritableOffline
+		{
+			get { return !IsOffline; }
+		}
+
+		public static string CacheFile
+		{
+			get { return Path.Combine(ApplicationManager.ApplicationDataFolder, "Offline.xml"); }
+		}
+
+		/// <summary>
+		/// Only a server data source has an offline cache; a local file is always at hand.
+		/// </summary>
+		public static bool AllowOffline(OfflineMode mode)
+		{
+			return ConnectionManager.DataSource != null && ConnectionManager.DataSource.IsAdvancedDataSource;
+		}
+
+		public static void GoOffline(ConnectionDataSource dataSource)
+		{
+			if (dataSource == null || IsOffline)
+				return;
+			new XElement("Offline", ConnectionManager.Connections.Select(connection => XElement.Parse(connection.ToXml()))).Save(CacheFile);
+			IsOffline = true;
+			ConnectionManager.Refresh();
+		}
+
+		public static void GoOnline()
+		{
+			if (!IsOffline)
+				return;
+			IsOffline = false;
+			ConnectionManager.Refresh();
+		}
+
+		public static Connection[] LoadCache()
+		{
+			if (!File.Exists(CacheFile))
+				return new Connection[0];
+			return XElement.Load(CacheFile).Elements().Select(element => Connection.FromXml(element.ToString())).ToArray();
+		}
+	}
+}

@@ -1,0 +1,55 @@
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager.Kernel
+{
+	/// <summary>
+	/// The signed-in user's rights on the current data source.
+	/// </summary>
+	public static class SecurityService
+	{
+		public static bool IsAdministrator
+		{
+			get { return ConnectionManager.DataSource != null && ConnectionManager.DataSource.Security.IsSystemAdministrator; }
+		}
+
+		/// <summary>
+		/// Users, groups and roles can be managed: the data source has a security layer and the user administers it.
+		/// </summary>
+		public static bool HasSecurityManagement()
+		{
+			return ConnectionManager.DataSource != null && ConnectionManager.DataSource.Security.IsSupported && IsAdministrator;
+		}
+	}
+
+	public static class RootConnectionService
+	{
+		public static bool CanEditRoot
+		{
+			get { return ConnectionManager.IsReady && !OfflineService.IsOffline && SecurityService.IsAdministrator; }
+		}
+	}
+
+	public static class PrivateConnectionService
+	{
+		/// <summary>
+		/// A private vault needs a data source that keeps sessions per user; none here does.
+		/// </summary>
+		public static bool IsSupported
+		{
+			get { return false; }
+		}
+
+		public static bool IsCurrent
+		{
+			get { return UIService.ViewMode == Business.ViewMode.Private; }
+		}
+	}
+
+	public static class SystemService
+	{
+		public static bool IsDevelopmentComputer
+		{
+			get { return System.Diagnostics.Debugger.IsAttached; }
+		}
+	}
+}

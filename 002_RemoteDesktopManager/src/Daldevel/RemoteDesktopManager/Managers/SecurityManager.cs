@@ -1,0 +1,86 @@
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Kernel;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static class SecurityManager
+	{
+		public static bool IsAdministrator
+		{
+			get { return SecurityService.IsAdministrator; }
+		}
+
+		public static bool HasSecurityManagement()
+		{
+			return SecurityService.HasSecurityManagement();
+		}
+	}
+
+	public static class SecurityRoleManager
+	{
+		/// <summary>
+		/// Rights come with roles, which only an administrator grants here; an administrator has them all.
+		/// </summary>
+		public static bool HasAccess(SecurityRoleDataSourceRight right)
+		{
+			return SecurityService.IsAdministrator;
+		}
+	}
+
+	public static class PolicyManager
+	{
+		public static Policy Policy { get; } = new Policy();
+	}
+
+	public static class PrivateConnectionManager
+	{
+		public static bool IsCurrent
+		{
+			get { return PrivateConnectionService.IsCurrent; }
+		}
+
+		public static bool IsSupported
+		{
+			get { return PrivateConnectionService.IsSupported; }
+		}
+	}
+
+	public static class FavoriteManager
+	{
+		public static bool IsCurrent
+		{
+			get { return UIService.ViewMode == ViewMode.Favorite; }
+		}
+	}
+
+	public static class TodoManager
+	{
+		public static bool IsSupported
+		{
+			get { return ConnectionManager.DataSource != null && ConnectionManager.DataSource.Todo.IsSupported; }
+		}
+	}
+
+	public static class RepositoryManager
+	{
+		static Repository[] repositories;
+
+		/// <summary>
+		/// The repositories of the data source; one, the default, where repositories are not supported.
+		/// </summary>
+		public static Repository[] Repositories
+		{
+			get
+			{
+				if (repositories == null)
+					Refresh(false);
+				return repositories;
+			}
+		}
+
+		public static void Refresh(bool notify)
+		{
+			repositories = new[] { new Repository { Name = ConnectionManager.DataSource?.Name ?? string.Empty } };
+		}
+	}
+}
