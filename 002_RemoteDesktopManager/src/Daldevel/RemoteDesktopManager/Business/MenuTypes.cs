@@ -100,19 +100,4 @@ namespace Daldevel.RemoteDesktopManager.Business
 	{
 		public string Host { get; set; }
 	}
-
-	/// <summary>
-	/// What a data source's log keeps: the sessions opened and the versions of sessions.
-	/// </summary>
-	public class DataSourceLog
-	{
-		public virtual bool IsSupported { get { return false; } }
-
-		public virtual bool IsVersionHistorySupported { get { return false; } }
-	}
-
-	public class DataSourceTodo
-	{
-		public virtual bool IsSupported { get { return false; } }
-	}
 }

@@ -55,12 +55,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		public virtual bool IsDataSourceSettingsSupported { get { return false; } }
 
-		[XmlIgnore]
-		public virtual DataSourceLog Log { get; } = new DataSourceLog();
-
-		[XmlIgnore]
-		public virtual DataSourceTodo Todo { get; } = new DataSourceTodo();
-
 		public virtual bool SupportDataSourceInfoHtml { get { return true; } }
 
 		public virtual bool SupportMasterKey { get { return false; } }
