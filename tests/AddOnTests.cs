@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Security.AddOns.Mac.SecureCRT;
 using RemoteDesktopManager.AddOn;
 using RemoteDesktopManager.Managers;
 using Xunit;
@@ -43,6 +46,41 @@ namespace Tests
             Assert.Equal(AddOnManager.AddOns.Select(a => a.AddOnID), catalogue.Select(i => i.AddOnID));
             AddOnInfo vpn = catalogue.Single(i => i.AddOnID == new Guid(TheGreenBowVPNAddOn.ADDON_ID));
             Assert.Equal((AddOnInfo.AddOnType.VpnAddOn, AddOnInfo.AddOnStatus.Installed, "IPSec TheGreenBow VPN"), (vpn.Type, vpn.Status, vpn.Name));
+        }
+
+        static string StubsFolder()
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!Directory.Exists(Path.Combine(dir.FullName, "stubs", "SecureCRT.app")))
+                dir = dir.Parent;
+            return Path.Combine(dir.FullName, "stubs");
+        }
+
+        [Fact]
+        public void SecureCRTSessionReadsItsProfileKeepsCredentialsAndOpensWithItsCommandLine()
+        {
+            using var home = new TempHome();
+            string sessions = Path.Combine(home.Path, "Shared Sessions");
+            Directory.CreateDirectory(Path.Combine(sessions, "Data"));
+            File.WriteAllText(Path.Combine(sessions, "Data", "web1.ini"), "S:\"Protocol Name\"=SSH2\nS:\"Hostname\"= web1.example.com \n");
+            Connection connection = AddOnManager.CreateConnection(AddOnManager.FindSessionAddOn(new Guid(SecureCRTAddOn.ADDON_ID)));
+            connection.AddOnSettings = new SecureCRTConfiguration { NewTab = true, SessionName = "web1", SharedSessionsDirectory = sessions, OtherParameters = "/N" }.ToXml();
+            connection.SetUserName("bob");
+            connection.SetPassword("p\"w");
+            Assert.Equal(("bob", "p\"w", "web1.example.com"), (connection.GetUserName(), connection.GetPassword(), connection.Host));
+
+            var output = new StringWriter();
+            (AppKit.NSApplication.Output, AppKit.NSApplication.Input) = (output, new StringReader(""));
+            Assert.Null(AddOnManager.ConnectExternal(connection));
+            Assert.StartsWith("ALERT: Unable to find the SecureCRT application, make sure it's installed.", output.ToString());
+
+            Environment.SetEnvironmentVariable("RDM_APPLICATIONS_PATH", StubsFolder());
+            connection.AddOnSettings = connection.AddOnSettings.Replace(sessions, sessions + "\\");
+            using Process process = AddOnManager.ConnectExternal(connection);
+            process.WaitForExit();
+            Environment.SetEnvironmentVariable("RDM_APPLICATIONS_PATH", null);
+            (AppKit.NSApplication.Output, AppKit.NSApplication.Input) = (Console.Out, Console.In);
+            Assert.Equal($"/t /cfgpath \"{sessions}\" /s \"web1\" /l \"bob\" /p \"p\\\"w\" /N", process.StartInfo.Arguments);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
+using AppKit;
 using Daldevel.RemoteDesktopManager.Kernel;
 using Xunit;
 
@@ -13,18 +14,11 @@ namespace Tests
         {
             using var home = new TempHome();
             var output = new StringWriter();
-            var console = Console.Out;
-            Console.SetOut(output);
-            try
-            {
-                SendKeys.Send("{ENTER}");
-                SendKeys.Send("f12");
-                SendKeys.Send("{Bogus}");
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
+            NSApplication.Output = output;
+            SendKeys.Send("{ENTER}");
+            SendKeys.Send("f12");
+            SendKeys.Send("{Bogus}");
+            NSApplication.Output = Console.Out;
 
             Assert.Equal("KEY: RETURN\nKEY: F12\n", output.ToString().Replace("\r", ""));
             Assert.Contains("Error: Failed to send keys: '{Bogus}'. Unknown key", File.ReadAllText(LogService.LogFile));

@@ -1,5 +1,6 @@
 // Stand-in for the keyboard device: each key sent to it is printed as "KEY: name".
 using System;
+using AppKit;
 
 namespace Devices
 {
@@ -7,7 +8,7 @@ namespace Devices
 	{
 		public KeyboardSimulator KeyDown(Enum key)
 		{
-			Console.WriteLine("KEY: " + key);
+			NSApplication.Output.WriteLine("KEY: " + key);
 			return this;
 		}
 	}

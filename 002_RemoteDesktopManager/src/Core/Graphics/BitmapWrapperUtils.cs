@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using AppKit;
+using CoreGraphics;
+using Foundation;
 
 namespace Core.Graphics
 {
@@ -20,6 +23,11 @@ namespace Core.Graphics
 		public int Height { get; private set; }
 
 		public int Width { get; private set; }
+
+		public NSImage ToNSImage()
+		{
+			return this.Bytes != null ? new NSImage(NSData.FromArray(this.Bytes)) : new NSImage(new CGSize(this.Width, this.Height));
+		}
 	}
 
 	public static class BitmapWrapperUtils

@@ -1,3 +1,5 @@
+using AppKit;
+
 namespace Core.Graphics
 {
 	public interface IImage
@@ -5,5 +7,7 @@ namespace Core.Graphics
 		int Width { get; }
 
 		int Height { get; }
+
+		NSImage ToNSImage();
 	}
 }

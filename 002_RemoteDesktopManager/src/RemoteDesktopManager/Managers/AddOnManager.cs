@@ -23,6 +23,7 @@ namespace RemoteDesktopManager.Managers
 			new AzureStorageExplorerAddOn(),
 			new OfficeAddOn(),
 			new PDFAddOn(),
+			new SecureCRTAddOn(),
 			new TheGreenBowVPNAddOn()
 		};
 
