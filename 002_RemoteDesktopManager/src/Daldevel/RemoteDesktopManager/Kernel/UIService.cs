@@ -25,24 +25,37 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 			}
 		}
 
-		static nint ShowAlert(NSAlertStyle style, string message, string informativeText = null)
+		/// <summary>
+		/// Logs the error and, unless logOnly, shows it in an alert; true when it was shown.
+		/// </summary>
+		public static bool ShowErrorMessage(string message, bool logOnly = false)
 		{
-			var alert = new NSAlert { AlertStyle = style, MessageText = message ?? string.Empty, InformativeText = informativeText ?? string.Empty };
-			alert.AddButton("OK");
-			return alert.RunModal();
+			LogService.LogError(message);
+			return !logOnly && ShowAlert(message, NSAlertStyle.Critical);
+		}
+
+		public static void ShowWarningMessage(string message, bool logOnly = false)
+		{
+			LogService.LogDebug(message, DebugLevel.Warning);
+			if (!logOnly)
+			{
+				ShowAlert(message, NSAlertStyle.Warning);
+			}
 		}
 
 		public static void ShowMessage(string message)
 		{
-			ShowAlert(NSAlertStyle.Informational, message);
+			ShowAlert(message, NSAlertStyle.Informational);
 		}
 
-		public static bool ShowErrorMessage(string message, bool log = true)
+		static bool ShowAlert(string message, NSAlertStyle style, string informativeText = null)
 		{
-			if (log)
-				LogService.LogError(message);
-			ShowAlert(NSAlertStyle.Critical, message);
-			return false;
+			using (var alert = new NSAlert { MessageText = message, AlertStyle = style, InformativeText = informativeText ?? string.Empty })
+			{
+				alert.RunModal();
+			}
+
+			return true;
 		}
 
 		/// <summary>
@@ -53,15 +66,15 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 			var running = (Assembly.GetEntryAssembly() ?? typeof(UIService).Assembly).GetName().Version.ToString();
 			var latest = Servers.UpdateServer.GetLatestVersion(ApplicationManager.ApplicationName, running);
 			if (Version.Parse(latest) > Version.Parse(running))
-				ShowAlert(NSAlertStyle.Informational, string.Format(Properties.MsgResources.VersionXIsAvailable, latest));
+				ShowMessage(string.Format(Properties.MsgResources.VersionXIsAvailable, latest));
 			else
-				ShowAlert(NSAlertStyle.Informational, string.Format(Properties.MsgResources.YouHaveTheLatestVersionX, running));
+				ShowMessage(string.Format(Properties.MsgResources.YouHaveTheLatestVersionX, running));
 		}
 
 		public static void ShowDiagnosticManager()
 		{
 			var dataSource = ConnectionManager.DataSource;
-			ShowAlert(NSAlertStyle.Informational, Properties.UIResources.mnuDiagnostic, string.Join(Environment.NewLine,
+			ShowAlert(Properties.UIResources.mnuDiagnostic, NSAlertStyle.Informational, string.Join(Environment.NewLine,
 				"Application: " + ApplicationManager.ApplicationName,
 				"Operating system: " + Environment.OSVersion,
 				"Runtime: " + Environment.Version,
@@ -73,8 +86,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 
 		public static bool ShowOnePasswordMyAccountSettings()
 		{
-			ShowAlert(NSAlertStyle.Informational, Properties.UIResources.mnuOnePassword, Properties.MsgResources.OnePasswordEntriesAreReadThroughTheOnePasswordApplication);
-			return true;
+			return ShowAlert(Properties.UIResources.mnuOnePassword, NSAlertStyle.Informational, Properties.MsgResources.OnePasswordEntriesAreReadThroughTheOnePasswordApplication);
 		}
 	}
 }
