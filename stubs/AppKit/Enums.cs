@@ -33,6 +33,4 @@ namespace AppKit
 	public enum NSBackingStore : ulong { Retained, Nonretained, Buffered }
 
 	public enum NSApplicationTerminateReply : ulong { Cancel, Now, Later }
-
-	public enum NSPopoverBehavior : long { ApplicationDefined, Transient, Semitransient }
 }

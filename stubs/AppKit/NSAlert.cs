@@ -17,16 +17,7 @@ namespace AppKit
 		public virtual NSImage Icon { get; set; }
 		public virtual bool ShowsSuppressionButton { get; set; }
 		public virtual NSButton SuppressionButton => suppression ??= Checkbox("Do not show this message again");
-		public virtual NSButton[] Buttons => buttons.ToArray();
 		public virtual NSPanel Window { get; } = new NSPanel();
-
-		public static NSAlert WithMessage(string message, string defaultButton, string alternateButton, string otherButton, string informativeText)
-		{
-			var a = new NSAlert { MessageText = message, InformativeText = informativeText ?? "" };
-			foreach (var b in new[] { defaultButton, alternateButton, otherButton }.Where(b => !string.IsNullOrEmpty(b)))
-				a.AddButton(b);
-			return a;
-		}
 
 		static NSButton Checkbox(string title)
 		{
@@ -63,7 +54,6 @@ namespace AppKit
 		}
 
 		public virtual void BeginSheet(NSWindow window) => RunModal();
-		public virtual void BeginSheetForResponse(NSWindow window, Action<nint> onEnded) => onEnded?.Invoke(RunModal());
 	}
 
 	public class NSSavePanel : NSPanel
@@ -77,15 +67,11 @@ namespace AppKit
 			ContentView.AddSubview(cancel);
 		}
 
-		public static NSSavePanel SavePanel => new NSSavePanel();
 		public virtual string Message { get; set; }
-		public virtual string Prompt { get; set; }
 		public virtual string NameFieldStringValue { get; set; }
 		public virtual string[] AllowedFileTypes { get; set; }
 		public virtual bool CanCreateDirectories { get; set; }
-		public virtual NSUrl DirectoryUrl { get; set; }
 		public virtual NSUrl Url => Chosen.FirstOrDefault();
-		public virtual string Filename => Url?.Path;
 		internal NSUrl[] Chosen { get; set; } = new NSUrl[0];
 
 		public virtual nint RunModal()
@@ -97,7 +83,6 @@ namespace AppKit
 			return code;
 		}
 
-		public virtual void Begin(Action<nint> onComplete) => onComplete?.Invoke(RunModal());
 		public virtual void BeginSheet(NSWindow window, Action<nint> onComplete) => onComplete?.Invoke(RunModal());
 
 		// `choose PATH …` answers the panel.
@@ -115,11 +100,9 @@ namespace AppKit
 			Title = "Open";
 		}
 
-		public static NSOpenPanel OpenPanel => new NSOpenPanel();
 		public virtual bool CanChooseFiles { get; set; } = true;
 		public virtual bool CanChooseDirectories { get; set; }
 		public virtual bool AllowsMultipleSelection { get; set; }
-		public virtual bool ResolvesAliases { get; set; } = true;
 		public virtual NSUrl[] Urls => Chosen;
 	}
 }

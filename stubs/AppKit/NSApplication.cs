@@ -44,8 +44,6 @@ namespace AppKit
 		// A fresh application: no windows, menu or delegate.
 		public static void Init() => SharedApplication = new NSApplication();
 
-		public static void EnsureUIThread() { }
-
 		public static void Main(string[] args) => SharedApplication.Start();
 
 		public virtual NSObject WeakDelegate { get; set; }
@@ -54,7 +52,6 @@ namespace AppKit
 		public virtual NSWindow[] Windows => windows.ToArray();
 		public virtual NSWindow KeyWindow => windows.LastOrDefault();
 		public virtual NSWindow MainWindow => windows.LastOrDefault(w => !(w is NSPanel) && w.SheetParent == null && !runs.Any(r => r.Window == w));
-		public virtual NSWindow ModalWindow => runs.LastOrDefault(r => !r.Sheet)?.Window;
 
 		internal void Show(NSWindow w)
 		{
@@ -115,8 +112,6 @@ namespace AppKit
 
 		public virtual void StopModal() => StopModalWithCode((nint)(long)NSModalResponse.Stop);
 
-		public virtual void AbortModal() => StopModalWithCode((nint)(long)NSModalResponse.Abort);
-
 		public virtual void StopModalWithCode(nint returnCode)
 		{
 			var run = runs.LastOrDefault(r => !r.Sheet && !r.Done);
@@ -167,8 +162,6 @@ namespace AppKit
 			terminated = true;
 			Delegate?.WillTerminate(new NSNotification("NSApplicationWillTerminateNotification", this, null));
 		}
-
-		public virtual void ActivateIgnoringOtherApps(bool flag) { }
 
 		// Sends an action to its target, or along the responder chain: the sender's views and their controllers, the key and main windows' controllers and delegates, the application's delegate.
 		public virtual bool SendAction(Selector theAction, NSObject theTarget, NSObject sender)

@@ -20,7 +20,6 @@ namespace AppKit
 
 		public virtual bool Enabled { get; set; } = true;
 		public virtual string StringValue { get; set; } = string.Empty;
-		public virtual int IntValue { get => int.TryParse(StringValue, out var i) ? i : 0; set => StringValue = value.ToString(); }
 		public virtual NSObject ObjectValue { get => new NSString(StringValue); set => StringValue = value?.ToString() ?? string.Empty; }
 		public virtual Selector Action { get; set; }
 		public virtual NSObject Target { get; set; }
@@ -52,9 +51,7 @@ namespace AppKit
 		public NSButton(CGRect frameRect) : base(frameRect) { }
 
 		public virtual string Title { get; set; } = string.Empty;
-		public virtual string AlternateTitle { get; set; }
 		public virtual NSCellStateValue State { get; set; }
-		public virtual bool AllowsMixedState { get; set; }
 		public virtual NSImage Image { get; set; }
 		public virtual string KeyEquivalent { get; set; }
 		public virtual void SetButtonType(NSButtonType aType) => type = aType;
@@ -87,10 +84,6 @@ namespace AppKit
 	{
 		[Export("controlTextDidChange:")]
 		public virtual void Changed(NSNotification notification) { }
-		[Export("controlTextDidBeginEditing:")]
-		public virtual void EditingBegan(NSNotification notification) { }
-		[Export("controlTextDidEndEditing:")]
-		public virtual void EditingEnded(NSNotification notification) { }
 	}
 
 	public class NSTextField : NSControl
@@ -107,7 +100,6 @@ namespace AppKit
 		public virtual bool Editable { get; set; } = true;
 		public virtual bool Selectable { get; set; } = true;
 		public virtual bool Bezeled { get; set; } = true;
-		public virtual bool Bordered { get; set; }
 		public virtual bool DrawsBackground { get; set; } = true;
 		public virtual string PlaceholderString { get; set; }
 		public virtual NSColor TextColor { get; set; }
@@ -158,7 +150,6 @@ namespace AppKit
 		public virtual void AddItem(string title) => Menu.AddItem(new NSMenuItem(title));
 		public virtual void AddItems(string[] itemTitles) { foreach (var t in itemTitles) AddItem(t); }
 		public virtual void RemoveAllItems() { Menu.RemoveAllItems(); SelectedIndex = -1; }
-		public virtual NSMenuItem ItemAtIndex(nint index) => Menu.ItemAt(index);
 		public virtual NSMenuItem ItemWithTitle(string title) => Menu.ItemWithTitle(title);
 		public virtual void SelectItem(nint index) => SelectedIndex = index;
 		public virtual void SelectItem(string title) => SelectedIndex = Menu.IndexOf(Menu.ItemWithTitle(title));
@@ -223,7 +214,6 @@ namespace AppKit
 		public virtual string Value { get; set; } = string.Empty;
 		public virtual bool Editable { get; set; } = true;
 		public virtual bool Selectable { get; set; } = true;
-		public virtual bool RichText { get; set; } = true;
 		internal override string BindingKey(string binding) => binding.ToLowerInvariant() is "value" or "string" or "attributedstring" ? nameof(Value) : binding;
 	}
 

@@ -11,7 +11,6 @@ namespace AppKit
 	public class NSMenuDelegate : NSObject
 	{
 		public virtual void MenuWillOpen(NSMenu menu) { }
-		public virtual void MenuDidClose(NSMenu menu) { }
 		public virtual void NeedsUpdate(NSMenu menu) { }
 		public virtual void MenuWillHighlightItem(NSMenu menu, NSMenuItem item) { }
 	}
@@ -35,7 +34,6 @@ namespace AppKit
 			get => items.ToArray();
 			set { RemoveAllItems(); foreach (var i in value) AddItem(i); }
 		}
-		public virtual NSMenuItem[] ItemArray() => Items;
 
 		public virtual void AddItem(NSMenuItem newItem) => InsertItem(newItem, items.Count);
 		public virtual NSMenuItem AddItem(string title, Selector action, string charCode)
@@ -57,11 +55,9 @@ namespace AppKit
 			if (items.Remove(item))
 				item.Menu = null;
 		}
-		public virtual void RemoveItemAt(nint index) => RemoveItem(items[(int)index]);
 		public virtual void RemoveAllItems() { foreach (var i in items.ToArray()) RemoveItem(i); }
 		public virtual NSMenuItem ItemAt(nint index) => index >= 0 && index < items.Count ? items[(int)index] : null;
 		public virtual NSMenuItem ItemWithTitle(string title) => items.FirstOrDefault(i => i.Title == title);
-		public virtual NSMenuItem ItemWithTag(nint tag) => items.FirstOrDefault(i => i.Tag == tag);
 		public virtual nint IndexOf(NSMenuItem item) => items.IndexOf(item);
 		public virtual void Update() { }
 
@@ -110,7 +106,6 @@ namespace AppKit
 		public virtual string KeyEquivalent { get; set; } = string.Empty;
 		public virtual NSEventModifierMask KeyEquivalentModifierMask { get; set; }
 		public virtual nint Tag { get; set; }
-		public virtual nint IndentationLevel { get; set; }
 		public virtual NSImage Image { get; set; }
 		public virtual string ToolTip { get; set; }
 		public virtual NSObject RepresentedObject { get; set; }
@@ -118,8 +113,6 @@ namespace AppKit
 		public virtual Selector Action { get; set; }
 		public virtual bool IsSeparatorItem { get; private set; }
 		public virtual NSMenu Menu { get; internal set; }
-		public virtual NSMenuItem ParentItem => Menu?.Supermenu?.Items.FirstOrDefault(i => i.Submenu == Menu);
-		public virtual bool HasSubmenu => submenu != null;
 		public Func<NSMenuItem, bool> ValidateMenuItem { get; set; }
 		public event EventHandler Activated;
 

@@ -11,12 +11,6 @@ namespace AppKit
 		public string Name { get; }
 		public static NSColor ControlText { get; } = new NSColor("controlText");
 		public static NSColor Text { get; } = new NSColor("text");
-		public static NSColor Black { get; } = new NSColor("black");
-		public static NSColor White { get; } = new NSColor("white");
-		public static NSColor Red { get; } = new NSColor("red");
-		public static NSColor Gray { get; } = new NSColor("gray");
-		public static NSColor Clear { get; } = new NSColor("clear");
-		public static NSColor FromRgb(nfloat red, nfloat green, nfloat blue) => new NSColor($"rgb({red},{green},{blue})");
 		public override string Description => Name;
 	}
 
@@ -38,8 +32,6 @@ namespace AppKit
 	public class NSEvent : NSObject
 	{
 		public virtual nint ClickCount { get; internal set; } = 1;
-		public virtual NSEventModifierMask ModifierFlags { get; internal set; }
-		public static NSEventModifierMask CurrentModifierFlags => 0;
 	}
 
 	public class NSPopover : NSResponder
@@ -49,8 +41,6 @@ namespace AppKit
 		public NSPopover(NSCoder coder) { }
 		public virtual NSViewController ContentViewController { get; set; }
 		public virtual CGSize ContentSize { get; set; }
-		public virtual NSPopoverBehavior Behavior { get; set; }
-		public virtual bool Animates { get; set; }
 		public virtual bool Shown { get; private set; }
 		NSView at;
 
@@ -90,7 +80,6 @@ namespace AppKit
 			return true;
 		}
 
-		public string GetStringForType(string dataType) => items[dataType]?.ToString();
 	}
 
 	public class NSWorkspace : NSObject
@@ -106,7 +95,5 @@ namespace AppKit
 		public bool OpenUrl(NSUrl url) => Open(url.AbsoluteString);
 		public bool OpenFile(string fullPath) => Open(fullPath);
 		public bool OpenFile(string fullPath, string appName) => Open(fullPath + (string.IsNullOrEmpty(appName) ? "" : " with " + appName));
-		public bool LaunchApplication(string appName) => Open(appName);
-		public bool SelectFile(string fullPath, string rootFullPath) => Open(fullPath);
 	}
 }

@@ -26,21 +26,6 @@ namespace AppKit
 		};
 		static Dictionary<string, Type> registered;
 
-		readonly string name;
-		readonly NSBundle bundle;
-
-		public NSNib(string nibName, NSBundle bundle)
-		{
-			name = nibName;
-			this.bundle = bundle ?? NSBundle.MainBundle;
-		}
-
-		public bool InstantiateNibWithOwner(NSObject owner, out NSArray topLevelObjects)
-		{
-			topLevelObjects = NSArray.FromNSObjects(Load(name, bundle, owner));
-			return true;
-		}
-
 		// Creates the objects, connects outlets, actions and bindings, then sends AwakeFromNib (the owner last).
 		internal static NSObject[] Load(string name, NSBundle bundle, NSObject owner)
 		{

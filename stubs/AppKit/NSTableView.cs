@@ -1,4 +1,4 @@
-// Stand-in for AppKit's tables and collections of objects: NSTableView(+DataSource/Delegate), NSTableColumn, NSTableCellView, NSArrayController, NSTabView.
+// Stand-in for AppKit's tables and collections of objects: NSTableView (content from an NSArrayController), NSTableColumn, NSArrayController, NSTabView.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,22 +10,6 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	public class NSTableViewDataSource : NSObject
-	{
-		[Export("numberOfRowsInTableView:")]
-		public virtual nint GetRowCount(NSTableView tableView) => 0;
-		[Export("tableView:objectValueForTableColumn:row:")]
-		public virtual NSObject GetObjectValue(NSTableView tableView, NSTableColumn tableColumn, nint row) => null;
-	}
-
-	public class NSTableViewDelegate : NSObject
-	{
-		[Export("tableView:viewForTableColumn:row:")]
-		public virtual NSView GetViewForItem(NSTableView tableView, NSTableColumn tableColumn, nint row) => null;
-		[Export("tableViewSelectionDidChange:")]
-		public virtual void SelectionDidChange(NSNotification notification) { }
-	}
-
 	public class NSTableColumn : NSObject
 	{
 		public NSTableColumn() { }
@@ -44,16 +28,6 @@ namespace AppKit
 		}
 	}
 
-	public class NSTableCellView : NSView
-	{
-		public NSTableCellView() { }
-		public NSTableCellView(IntPtr handle) : base(handle) { }
-		public NSTableCellView(NSCoder coder) { }
-		public virtual NSTextField TextField { get; set; }
-		public virtual NSImageView ImageView { get; set; }
-		public virtual NSObject ObjectValue { get; set; }
-	}
-
 	public class NSTableView : NSControl
 	{
 		readonly List<NSTableColumn> columns = new List<NSTableColumn>();
@@ -64,23 +38,18 @@ namespace AppKit
 		public NSTableView(NSCoder coder) { }
 		public NSTableView(CGRect frameRect) : base(frameRect) { }
 
-		public virtual NSObject WeakDataSource { get; set; }
-		public virtual NSTableViewDataSource DataSource { get => WeakDataSource as NSTableViewDataSource; set => WeakDataSource = value; }
 		public virtual NSObject WeakDelegate { get; set; }
-		public virtual NSTableViewDelegate Delegate { get => WeakDelegate as NSTableViewDelegate; set => WeakDelegate = value; }
 		public virtual Selector DoubleAction { get; set; }
 		public virtual nint ClickedRow { get; private set; } = -1;
 		internal NSArrayController Controller { get; private set; }
 
 		public virtual NSTableColumn[] TableColumns() => columns.ToArray();
 		public virtual void AddColumn(NSTableColumn tableColumn) => columns.Add(tableColumn);
-		public virtual void RemoveColumn(NSTableColumn tableColumn) => columns.Remove(tableColumn);
 		public virtual void ReloadData() { }
-		public virtual nint RowCount => Controller != null ? Controller.Items.Count : Kvc.TryCall(WeakDataSource, "numberOfRowsInTableView:", out var n, this) ? (nint)n : 0;
+		public virtual nint RowCount => Controller?.Items.Count ?? 0;
 		public virtual NSIndexSet SelectedRows => Controller?.SelectionIndexes ?? selected;
 		public virtual nint SelectedRow => SelectedRows.Count == 0 ? -1 : (nint)SelectedRows.FirstIndex;
 		public virtual void SelectRow(nint row, bool byExtendingSelection) => SelectRows(new NSIndexSet((nuint)row), byExtendingSelection);
-		public virtual void DeselectAll(NSObject sender) => SelectRows(new NSIndexSet(new nuint[0]), false);
 
 		public virtual void SelectRows(NSIndexSet indexes, bool byExtendingSelection)
 		{
@@ -114,15 +83,8 @@ namespace AppKit
 
 		string Cell(NSTableColumn c, int row)
 		{
-			if (Controller != null)
-			{
-				var o = Controller.Items[row];
-				return (c.ValuePath == null ? o : Kvc.Get(o, c.ValuePath))?.ToString();
-			}
-			if (Kvc.TryCall(WeakDataSource, "tableView:objectValueForTableColumn:row:", out var v, this, c, (nint)row) && v != null)
-				return v.ToString();
-			Kvc.TryCall(WeakDelegate, "tableView:viewForTableColumn:row:", out var view, this, c, (nint)row);
-			return view is NSTableCellView cv ? cv.TextField?.StringValue ?? cv.ObjectValue?.ToString() : (view as NSControl)?.StringValue;
+			var o = Controller.Items[row];
+			return (c.ValuePath == null ? o : Kvc.Get(o, c.ValuePath))?.ToString();
 		}
 
 		internal override string Kind => "table";
@@ -173,8 +135,6 @@ namespace AppKit
 		[Export("arrangedObjects")]
 		internal NSObject[] Arranged => Items.ToArray();
 
-		public virtual NSObject[] ArrangedObjects() => Items.ToArray();
-
 		[Export("selectedObjects")]
 		public virtual NSObject[] SelectedObjects
 		{
@@ -189,14 +149,6 @@ namespace AppKit
 			set => Select(value.Select(i => (int)i).Where(i => i < Items.Count));
 		}
 
-		[Export("selectionIndex")]
-		public virtual nuint SelectionIndex => selection.Count == 0 ? nuint.MaxValue : (nuint)selection[0];
-
-		public virtual bool SetSelectionIndex(nuint index) { SelectionIndexes = new NSIndexSet(index); return true; }
-		public virtual bool SetSelectionIndexes(NSIndexSet indexes) { SelectionIndexes = indexes; return true; }
-		public virtual bool CanRemove => selection.Count > 0;
-
-		public virtual void AddObject(NSObject obj) => AddObjects(NSArray.FromNSObjects(obj));
 
 		public virtual void AddObjects(NSArray objects)
 		{
@@ -246,7 +198,6 @@ namespace AppKit
 			selection = sel;
 			DidChangeValue("selectionIndexes");
 			Notify("selectedObjects");
-			Notify("selectionIndex");
 		}
 
 		void Notify(string key)
@@ -313,7 +264,6 @@ namespace AppKit
 		}
 
 		public virtual nint IndexOf(NSTabViewItem tabViewItem) => items.IndexOf(tabViewItem);
-		public virtual void SelectAt(nint index) => Select(items[(int)index]);
 
 		public virtual void Select(NSTabViewItem tabViewItem)
 		{

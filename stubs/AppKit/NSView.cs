@@ -14,9 +14,7 @@ namespace AppKit
 		public NSResponder(IntPtr handle) : base(handle) { }
 		public NSResponder(NSCoder coder) { }
 		public virtual NSResponder NextResponder { get; set; }
-		public virtual bool AcceptsFirstResponder() => true;
 		public virtual bool BecomeFirstResponder() => true;
-		public virtual bool ResignFirstResponder() => true;
 		public virtual void MouseDown(NSEvent theEvent) { }
 		public virtual void KeyDown(NSEvent theEvent) { }
 	}
@@ -36,8 +34,6 @@ namespace AppKit
 		public virtual bool Hidden { get; set; }
 		public virtual string Identifier { get; set; }
 		public virtual NSViewResizingMask AutoresizingMask { get; set; }
-		public virtual bool NeedsDisplay { get; set; }
-		public virtual bool WantsLayer { get; set; }
 		public virtual string ToolTip { get; set; }
 		public NSView Superview { get; private set; }
 		public NSView[] Subviews => subviews.ToArray();
@@ -133,8 +129,6 @@ namespace AppKit
 		public NSScrollView(IntPtr handle) : base(handle) { }
 		public NSScrollView(NSCoder coder) { }
 		public virtual bool HasVerticalScroller { get; set; }
-		public virtual bool HasHorizontalScroller { get; set; }
-		public virtual bool AutohidesScrollers { get; set; }
 		public virtual NSView DocumentView
 		{
 			get => Subviews.FirstOrDefault();

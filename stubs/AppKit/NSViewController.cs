@@ -64,10 +64,6 @@ namespace AppKit
 		}
 
 		public virtual void ViewDidLoad() { }
-		public virtual void ViewWillAppear() { }
-		public virtual void ViewDidAppear() { }
-		public virtual void ViewWillDisappear() { }
-		public virtual void ViewDidDisappear() { }
 
 		// Array controllers of this controller's nib that no table shows are printed with their rows.
 		internal void PrintControllers(TextWriter w, string indent)

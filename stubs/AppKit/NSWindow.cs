@@ -11,8 +11,6 @@ namespace AppKit
 	{
 		[Export("windowWillClose:")]
 		public virtual void WillClose(NSNotification notification) { }
-		[Export("windowShouldClose:")]
-		public virtual bool WindowShouldClose(NSObject sender) => true;
 	}
 
 	public class NSWindow : NSResponder
@@ -32,15 +30,12 @@ namespace AppKit
 		public virtual string Title { get; set; } = string.Empty;
 		public virtual CGRect Frame { get; set; }
 		public virtual NSWindowStyle StyleMask { get; set; }
-		public virtual bool ReleasedWhenClosed { get; set; }
 		public virtual NSObject WeakDelegate { get; set; }
 		public virtual NSWindowDelegate Delegate { get => WeakDelegate as NSWindowDelegate; set => WeakDelegate = value; }
 		public virtual NSWindowController WindowController { get; internal set; }
 		public virtual NSWindow AttachedSheet { get; internal set; }
 		public virtual NSWindow SheetParent { get; internal set; }
 		public virtual NSResponder FirstResponder { get; private set; }
-		public virtual bool IsVisible => NSApplication.SharedApplication.Windows.Contains(this);
-		public virtual bool IsKeyWindow => NSApplication.SharedApplication.KeyWindow == this;
 		public event EventHandler WillClose;
 
 		public virtual NSView ContentView
@@ -65,13 +60,8 @@ namespace AppKit
 		}
 
 		public virtual void MakeKeyAndOrderFront(NSObject sender) => NSApplication.SharedApplication.Show(this);
-		public virtual void OrderFront(NSObject sender) => NSApplication.SharedApplication.Show(this);
-		public virtual void MakeKeyWindow() => NSApplication.SharedApplication.Show(this);
-		public virtual void MakeMainWindow() => NSApplication.SharedApplication.Show(this);
 		public virtual void OrderOut(NSObject sender) => NSApplication.SharedApplication.Hide(this);
-		public virtual void Center() { }
 		public virtual void SetFrame(CGRect frameRect, bool display) => Frame = frameRect;
-		public virtual void SetContentSize(CGSize aSize) => Frame = new CGRect(Frame.Location, aSize);
 		public virtual bool MakeFirstResponder(NSResponder aResponder) { FirstResponder = aResponder; return true; }
 
 		public virtual void Close()
@@ -80,12 +70,6 @@ namespace AppKit
 			Kvc.Perform(WeakDelegate, "windowWillClose:", n);
 			WillClose?.Invoke(this, EventArgs.Empty);
 			NSApplication.SharedApplication.Hide(this);
-		}
-
-		public virtual void PerformClose(NSObject sender)
-		{
-			if (!Kvc.TryCall(WeakDelegate, "windowShouldClose:", out var ok, this) || ok is true)
-				Close();
 		}
 
 		// A sheet with a completion handler: the command loop runs until EndSheet, then the handler gets the code.
@@ -111,7 +95,6 @@ namespace AppKit
 		public NSPanel(IntPtr handle) : base(handle) { }
 		public NSPanel(NSCoder coder) { }
 		public NSPanel(CGRect contentRect, NSWindowStyle aStyle, NSBackingStore bufferingType, bool deferCreation) : base(contentRect, aStyle, bufferingType, deferCreation) { }
-		public virtual bool FloatingPanel { get; set; }
 	}
 
 	public class NSWindowController : NSResponder
@@ -126,7 +109,6 @@ namespace AppKit
 		public NSWindowController(string windowNibName, NSObject owner) { WindowNibName = windowNibName; }
 
 		public virtual string WindowNibName { get; }
-		public virtual bool IsWindowLoaded => window != null;
 
 		public virtual NSWindow Window
 		{

@@ -29,14 +29,8 @@ namespace CoreGraphics
 		public NFloat Y => Location.Y;
 		public NFloat Width => Size.Width;
 		public NFloat Height => Size.Height;
-		public NFloat Left => X;
-		public NFloat Top => Y;
 		public NFloat Right => X + Width;
 		public NFloat Bottom => Y + Height;
-		public NFloat GetMidX() => X + Width / 2;
-		public NFloat GetMidY() => Y + Height / 2;
-		public NFloat GetMaxX() => Right;
-		public NFloat GetMaxY() => Bottom;
 		public static readonly CGRect Empty;
 	}
 }

@@ -58,7 +58,7 @@ namespace Foundation
 						break;
 					}
 					if (i < segs.Length - 1)
-						at = Kvc.GetKey(at, segs[i]);
+						at = Kvc.TryGetKey(at, segs[i]);
 				}
 			}
 		}
@@ -143,6 +143,11 @@ namespace Foundation
 		}
 
 		public static object GetKey(object target, string key) => key == "self" ? target : target is NSObject o ? o.GetManagedValue(key) : Reflect(target, key);
+
+		public static object TryGetKey(object target, string key)
+		{
+			try { return GetKey(target, key); } catch (Exception) { return null; }
+		}
 
 		public static object Get(object target, string path)
 		{

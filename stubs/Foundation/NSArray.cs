@@ -27,8 +27,6 @@ namespace Foundation
 			return a;
 		}
 
-		public static NSArray FromStrings(params string[] items) => FromObjects(items);
-
 		public T GetItem<T>(nuint index) where T : NSObject => (T)Items[(int)index];
 
 		public static T[] FromArray<T>(NSArray array) where T : NSObject => array?.Items.OfType<T>().ToArray();
@@ -53,8 +51,6 @@ namespace Foundation
 		public void Insert(NSObject obj, nint index) => Items.Insert((int)index, obj);
 
 		public void RemoveObject(nint index) => Items.RemoveAt((int)index);
-
-		public void RemoveAllObjects() => Items.Clear();
 	}
 
 	public class NSSet : NSObject, IEnumerable<NSObject>

@@ -9,7 +9,6 @@ namespace Foundation
 		byte[] bytes = new byte[0];
 		public static NSData FromArray(byte[] buffer) => new NSData { bytes = (byte[])buffer.Clone() };
 		public static NSData FromFile(string path) => File.Exists(path) ? FromArray(File.ReadAllBytes(path)) : null;
-		public static NSData FromString(string s) => FromArray(Encoding.UTF8.GetBytes(s));
 		public static NSData FromStream(Stream stream)
 		{
 			var m = new MemoryStream();
@@ -18,7 +17,6 @@ namespace Foundation
 		}
 		public nuint Length => (nuint)bytes.Length;
 		public byte[] ToArray() => (byte[])bytes.Clone();
-		public Stream AsStream() => new MemoryStream(bytes, false);
 		public override string ToString() => Encoding.UTF8.GetString(bytes);
 	}
 }

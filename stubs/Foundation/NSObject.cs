@@ -14,8 +14,6 @@ namespace Foundation
 	{
 		static long lastHandle;
 		public static readonly NSString ChangeNewKey = new NSString("new");
-		public static readonly NSString ChangeOldKey = new NSString("old");
-		public static readonly NSString ChangeKindKey = new NSString("kind");
 
 		public NSObject()
 		{
@@ -106,15 +104,9 @@ namespace Foundation
 
 		static bool Same(string a, string b) => string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
 
-		public bool RespondsToSelector(Selector sel) => Kvc.Method(GetType(), sel?.Name) != null;
-
 		public void PerformSelector(Selector sel, NSObject obj, double delay) => Kvc.Perform(this, sel.Name, obj);
 
 		public void PerformSelector(Selector sel) => Kvc.Perform(this, sel.Name, null);
-
-		public void InvokeOnMainThread(Action action) => action();
-
-		public void BeginInvokeOnMainThread(Action action) => action();
 
 		public void Dispose()
 		{

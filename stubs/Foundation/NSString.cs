@@ -1,4 +1,4 @@
-// Stand-in for Foundation's value classes: NSString, NSNumber, NSUrl, NSAttributedString, NSDate.
+// Stand-in for Foundation's value classes: NSString, NSNumber, NSUrl, NSAttributedString.
 using System;
 using System.Globalization;
 
@@ -39,13 +39,8 @@ namespace Foundation
 		internal object Value { get; }
 
 		public static NSNumber FromInt32(int value) => new NSNumber(value);
-		public static NSNumber FromBoolean(bool value) => new NSNumber(value);
-		public static NSNumber FromDouble(double value) => new NSNumber(value);
 		public int Int32Value => Convert.ToInt32(Value);
-		public long Int64Value => Convert.ToInt64(Value);
-		public nint NIntValue => (nint)Convert.ToInt64(Value);
 		public double DoubleValue => Convert.ToDouble(Value);
-		public bool BoolValue => Convert.ToBoolean(Value);
 		public override string ToString() => Convert.ToString(Value, CultureInfo.InvariantCulture);
 		public override bool Equals(object obj) => obj is NSNumber n && n.DoubleValue == DoubleValue;
 		public override int GetHashCode() => DoubleValue.GetHashCode();
@@ -64,7 +59,6 @@ namespace Foundation
 
 		public string AbsoluteString => uri.OriginalString;
 		public string Path => uri.IsAbsoluteUri ? uri.LocalPath : uri.OriginalString;
-		public bool IsFileUrl => uri.IsAbsoluteUri && uri.IsFile;
 		public override string ToString() => AbsoluteString;
 	}
 
@@ -79,14 +73,5 @@ namespace Foundation
 
 		public string Value { get; }
 		public override string ToString() => Value;
-	}
-
-	public class NSDate : NSObject
-	{
-		public static NSDate Now => (NSDate)DateTime.UtcNow;
-		public DateTime Value { get; private set; }
-		public static explicit operator DateTime(NSDate d) => d.Value;
-		public static explicit operator NSDate(DateTime d) => new NSDate { Value = d.ToUniversalTime() };
-		public override string ToString() => Value.ToString("u", CultureInfo.InvariantCulture);
 	}
 }
