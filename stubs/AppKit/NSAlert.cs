@@ -67,6 +67,7 @@ namespace AppKit
 			ContentView.AddSubview(cancel);
 		}
 
+		public static NSSavePanel SavePanel => new NSSavePanel();
 		public virtual string Message { get; set; }
 		public virtual string NameFieldStringValue { get; set; }
 		public virtual string[] AllowedFileTypes { get; set; }
@@ -100,6 +101,7 @@ namespace AppKit
 			Title = "Open";
 		}
 
+		public static NSOpenPanel OpenPanel => new NSOpenPanel();
 		public virtual bool CanChooseFiles { get; set; } = true;
 		public virtual bool CanChooseDirectories { get; set; }
 		public virtual bool AllowsMultipleSelection { get; set; }
