@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using System.Linq;
+using AppKit;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Kernel;
+using Daldevel.RemoteDesktopManager.Managers;
+using Xunit;
+
+namespace Tests
+{
+    public sealed class ConnectionEditorTests : IDisposable
+    {
+        readonly TempHome home = new TempHome();
+        readonly StringWriter output = new StringWriter();
+
+        public ConnectionEditorTests()
+        {
+            NSApplication.Init();
+            NSApplication.Output = output;
+            ConnectionManager.Open();
+        }
+
+        public void Dispose() => home.Dispose();
+
+        static Connection Saved(string name) => ConnectionManager.Connections.Single(c => c.Name == name);
+
+        bool Edit(Connection connection, string input, bool template = false)
+        {
+            NSApplication.Input = new StringReader(input);
+            return ConnectionHostViewController.Edit(connection, ConnectionEditMode.Normal, template);
+        }
+
+        [Fact]
+        public void OkSavesTheSessionToTheDataSource()
+        {
+            ConnectionManager.SaveConnection(new Connection { Name = "Other", Group = "Servers\\Web", ConnectionType = ConnectionType.SSHShell });
+            Assert.True(Edit(TemplateService.CreateConnection(ConnectionType.RDPConfigured, ""),
+                "type txtName Web 1\nclick Choose Folder\nselect 2\nclick OK\nclick Embedded (tabbed)\nclick OK\n"));
+
+            ConnectionManager.Refresh();
+            Connection saved = Saved("Web 1");
+            Assert.Equal(("Servers\\Web", ConnectionType.RDPConfigured, ConnectionDisplayMode.Tab), (saved.Group, saved.ConnectionType, saved.DisplayMode));
+        }
+
+        [Fact]
+        public void EmptyNamesAreRefused()
+        {
+            Assert.False(Edit(new Connection { ConnectionType = ConnectionType.Web }, "click OK\n"));
+            Assert.False(Edit(new Connection { ConnectionType = ConnectionType.Web }, "click OK\n", template: true));
+
+            Assert.Contains("ALERT: The session name is required.", output.ToString());
+            Assert.Contains("ALERT: The template name is required.", output.ToString());
+            Assert.Empty(ConnectionManager.Connections);
+            Assert.Empty(TemplateService.Templates);
+        }
+
+        [Fact]
+        public void ATemplateKeepsItsNameAsTemplateName()
+        {
+            Assert.True(Edit(new Connection { ConnectionType = ConnectionType.Web }, "type txtName Intranet\nclick OK\n", template: true));
+
+            Connection template = TemplateService.Templates.Single();
+            Assert.Equal(("Intranet", ""), (template.TemplateName, template.Name));
+        }
+
+        [Fact]
+        public void CredentialModeRules()
+        {
+            var missing = new Connection { Name = "A", ConnectionType = ConnectionType.SSHShell, CredentialSource = CredentialSourceMode.Session, CredentialConnectionID = Guid.NewGuid().ToString() };
+            Assert.True(Edit(missing, "click OK\nclick OK\n"));
+            Assert.Contains("ALERT: Unable to find the credentials session", output.ToString());
+            Assert.Equal((CredentialSourceMode.RDM, ""), (Saved("A").CredentialSource, Saved("A").CredentialConnectionID));
+
+            var credential = new Connection { Name = "Admin", ConnectionType = ConnectionType.Credential };
+            ConnectionManager.SaveConnection(credential);
+            var linked = new Connection { Name = "B", ConnectionType = ConnectionType.SSHShell, UserName = "bob", Password = "secret", Domain = "corp", CredentialSource = CredentialSourceMode.Session, CredentialConnectionID = credential.ID };
+            Assert.True(Edit(linked, "click OK\n"));
+            Assert.Equal((credential.ID, "", "", ""), (Saved("B").CredentialConnectionID, Saved("B").UserName, Saved("B").Password, Saved("B").Domain));
+        }
+    }
+}
