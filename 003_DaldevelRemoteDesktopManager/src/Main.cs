@@ -7,6 +7,7 @@ namespace Daldevel.RemoteDesktopManager
 		static void Main(string[] args)
 		{
 			NSApplication.Init();
+			NSApplication.SharedApplication.Delegate = new AppDelegate();
 			NSApplication.Main(args);
 		}
 	}

@@ -2,7 +2,6 @@ using System;
 using AppKit;
 using CoreGraphics;
 using Foundation;
-using RdmRemoteDesktopManager.Presentation;
 using Client;
 
 namespace Daldevel.RemoteDesktopManager

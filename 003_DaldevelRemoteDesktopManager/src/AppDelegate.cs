@@ -1,0 +1,70 @@
+using System;
+using System.Linq;
+using AppKit;
+using Client.Mac.Controls;
+using Daldevel.RemoteDesktopManager.Kernel;
+using Daldevel.RemoteDesktopManager.Managers;
+using Foundation;
+using RemoteDesktopManager;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	/// <summary>
+	/// Starts the application: options, registration state and data source, then the main window
+	/// and the menu bar built from the menu managers.
+	/// </summary>
+	[Register("AppDelegate")]
+	public class AppDelegate : NSApplicationDelegate
+	{
+		readonly Func<BaseMenuManager[]> createMenuManagers;
+
+		public AppDelegate() : this(null)
+		{
+		}
+
+		public AppDelegate(Func<BaseMenuManager[]> createMenuManagers)
+		{
+			this.createMenuManagers = createMenuManagers ?? (() => new BaseMenuManager[0]);
+		}
+
+		public MainWindowController MainWindowController { get; private set; }
+
+		public BaseMenuManager[] MenuManagers { get; private set; }
+
+		public override void DidFinishLaunching(NSNotification notification)
+		{
+			Amazon.AWSConfigs.InitializeCollections = true;
+			OptionManager.LoadOptions();
+			RegistrationService.Load();
+			ConnectionManager.Open();
+
+			MainWindowController = new MainWindowController();
+			BaseMenuManager.MainForm = MainWindowController;
+			MainWindowController.SelectionChanged += (sender, e) => RefreshStates();
+			OptionManager.OptionsChanged += (sender, e) => RefreshStates();
+			MainWindowController.ShowWindow(this);
+
+			MenuManagers = createMenuManagers();
+			RefreshStates();
+		}
+
+		/// <summary>
+		/// Computes the states of every menu, then puts the visible menus into the menu bar.
+		/// </summary>
+		public void RefreshStates()
+		{
+			foreach (var manager in MenuManagers)
+				manager.SetControlStates();
+
+			var bar = new NSMenu(string.Empty);
+			foreach (var menu in MenuManagers.SelectMany(manager => manager.Menus).OfType<ToolStripMenuItem>())
+				bar.AddItem(menu.MenuItem);
+			NSApplication.SharedApplication.MainMenu = bar;
+		}
+
+		public override bool ApplicationShouldTerminateAfterLastWindowClosed(NSApplication sender)
+		{
+			return true;
+		}
+	}
+}

@@ -1,0 +1,29 @@
+using AppKit;
+using Client;
+
+namespace Client
+{
+	/// <summary>
+	/// What a tab of the main window holds and closes.
+	/// </summary>
+	public interface IFormConnectionContainer
+	{
+	}
+}
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IEmbeddedView : IFormConnectionContainer
+	{
+		string Title { get; }
+
+		NSView View { get; }
+	}
+
+	/// <summary>
+	/// What opening a session embedded gives its view.
+	/// </summary>
+	public class EmbeddedConnectionResult
+	{
+	}
+}
