@@ -1,3 +1,5 @@
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	/// <summary>
@@ -5,9 +7,18 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// </summary>
 	public class ApplicationOptions
 	{
+		public CredentialCopyOptionMode CredentialCopyOption { get; set; }
+
+		/// <summary>
+		/// The data source to open, with its settings; none means the local SQLite data source.
+		/// </summary>
+		public ConnectionDataSource DataSource { get; set; }
+
 		public bool HideDetailsPanel { get; set; }
 
 		public bool HideNavigationPanel { get; set; }
+
+		public bool RDPLogOffDisableOnMultipleSelection { get; set; }
 
 		public bool ShowDashboardSectionPane { get; set; }
 	}

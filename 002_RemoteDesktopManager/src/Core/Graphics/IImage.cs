@@ -1,0 +1,13 @@
+using AppKit;
+
+namespace Core.Graphics
+{
+	public interface IImage
+	{
+		int Width { get; }
+
+		int Height { get; }
+
+		NSImage ToNSImage();
+	}
+}

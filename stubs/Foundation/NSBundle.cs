@@ -1,0 +1,44 @@
+// Stand-in for Foundation's NSBundle, NSCoder and NSNotification.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace Foundation
+{
+	public class NSBundle : NSObject
+	{
+		public static NSBundle MainBundle { get; } = new NSBundle();
+
+		// The program's resources (nibs, images) sit in a Resources folder beside it.
+		public string ResourcePath => Path.Combine(AppContext.BaseDirectory, "Resources");
+
+		public string PathForResource(string name, string ofType)
+		{
+			var path = Path.Combine(ResourcePath, string.IsNullOrEmpty(ofType) ? name : name + "." + ofType);
+			return File.Exists(path) ? path : null;
+		}
+	}
+
+	public class NSCoder : NSObject
+	{
+	}
+
+	public class NSNotification : NSObject
+	{
+		public NSNotification(string name, NSObject obj, NSDictionary userInfo)
+		{
+			Name = name;
+			Object = obj;
+			UserInfo = userInfo ?? new NSDictionary();
+		}
+
+		public static NSNotification FromName(string name, NSObject obj, NSDictionary userInfo) => new NSNotification(name, obj, userInfo);
+
+		public static NSNotification FromName(string name, NSObject obj) => new NSNotification(name, obj, null);
+
+		public string Name { get; }
+		public NSObject Object { get; }
+		public NSDictionary UserInfo { get; }
+	}
+}
