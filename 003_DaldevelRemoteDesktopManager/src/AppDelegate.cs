@@ -42,6 +42,11 @@ namespace Daldevel.RemoteDesktopManager
 			BaseMenuManager.MainForm = MainWindowController;
 			MainWindowController.SelectionChanged += (sender, e) => RefreshStates();
 			OptionManager.OptionsChanged += (sender, e) => RefreshStates();
+			ConnectionManager.DataSourceChanged += (sender, e) =>
+			{
+				MainWindowController.RefreshView(true);
+				RefreshStates();
+			};
 			MainWindowController.ShowWindow(this);
 
 			MenuManagers = createMenuManagers();

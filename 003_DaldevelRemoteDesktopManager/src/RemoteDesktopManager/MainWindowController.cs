@@ -37,7 +37,7 @@ namespace RemoteDesktopManager
 			table.AddColumn(column);
 			table.Bind(new NSString("content"), sessions, "arrangedObjects", null);
 			table.Bind(new NSString("selectionIndexes"), sessions, "selectionIndexes", null);
-			var scroll = new NSScrollView(new CGRect(0, 120, NavigationWidth, 500)) { DocumentView = table, HasVerticalScroller = true };
+			var scroll = new NSScrollView { Frame = new CGRect(0, 120, NavigationWidth, 500), DocumentView = table, HasVerticalScroller = true };
 			details.Frame = new CGRect(0, 60, NavigationWidth, 60);
 			dashboard.Frame = new CGRect(0, 0, NavigationWidth, 60);
 			dashboard.ContentView = dashboardText;
@@ -46,7 +46,8 @@ namespace RemoteDesktopManager
 			navigation.AddSubview(details);
 			navigation.AddSubview(dashboard);
 
-			var content = Window.ContentView;
+			var content = new NSView(new CGRect(0, 0, DefaultFrame.Width, DefaultFrame.Height));
+			Window.ContentView = content;
 			content.AddSubview(navigation);
 			content.AddSubview(SplitableTabContainerViewController.View);
 			sessions.AddObserver(this, new NSString("selectionIndexes"), NSKeyValueObservingOptions.New, IntPtr.Zero);
@@ -163,7 +164,7 @@ namespace RemoteDesktopManager
 		public void UpdateDataSourceAndRepositoryLocation()
 		{
 			var dataSource = ConnectionManager.DataSource;
-			Window.Title = dataSource == null ? ApplicationManager.ApplicationName : ApplicationManager.ApplicationName + " - " + dataSource.Name;
+			Window.Title = dataSource == null ? ApplicationManager.ApplicationName : ApplicationManager.ApplicationName + " - " + (string.IsNullOrEmpty(dataSource.Name) ? dataSource.TypeName : dataSource.Name);
 			dashboardText.StringValue = string.Format("{0} sessions", connections.Length);
 		}
 

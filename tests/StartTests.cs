@@ -1,0 +1,109 @@
+using System.IO;
+using System.Windows.Forms;
+using AppKit;
+using Client;
+using Client.Mac.Controls;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
+using Xunit;
+
+namespace Tests
+{
+	public class StartTests
+	{
+		class FileMenuManager : BaseMenuManager
+		{
+			public readonly ToolStripMenuItem File = new ToolStripMenuItem { Text = "File" };
+			public readonly ToolStripMenuItem Open = new ToolStripMenuItem { Text = "Open" };
+			public readonly ToolStripMenuItem Locked = new ToolStripMenuItem { Text = "Locked", ShouldEnable = () => false };
+			public readonly ToolStripSeparator Separator = new ToolStripSeparator();
+			public int Clicks, Updates;
+
+			public FileMenuManager()
+			{
+				File.DropDownItems.AddRange(new IToolStripMenuItem[] { Open, Separator, Locked });
+				File.SubMenuWillNeedsUpdate += (sender, e) => Updates += sender is NSMenu ? 1 : 0;
+				Open.Command = new Command { Target = this, Handler = (sender, e) => Clicks += sender == Open ? 1 : 0 };
+			}
+
+			public override IToolStripMenuItem[] Menus
+			{
+				get { return new IToolStripMenuItem[] { File }; }
+			}
+
+			protected override void InternalSetControlStates()
+			{
+				Open.Checked = MainForm != null;
+				Separator.Visible = ConnectionManager.Connections.Length > 0;
+			}
+		}
+
+		class ConfirmController : BaseViewController
+		{
+			public int Asked;
+
+			public ConfirmController() : base(null, null)
+			{
+			}
+
+			public override void LoadView()
+			{
+				View = new BaseView();
+			}
+
+			public override bool OnBeforeOKClick()
+			{
+				return ++Asked > 1;
+			}
+		}
+
+		[Fact]
+		public void DialogStaysOpenUntilOKIsAccepted()
+		{
+			NSApplication.Init();
+			var window = new NSWindow();
+			window.MakeKeyAndOrderFront(null);
+			var controller = new ConfirmController();
+			NSApplication.Input = new StringReader("click OK\nclick OK\n");
+			Assert.Equal(DialogResult.OK, DialogHelper.RunSheetForController(controller, window));
+			Assert.Equal(2, controller.Asked);
+			NSApplication.Input = new StringReader("click Cancel\n");
+			Assert.Equal(DialogResult.Cancel, DialogHelper.RunSheetForController(controller));
+			Assert.Equal(2, controller.Asked);
+			Assert.Equal(new[] { window }, NSApplication.SharedApplication.Windows);
+		}
+
+		static string Perform(params string[] lines)
+		{
+			var output = new StringWriter();
+			NSApplication.Output = output;
+			foreach (var line in lines)
+				NSApplication.SharedApplication.Perform(line);
+			return output.ToString();
+		}
+
+		[Fact]
+		public void StartShowsSessionsAndBuildsMenuBar()
+		{
+			using (new TempHome())
+			{
+				ConnectionManager.Open();
+				ConnectionManager.SaveConnection(new Connection { Name = "Web 1", Group = "Servers" });
+				NSApplication.Init();
+				var menus = new FileMenuManager();
+				var app = new AppDelegate(() => new BaseMenuManager[] { menus });
+				NSApplication.SharedApplication.Delegate = app;
+				app.DidFinishLaunching(null);
+
+				var screen = Perform("screen");
+				Assert.Contains("Remote Desktop Manager - SQLite", screen);
+				Assert.Contains("Web 1", screen);
+				Assert.Equal("File\n  [x] Open\n  -\n  Locked (disabled)\n", Perform("menu").Replace("\r", ""));
+				Assert.Equal(1, menus.Updates);
+				Perform("menu File > Open", "menu File > Locked");
+				Assert.Equal(1, menus.Clicks);
+			}
+		}
+	}
+}
