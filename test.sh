@@ -13,7 +13,8 @@ else
 	dir=/tmp/rdm-mariadb
 	sql=(mariadb -u root --socket=$dir/mysqld.sock)
 	if ! mariadb-admin --socket=$dir/mysqld.sock ping >/dev/null 2>&1; then
-		[ -d $dir/data ] || mariadb-install-db --user="$(id -un)" --datadir=$dir/data --auth-root-authentication-method=socket >/dev/null
+		mkdir -p $dir
+		[ -d $dir/data ] || mariadb-install-db --user="$(id -un)" --datadir=$dir/data --auth-root-authentication-method=socket >$dir/install.log 2>&1
 		nohup mariadbd --user="$(id -un)" --datadir=$dir/data --socket=$dir/mysqld.sock --port=3307 --pid-file=$dir/mysqld.pid >$dir/mysqld.log 2>&1 &
 		for _ in $(seq 60); do mariadb-admin --socket=$dir/mysqld.sock ping >/dev/null 2>&1 && break; sleep 0.5; done
 	fi
