@@ -11,7 +11,7 @@ if mariadb-admin ping >/dev/null 2>&1; then
 else
 	export RDM_TEST_MARIADB_PORT=3307
 	dir=/tmp/rdm-mariadb
-	sql=(mariadb -u root --socket=$dir/mysqld.sock)
+	sql=(mariadb -u "$(id -un)" --socket=$dir/mysqld.sock)
 	if ! mariadb-admin --socket=$dir/mysqld.sock ping >/dev/null 2>&1; then
 		mkdir -p $dir
 		[ -d $dir/data ] || mariadb-install-db --user="$(id -un)" --datadir=$dir/data --auth-root-authentication-method=socket >$dir/install.log 2>&1
