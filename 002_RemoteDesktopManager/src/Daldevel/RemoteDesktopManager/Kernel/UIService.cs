@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using AppKit;
 using Daldevel.RemoteDesktopManager.Business;
@@ -22,6 +23,26 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 			{
 				viewMode = value;
 				ViewModeChanged?.Invoke(null, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>
+		/// The sessions the main window lists in the current view mode.
+		/// </summary>
+		public static Connection[] GetViewModeConnections(Connection[] connections)
+		{
+			switch (ViewMode)
+			{
+				case ViewMode.Favorite:
+					return connections.Where(FavoriteManager.IsLocalFavorite).ToArray();
+				case ViewMode.MostRecent:
+					return OptionManager.Options.MostRecentlyUsed.Select(id => connections.FirstOrDefault(c => c.ID == id)).Where(c => c != null).ToArray();
+				case ViewMode.Opened:
+					return connections.Where(OpenedConnectionManager.Connections.Contains).ToArray();
+				case ViewMode.Private:
+					return new Connection[0];
+				default:
+					return connections;
 			}
 		}
 

@@ -24,6 +24,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public static void Opened(Connection connection, bool embedded)
 		{
 			opened[connection] = embedded;
+			MRUConnectionManager.Add(connection);
 		}
 
 		public static void Closed(Connection connection)

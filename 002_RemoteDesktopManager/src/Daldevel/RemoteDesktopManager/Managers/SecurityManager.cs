@@ -51,6 +51,31 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		{
 			get { return UIService.ViewMode == ViewMode.Favorite; }
 		}
+
+		public static bool IsLocalFavorite(Connection connection)
+		{
+			return connection != null && OptionManager.Options.LocalFavorites.Contains(connection.ID);
+		}
+	}
+
+	public static class MRUConnectionManager
+	{
+		const int Size = 10;
+
+		public static bool IsCurrent
+		{
+			get { return UIService.ViewMode == ViewMode.MostRecent; }
+		}
+
+		public static void Add(Connection connection)
+		{
+			var ids = OptionManager.Options.MostRecentlyUsed;
+			ids.Remove(connection.ID);
+			ids.Insert(0, connection.ID);
+			if (ids.Count > Size)
+				ids.RemoveRange(Size, ids.Count - Size);
+			OptionManager.SaveOptions(false);
+		}
 	}
 
 	public static class TodoManager
