@@ -5,6 +5,7 @@ using Client;
 using Client.Mac.Controls;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Xunit;
 
@@ -99,6 +100,9 @@ namespace Tests
 				var screen = Perform("screen");
 				Assert.Contains("Remote Desktop Manager - SQLite", screen);
 				Assert.Contains("Web 1", screen);
+				UIService.ViewMode = ViewMode.MostRecent;
+				Assert.DoesNotContain("Web 1", Perform("screen"));
+				UIService.ViewMode = ViewMode.Full;
 				Assert.Equal("File\n  [x] Open\n  -\n  Locked (disabled)\n", Perform("menu").Replace("\r", ""));
 				Assert.Equal(1, menus.Updates);
 				Perform("menu File > Open", "menu File > Locked");

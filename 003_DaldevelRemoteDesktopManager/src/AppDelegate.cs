@@ -41,15 +41,25 @@ namespace Daldevel.RemoteDesktopManager
 			MainWindowController = new MainWindowController();
 			BaseMenuManager.MainForm = MainWindowController;
 			MainWindowController.SelectionChanged += (sender, e) => RefreshStates();
-			OptionManager.OptionsChanged += (sender, e) => RefreshStates();
-			ConnectionManager.DataSourceChanged += (sender, e) =>
-			{
-				MainWindowController.RefreshView(true);
-				RefreshStates();
-			};
+			OptionManager.OptionsChanged += Refresh;
+			UIService.ViewModeChanged += Refresh;
+			ConnectionManager.DataSourceChanged += Refresh;
 			MainWindowController.ShowWindow(this);
 
 			MenuManagers = createMenuManagers();
+			RefreshStates();
+		}
+
+		/// <summary>
+		/// Lists the sessions again and refreshes the menus, unless a later start has replaced
+		/// this delegate.
+		/// </summary>
+		void Refresh(object sender, EventArgs e)
+		{
+			if (NSApplication.SharedApplication.Delegate != this)
+				return;
+
+			MainWindowController.RefreshView(true);
 			RefreshStates();
 		}
 

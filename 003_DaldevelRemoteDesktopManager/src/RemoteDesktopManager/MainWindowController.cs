@@ -4,6 +4,7 @@ using AppKit;
 using Client;
 using CoreGraphics;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Foundation;
 
@@ -104,7 +105,7 @@ namespace RemoteDesktopManager
 
 			var filter = txtFilter.StringValue;
 			var selected = SelectedConnections;
-			var items = connections.Where(c => string.IsNullOrEmpty(filter) || (c.Name ?? string.Empty).IndexOf(filter, StringComparison.OrdinalIgnoreCase) >= 0)
+			var items = UIService.GetViewModeConnections(connections).Where(c => string.IsNullOrEmpty(filter) || (c.Name ?? string.Empty).IndexOf(filter, StringComparison.OrdinalIgnoreCase) >= 0)
 				.OrderBy(c => c.Group).ThenBy(c => c.Name).Select(c => new SessionItem(c)).ToArray();
 			sessions.Content = NSArray.FromNSObjects(items);
 			sessions.SelectedObjects = items.Where(item => selected.Contains(item.Connection)).ToArray();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using AppKit;
+using Core.Graphics;
 
 namespace Client.Mac.Controls
 {
@@ -24,6 +25,7 @@ namespace Client.Mac.Controls
 		readonly NSMenuItem item;
 		SubMenuDelegate subMenuDelegate;
 		bool enabled = true;
+		IImage templateImage;
 
 		public ToolStripMenuItem() : this(false)
 		{
@@ -76,6 +78,8 @@ namespace Client.Mac.Controls
 			set { item.KeyEquivalent = value ?? string.Empty; }
 		}
 
+		public IImage LargeImage { get; set; }
+
 		public NSEventModifierMask KeyEquivalentModifierMask
 		{
 			get { return item.KeyEquivalentModifierMask; }
@@ -89,6 +93,16 @@ namespace Client.Mac.Controls
 		public string SvgName { get; set; }
 
 		public object Tag { get; set; }
+
+		public IImage TemplateImage
+		{
+			get { return templateImage; }
+			set
+			{
+				templateImage = value;
+				item.Image = value?.ToNSImage();
+			}
+		}
 
 		public string Text
 		{
