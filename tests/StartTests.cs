@@ -103,6 +103,9 @@ namespace Tests
 				UIService.ViewMode = ViewMode.MostRecent;
 				Assert.DoesNotContain("Web 1", Perform("screen"));
 				UIService.ViewMode = ViewMode.Full;
+				Assert.Contains("Servers", Perform("select 0", "screen"));
+				Assert.Equal("Web 1", app.MainWindowController.SelectedConnections[0].Name);
+				Assert.DoesNotContain("Web 1", Perform("type txtFilter zzz", "screen"));
 				Assert.Equal("File\n  [x] Open\n  -\n  Locked (disabled)\n", Perform("menu").Replace("\r", ""));
 				Assert.Equal(1, menus.Updates);
 				Perform("menu File > Open", "menu File > Locked");

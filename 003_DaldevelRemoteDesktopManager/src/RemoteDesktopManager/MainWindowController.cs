@@ -54,6 +54,7 @@ namespace RemoteDesktopManager
 			sessions.AddObserver(this, new NSString("selectionIndexes"), NSKeyValueObservingOptions.New, IntPtr.Zero);
 
 			ReinitializeWindow();
+			SetToolbarItemsVisibility();
 			RefreshView(true);
 		}
 
