@@ -19,7 +19,8 @@ namespace AppKit
 		public NSControl(CGRect frameRect) : base(frameRect) { }
 
 		public virtual bool Enabled { get; set; } = true;
-		public virtual string StringValue { get; set; } = string.Empty;
+		string stringValue = string.Empty;
+		public virtual string StringValue { get => stringValue; set => stringValue = value ?? string.Empty; }
 		public virtual NSObject ObjectValue { get => new NSString(StringValue); set => StringValue = value?.ToString() ?? string.Empty; }
 		public virtual Selector Action { get; set; }
 		public virtual NSObject Target { get; set; }

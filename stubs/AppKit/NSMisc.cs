@@ -11,6 +11,7 @@ namespace AppKit
 		public string Name { get; }
 		public static NSColor ControlText { get; } = new NSColor("controlText");
 		public static NSColor Text { get; } = new NSColor("text");
+		public static NSColor FromRgb(nfloat red, nfloat green, nfloat blue) => new NSColor($"rgb({red},{green},{blue})");
 		public override string Description => Name;
 	}
 

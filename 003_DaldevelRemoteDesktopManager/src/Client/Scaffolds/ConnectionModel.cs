@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using AppKit;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
@@ -120,7 +121,7 @@ namespace Client.Scaffolds
 
 		// The credential entries a linked session can point at.
 		public NSArray AvailableCredentialConnections => availableCredentialConnections ??= NSArray.FromNSObjects(
-			ConnectionManager.Connections.Where(c => c.ConnectionType == ConnectionType.Credential).Select(c => (NSObject)new ConnectionModel(c)).ToArray());
+			ConnectionService.Credentials.Select(c => (NSObject)new ConnectionModel(c)).ToArray());
 
 		public ConnectionModel CredentialConnection
 		{

@@ -43,6 +43,16 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 		{
 			get { return UIService.ViewMode == Business.ViewMode.Private; }
 		}
+
+		public static Business.Connection[] Connections
+		{
+			get { return new Business.Connection[0]; }
+		}
+
+		public static Business.Connection[] CredentialsAndCredentialDataEntries
+		{
+			get { return Connections; }
+		}
 	}
 
 	public static class SystemService

@@ -64,6 +64,11 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 			}
 		}
 
+		public static void ShowValidationMessage(string message)
+		{
+			ShowAlert(message, NSAlertStyle.Warning);
+		}
+
 		public static void ShowMessage(string message)
 		{
 			ShowAlert(message, NSAlertStyle.Informational);
