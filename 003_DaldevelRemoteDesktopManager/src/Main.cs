@@ -7,7 +7,7 @@ namespace Daldevel.RemoteDesktopManager
 		static void Main(string[] args)
 		{
 			NSApplication.Init();
-			NSApplication.SharedApplication.Delegate = new AppDelegate();
+			NSApplication.SharedApplication.Delegate = new AppDelegate(() => new Managers.BaseMenuManager[] { new Managers.SessionMenuManager(Business.SessionMenuMode.Edit) });
 			NSApplication.Main(args);
 		}
 	}

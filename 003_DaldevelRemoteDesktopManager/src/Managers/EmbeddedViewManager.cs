@@ -23,6 +23,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			Tabs?.Open(view, overrideName ?? view.Title, forceNewTab, shouldSelect);
 		}
 
+		/// <summary>
+		/// Opens a session in a tab: an AWS session in the AWS view, a document's text in a text view; false when it is not opened.
+		/// </summary>
+		public static bool OpenConnection(Connection connection)
+		{
+			return false;
+		}
+
 		public static void Close(IFormConnectionContainer container)
 		{
 			Tabs?.Close(container);

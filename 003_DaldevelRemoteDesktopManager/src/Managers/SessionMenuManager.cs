@@ -1,35 +1,12 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using Daldevel.Licensing;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.Macro;
-using Daldevel.RemoteDesktopManager.ConnectedApplication;
 using Daldevel.RemoteDesktopManager.Data;
-using Daldevel.RemoteDesktopManager.DelegateManagers;
-using Daldevel.RemoteDesktopManager.Helpers;
 using Daldevel.RemoteDesktopManager.Kernel;
-using Newtonsoft.Json;
-using Daldevel.Utils;
 using Client;
-using Client.RemoteDesktopManager.Actions.Actions;
-using Daldevel.Attachment;
-using Daldevel.Attachment.Files;
-using Daldevel.ConfigurationRepository.Business;
-using Daldevel.Imaging;
-using Daldevel.Multimedia;
-using Daldevel.Multimedia.Player;
-using Daldevel.RemoteDesktopManager.Actions;
-using Action = Daldevel.RemoteDesktopManager.Action;
-using Daldevel.RemoteDesktopManager.Database;
-using Daldevel.RemoteDesktopManager.RemoteQuery;
-using Daldevel.RemoteDesktopManager.SessionTool;
-using Daldevel.RemoteDesktopManager.Data.Helpers;
 using Daldevel.RemoteDesktopManager.Security;
-using Daldevel.RemoteDesktopManager.VPN;
-using Daldevel.RemoteDesktopManager.Internal;
-using Daldevel.RemoteDesktopManager.UserAccount;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {

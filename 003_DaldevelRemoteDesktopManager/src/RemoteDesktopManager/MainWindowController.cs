@@ -15,7 +15,7 @@ namespace RemoteDesktopManager
 	/// panels under it, and the tabs of embedded views on the right.
 	/// </summary>
 	[Register("MainWindowController")]
-	public class MainWindowController : NSWindowController, IMainForm, ISplitableForm
+	public class MainWindowController : NSWindowController, IMainForm, ISplitableForm, IConnectionSource
 	{
 		static readonly CGRect DefaultFrame = new CGRect(100, 100, 1000, 650);
 		const int NavigationWidth = 300;
@@ -78,6 +78,37 @@ namespace RemoteDesktopManager
 		public Connection[] SelectedConnections
 		{
 			get { return sessions.SelectedObjects.OfType<SessionItem>().Select(item => item.Connection).ToArray(); }
+		}
+
+		/// <summary>
+		/// The selected sessions, or those a selected group holds, in its folder or below.
+		/// </summary>
+		public Connection[] CurrentConnections
+		{
+			get
+			{
+				Connection group = CurrentGroupConnection;
+				if (group == null)
+					return SelectedConnections;
+
+				string path = string.IsNullOrEmpty(group.Group) ? group.Name : group.Group + "\\" + group.Name;
+				return connections.Where(c => c.ConnectionType != ConnectionType.Group && (c.Group == path || (c.Group ?? string.Empty).StartsWith(path + "\\"))).ToArray();
+			}
+		}
+
+		public Connection CurrentConnectionWithGroup
+		{
+			get { return SelectedConnections.Length == 1 ? SelectedConnections[0] : null; }
+		}
+
+		public Connection CurrentGroupConnection
+		{
+			get { return CurrentConnectionWithGroup?.ConnectionType == ConnectionType.Group ? CurrentConnectionWithGroup : null; }
+		}
+
+		public bool IsConnectionRootSelected
+		{
+			get { return SelectedConnections.Length == 0; }
 		}
 
 		public bool CanFocusFilter()

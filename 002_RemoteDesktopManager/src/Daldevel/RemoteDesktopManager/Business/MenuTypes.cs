@@ -71,6 +71,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// </summary>
 	public class Policy
 	{
+		public bool DisableImportInPrivateVault { get; set; }
+
 		public bool DisableMyPersonalCredentials { get; set; }
 	}
 

@@ -1,3 +1,4 @@
+using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Kernel
@@ -7,6 +8,8 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 	/// </summary>
 	public static class SecurityService
 	{
+		public static CustomSecurity CustomSecurity { get; } = new CustomSecurity();
+
 		public static bool IsAdministrator
 		{
 			get { return ConnectionManager.DataSource != null && ConnectionManager.DataSource.Security.IsSystemAdministrator; }

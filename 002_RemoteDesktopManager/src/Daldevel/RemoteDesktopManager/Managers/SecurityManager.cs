@@ -5,6 +5,46 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public static class SecurityManager
 	{
+		public static bool CanExport
+		{
+			get { return IsAdministrator; }
+		}
+
+		public static bool CanImport
+		{
+			get { return IsAdministrator; }
+		}
+
+		public static bool CanMove
+		{
+			get { return IsAdministrator; }
+		}
+
+		public static bool CanViewInformations
+		{
+			get { return ConnectionManager.IsReady; }
+		}
+
+		public static bool CanViewPassword(Connection connection)
+		{
+			return connection != null && IsAdministrator;
+		}
+
+		public static bool EnableAdd(Connection connection, bool isRootSelected)
+		{
+			return ConnectionManager.IsReady && IsAdministrator;
+		}
+
+		public static bool EnableDelete(Connection connection)
+		{
+			return connection != null && IsAdministrator;
+		}
+
+		public static bool EnableEdit(Connection connection)
+		{
+			return IsAdministrator;
+		}
+
 		public static bool IsAdministrator
 		{
 			get { return SecurityService.IsAdministrator; }
@@ -21,6 +61,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// <summary>
 		/// Rights come with roles, which only an administrator grants here; an administrator has them all.
 		/// </summary>
+		public static bool CanViewPasswordHistory(Connection connection)
+		{
+			return SecurityManager.CanViewPassword(connection);
+		}
+
 		public static bool HasAccess(SecurityRoleDataSourceRight right)
 		{
 			return SecurityService.IsAdministrator;
@@ -47,6 +92,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 	public static class FavoriteManager
 	{
+		/// <summary>
+		/// Favourites are kept in this computer's options.
+		/// </summary>
+		public static bool AllowLocalFavorites
+		{
+			get { return true; }
+		}
+
 		public static bool IsCurrent
 		{
 			get { return UIService.ViewMode == ViewMode.Favorite; }

@@ -1,0 +1,388 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using Client;
+using Client.Mac.Controls;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Kernel;
+using Daldevel.RemoteDesktopManager.Properties;
+using RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public partial class SessionMenuManager
+	{
+		const string ActionNone = "ActionNone";
+
+		readonly SessionMenuMode mode;
+
+		public readonly ToolStripMenuItem
+			MnuActions = Item(UIResources.mnuActions),
+			MnuAdd = Item(UIResources.mnuAdd),
+			MnuAddApplicationTool = Item(UIResources.mnuAddApplicationTool),
+			MnuAddAttachment = Item(UIResources.mnuAddAttachment),
+			MnuAddConnection = Item(UIResources.mnuAddConnection),
+			MnuAddContact = Item(UIResources.mnuAddContact),
+			MnuAddCredential = Item(UIResources.mnuAddCredential),
+			MnuAddDataEntry = Item(UIResources.mnuAddDataEntry),
+			MnuAddDocument = Item(UIResources.mnuAddDocument),
+			MnuAddEntry = Item(UIResources.mnuAddEntry),
+			MnuAddFromImport = Item(UIResources.mnuAddFromImport),
+			MnuAddFromTemplate = Item(UIResources.mnuAddFromTemplate),
+			MnuAddGroup = Item(UIResources.mnuAddGroup),
+			MnuAddServerLog = Item(UIResources.mnuAddServerLog),
+			MnuAddSessionScriptTool = Item(UIResources.mnuAddSessionScriptTool),
+			MnuAddToLocalFavorites = Item(UIResources.mnuAddToLocalFavorites),
+			MnuAddToPlayList = Item(UIResources.mnuAddToPlayList),
+			MnuAddTodo = Item(UIResources.mnuAddTodo),
+			MnuBatchEdit = Item(UIResources.mnuBatchEdit),
+			MnuBatchEditBatchActions = Item(UIResources.mnuBatchEditBatchActions),
+			MnuBatchEditChangeCredential = Item(UIResources.mnuBatchEditChangeCredential),
+			MnuBatchEditChangeHostName = Item(UIResources.mnuBatchEditChangeHostName),
+			MnuBatchEditConnectionLocalOverride = Item(UIResources.mnuBatchEditConnectionLocalOverride),
+			MnuBatchEditConnectionOverride = Item(UIResources.mnuBatchEditConnectionOverride),
+			MnuBatchEditGeneral = Item(UIResources.mnuBatchEditGeneral),
+			MnuBatchEditResetCredential = Item(UIResources.mnuBatchEditResetCredential),
+			MnuBatchEditResetPassword = Item(UIResources.mnuBatchEditResetPassword),
+			MnuBatchEditSecurityGroup = Item(UIResources.mnuBatchEditSecurityGroup),
+			MnuBatchEditSession = Item(UIResources.mnuBatchEditSession),
+			MnuCheckIn = Item(UIResources.mnuCheckIn),
+			MnuCheckOut = Item(UIResources.mnuCheckOut),
+			MnuClipboard = Item(UIResources.mnuClipboard),
+			MnuClipboardConnectionString = Item(UIResources.mnuClipboardConnectionString),
+			MnuClipboardCopy = Item(UIResources.mnuClipboardCopy),
+			MnuClipboardCustom1 = new ToolStripMenuItem(),
+			MnuClipboardCustom2 = new ToolStripMenuItem(),
+			MnuClipboardCustom3 = new ToolStripMenuItem(),
+			MnuClipboardDomain = Item(UIResources.mnuClipboardDomain),
+			MnuClipboardHost = Item(UIResources.mnuClipboardHost),
+			MnuClipboardPassword = Item(UIResources.mnuClipboardPassword),
+			MnuClipboardPaste = Item(UIResources.mnuClipboardPaste),
+			MnuClipboardUrl = Item(UIResources.mnuClipboardUrl),
+			MnuClipboardUserName = Item(UIResources.mnuClipboardUserName),
+			MnuClipboardUserNameAndPassword = Item(UIResources.mnuClipboardUserNameAndPassword),
+			MnuCloneConnection = Item(UIResources.mnuCloneConnection),
+			MnuClose = Item(UIResources.mnuClose),
+			MnuCloseAll = Item(UIResources.mnuCloseAll),
+			MnuCollapseAll = Item(UIResources.mnuCollapseAll),
+			MnuContinuousPingConnection = Item(UIResources.mnuContinuousPingConnection),
+			MnuCreateGroupShortcut = Item(UIResources.mnuCreateGroupShortcut),
+			MnuCreatePlayList = Item(UIResources.mnuCreatePlayList),
+			MnuDataEntryCopyPassword = Item(UIResources.mnuDataEntryCopyPassword),
+			MnuDataEntryCopyUserName = Item(UIResources.mnuDataEntryCopyUserName),
+			MnuDataEntryCopyUserNameAndPassword = Item(UIResources.mnuDataEntryCopyUserNameAndPassword),
+			MnuDataEntryEmbeddedView = Item(UIResources.mnuDataEntryEmbeddedView),
+			MnuDataEntryExternalView = Item(UIResources.mnuDataEntryExternalView),
+			MnuDataEntryOpenUrl = Item(UIResources.mnuDataEntryOpenUrl),
+			MnuDataEntryPasswordView = Item(UIResources.mnuDataEntryPasswordView),
+			MnuDataEntryRunTypingMacro = Item(UIResources.mnuDataEntryRunTypingMacro),
+			MnuDataEntryRunTypingMacroFromList = Item(UIResources.mnuDataEntryRunTypingMacroFromList),
+			MnuDataEntryView = Item(UIResources.mnuDataEntryView),
+			MnuDefaultOpenConnection = Item(UIResources.mnuDefaultOpenConnection),
+			MnuDeleteConnection = Item(UIResources.mnuDeleteConnection),
+			MnuEditConnection = Item(UIResources.mnuEditConnection),
+			MnuEditConnectionLocalOverride = Item(UIResources.mnuEditConnectionLocalOverride),
+			MnuEditConnectionOverride = Item(UIResources.mnuEditConnectionOverride),
+			MnuExpandAll = Item(UIResources.mnuExpandAll),
+			MnuExportDocument = Item(UIResources.mnuExportDocument),
+			MnuFocus = Item(UIResources.mnuFocus),
+			MnuIntelAMT = Item(UIResources.mnuIntelAMT),
+			MnuInventoryReport = Item(UIResources.mnuInventoryReport),
+			MnuLogOff = Item(UIResources.mnuLogOff),
+			MnuLogOffAll = Item(UIResources.mnuLogOffAll),
+			MnuModify = Item(UIResources.mnuModify),
+			MnuMoveToAnotherGroup = Item(UIResources.mnuMoveToAnotherGroup),
+			MnuOpen = Item(UIResources.mnuOpen),
+			MnuOpenConnection = Item(UIResources.mnuOpenConnection),
+			MnuOpenConsoleConnection = Item(UIResources.mnuOpenConsoleConnection),
+			MnuOpenConsoleNoCredentialLogon = Item(UIResources.mnuOpenConsoleNoCredentialLogon),
+			MnuOpenEmbeddedConnection = Item(UIResources.mnuOpenEmbeddedConnection),
+			MnuOpenExternalConnection = Item(UIResources.mnuOpenExternalConnection),
+			MnuOpenFromCredentialEntry = Item(UIResources.mnuOpenFromCredentialEntry),
+			MnuOpenFromTemplate = Item(UIResources.mnuOpenFromTemplate),
+			MnuOpenFullScreenConnection = Item(UIResources.mnuOpenFullScreenConnection),
+			MnuOpenNoConsoleConnection = Item(UIResources.mnuOpenNoConsoleConnection),
+			MnuOpenNoCredentialLogon = Item(UIResources.mnuOpenNoCredentialLogon),
+			MnuOpenNoVPN = Item(UIResources.mnuOpenNoVPN),
+			MnuOpenPromptAlternateHost = Item(UIResources.mnuOpenPromptAlternateHost),
+			MnuOpenShareFolders = Item(UIResources.mnuOpenShareFolders),
+			MnuParent = Item(UIResources.mnuParent),
+			MnuPasswordView = Item(UIResources.mnuPasswordView),
+			MnuPingConnection = Item(UIResources.mnuPingConnection),
+			MnuPlayList = Item(UIResources.mnuPlayList),
+			MnuPlayListManager = Item(UIResources.mnuPlayListManager),
+			MnuProperties = Item(UIResources.mnuProperties),
+			MnuQuickConnect = Item(UIResources.mnuQuickConnect),
+			MnuReconnect = Item(UIResources.mnuReconnect),
+			MnuRemoveFromLocalFavorites = Item(UIResources.mnuRemoveFromLocalFavorites),
+			MnuRenameConnection = Item(UIResources.mnuRenameConnection),
+			MnuRunTypingMacro = Item(UIResources.mnuRunTypingMacro),
+			MnuSaveAsTemplate = Item(UIResources.mnuSaveAsTemplate),
+			MnuSelectAndOpen = Item(UIResources.mnuSelectAndOpen),
+			MnuServerHomePage = Item(UIResources.mnuServerHomePage),
+			MnuServerRemoteManagement = Item(UIResources.mnuServerRemoteManagement),
+			MnuSortEntries = Item(UIResources.mnuSortEntries),
+			MnuStatus = Item(UIResources.mnuStatus),
+			MnuStatusEdit = Item(UIResources.mnuStatusEdit),
+			MnuSwitchConnectionRepository = Item(UIResources.mnuSwitchConnectionRepository),
+			MnuToolsGroup = Item(UIResources.mnuToolsGroup),
+			MnuTraceRouteConnection = Item(UIResources.mnuTraceRouteConnection),
+			MnuUnParent = Item(UIResources.mnuUnParent),
+			MnuUpdateDocument = Item(UIResources.mnuUpdateDocument),
+			MnuVPN = Item(UIResources.mnuVPN),
+			MnuVPNClose = Item(UIResources.mnuVPNClose),
+			MnuVPNOpen = Item(UIResources.mnuVPNOpen),
+			MnuView = Item(UIResources.mnuView),
+			MnuViewAttachments = Item(UIResources.mnuViewAttachments),
+			MnuViewConnectionHistory = Item(UIResources.mnuViewConnectionHistory),
+			MnuViewDetails = Item(UIResources.mnuViewDetails),
+			MnuViewHyperVServer = Item(UIResources.mnuViewHyperVServer),
+			MnuViewInformation = Item(UIResources.mnuViewInformation),
+			MnuViewPasswordHistory = Item(UIResources.mnuViewPasswordHistory),
+			MnuViewRemoteEvent = Item(UIResources.mnuViewRemoteEvent),
+			MnuViewRemotePrinter = Item(UIResources.mnuViewRemotePrinter),
+			MnuViewRemoteProcess = Item(UIResources.mnuViewRemoteProcess),
+			MnuViewRemoteProgram = Item(UIResources.mnuViewRemoteProgram),
+			MnuViewRemoteRegistry = Item(UIResources.mnuViewRemoteRegistry),
+			MnuViewRemoteService = Item(UIResources.mnuViewRemoteService),
+			MnuViewRemoteShare = Item(UIResources.mnuViewRemoteShare),
+			MnuViewRemoteTask = Item(UIResources.mnuViewRemoteTask),
+			MnuViewRemoteTools = Item(UIResources.mnuViewRemoteTools),
+			MnuViewSessionLog = Item(UIResources.mnuViewSessionLog),
+			MnuViewTerminalServer = Item(UIResources.mnuViewTerminalServer),
+			MnuViewTodo = Item(UIResources.mnuViewTodo),
+			MnuViewVMwareHostSystem = Item(UIResources.mnuViewVMwareHostSystem),
+			MnuViewXenServer = Item(UIResources.mnuViewXenServer),
+			MnuWakeOnLan = Item(UIResources.mnuWakeOnLan);
+		public readonly ToolStripSeparator
+			SepActions = new ToolStripSeparator(),
+			SepAddItemTemplates = new ToolStripSeparator(),
+			SepAddItemTools = new ToolStripSeparator(),
+			SepBatchAction = new ToolStripSeparator(),
+			SepBatchEdit = new ToolStripSeparator(),
+			SepClipboardCopyEntry = new ToolStripSeparator(),
+			SepClipboardCredentials = new ToolStripSeparator(),
+			SepClipboardCustom = new ToolStripSeparator(),
+			SepDataEntry = new ToolStripSeparator(),
+			SepDataEntry2 = new ToolStripSeparator(),
+			SepDataEntryRunTypingMacro = new ToolStripSeparator(),
+			SepLoggedActions = new ToolStripSeparator(),
+			SepPlayList2 = new ToolStripSeparator(),
+			SepProperties = new ToolStripSeparator(),
+			SepReconnect = new ToolStripSeparator(),
+			SepTreeView = new ToolStripSeparator(),
+			SepView = new ToolStripSeparator(),
+			SepViewConsole = new ToolStripSeparator(),
+			SepViewManagement = new ToolStripSeparator(),
+			MnuIntelAMTSep = new ToolStripSeparator();
+		readonly ToolStripMenuItem mnuEdit = Item(UIResources.mnuEdit),
+			mnuImportFile = Item(UIResources.mnuImportFile),
+			mnuExportAll = Item(UIResources.mnuExportAll),
+			mnuExportSelection = Item(UIResources.mnuExportSelection);
+
+		IToolStripMenuItem[] dynamicSessionToolMenus = new IToolStripMenuItem[0];
+
+		public SessionMenuManager(SessionMenuMode mode)
+		{
+			this.mode = mode;
+			Add(mnuEdit, MnuAddConnection, MnuAdd, MnuEditConnection, MnuProperties, SepProperties, MnuModify, MnuBatchEdit, MnuDeleteConnection,
+				SepLoggedActions, MnuOpenConnection, MnuOpen, MnuRunTypingMacro, MnuReconnect, SepReconnect, MnuFocus, MnuClose, MnuCloseAll, MnuLogOff, MnuLogOffAll, MnuCheckIn, MnuCheckOut,
+				SepDataEntry, MnuDataEntryView, MnuDataEntryOpenUrl, MnuDataEntryExternalView, MnuDataEntryEmbeddedView, MnuDataEntryCopyUserName, MnuDataEntryCopyPassword, MnuDataEntryCopyUserNameAndPassword, MnuDataEntryPasswordView,
+				SepDataEntryRunTypingMacro, MnuDataEntryRunTypingMacro, MnuDataEntryRunTypingMacroFromList, SepDataEntry2,
+				MnuPasswordView, MnuClipboard, MnuView, MnuToolsGroup, MnuActions, SepActions, MnuVPN, MnuAddToLocalFavorites, MnuRemoveFromLocalFavorites, MnuStatus, MnuPlayList,
+				MnuSwitchConnectionRepository, MnuSelectAndOpen, MnuExportDocument, MnuUpdateDocument, SepTreeView, MnuExpandAll, MnuCollapseAll, SepView);
+			Add(MnuAdd, MnuAddEntry, MnuAddGroup, MnuAddCredential, MnuAddDataEntry, MnuAddDocument, MnuAddContact, MnuAddSessionScriptTool, MnuAddApplicationTool, SepAddItemTools,
+				MnuAddFromTemplate, MnuAddFromImport, SepAddItemTemplates, MnuAddAttachment, MnuAddTodo, MnuAddServerLog);
+			Add(MnuModify, MnuRenameConnection, MnuCloneConnection, MnuMoveToAnotherGroup, MnuCreateGroupShortcut, MnuSortEntries, MnuParent, MnuUnParent, MnuSaveAsTemplate, MnuEditConnectionOverride, MnuEditConnectionLocalOverride);
+			Add(MnuBatchEdit, MnuBatchEditGeneral, MnuBatchEditSession, SepBatchEdit, MnuBatchEditChangeCredential, MnuBatchEditChangeHostName, MnuBatchEditResetCredential, MnuBatchEditResetPassword,
+				MnuBatchEditSecurityGroup, MnuBatchEditConnectionOverride, MnuBatchEditConnectionLocalOverride, SepBatchAction, MnuBatchEditBatchActions);
+			Add(MnuOpen, MnuDefaultOpenConnection, MnuOpenEmbeddedConnection, MnuOpenExternalConnection, new ToolStripSeparator(), MnuOpenConsoleConnection, MnuOpenNoConsoleConnection, MnuOpenFullScreenConnection,
+				new ToolStripSeparator(), MnuOpenNoCredentialLogon, MnuOpenConsoleNoCredentialLogon, MnuOpenFromCredentialEntry, MnuOpenFromTemplate, MnuOpenPromptAlternateHost, new ToolStripSeparator(), MnuOpenShareFolders, MnuOpenNoVPN);
+			Add(MnuClipboard, MnuClipboardCopy, MnuClipboardPaste, SepClipboardCopyEntry, MnuClipboardHost, MnuClipboardUrl, MnuClipboardConnectionString, SepClipboardCredentials,
+				MnuClipboardUserName, MnuClipboardPassword, MnuClipboardUserNameAndPassword, MnuClipboardDomain, SepClipboardCustom, MnuClipboardCustom1, MnuClipboardCustom2, MnuClipboardCustom3);
+			Add(MnuView, MnuViewDetails, MnuViewInformation, MnuViewAttachments, MnuViewPasswordHistory, MnuViewConnectionHistory, MnuViewSessionLog, MnuViewTodo, SepViewConsole,
+				MnuViewTerminalServer, MnuViewHyperVServer, MnuViewXenServer, MnuViewVMwareHostSystem, SepViewManagement, MnuViewRemoteTools);
+			Add(MnuViewRemoteTools, MnuViewRemoteEvent, MnuViewRemoteProcess, MnuViewRemoteTask, MnuViewRemoteRegistry, MnuViewRemotePrinter, MnuViewRemoteProgram, MnuViewRemoteService, MnuViewRemoteShare);
+			Add(MnuToolsGroup, MnuPingConnection, MnuContinuousPingConnection, MnuTraceRouteConnection, MnuWakeOnLan, MnuInventoryReport, MnuServerHomePage, MnuServerRemoteManagement, MnuQuickConnect, MnuIntelAMTSep, MnuIntelAMT);
+			Add(MnuVPN, MnuVPNOpen, MnuVPNClose);
+			Add(MnuStatus, MnuStatusEdit);
+			Add(MnuPlayList, MnuCreatePlayList, MnuAddToPlayList, SepPlayList2, MnuPlayListManager);
+			MnuPingConnection.Tag = "Ping";
+			MnuContinuousPingConnection.Tag = "ContinuousPing";
+			MnuTraceRouteConnection.Tag = "TraceRoute";
+			MnuWakeOnLan.Tag = "WakeOnLan";
+			MnuInventoryReport.Tag = "InventoryReport";
+
+			On(MnuOpenConnection, (s, e) => Open(null));
+			On(MnuDefaultOpenConnection, (s, e) => Open(null));
+			On(MnuOpenEmbeddedConnection, (s, e) => Open(true));
+			On(MnuOpenExternalConnection, (s, e) => Open(false));
+			On(MnuRunTypingMacro, RunTypingMacroClick);
+			On(MnuDataEntryRunTypingMacro, RunTypingMacroClick);
+			On(MnuAddAttachment, (s, e) => AttachmentManager.AddAttachment(Source.CurrentConnectionWithGroup));
+			On(MnuViewAttachments, (s, e) => AttachmentManager.ViewAttachments(Source.CurrentConnectionWithGroup));
+			On(MnuAddConnection, (s, e) => ActionManager.AddConnection());
+			On(MnuEditConnection, EditConnectionClick);
+			On(MnuProperties, EditConnectionClick);
+			On(mnuImportFile, (s, e) => ActionManager.Import());
+			On(mnuExportAll, (s, e) => ActionManager.Export(null));
+			On(mnuExportSelection, (s, e) => ActionManager.Export(new ConnectionControlStates(Source).CurrentConnectionsWithGroups));
+		}
+
+		public override IToolStripMenuItem[] Menus
+		{
+			get { return mode == SessionMenuMode.Edit ? new IToolStripMenuItem[] { mnuEdit } : new IToolStripMenuItem[0]; }
+		}
+
+		public IToolStripMenuItem[] ImportMenus
+		{
+			get { return new IToolStripMenuItem[] { mnuImportFile }; }
+		}
+
+		public IToolStripMenuItem[] ExportMenus
+		{
+			get { return new IToolStripMenuItem[] { mnuExportAll, mnuExportSelection }; }
+		}
+
+		public IConnectionSource Source
+		{
+			get { return MainForm as IConnectionSource; }
+		}
+
+		/// <summary>
+		/// The main window's session list is flat: nothing to expand or collapse.
+		/// </summary>
+		bool IsTreeSource
+		{
+			get { return false; }
+		}
+
+		bool IsReady
+		{
+			get { return RegistrationService.IsReady && ConnectionManager.IsReady; }
+		}
+
+		bool IsReadyOrOffline
+		{
+			get { return RegistrationService.IsReady && ConnectionManager.IsReadyOrOffline; }
+		}
+
+		static ToolStripMenuItem Item(string text)
+		{
+			return new ToolStripMenuItem() { Text = text };
+		}
+
+		static void Add(IToolStripMenuItem menu, params IToolStripMenuItem[] items)
+		{
+			menu.DropDownItems.AddRange(items);
+		}
+
+		void On(ToolStripMenuItem item, EventHandler handler)
+		{
+			item.Command = new Command() { Target = this, Handler = handler };
+		}
+
+		/// <summary>
+		/// Opens the selected sessions in a tab or in their add-on's program, by default as their type supports.
+		/// </summary>
+		void Open(bool? embedded)
+		{
+			foreach (Connection connection in new ConnectionControlStates(Source).CurrentConnections)
+			{
+				bool inTab = embedded ?? ConnectionTypeService.SupportEmbedded(connection.ConnectionType, connection.ConnectionSubType);
+				if (inTab ? EmbeddedViewManager.OpenConnection(connection) : AddOnManager.ConnectExternal(connection) != null)
+					OpenedConnectionManager.Opened(connection, inTab);
+			}
+		}
+
+		void EditConnectionClick(object sender, EventArgs e)
+		{
+			ActionManager.EditConnection(Source.CurrentConnectionWithGroup);
+		}
+
+		/// <summary>
+		/// SendKeys takes one key a call, so the macro is sent key by key: a braced name or a single character.
+		/// </summary>
+		void RunTypingMacroClick(object sender, EventArgs e)
+		{
+			foreach (Match key in Regex.Matches(Source.CurrentConnectionWithGroup.Events.AfterConnectionTypingMacro, @"\{[^}]*\}|."))
+				SendKeys.Send(key.Value);
+		}
+
+		void SetControlLabels(Connection[] connections, ConnectionControlStates states)
+		{
+			MnuEditConnection.Text = states.IsGroupSelected ? UIResources.mnuEditGroup : UIResources.mnuEditConnection;
+			MnuDeleteConnection.Text = connections.Length > 1 && !states.IsGroupSelected ? string.Format(UIResources.mnuDeleteX, connections.Length) : UIResources.mnuDeleteConnection;
+			MnuOpenConnection.Text = connections.Length > 1 ? string.Format(UIResources.mnuOpenXConnections, connections.Length) : UIResources.mnuOpenConnection;
+		}
+
+		void SetControlStatesForImportExport(ConnectionControlStates states)
+		{
+			mnuImportFile.Enabled = IsReady && !OfflineManager.IsOffline && SecurityManager.CanImport;
+			mnuExportAll.Enabled = IsReady && (SecurityManager.CanExport || PrivateConnectionManager.IsCurrent);
+			mnuExportSelection.Enabled = mnuExportAll.Enabled && !states.CurrentConnectionsWithGroups.IsNullOrEmpty();
+		}
+
+		static bool HasHost(Connection[] connections)
+		{
+			return connections.Any(c => !string.IsNullOrEmpty(c.Host));
+		}
+
+		static bool CheckTerminalServiceSupport(Connection[] connections)
+		{
+			return connections.Length > 0 && connections.All(c => ConnectionTypeService.SupportTerminalServices(c.ConnectionType));
+		}
+
+		bool VisibleFavoriteOption()
+		{
+			return mode == SessionMenuMode.Edit;
+		}
+
+		bool VisiblePlayListOption()
+		{
+			return mode == SessionMenuMode.Edit;
+		}
+
+		bool VisiblePropertiesOption()
+		{
+			return mode == SessionMenuMode.Edit;
+		}
+
+		/// <summary>
+		/// A submenu left with nothing visible shows a disabled "None" item.
+		/// </summary>
+		void AddActionNone()
+		{
+			AddActionNone(mnuEdit);
+		}
+
+		static void AddActionNone(IToolStripMenuItem menu)
+		{
+			List<IToolStripMenuItem> items = menu.DropDownItems;
+			items.RemoveAll(i => ActionNone.Equals(i.Tag));
+			foreach (IToolStripMenuItem item in items.Where(i => i.DropDownItems.Count > 0))
+				AddActionNone(item);
+			if (items.Count > 0 && !items.Any(i => i.Visible && !(i is IToolStripSeparator)))
+				items.Add(new ToolStripMenuItem() { Text = UIResources.mnuActionNone, Enabled = false, Tag = ActionNone });
+		}
+
+		/// <summary>
+		/// Hides separators that would show first, last or next to another visible separator.
+		/// </summary>
+		static void EnsureNoDoubleSeparator(IToolStripMenuItem menu)
+		{
+			IToolStripMenuItem previous = null;
+			foreach (IToolStripMenuItem item in menu.DropDownItems)
+			{
+				if (item is IToolStripSeparator)
+					item.Visible = previous != null && !(previous is IToolStripSeparator);
+				if (item.Visible)
+					previous = item;
+			}
+			if (previous is IToolStripSeparator)
+				previous.Visible = false;
+		}
+	}
+}

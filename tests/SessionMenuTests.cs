@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using AppKit;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Kernel;
+using Daldevel.RemoteDesktopManager.Managers;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The Edit menu of a started program whose list holds a session, a credential entry and a web login.</summary>
+    public sealed class SessionMenuTests : IDisposable
+    {
+        readonly TempHome home = new TempHome();
+        readonly StringWriter output = new StringWriter();
+        readonly SessionMenuManager edit = new SessionMenuManager(SessionMenuMode.Edit);
+        readonly SessionMenuManager importExport = new SessionMenuManager(SessionMenuMode.ImportExport);
+
+        public SessionMenuTests()
+        {
+            NSApplication.Init();
+            NSApplication.Output = output;
+            ConnectionManager.Open();
+            ConnectionManager.SaveConnection(new Connection { Name = "A Server", ConnectionType = ConnectionType.RDPConfigured, Host = "srv", UserName = "admin", Password = "pw", Events = { AfterConnectionTypingMacro = "{TAB}{ENTER}" } });
+            ConnectionManager.SaveConnection(new Connection { Name = "B Admin", ConnectionType = ConnectionType.Credential, UserName = "root", Password = "pw" });
+            ConnectionManager.SaveConnection(new Connection { Name = "C Web", ConnectionType = ConnectionType.DataEntry, UserName = "me", Password = "pw", DataEntry = { ConnectionType = DataEntryConnectionType.Credentials, Url = "https://example.org" } });
+            new AppDelegate(() => new BaseMenuManager[] { edit, importExport }).DidFinishLaunching(null);
+        }
+
+        public void Dispose()
+        {
+            NSApplication.Output = Console.Out;
+            home.Dispose();
+        }
+
+        void Select(string rows)
+        {
+            NSApplication.SharedApplication.Perform("select " + rows);
+        }
+
+        [Fact]
+        public void CopyItemsFollowTheKindOfTheSelection()
+        {
+            Select("0");
+            Assert.Equal((true, true, false), (edit.MnuClipboardUserName.Visible, edit.MnuClipboardPassword.Visible, edit.MnuDataEntryCopyUserName.Visible));
+            Select("1");
+            Assert.Equal((true, false), (edit.MnuClipboardUserName.Visible, edit.MnuOpen.Visible));
+            Select("2");
+            Assert.Equal((false, true, false), (edit.MnuClipboardUserName.Visible, edit.MnuDataEntryCopyUserName.Visible, edit.MnuDataEntryCopyPassword.Visible));
+            Assert.True(edit.MnuDataEntryOpenUrl.Visible && edit.MnuDataEntryOpenUrl.Enabled);
+            Select("0 1");
+            Assert.False(edit.MnuClipboardUserName.Visible);
+            Assert.Equal("Delete 2 Entries", edit.MnuDeleteConnection.Text);
+        }
+
+        [Fact]
+        public void ImportNeedsAReadyOnlineDataSource()
+        {
+            Select("0");
+            Assert.True(importExport.ImportMenus[0].Enabled);
+            OfflineService.GoOffline(ConnectionManager.DataSource);
+            Select("1");
+            Assert.False(importExport.ImportMenus[0].Enabled);
+            OfflineService.GoOnline();
+        }
+
+        [Fact]
+        public void RunTypingMacroTypesTheSessionMacro()
+        {
+            Select("0");
+            NSApplication.SharedApplication.Perform("menu Edit > Run Typing Macro");
+            Assert.Equal("KEY: TAB\nKEY: RETURN\n", output.ToString().Replace("\r", ""));
+        }
+    }
+}
