@@ -1,0 +1,8 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public enum OfflineSecurity
+	{
+		DefaultSecurity = 0,
+		EnhancedSecurity = 1
+	}
+}

@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public enum ValidateLicenseOnlineResult
+	{
+		Valid,
+		Invalid,
+		InvalidEmail,
+		Blacklisted
+	}
+}

@@ -1,0 +1,12 @@
+using Yubico;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static class YubikeyManager
+	{
+		public static bool ValidateKey(string otp)
+		{
+			return YubicoValidationServer.Verify(otp) == "OK";
+		}
+	}
+}
