@@ -1,3 +1,7 @@
+using System.Security;
+using System.Xml.Serialization;
+using Daldevel.Utils;
+
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	/// <summary>
@@ -10,5 +14,47 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public bool HideNavigationPanel { get; set; }
 
 		public bool ShowDashboardSectionPane { get; set; }
+
+		public string RegistrationSerial { get; set; }
+
+		public string RegistrationName { get; set; }
+
+		public string RegistrationEmail { get; set; }
+
+		public bool UseDefaultRegistration { get; set; }
+
+		public bool EditionSelected { get; set; }
+
+		public bool DontShowFreeUpgradePeriodOver { get; set; }
+
+		public OfflineSecurity OfflineSecurity { get; set; }
+
+		/// <summary>
+		/// The hash of the offline password; saved as OfflinePasswordHash.
+		/// </summary>
+		[XmlIgnore]
+		public SecureString OfflinePassword { get; set; }
+
+		public string OfflinePasswordHash
+		{
+			get { return StringUtils.FromSecureString(this.OfflinePassword); }
+			set { this.OfflinePassword = StringUtils.ToSecureString(value); }
+		}
+
+		public bool PromptForOfflineAccess { get; set; }
+
+		public string GoogleAuthenticatorAccountNameOverride { get; set; }
+
+		/// <summary>
+		/// What File > Lock asks for: the hash of the application password (or the computer password
+		/// marker), the Yubikey, the authenticator secret, the fingerprint.
+		/// </summary>
+		public string LockApplicationLogon { get; set; }
+
+		public string LockYubikey { get; set; }
+
+		public string LockGoogleAuthenticatorKey { get; set; }
+
+		public bool LockProtectWithFingerprint { get; set; }
 	}
 }

@@ -1,3 +1,5 @@
+using System;
+
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class ProductLicense
@@ -17,6 +19,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public ProductNames Product { get; set; }
 
 		public ProductTypes Type { get; set; }
+
+		public DateTime? UpgradeExpiration { get; set; }
 
 		public string GetDescription()
 		{

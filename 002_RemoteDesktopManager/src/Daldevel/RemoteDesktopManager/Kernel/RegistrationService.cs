@@ -1,3 +1,6 @@
+using System;
+using LicenseServer;
+using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Kernel
@@ -8,6 +11,33 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 		/// True once the registration state has been loaded from the options.
 		/// </summary>
 		public static bool IsReady { get; private set; }
+
+		public static bool IsTrial
+		{
+			get { return RegistrationManager.IsTrialLicense(OptionManager.Options.RegistrationSerial); }
+		}
+
+		public static DateTime? UpgradeExpiration
+		{
+			get { return RegistrationManager.GetProductLicense(OptionManager.Options.RegistrationSerial)?.UpgradeExpiration; }
+		}
+
+		/// <summary>
+		/// A trial licence would tell its end; none decodes here, so there are no days to show.
+		/// </summary>
+		public static string GetTrialRemainingDaysLabel()
+		{
+			return string.Empty;
+		}
+
+		/// <summary>
+		/// Asks the licence server to send a trial key to the registered e-mail.
+		/// </summary>
+		public static void RequestTrial()
+		{
+			if (!LicenseServerClient.RequestTrial(OptionManager.Options.RegistrationEmail))
+				UIService.ShowErrorMessage(MsgResources.TheTrialRequestWasRefused);
+		}
 
 		public static void Load()
 		{

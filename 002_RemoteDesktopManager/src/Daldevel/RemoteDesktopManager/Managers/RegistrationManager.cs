@@ -1,0 +1,25 @@
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static class RegistrationManager
+	{
+		/// <summary>
+		/// No serial format is known here, so no serial decodes into a licence.
+		/// </summary>
+		public static ProductLicense GetProductLicense(string serial)
+		{
+			return null;
+		}
+
+		public static bool IsValidLicense(string serial)
+		{
+			return GetProductLicense(serial) != null;
+		}
+
+		public static bool IsTrialLicense(string serial)
+		{
+			return GetProductLicense(serial)?.Type == ProductLicense.ProductTypes.Trial;
+		}
+	}
+}
