@@ -1,5 +1,6 @@
 using System.Security;
 using System.Xml.Serialization;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.Utils;
 
 namespace Daldevel.RemoteDesktopManager.Business
@@ -9,6 +10,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// </summary>
 	public class ApplicationOptions
 	{
+		/// <summary>
+		/// The data source to open, with its settings; none means the local SQLite data source.
+		/// </summary>
+		public ConnectionDataSource DataSource { get; set; }
+
 		public bool HideDetailsPanel { get; set; }
 
 		public bool HideNavigationPanel { get; set; }
