@@ -1,5 +1,5 @@
 using System;
-using LicenseServer;
+using Servers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Managers;
 
@@ -35,7 +35,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 		/// </summary>
 		public static void RequestTrial()
 		{
-			if (!LicenseServerClient.RequestTrial(OptionManager.Options.RegistrationEmail))
+			if (!LicenseServer.RequestTrial(OptionManager.Options.RegistrationEmail))
 				UIService.ShowErrorMessage(MsgResources.TheTrialRequestWasRefused);
 		}
 

@@ -1,4 +1,4 @@
-using Yubico;
+using Servers;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {

@@ -3,7 +3,7 @@
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Yubico
+namespace Servers
 {
 	public static class YubicoValidationServer
 	{
