@@ -1,5 +1,6 @@
 using System.Net;
 using System.Security;
+using System.Text;
 
 namespace Daldevel.Utils
 {
@@ -13,6 +14,11 @@ namespace Daldevel.Utils
 		public static SecureString ToSecureString(string value)
 		{
 			return new NetworkCredential(string.Empty, value ?? string.Empty).SecurePassword;
+		}
+
+		public static byte[] ToBytes(string value)
+		{
+			return Encoding.UTF8.GetBytes(value ?? string.Empty);
 		}
 	}
 }

@@ -17,6 +17,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 		/// </summary>
 		public ConnectionDataSource DataSource { get; set; }
 
+		/// <summary>
+		/// Hash of the application password that unlocks a locked application; none means it cannot be locked.
+		/// </summary>
+		public string ApplicationLogon { get; set; }
+
 		public bool HideDetailsPanel { get; set; }
 
 		public bool HideNavigationPanel { get; set; }
@@ -56,15 +61,25 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string GoogleAuthenticatorAccountNameOverride { get; set; }
 
 		/// <summary>
-		/// What File > Lock asks for: the hash of the application password (or the computer password
-		/// marker), the Yubikey, the authenticator secret, the fingerprint.
+		/// What File > Lock asks for besides the application password: the Yubikey, the authenticator
+		/// secret, the fingerprint.
 		/// </summary>
-		public string LockApplicationLogon { get; set; }
-
 		public string LockYubikey { get; set; }
 
 		public string LockGoogleAuthenticatorKey { get; set; }
 
 		public bool LockProtectWithFingerprint { get; set; }
+
+		public bool RDMOAutomaticSignIn { get; set; }
+
+		/// <summary>
+		/// IDs of the sessions marked favorite on this computer.
+		/// </summary>
+		public System.Collections.Generic.List<string> LocalFavorites { get; set; } = new System.Collections.Generic.List<string>();
+
+		/// <summary>
+		/// IDs of the sessions opened last, the most recent first.
+		/// </summary>
+		public System.Collections.Generic.List<string> MostRecentlyUsed { get; set; } = new System.Collections.Generic.List<string>();
 	}
 }

@@ -1,4 +1,5 @@
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -20,6 +21,16 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public static bool IsTrialLicense(string serial)
 		{
 			return GetProductLicense(serial)?.Type == ProductLicense.ProductTypes.Trial;
+		}
+
+		public static bool IsFreeEdition
+		{
+			get { return RegistrationService.IsFreeEdition; }
+		}
+
+		public static bool IsRemoteDesktopManager
+		{
+			get { return ApplicationManager.IsRemoteDesktopManager; }
 		}
 	}
 }
