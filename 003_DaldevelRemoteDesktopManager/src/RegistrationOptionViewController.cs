@@ -4,7 +4,6 @@ using System.Linq;
 using AppKit;
 using CoreGraphics;
 using Foundation;
-using RdmRemoteDesktopManager.Presentation;
 using Client.Scaffolds;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
@@ -123,7 +122,7 @@ namespace Daldevel.RemoteDesktopManager
 
             // Each radio button maps to an Edition enum value, so selecting a button writes that
             // value into the bound "Edition" key and vice versa.
-            ModelBinder.BindRadioButtonsToEnum(d, this, "Edition");
+            ModelBinder.BindRadioButtonsToEnum(d, this, "model.edition");
 
             
             // Any of three signs means trial: no stored serial, the stored name equals the trial

@@ -18,6 +18,7 @@ namespace AppKit
 		public virtual bool ShowsSuppressionButton { get; set; }
 		public virtual NSButton SuppressionButton => suppression ??= Checkbox("Do not show this message again");
 		public virtual NSPanel Window { get; } = new NSPanel();
+		public virtual NSView AccessoryView { get; set; }
 
 		static NSButton Checkbox(string title)
 		{
@@ -43,6 +44,8 @@ namespace AppKit
 			Window.Title = MessageText;
 			var view = new NSView();
 			view.AddSubview(NSTextField.CreateLabel(InformativeText));
+			if (AccessoryView != null)
+				view.AddSubview(AccessoryView);
 			if (ShowsSuppressionButton)
 				view.AddSubview(SuppressionButton);
 			foreach (var b in buttons)

@@ -1,4 +1,5 @@
 using AppKit;
+using Daldevel.RemoteDesktopManager.Managers;
 using Foundation;
 
 namespace Client
@@ -17,7 +18,19 @@ namespace Client
 		{
 		}
 
-		public bool HasChanges { get; set; }
+		bool hasChanges;
+
+		[Export("hasChanges")]
+		public bool HasChanges
+		{
+			get { return hasChanges; }
+			set
+			{
+				WillChangeValue("hasChanges");
+				hasChanges = value;
+				DidChangeValue("hasChanges");
+			}
+		}
 
 		public virtual NSImage Icon
 		{
@@ -36,6 +49,19 @@ namespace Client
 
 		public virtual void WillAppear()
 		{
+		}
+
+		[Action("applyChanges:")]
+		void OnApply(NSObject sender)
+		{
+			if (ApplyChanges())
+				OptionManager.SaveOptions(true);
+		}
+
+		[Action("revertChanges:")]
+		void OnRevert(NSObject sender)
+		{
+			RevertChanges();
 		}
 	}
 }

@@ -4,6 +4,7 @@ using System.Xml.Linq;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.Utils;
 
 namespace Daldevel.RemoteDesktopManager.Kernel
 {
@@ -48,6 +49,18 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 				return;
 			IsOffline = false;
 			ConnectionManager.Refresh();
+		}
+
+		/// <summary>
+		/// Enhanced security keeps the hash of the offline password, which a later change must be
+		/// given first; default security keeps none.
+		/// </summary>
+		public static void ChangeOfflineSecurity(OfflineSecurity security, string password, bool promptForOfflineAccess)
+		{
+			if (security == OfflineSecurity.DefaultSecurity)
+				OptionManager.Options.OfflinePassword = null;
+			else if (!string.IsNullOrEmpty(password))
+				OptionManager.Options.OfflinePassword = StringUtils.ToSecureString(EncryptionService.CreateHash(password));
 		}
 
 		public static Connection[] LoadCache()

@@ -48,7 +48,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 		}
 
 		/// <summary>
-		/// Set only by a licence check that passes; none is made here.
+		/// Set by Load only when the stored serial passes the licence check.
 		/// </summary>
 		public static bool IsLicensed { get; private set; }
 
@@ -69,6 +69,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 		public static void Load()
 		{
 			IsReady = OptionManager.Options != null;
+			IsLicensed = IsReady && RegistrationManager.IsValidLicense(OptionManager.Options.RegistrationSerial);
 		}
 	}
 }

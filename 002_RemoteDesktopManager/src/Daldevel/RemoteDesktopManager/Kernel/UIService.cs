@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using AppKit;
@@ -67,6 +68,35 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 		public static void ShowMessage(string message)
 		{
 			ShowAlert(message, NSAlertStyle.Informational);
+		}
+
+		public class OfflinePasswordResult
+		{
+			public bool Canceled { get; set; }
+
+			public bool Cleared { get; set; }
+
+			public string Password { get; set; }
+		}
+
+		/// <summary>
+		/// Asks for the offline password. Clear, when allowed, gives up the offline data it protects:
+		/// the offline cache is deleted.
+		/// </summary>
+		public static OfflinePasswordResult ShowOfflinePassword(string message, bool allowClear)
+		{
+			var field = new NSSecureTextField { Identifier = "txtOfflinePassword" };
+			using (var alert = new NSAlert { MessageText = Properties.UIResources.lblOfflinePassword, InformativeText = message ?? string.Empty, AccessoryView = field })
+			{
+				alert.AddButton("OK");
+				alert.AddButton("Cancel");
+				if (allowClear)
+					alert.AddButton("Clear");
+				var code = alert.RunModal();
+				if (code == 1002)
+					File.Delete(OfflineService.CacheFile);
+				return new OfflinePasswordResult { Canceled = code != 1000 && code != 1002, Cleared = code == 1002, Password = field.StringValue };
+			}
 		}
 
 		static bool ShowAlert(string message, NSAlertStyle style, string informativeText = null)

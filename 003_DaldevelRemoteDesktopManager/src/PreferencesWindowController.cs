@@ -1,0 +1,35 @@
+using AppKit;
+using Client;
+using CoreGraphics;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	/// <summary>
+	/// File > Preferences: one tab a page, each page applying and reverting its own changes.
+	/// </summary>
+	public class PreferencesWindowController : NSWindowController
+	{
+		static PreferencesWindowController current;
+
+		public PreferencesWindowController(params BasePreferencesViewController[] pages)
+			: base(new NSWindow(new CGRect(0, 0, 500, 600), NSWindowStyle.Titled | NSWindowStyle.Closable, NSBackingStore.Buffered, false))
+		{
+			this.Pages = pages;
+			this.Window.Title = "Preferences";
+			var tabs = new NSTabView(new CGRect(0, 0, 500, 600));
+			tabs.DidSelect += (sender, e) => ((BasePreferencesViewController)e.Item.ViewController).WillAppear();
+			foreach (var page in pages)
+				tabs.Add(new NSTabViewItem { Label = page.Title, ViewController = page });
+			this.Window.ContentView = tabs;
+			this.Window.WillClose += (sender, e) => current = null;
+		}
+
+		public BasePreferencesViewController[] Pages { get; }
+
+		public static void Show()
+		{
+			current = current ?? new PreferencesWindowController(new SecurityPreferencesViewController());
+			current.ShowWindow(null);
+		}
+	}
+}
