@@ -16,9 +16,9 @@ namespace AppKit
 		public virtual NSAlertStyle AlertStyle { get; set; }
 		public virtual NSImage Icon { get; set; }
 		public virtual bool ShowsSuppressionButton { get; set; }
+		public virtual NSView AccessoryView { get; set; }
 		public virtual NSButton SuppressionButton => suppression ??= Checkbox("Do not show this message again");
 		public virtual NSPanel Window { get; } = new NSPanel();
-		public virtual NSView AccessoryView { get; set; }
 
 		static NSButton Checkbox(string title)
 		{
