@@ -40,6 +40,24 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return false;
 		}
 
+		public virtual string[] GetServerAccounts(bool roles)
+		{
+			return new string[0];
+		}
+
+		public virtual void ChangePassword(string password)
+		{
+			throw new NotSupportedException();
+		}
+
+		/// <summary>
+		/// Gives back the room left by deleted rows.
+		/// </summary>
+		public virtual void Pack()
+		{
+			this.ExecuteNonQuery("VACUUM");
+		}
+
 		internal T Execute<T>(Func<DbCommand, T> run, string sql, params object[] values)
 		{
 			using (DbConnection connection = this.CreateDbConnection())

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Data.Common;
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Managers;
@@ -68,6 +69,25 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		public override bool IsServerAdministrator()
 		{
 			return Convert.ToInt64(this.Execute(command => command.ExecuteScalar(), "SELECT COUNT(*) FROM information_schema.USER_PRIVILEGES WHERE PRIVILEGE_TYPE = 'CREATE USER'")) > 0;
+		}
+
+		/// <summary>
+		/// The server's accounts: roles or users.
+		/// </summary>
+		public override string[] GetServerAccounts(bool roles)
+		{
+			return this.Query(reader => reader.GetString(0), "SELECT CONCAT(User, IF(is_role = 'Y', '', CONCAT('@', Host))) FROM mysql.user WHERE is_role = @p0 ORDER BY User", roles ? "Y" : "N").ToArray();
+		}
+
+		public override void ChangePassword(string password)
+		{
+			this.ExecuteNonQuery("SET PASSWORD = PASSWORD(@p0)", password);
+			this.Password = password;
+		}
+
+		public override void Pack()
+		{
+			this.ExecuteNonQuery("OPTIMIZE TABLE Connections, Attachments");
 		}
 	}
 }

@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+using System.Linq;
+using Daldevel.RemoteDesktopManager.Business;
+using Servers;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	/// <summary>
+	/// The online account: sign-in, account information, support messages.
+	/// </summary>
+	public static class RDMOManager
+	{
+		public static bool IsLogged
+		{
+			get { return OnlineAccountServer.Account != null; }
+		}
+
+		public static bool Login(string email, string password)
+		{
+			return OnlineAccountServer.SignIn(email, password) != null;
+		}
+
+		public static void Logout()
+		{
+			OnlineAccountServer.SignOut();
+		}
+
+		public static OnlineAccount GetAccountInfo()
+		{
+			return OnlineAccountServer.Account;
+		}
+
+		/// <summary>
+		/// Asks for the subject and message of a ticket and sends it; false when cancelled.
+		/// </summary>
+		public static bool OpenTicket(SupportTicket ticket)
+		{
+			var controller = new TicketViewController();
+			if (Client.DialogHelper.RunSheetForController(controller) != System.Windows.Forms.DialogResult.OK)
+				return false;
+			return SendSupportMessage(controller.Subject, controller.Message, false, null);
+		}
+
+		public static bool SendSupportMessage(string subject, string message, bool includeSystemInformation, List<RDMOEmailAttachment> attachments)
+		{
+			if (includeSystemInformation)
+				message = (message == null ? string.Empty : message + "\n") + ApplicationManager.ApplicationName + ", " + System.Environment.OSVersion;
+			return OnlineAccountServer.SendMessage(subject, message, attachments?.ToDictionary(a => a.Name, a => a.Bytes));
+		}
+	}
+
+	/// <summary>
+	/// The online backup of a local data source, a subscription of the online account.
+	/// </summary>
+	public static class BackupManager
+	{
+		public static bool IsSupported
+		{
+			get { return ConnectionManager.DataSource != null; }
+		}
+
+		public static bool IsConfigured
+		{
+			get { return RDMOManager.IsLogged && RDMOManager.GetAccountInfo().IsBackupConfigured; }
+		}
+
+		/// <summary>
+		/// Without a subscription there is nothing in force.
+		/// </summary>
+		public static bool IsExpired
+		{
+			get { return !IsConfigured; }
+		}
+	}
+}

@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using AppKit;
+using Client;
+using Core.Graphics;
+using CoreGraphics;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	/// <summary>
+	/// A row of buttons over a view.
+	/// </summary>
+	public class ActionToolbar : NSView
+	{
+		public NSButton AddActionButton(EventHandler handler, NSImage image, string title)
+		{
+			var button = new NSButton(new CGRect(this.Subviews.Length * 100, 0, 96, 28)) { Title = title, Image = image };
+			button.Activated += handler;
+			this.AddSubview(button);
+			return button;
+		}
+
+		public NSButton AddActionButton(EventHandler handler, IImage image, string title)
+		{
+			return this.AddActionButton(handler, image?.ToNSImage(), title);
+		}
+	}
+
+	/// <summary>
+	/// What is known of a data source, in a tab, with a toolbar for its actions.
+	/// </summary>
+	public class DataSourceInfoViewController : BaseViewController, IEmbeddedView
+	{
+		readonly NSTextField text = NSTextField.CreateLabel(string.Empty);
+		ConnectionDataSource dataSource;
+
+		public DataSourceInfoViewController(ConnectionDataSource dataSource) : base(null, null)
+		{
+			this.dataSource = dataSource;
+			this.Title = Properties.UIResources.mnuMyDataSourceInfo;
+		}
+
+		public event EventHandler DataSourceChanged;
+
+		public ActionToolbar Toolbar { get; } = new ActionToolbar { Frame = new CGRect(0, 372, 600, 28) };
+
+		public ConnectionDataSource DataSource
+		{
+			get { return this.dataSource; }
+			set
+			{
+				this.dataSource = value;
+				this.RefreshInformation();
+				this.DataSourceChanged?.Invoke(this, EventArgs.Empty);
+			}
+		}
+
+		public override void LoadView()
+		{
+			this.View = new NSView(new CGRect(0, 0, 600, 400));
+			this.text.Frame = new CGRect(0, 0, 600, 360);
+			this.View.AddSubview(this.Toolbar);
+			this.View.AddSubview(this.text);
+			this.RefreshInformation();
+		}
+
+		public void RefreshInformation()
+		{
+			var lines = new List<string>();
+			foreach (var row in DataSourceInformationManager.GetInformation(this.dataSource))
+				lines.Add(row[0] + ": " + row[1]);
+			this.text.StringValue = string.Join("\n", lines);
+		}
+	}
+
+	public class DefaultDataSourceInfoViewController : DataSourceInfoViewController
+	{
+		public DefaultDataSourceInfoViewController(ConnectionDataSource dataSource) : base(dataSource)
+		{
+		}
+	}
+}
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	/// <summary>
+	/// Creators of views registered per data source type; none gives null and the caller uses its default.
+	/// </summary>
+	public class ViewControllerFactory
+	{
+		readonly Dictionary<DataSourceType, Func<ConnectionDataSource, object>> creators = new Dictionary<DataSourceType, Func<ConnectionDataSource, object>>();
+
+		public void Register(DataSourceType type, Func<ConnectionDataSource, object> create)
+		{
+			this.creators[type] = create;
+		}
+
+		public object CreateController(ConnectionDataSource dataSource)
+		{
+			return this.creators.TryGetValue(dataSource.DataSourceType, out var create) ? create(dataSource) : null;
+		}
+	}
+
+	public static class ViewControllerFactories
+	{
+		public static ViewControllerFactory DataSourceInfoView { get; } = new ViewControllerFactory();
+	}
+}
