@@ -44,6 +44,7 @@ namespace Daldevel.RemoteDesktopManager
 			OptionManager.OptionsChanged += Refresh;
 			UIService.ViewModeChanged += Refresh;
 			ConnectionManager.DataSourceChanged += Refresh;
+			ToolStripMenuItem.CommandExecuted += Refresh;
 			MainWindowController.ShowWindow(this);
 
 			MenuManagers = createMenuManagers();

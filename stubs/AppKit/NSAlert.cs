@@ -16,6 +16,7 @@ namespace AppKit
 		public virtual NSAlertStyle AlertStyle { get; set; }
 		public virtual NSImage Icon { get; set; }
 		public virtual bool ShowsSuppressionButton { get; set; }
+		public virtual NSView AccessoryView { get; set; }
 		public virtual NSButton SuppressionButton => suppression ??= Checkbox("Do not show this message again");
 		public virtual NSPanel Window { get; } = new NSPanel();
 
@@ -43,6 +44,8 @@ namespace AppKit
 			Window.Title = MessageText;
 			var view = new NSView();
 			view.AddSubview(NSTextField.CreateLabel(InformativeText));
+			if (AccessoryView != null)
+				view.AddSubview(AccessoryView);
 			if (ShowsSuppressionButton)
 				view.AddSubview(SuppressionButton);
 			foreach (var b in buttons)

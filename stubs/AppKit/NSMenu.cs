@@ -143,7 +143,7 @@ namespace AppKit
 		internal string Describe()
 		{
 			if (IsSeparatorItem)
-				return "-";
+				return "-" + (Hidden ? " (hidden)" : "");
 			return (State == NSCellStateValue.On ? "[x] " : "") + Title + (Enabled ? "" : " (disabled)") + (Hidden ? " (hidden)" : "") + (Alternate ? " (alternate)" : "");
 		}
 	}

@@ -66,5 +66,15 @@ namespace Client
 					pair.Key.Label = view.Title;
 			}
 		}
+
+		/// <summary>
+		/// The sessions opened in the tabs, as a workspace pane.
+		/// </summary>
+		public Daldevel.RemoteDesktopManager.Business.WorkspaceSplitItem ToWorkspaceSplitItem()
+		{
+			var item = new Daldevel.RemoteDesktopManager.Business.WorkspaceSplitItem();
+			item.ConnectionIDs.AddRange(views.Values.OfType<Daldevel.RemoteDesktopManager.SessionViewController>().Select(view => view.Connection.ID));
+			return item;
+		}
 	}
 }

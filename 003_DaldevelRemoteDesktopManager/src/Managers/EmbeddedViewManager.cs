@@ -18,7 +18,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			get { return Tabs?.SelectedView; }
 		}
 
-		public static void Open(Connection connection, IEmbeddedView view, OpenConnectionMode openConnectionMode = OpenConnectionMode.Normal, bool forceNewTab = false, bool shouldSelect = true, string overrideName = null)
+		public static void Open(Connection connection, IEmbeddedView view, OpenConnectionMode openConnectionMode = OpenConnectionMode.Normal, bool forceNewTab = false, bool shouldSelect = true, string overrideName = null, Core.Graphics.IImage overrideImage = null)
 		{
 			Tabs?.Open(view, overrideName ?? view.Title, forceNewTab, shouldSelect);
 		}

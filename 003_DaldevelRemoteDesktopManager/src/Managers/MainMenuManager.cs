@@ -5,20 +5,13 @@ using System.Text;
 using AppKit;
 using Client;
 using Client.Mac.Controls;
-using Core.Data;
-using Core.Diagnostics;
 using CoreGraphics;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
-using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.Controllers;
-using Daldevel.RemoteDesktopManager.Decorators;
-using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;
 using Foundation;
-using Log.Lib;
 using ObjCRuntime;
 using DialogResult = System.Windows.Forms.DialogResult;
 
@@ -492,7 +485,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			this.MnuWorkspaces.Visible = ApplicationService.IsRemoteDesktopManager;
 			// Create Workspace needs the key window to be an ISplitableForm. This mirrors the
 			// guard in MnuWorkspacesCreateClick.
-			this.MnuWorkspacesCreate.Enabled = NSApplication.SharedApplication.KeyWindow != null && NSApplication.SharedApplication.KeyWindow is ISplitableForm;
+			this.MnuWorkspacesCreate.Enabled = NSApplication.SharedApplication.KeyWindow != null && NSApplication.SharedApplication.KeyWindow.WindowController is ISplitableForm;
 
 			// Offline and online are mutually exclusive. Go Offline shows only when online and
 			// ready, and Go Online shows only when already offline. Both are hidden when offline
@@ -1795,7 +1788,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				}
 			}
 
-			EmbeddedViewManager.Open(null, dataSourceInfoView, openConnectionMode: OpenConnectionMode.Normal, forceNewTab: false, shouldSelect: true, overrideName: ConnectionManager.DataSource.ImageSmall);
+			EmbeddedViewManager.Open(null, dataSourceInfoView, openConnectionMode: OpenConnectionMode.Normal, forceNewTab: false, shouldSelect: true, overrideImage: ConnectionManager.DataSource.ImageSmall);
 		}
 
 		void mnuMyDefaultCredentials_Click(object sender, EventArgs e)

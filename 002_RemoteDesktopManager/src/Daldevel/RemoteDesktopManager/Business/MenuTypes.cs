@@ -86,6 +86,14 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string KeeperUsername { get; set; }
 
 		public string KeeperPassword { get; set; }
+
+		public string MyPersonalUserName { get; set; }
+
+		public string MyPersonalDomain { get; set; }
+
+		public string MyPersonalPassword { get; set; }
+
+		public string MyPersonalPrivateKeyFile { get; set; }
 	}
 
 	public class Repository

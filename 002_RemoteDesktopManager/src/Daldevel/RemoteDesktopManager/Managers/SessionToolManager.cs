@@ -1,3 +1,4 @@
+using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Managers
@@ -13,6 +14,32 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public static bool IsNativeSessionToolVisible(Connection connection, string tool)
 		{
 			return tool != null && connection != null && !string.IsNullOrEmpty(connection.Host);
+		}
+
+		/// <summary>
+		/// The inventory of the machine the remote command connection reaches (this computer when it
+		/// names no host), as an HTML page opened in the browser.
+		/// </summary>
+		public static void StartInventoryReport(string title, string tool, string host, string userName, string password, string domain, bool local, RemoteCommandConnection connection)
+		{
+			if (!local || !string.IsNullOrEmpty(connection.Host))
+			{
+				Kernel.UIService.ShowErrorMessage(Properties.MsgResources.OnlyThisComputerCanBeInventoried);
+				return;
+			}
+
+			var rows = new[]
+			{
+				new[] { "Computer", System.Environment.MachineName },
+				new[] { "Operating system", System.Runtime.InteropServices.RuntimeInformation.OSDescription },
+				new[] { "Architecture", System.Runtime.InteropServices.RuntimeInformation.OSArchitecture.ToString() },
+				new[] { "Processors", System.Environment.ProcessorCount.ToString() },
+				new[] { "User", System.Environment.UserName }
+			}.Concat(System.IO.DriveInfo.GetDrives().Where(d => d.IsReady && d.DriveType == System.IO.DriveType.Fixed).Select(d => new[] { "Drive " + d.Name, (d.TotalSize >> 30) + " GB" }));
+			var html = "<html><body><h1>" + System.Net.WebUtility.HtmlEncode(title) + "</h1><table>" + string.Concat(rows.Select(r => "<tr><th>" + r[0] + "</th><td>" + System.Net.WebUtility.HtmlEncode(r[1]) + "</td></tr>")) + "</table></body></html>";
+			var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), tool + "-" + System.Guid.NewGuid().ToString("N") + ".html");
+			System.IO.File.WriteAllText(file, html);
+			Kernel.WebBrowserService.OpenBrowser(file);
 		}
 
 		/// <summary>

@@ -38,11 +38,20 @@ namespace Client.Mac.Controls
 			else
 			{
 				item = new NSMenuItem(string.Empty);
-				item.Activated += (sender, e) => Command?.Handler?.Invoke(this, e);
+				item.Activated += (sender, e) =>
+				{
+					Command?.Handler?.Invoke(this, e);
+					CommandExecuted?.Invoke(this, e);
+				};
 			}
 		}
 
 		public event EventHandler SubMenuWillNeedsUpdate;
+
+		/// <summary>
+		/// Raised after any item's command has run, so that what depends on it is shown again.
+		/// </summary>
+		public static event EventHandler CommandExecuted;
 
 		public bool Alternate
 		{

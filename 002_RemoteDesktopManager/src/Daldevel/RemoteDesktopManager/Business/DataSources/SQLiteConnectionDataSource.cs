@@ -37,5 +37,15 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		{
 			return new SQLiteSecuritySubDataSource();
 		}
+
+		/// <summary>
+		/// A password needs an SQLite library that encrypts; says so when this one does not.
+		/// </summary>
+		public static void ManagePassword(ConnectionDataSource dataSource)
+		{
+			var sqlite = dataSource as SQLiteConnectionDataSource;
+			if (sqlite != null && string.IsNullOrEmpty(sqlite.Execute(command => command.ExecuteScalar(), "PRAGMA cipher_version") as string))
+				Kernel.UIService.ShowMessage(Properties.MsgResources.ThisSQLiteLibraryCannotEncryptTheDataSource);
+		}
 	}
 }

@@ -1,0 +1,371 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Windows.Forms;
+using AppKit;
+using Client;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Kernel;
+using Daldevel.RemoteDesktopManager.Properties;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	/// <summary>
+	/// What the menus and views ask the application to do.
+	/// </summary>
+	public static class ActionManager
+	{
+		const string WebSite = "https://daldevel.example";
+
+		static void OpenPage(string page)
+		{
+			WebBrowserService.OpenBrowser(WebSite + page);
+		}
+
+		public static void ShowHome() { OpenPage("/"); }
+
+		public static void ShowHelp() { OpenPage("/help"); }
+
+		public static void ShowForum() { OpenPage("/forum"); }
+
+		public static void ShowChangeHistory() { OpenPage("/history"); }
+
+		public static void CreateRDMOAccount() { OpenPage("/account/create"); }
+
+		public static void RDMOEditAccount() { OpenPage("/account"); }
+
+		public static void ShowAbout()
+		{
+			var version = (Assembly.GetEntryAssembly() ?? typeof(ActionManager).Assembly).GetName().Version;
+			Globals.ShowMessageBoxInformation(string.Format("{0} {1}", ApplicationManager.ApplicationName, version));
+		}
+
+		public static void ExitApplication(bool askConfirmation)
+		{
+			NSApplication.SharedApplication.Terminate(null);
+		}
+
+		static int ShowList(string title, string[] items)
+		{
+			var controller = new ListViewController(title, items);
+			return DialogHelper.RunSheetForController(controller) == DialogResult.OK ? controller.SelectedIndex : -1;
+		}
+
+		static void ShowSessionList(string title, Connection[] connections)
+		{
+			var index = ShowList(title, connections.Select(c => string.IsNullOrEmpty(c.Group) ? c.Name : c.Group + "\\" + c.Name).ToArray());
+			if (index >= 0)
+				OpenConnection(connections[index]);
+		}
+
+		/// <summary>
+		/// Opens the session in a tab of the main window.
+		/// </summary>
+		public static void OpenConnection(Connection connection)
+		{
+			EmbeddedViewManager.Open(connection, new SessionViewController(connection), OpenConnectionMode.Normal);
+			OpenedConnectionManager.Opened(connection, true);
+		}
+
+		public static Connection BrowseCredentials(Connection[] credentials = null)
+		{
+			credentials = credentials ?? ConnectionManager.Connections.Where(c => c.ConnectionType == ConnectionType.Credential).ToArray();
+			var index = ShowList(UIResources.mnuViewCredentials, credentials.Select(c => c.Name).ToArray());
+			return index < 0 ? null : credentials[index];
+		}
+
+		static void ShowSearch(Connection[] connections)
+		{
+			var controller = new FieldsViewController(UIResources.mnuAdvancedSearch, "Find");
+			if (DialogHelper.RunSheetForController(controller) != DialogResult.OK)
+				return;
+			var text = controller.Values[0];
+			ShowSessionList(UIResources.mnuAdvancedSearch, connections.Where(c => new[] { c.Name, c.Group, c.Host }.Any(value => value != null && value.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)).ToArray());
+		}
+
+		public static void ShowAdvancedSearch()
+		{
+			ShowSearch(ConnectionManager.Connections);
+		}
+
+		/// <summary>
+		/// Searches every vault: the data source's repositories (here one) and the private vault.
+		/// </summary>
+		public static void ShowMultiVaultAdvancedSearch()
+		{
+			ShowSearch(ConnectionManager.Connections);
+		}
+
+		public static void ShowQuickConnect()
+		{
+			var controller = new FieldsViewController(UIResources.mnuTrayiconQuickConnect, "Host");
+			if (DialogHelper.RunSheetForController(controller) != DialogResult.OK || controller.Values[0].Length == 0)
+				return;
+			var connection = new Connection { Name = controller.Values[0], ConnectionType = ConnectionType.RDPConfigured };
+			connection.Host = controller.Values[0];
+			OpenConnection(connection);
+		}
+
+		public static void ShowPlayListManager()
+		{
+			ShowSessionList(UIResources.mnuPlayList, UIService.GetViewModeConnections(ConnectionManager.Connections).Where(c => c.ConnectionType != ConnectionType.Group).ToArray());
+		}
+
+		public static bool ChangeMasterKey()
+		{
+			UIService.ShowMessage(MsgResources.ThisDataSourceHasNoMasterKey);
+			return false;
+		}
+
+		/// <summary>
+		/// Switches between the local SQLite data source and a MariaDB server; the new one is opened and its sessions listed.
+		/// </summary>
+		public static void EditDataSource()
+		{
+			var controller = new DataSourcesViewController();
+			if (DialogHelper.RunSheetForController(controller) != DialogResult.OK)
+				return;
+
+			try
+			{
+				OfflineService.GoOnline();
+				ConnectionManager.OpenDataSource(controller.DataSource);
+				RepositoryManager.Refresh(true);
+			}
+			catch (Exception ex)
+			{
+				UIService.ShowErrorMessage(string.Format(MsgResources.UnableToOpenTheDataSourceX, ex.Message));
+			}
+		}
+
+		public static void EditDataSourceSettings()
+		{
+			var settings = ConnectionManager.DataSourceSettings;
+			var properties = settings.GetType().GetProperties().Where(p => p.PropertyType == typeof(bool) && p.CanWrite).ToArray();
+			var controller = new FieldsViewController(UIResources.mnuDatabaseSettings, properties.Select(p => p.Name).ToArray());
+			controller.Initial = properties.Select(p => p.GetValue(settings).ToString()).ToArray();
+			if (DialogHelper.RunSheetForController(controller) != DialogResult.OK)
+				return;
+			for (int i = 0; i < properties.Length; i++)
+				properties[i].SetValue(settings, bool.TryParse(controller.Values[i], out var value) && value);
+			OptionManager.SaveOptions(true);
+		}
+
+		public static void EditDataSourcePermissions()
+		{
+			ShowList(UIResources.mnuDataSourcePermissions, Enum.GetValues<SecurityRoleDataSourceRight>().Select(right => string.Format("{0}: {1}", right, SecurityRoleManager.HasAccess(right) ? "Allowed" : "Denied")).ToArray());
+		}
+
+		public static void EditRootSettings()
+		{
+			var dataSource = ConnectionManager.DataSource;
+			var controller = new FieldsViewController(UIResources.mnuRootSettings, "Name") { Initial = new[] { dataSource.Name } };
+			if (DialogHelper.RunSheetForController(controller) != DialogResult.OK)
+				return;
+			dataSource.Name = controller.Values[0];
+			OptionManager.SaveOptions(true);
+		}
+
+		public static void EditTemplates()
+		{
+			ShowList(UIResources.mnuTemplates, TemplateService.Templates.Select(t => t.Name).ToArray());
+		}
+
+		public static void EditDefaultSessionTypeTemplates()
+		{
+			if (RegistrationService.ValidateEnterprise())
+				EditTemplates();
+		}
+
+		public static void EditDefaultCredentialTypeTemplates()
+		{
+			EditDefaultSessionTypeTemplates();
+		}
+
+		public static void EditDefaultGroupTypeTemplates()
+		{
+			EditDefaultSessionTypeTemplates();
+		}
+
+		public static void EditMyPersonalCredentials()
+		{
+			var settings = DataSourceManager.UserSettings;
+			var controller = new FieldsViewController(UIResources.mnuDefaultCredentials, "User name", "Domain", "*Password")
+			{
+				Initial = new[] { settings.MyPersonalUserName, settings.MyPersonalDomain, settings.MyPersonalPassword }
+			};
+			if (DialogHelper.RunSheetForController(controller) != DialogResult.OK)
+				return;
+			settings.MyPersonalUserName = controller.Values[0];
+			settings.MyPersonalDomain = controller.Values[1];
+			settings.MyPersonalPassword = controller.Values[2];
+			DataSourceManager.SaveUserSettings();
+		}
+
+		public static void EditMyPersonalPrivateKey()
+		{
+			var panel = NSOpenPanel.OpenPanel;
+			panel.Message = UIResources.mnuDefaultPrivateKey;
+			if (panel.RunModal() != 1 || panel.Url == null)
+				return;
+			DataSourceManager.UserSettings.MyPersonalPrivateKeyFile = panel.Url.Path;
+			DataSourceManager.SaveUserSettings();
+		}
+
+		/// <summary>
+		/// Reads the sessions from the data source again; force opens the data source anew first.
+		/// </summary>
+		public static void RefreshConnections(bool refreshRepositories, bool keepSelection, bool force, bool refreshView, bool refreshDashboard)
+		{
+			if (ConnectionManager.DataSource == null)
+				return;
+			try
+			{
+				if (force && !OfflineService.IsOffline)
+					ConnectionManager.DataSource.Open();
+				ConnectionManager.Refresh();
+				if (refreshRepositories)
+					RepositoryManager.Refresh(true);
+			}
+			catch (Exception ex)
+			{
+				UIService.ShowErrorMessage(ex.Message);
+			}
+
+			if (refreshView)
+				BaseMenuManager.MainForm?.RefreshView(true);
+		}
+
+		public static bool RDMOLogin(bool showError)
+		{
+			var controller = new LoginViewController();
+			if (DialogHelper.RunSheetForController(controller) != DialogResult.OK)
+				return false;
+			if (RDMOManager.Login(controller.Email, controller.Password))
+				return true;
+			if (showError)
+				UIService.ShowErrorMessage(MsgResources.UnableToLogInCheckYourEMail);
+			return false;
+		}
+
+		public static void RDMOLogout()
+		{
+			RDMOManager.Logout();
+		}
+
+		public static void RegisterVersion()
+		{
+			UIService.ShowMessage(RegistrationService.IsFreeEdition ? MsgResources.ThisCopyRunsAsTheFreeEdition : ApplicationManager.ApplicationName);
+		}
+
+		public static void ShowOptions()
+		{
+			var options = OptionManager.Options;
+			var controller = new FieldsViewController(UIResources.mnuPreferences, "?Hide navigation", "?Hide details", "?Show dashboard", "?Automatic sign in", "*Application password")
+			{
+				Initial = new[] { options.HideNavigationPanel.ToString(), options.HideDetailsPanel.ToString(), options.ShowDashboardSectionPane.ToString(), options.RDMOAutomaticSignIn.ToString(), null }
+			};
+			if (DialogHelper.RunSheetForController(controller) != DialogResult.OK)
+				return;
+			options.HideNavigationPanel = controller.Values[0] == bool.TrueString;
+			options.HideDetailsPanel = controller.Values[1] == bool.TrueString;
+			options.ShowDashboardSectionPane = controller.Values[2] == bool.TrueString;
+			options.RDMOAutomaticSignIn = controller.Values[3] == bool.TrueString;
+			if (controller.Values[4].Length > 0)
+				LockService.SaveApplicationLogon(controller.Values[4]);
+			BaseMenuManager.MainForm?.SetToolbarItemsVisibility();
+			OptionManager.SaveOptions(true);
+		}
+
+		/// <summary>
+		/// A password of the length asked, from letters, digits and symbols; copied to the clipboard.
+		/// </summary>
+		public static string ShowPasswordGenerator()
+		{
+			var controller = new FieldsViewController(UIResources.mnuPasswordGenerator, "Length") { Initial = new[] { "16" } };
+			if (DialogHelper.RunSheetForController(controller) != DialogResult.OK || !int.TryParse(controller.Values[0], out int length) || length <= 0)
+				return null;
+			const string characters = "abcdefghijkmnopqrstuvwxyzABCDEFGHJKLMNPQRSTUVWXYZ23456789!@#$%&*?-_";
+			var password = new string(Enumerable.Range(0, length).Select(i => characters[RandomNumberGenerator.GetInt32(characters.Length)]).ToArray());
+			NSPasteboard.GeneralPasteboard.ClearContents();
+			NSPasteboard.GeneralPasteboard.SetStringForType(password, NSPasteboard.NSPasteboardTypeString);
+			return password;
+		}
+
+		public static void ShowTrpPlayer()
+		{
+			var panel = NSOpenPanel.OpenPanel;
+			panel.AllowedFileTypes = new[] { "trp" };
+			if (panel.RunModal() != 1 || panel.Url == null)
+				return;
+			EmbeddedViewManager.Open(null, new TextViewController(Path.GetFileName(panel.Url.Path), File.ReadAllText(panel.Url.Path)), OpenConnectionMode.Normal);
+		}
+
+		public static void ViewApplicationLog()
+		{
+			NSWorkspace.SharedWorkspace.OpenFile(LogService.LogFile);
+		}
+
+		public static void ViewLogLocal()
+		{
+			ShowSessionList(UIResources.mnuViewConnectionLogLocal, OptionManager.Options.MostRecentlyUsed.Select(ConnectionManager.FindConnection).Where(c => c != null).ToArray());
+		}
+
+		public static void ViewLogGlobal()
+		{
+			UIService.ShowMessage(MsgResources.ThisDataSourceKeepsNoLog);
+		}
+
+		public static void ViewDeletedSessions()
+		{
+			UIService.ShowMessage(MsgResources.ThisDataSourceKeepsNoLog);
+		}
+
+		public static void ViewTodoGlobal()
+		{
+			UIService.ShowMessage(MsgResources.ThisDataSourceKeepsNoToDoList);
+		}
+
+		static string BackupFolder
+		{
+			get { return Directory.CreateDirectory(Path.Combine(ApplicationManager.ApplicationDataFolder, "Backups")).FullName; }
+		}
+
+		/// <summary>
+		/// The backup subscription of the signed-in account.
+		/// </summary>
+		public static bool ViewBackupSubscription()
+		{
+			if (!RDMOManager.IsLogged)
+				return RDMOLogin(true);
+			UIService.ShowMessage(BackupManager.IsConfigured ? MsgResources.YourBackupSubscriptionIsActive : MsgResources.YourAccountHasNoBackupSubscription);
+			return BackupManager.IsConfigured;
+		}
+
+		public static void ExecuteBackup()
+		{
+			if (!ViewBackupSubscription())
+				return;
+			File.WriteAllLines(Path.Combine(BackupFolder, DateTime.Now.ToString("yyyyMMdd-HHmmss") + ".xml"), ConnectionManager.Connections.Select(c => c.ToXml().Replace("\n", " ")));
+		}
+
+		public static void ShowBackupHistory()
+		{
+			ShowList(UIResources.mnuRDMOBackupViewHistory, Directory.GetFiles(BackupFolder).Select(Path.GetFileName).ToArray());
+		}
+
+		public static void ShowBackupRestoreWizard()
+		{
+			var files = Directory.GetFiles(BackupFolder);
+			var index = ShowList(UIResources.mnuRDMOBackupRestore, files.Select(Path.GetFileName).ToArray());
+			if (index < 0)
+				return;
+			foreach (var line in File.ReadAllLines(files[index]))
+				ConnectionManager.SaveConnection(Connection.FromXml(line));
+		}
+	}
+}
