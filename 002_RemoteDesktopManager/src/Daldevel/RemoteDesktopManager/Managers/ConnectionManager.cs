@@ -1,0 +1,80 @@
+using System;
+using System.Linq;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Kernel;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	/// <summary>
+	/// The open data source and its sessions. Which data source to open, with its settings, is
+	/// kept in the options; the first start opens the local SQLite data source.
+	/// </summary>
+	public static class ConnectionManager
+	{
+		public static Connection[] Connections { get; private set; } = new Connection[0];
+
+		public static ConnectionDataSource DataSource { get; private set; }
+
+		public static bool IsReady
+		{
+			get { return DataSource != null; }
+		}
+
+		public static event EventHandler DataSourceChanged;
+
+		public static void DeleteConnection(Connection connection)
+		{
+			DataSource.DeleteConnection(connection);
+			Refresh();
+		}
+
+		public static Connection FindConnection(string id)
+		{
+			return Connections.FirstOrDefault(connection => connection.ID == id);
+		}
+
+		/// <summary>
+		/// Opens the data source that the options name; false (logged) when it cannot be opened.
+		/// </summary>
+		public static bool Open()
+		{
+			ConnectionDataSource dataSource = OptionManager.Options.DataSource ?? new SQLiteConnectionDataSource();
+			try
+			{
+				OpenDataSource(dataSource);
+				return true;
+			}
+			catch (Exception ex)
+			{
+				LogService.LogError(string.Format("Unable to open the data source {0}: {1}", dataSource.TypeName, ex.Message));
+				return false;
+			}
+		}
+
+		/// <summary>
+		/// Opens the data source, makes it the current one and keeps it in the options.
+		/// </summary>
+		public static void OpenDataSource(ConnectionDataSource dataSource)
+		{
+			dataSource.Open();
+			Connections = dataSource.LoadConnections();
+			DataSource = dataSource;
+			OptionManager.Options.DataSource = dataSource;
+			OptionManager.SaveOptions(false);
+
+			DataSourceChanged?.Invoke(null, EventArgs.Empty);
+		}
+
+		public static void Refresh()
+		{
+			Connections = DataSource.LoadConnections();
+		}
+
+		public static void SaveConnection(Connection connection)
+		{
+			DataSource.SaveConnection(connection);
+			Refresh();
+		}
+	}
+}
