@@ -96,9 +96,9 @@ namespace Daldevel.RemoteDesktopManager
 			get { return this._keyPairsTableView; }
 			set
 			{
-				this.WillChangeValue("KeyPairsTableView");
+				this.WillChangeValue("keyPairsTableView");
 				this._keyPairsTableView = value;
-				this.DidChangeValue("KeyPairsTableView");
+				this.DidChangeValue("keyPairsTableView");
 			}
 		}
 

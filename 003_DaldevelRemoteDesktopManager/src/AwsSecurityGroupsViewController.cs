@@ -114,9 +114,9 @@ namespace Daldevel.RemoteDesktopManager
 			get { return this._ipPermissionsTableView; }
 			set
 			{
-				this.WillChangeValue("IpPermissionsTableView");
+				this.WillChangeValue("ipPermissionsTableView");
 				this._ipPermissionsTableView = value;
-				this.DidChangeValue("IpPermissionsTableView");
+				this.DidChangeValue("ipPermissionsTableView");
 			}
 		}
         
@@ -126,9 +126,9 @@ namespace Daldevel.RemoteDesktopManager
 			get { return this._securityGroupsTableView; }
 			set
 			{
-				this.WillChangeValue("SecurityGroupsTableView");
+				this.WillChangeValue("securityGroupsTableView");
 				this._securityGroupsTableView = value;
-				this.DidChangeValue("SecurityGroupsTableView");
+				this.DidChangeValue("securityGroupsTableView");
 			}
 		}
 

@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using Amazon;
+using Amazon.EC2;
+using Amazon.EC2.Model;
+using Amazon.Runtime;
+using AppKit;
+using Client;
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+using Daldevel.RemoteDesktopManager.Kernel;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	/// <summary>
+	/// An AWS session in a tab: the account's key pairs and security groups, asked from EC2 with
+	/// the session's credentials (user name = access key ID, password = secret key) and region
+	/// (its host; us-east-1 when empty).
+	/// </summary>
+	[Register("EmbeddedAwsViewController")]
+	public class EmbeddedAwsViewController : BaseEmbeddedViewController
+	{
+		const string DefaultRegion = "us-east-1";
+
+		AwsKeyPairsViewController keyPairsViewController;
+		AwsSecurityGroupsViewController securityGroupsViewController;
+		AwsActionState actionState = new AwsActionState();
+
+		public EmbeddedAwsViewController(EmbeddedConnectionResult embeddedConnectionResult) : base(embeddedConnectionResult, "EmbeddedAwsView")
+		{
+			Title = embeddedConnectionResult.Connection.Name;
+		}
+
+		[Outlet]
+		NSTabView tabView { get; set; }
+
+		public new EmbeddedAwsView View
+		{
+			get { return (EmbeddedAwsView)base.View; }
+		}
+
+		[Export("securityKeyPairCanCreate")]
+		public bool SecurityKeyPairCanCreate
+		{
+			get { return actionState.SecurityKeyPairCanCreate; }
+		}
+
+		[Export("securityGroupCanCreate")]
+		public bool SecurityGroupCanCreate
+		{
+			get { return actionState.SecurityGroupCanCreate; }
+		}
+
+		public override void ViewDidLoad()
+		{
+			base.ViewDidLoad();
+			keyPairsViewController = new AwsKeyPairsViewController(this);
+			securityGroupsViewController = new AwsSecurityGroupsViewController(this);
+			tabView.Items[0].View = keyPairsViewController.View;
+			tabView.Items[1].View = securityGroupsViewController.View;
+			tabView.SelectAt(0);
+			LoadData();
+		}
+
+		/// <summary>
+		/// When EC2 cannot be asked, the lists get null and keep what they showed.
+		/// </summary>
+		public void LoadData()
+		{
+			List<KeyPairInfo> keyPairs = null;
+			List<SecurityGroup> securityGroups = null;
+			var connection = EmbeddedConnectionResult.Connection;
+			try
+			{
+				var region = RegionEndpoint.GetBySystemName(string.IsNullOrEmpty(connection.Host) ? DefaultRegion : connection.Host);
+				using (var client = new AmazonEC2Client(new BasicAWSCredentials(connection.GetUserName() ?? string.Empty, connection.GetPassword() ?? string.Empty), region))
+				{
+					keyPairs = client.DescribeKeyPairsAsync(new DescribeKeyPairsRequest()).GetAwaiter().GetResult().KeyPairs;
+					securityGroups = client.DescribeSecurityGroupsAsync(new DescribeSecurityGroupsRequest()).GetAwaiter().GetResult().SecurityGroups;
+				}
+			}
+			catch (Exception ex)
+			{
+				LogService.LogError(string.Format("Unable to read the AWS account of {0}: {1}", connection.Name, ex.Message));
+			}
+
+			keyPairsViewController.LoadDataInControls(keyPairs);
+			securityGroupsViewController.LoadDataInControls(securityGroups);
+		}
+
+		public void SetControlStatesDeep(AwsActionState state)
+		{
+			WillChangeValue("securityKeyPairCanCreate");
+			WillChangeValue("securityGroupCanCreate");
+			actionState = state;
+			DidChangeValue("securityKeyPairCanCreate");
+			DidChangeValue("securityGroupCanCreate");
+		}
+
+		public class AwsActionState
+		{
+			public bool SecurityKeyPairCanCreate { get; set; }
+
+			public bool SecurityGroupCanCreate { get; set; }
+		}
+	}
+}
