@@ -8,6 +8,7 @@ using AppKit;
 using Client;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Kernel;
+using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
 
 namespace Daldevel.RemoteDesktopManager
@@ -81,7 +82,7 @@ namespace Daldevel.RemoteDesktopManager
 			}
 			catch (Exception ex)
 			{
-				LogService.LogError(string.Format("Unable to read the AWS account of {0}: {1}", connection.Name, ex.Message));
+				UIService.ShowErrorMessage(string.Format(MsgResources.UnableToReadTheAwsAccountOfXY, connection.Name, ex.Message));
 			}
 
 			keyPairsViewController.LoadDataInControls(keyPairs);
