@@ -25,7 +25,8 @@ namespace Daldevel.RemoteDesktopManager
 
 		AwsKeyPairsViewController keyPairsViewController;
 		AwsSecurityGroupsViewController securityGroupsViewController;
-		AwsActionState actionState = new AwsActionState();
+		// Nothing is selected at first, which lets a security group be created.
+		AwsActionState actionState = new AwsActionState { SecurityGroupCanCreate = true };
 
 		public EmbeddedAwsViewController(EmbeddedConnectionResult embeddedConnectionResult) : base(embeddedConnectionResult, "EmbeddedAwsView")
 		{

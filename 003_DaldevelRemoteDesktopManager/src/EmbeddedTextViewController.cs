@@ -1,11 +1,9 @@
 using AppKit;
 using CoreGraphics;
-using Daldevel.MMTabBar;
 using Foundation;
 using Client;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using ObjCRuntime;
-using Daldevel.RemoteDesktopManager.Mac.Main;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -1,16 +1,10 @@
 using System;
 using Foundation;
 using AppKit;
-using Daldevel.RemoteDesktopManager.Utils;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.Configuration;
 using ObjCRuntime;
-using Client.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager;
 using Client;
-using Daldevel.RemoteDesktopManager.Business.DashBoard;
-using Daldevel.RemoteDesktopManager.UI.iOS.Help;
-using Client.Controls;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -4,16 +4,11 @@ using System.Linq;
 using Foundation;
 using AppKit;
 using System.Linq;
-using Daldevel.RemoteDesktopManager.Utils;
 using Daldevel.RemoteDesktopManager.Business;
 using System.Collections;
-using Daldevel.RemoteDesktopManager.Business.Configuration;
 using ObjCRuntime;
-using Client.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager;
 using Client;
-using Daldevel.RemoteDesktopManager.Business.DashBoard;
-using Daldevel.RemoteDesktopManager.UI.iOS.Help;
 using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager
