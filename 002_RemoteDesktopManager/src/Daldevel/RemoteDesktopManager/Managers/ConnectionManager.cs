@@ -26,6 +26,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			get { return DataSource != null; }
 		}
 
+		/// <summary>
+		/// Ready, or working from the offline cache.
+		/// </summary>
+		public static bool IsReadyOrOffline
+		{
+			get { return IsReady || OfflineService.IsOffline; }
+		}
+
 		public static event EventHandler DataSourceChanged;
 
 		/// <summary>
@@ -91,7 +99,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		public static void Refresh()
 		{
-			Connections = DataSource.LoadConnections();
+			Connections = OfflineService.IsOffline ? OfflineService.LoadCache() : DataSource.LoadConnections();
 		}
 
 		public static void SaveConnection(Connection connection)
