@@ -60,7 +60,7 @@ namespace Daldevel.RemoteDesktopManager
 			securityGroupsViewController = new AwsSecurityGroupsViewController(this);
 			tabView.Items[0].View = keyPairsViewController.View;
 			tabView.Items[1].View = securityGroupsViewController.View;
-			tabView.SelectAt(0);
+			tabView.Select(tabView.Items[0]);
 			LoadData();
 		}
 

@@ -19,11 +19,4 @@ namespace Daldevel.RemoteDesktopManager
 
 		NSView View { get; }
 	}
-
-	/// <summary>
-	/// What opening a session embedded gives its view.
-	/// </summary>
-	public class EmbeddedConnectionResult
-	{
-	}
 }

@@ -1,5 +1,9 @@
+using System.IO;
 using Client;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+using Daldevel.RemoteDesktopManager.Kernel;
+using Foundation;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -21,6 +25,35 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public static void Open(Connection connection, IEmbeddedView view, OpenConnectionMode openConnectionMode = OpenConnectionMode.Normal, bool forceNewTab = false, bool shouldSelect = true, string overrideName = null)
 		{
 			Tabs?.Open(view, overrideName ?? view.Title, forceNewTab, shouldSelect);
+		}
+
+		/// <summary>
+		/// Opens the session in a tab: an AWS session lists its account, a text document shows its
+		/// text, read-only. False for any other session, or when the document cannot be read.
+		/// </summary>
+		public static bool OpenConnection(Connection connection)
+		{
+			var result = new EmbeddedConnectionResult(connection);
+			IEmbeddedView view;
+			if (connection.ConnectionType == ConnectionType.AWSConsole)
+				view = new EmbeddedAwsViewController(result);
+			else if (connection.ConnectionType == ConnectionType.Document && connection.Document.IsText)
+			{
+				try
+				{
+					view = new EmbeddedTextViewController(result, new NSAttributedString(connection.Document.GetText())) { Title = connection.Name };
+				}
+				catch (IOException ex)
+				{
+					UIService.ShowErrorMessage(ex.Message);
+					return false;
+				}
+			}
+			else
+				return false;
+
+			Open(connection, view);
+			return true;
 		}
 
 		public static void Close(IFormConnectionContainer container)

@@ -8,6 +8,7 @@ using CoreGraphics;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
+using RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -21,7 +22,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// </summary>
 		public static void Export(Connection[] connections)
 		{
-			using (var controller = new SelectExportModeViewController())
+			using (var controller = new SelectExportModeViewController { Title = UIResources.mnuExport })
 			{
 				if (DialogHelper.RunSheetForController(controller) != DialogResult.OK)
 					return;
@@ -35,12 +36,20 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
-		/// Imports the sessions of each chosen file into the chosen folder (the current one is the
-		/// folder of the selected session).
+		/// The current folder is the one of the session selected in the main window.
+		/// </summary>
+		public static void Import()
+		{
+			var selected = (BaseMenuManager.MainForm as MainWindowController)?.SelectedConnections;
+			Import(selected != null && selected.Length > 0 ? selected[0].Group : null);
+		}
+
+		/// <summary>
+		/// Imports the sessions of each chosen file into the chosen folder.
 		/// </summary>
 		public static void Import(string currentFolder)
 		{
-			using (var controller = new SelectImportFileController())
+			using (var controller = new SelectImportFileController { Title = UIResources.mnuImport })
 			{
 				controller.CurrentFolder = currentFolder ?? string.Empty;
 				if (DialogHelper.RunSheetForController(controller) != DialogResult.OK)

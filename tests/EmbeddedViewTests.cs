@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using Amazon;
+using Amazon.EC2;
+using Amazon.EC2.Model;
+using Amazon.Runtime;
+using AppKit;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>The AWS tests need moto_server at AWS_ENDPOINT_URL (test.sh starts it).</summary>
+	public class EmbeddedViewTests
+	{
+		static AmazonEC2Client EmptyAccount()
+		{
+			using (var http = new HttpClient())
+				http.PostAsync(Environment.GetEnvironmentVariable("AWS_ENDPOINT_URL") + "/moto-api/reset", null).Result.EnsureSuccessStatusCode();
+			var client = new AmazonEC2Client(new BasicAWSCredentials("AKIDTEST", "secret"), RegionEndpoint.USEast1);
+			client.DeleteSecurityGroupAsync(new DeleteSecurityGroupRequest { GroupName = "default" }).Wait();
+			return client;
+		}
+
+		// The program with its navigation panel hidden, so that `select` reaches the tab's tables.
+		static void Open(Connection connection)
+		{
+			NSApplication.Init();
+			var app = new AppDelegate();
+			NSApplication.SharedApplication.Delegate = app;
+			app.DidFinishLaunching(null);
+			OptionManager.Options.HideNavigationPanel = true;
+			app.MainWindowController.SetToolbarItemsVisibility();
+			Assert.True(EmbeddedViewManager.OpenConnection(connection));
+		}
+
+		static string Perform(params string[] lines)
+		{
+			var output = new StringWriter();
+			NSApplication.Output = output;
+			foreach (var line in lines)
+				NSApplication.SharedApplication.Perform(line);
+			return output.ToString();
+		}
+
+		static Connection Aws()
+		{
+			return new Connection { Name = "Account", ConnectionType = ConnectionType.AWSConsole, Host = "us-east-1", UserName = "AKIDTEST", Password = "secret" };
+		}
+
+		[Fact]
+		public void AwsSessionListsKeyPairsGroupsAndTheSelectedGroupsRules()
+		{
+			using (new TempHome())
+			{
+				var client = EmptyAccount();
+				client.CreateKeyPairAsync(new CreateKeyPairRequest { KeyName = "admin-key" }).Wait();
+				client.CreateKeyPairAsync(new CreateKeyPairRequest { KeyName = "deploy-key" }).Wait();
+				client.CreateSecurityGroupAsync(new CreateSecurityGroupRequest { GroupName = "empty", Description = "No rules" }).Wait();
+				var web = client.CreateSecurityGroupAsync(new CreateSecurityGroupRequest { GroupName = "web", Description = "Web servers" }).Result;
+				client.AuthorizeSecurityGroupIngressAsync(new AuthorizeSecurityGroupIngressRequest
+				{
+					GroupId = web.GroupId,
+					IpPermissions = new List<IpPermission>
+					{
+						new IpPermission { IpProtocol = "tcp", FromPort = 22, ToPort = 22, Ipv4Ranges = new List<IpRange> { new IpRange { CidrIp = "0.0.0.0/0" } } },
+						new IpPermission { IpProtocol = "icmp", FromPort = -1, ToPort = -1, Ipv4Ranges = new List<IpRange> { new IpRange { CidrIp = "10.0.0.0/8" } } },
+					}
+				}).Wait();
+				Open(Aws());
+
+				var keyPairs = Perform("screen");
+				Assert.Contains("row 0: admin-key", keyPairs);
+				Assert.Contains("row 1: deploy-key", keyPairs);
+				var groups = Perform("click Security Groups", "screen");
+				Assert.Contains("row 1: web | " + web.GroupId + " | Web servers\n", groups.Replace("\r", ""));
+				Assert.DoesNotContain("tcp", groups);
+				Assert.DoesNotContain("\"Create Security Group\" (disabled)", groups);
+				var rules = Perform("select 1", "screen");
+				Assert.Contains("tcp | 22 - 22 | 0.0.0.0/0", rules);
+				Assert.Contains("icmp | All | 10.0.0.0/8", rules);
+				Assert.Contains("\"Create Security Group\" (disabled)", rules);
+			}
+		}
+
+		[Fact]
+		public void AwsSessionOfAnEmptyAccountShowsEmptyLists()
+		{
+			using (new TempHome())
+			{
+				EmptyAccount();
+				Open(Aws());
+				Assert.DoesNotContain("row 0", Perform("screen", "click Security Groups", "screen"));
+			}
+		}
+
+		[Fact]
+		public void TextDocumentSessionShowsItsTextReadOnly()
+		{
+			using (var home = new TempHome())
+			{
+				var document = new Connection { Name = "Notes", ConnectionType = ConnectionType.Document };
+				document.Document.DocumentDataMode = DocumentDataMode.FileExists;
+				document.Document.FileName = Path.Combine(home.Path, "notes.txt");
+				File.WriteAllText(document.Document.FileName, "line one\nline two");
+				Open(document);
+				Assert.Contains("textView \"line one\\nline two\" (read-only)", Perform("screen"));
+			}
+		}
+	}
+}
