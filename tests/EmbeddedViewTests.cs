@@ -38,15 +38,6 @@ namespace Tests
 			Assert.True(EmbeddedViewManager.OpenConnection(connection));
 		}
 
-		static string Perform(params string[] lines)
-		{
-			var output = new StringWriter();
-			NSApplication.Output = output;
-			foreach (var line in lines)
-				NSApplication.SharedApplication.Perform(line);
-			return output.ToString();
-		}
-
 		static Connection Aws()
 		{
 			return new Connection { Name = "Account", ConnectionType = ConnectionType.AWSConsole, Host = "us-east-1", UserName = "AKIDTEST", Password = "secret" };
@@ -73,14 +64,14 @@ namespace Tests
 				}).Wait();
 				Open(Aws());
 
-				var keyPairs = Perform("screen");
+				var keyPairs = StartTests.Perform("screen");
 				Assert.Contains("row 0: admin-key", keyPairs);
 				Assert.Contains("row 1: deploy-key", keyPairs);
-				var groups = Perform("click Security Groups", "screen");
+				var groups = StartTests.Perform("click Security Groups", "screen");
 				Assert.Contains("row 1: web | " + web.GroupId + " | Web servers\n", groups.Replace("\r", ""));
 				Assert.DoesNotContain("tcp", groups);
 				Assert.DoesNotContain("\"Create Security Group\" (disabled)", groups);
-				var rules = Perform("select 1", "screen");
+				var rules = StartTests.Perform("select 1", "screen");
 				Assert.Contains("tcp | 22 - 22 | 0.0.0.0/0", rules);
 				Assert.Contains("icmp | All | 10.0.0.0/8", rules);
 				Assert.Contains("\"Create Security Group\" (disabled)", rules);
@@ -94,7 +85,7 @@ namespace Tests
 			{
 				EmptyAccount();
 				Open(Aws());
-				Assert.DoesNotContain("row 0", Perform("screen", "click Security Groups", "screen"));
+				Assert.DoesNotContain("row 0", StartTests.Perform("screen", "click Security Groups", "screen"));
 			}
 		}
 
@@ -108,7 +99,7 @@ namespace Tests
 				document.Document.FileName = Path.Combine(home.Path, "notes.txt");
 				File.WriteAllText(document.Document.FileName, "line one\nline two");
 				Open(document);
-				Assert.Contains("textView \"line one\\nline two\" (read-only)", Perform("screen"));
+				Assert.Contains("textView \"line one\\nline two\" (read-only)", StartTests.Perform("screen"));
 			}
 		}
 	}

@@ -75,7 +75,7 @@ namespace Tests
 			Assert.Equal(new[] { window }, NSApplication.SharedApplication.Windows);
 		}
 
-		static string Perform(params string[] lines)
+		internal static string Perform(params string[] lines)
 		{
 			var output = new StringWriter();
 			NSApplication.Output = output;
