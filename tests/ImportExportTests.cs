@@ -54,7 +54,7 @@ namespace Tests
 		{
 			using (var home = Start())
 			{
-				var file = Export(home, "locked.xml", "click Include credentials; click Use a master key; type pvMasterKey s3cret");
+				var file = Export(home, "locked.xml", "click Include credentials; click Use master key; type pvMasterKey s3cret");
 				Assert.DoesNotContain("pw-web", File.ReadAllText(file));
 				Assert.Throws<AuthenticationTagMismatchException>(() => ConnectionExportFile.Read(file).GetConnections("wrong"));
 
