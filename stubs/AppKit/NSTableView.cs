@@ -127,7 +127,7 @@ namespace AppKit
 		public virtual bool PreservesSelection { get; set; } = true;
 
 		[Export("content")]
-		public virtual NSObject Content { get => NSArray.FromNSObjects(Items.ToArray()); set => SetContent(value as IEnumerable ?? new[] { value }); }
+		public virtual NSObject Content { get => NSArray.FromNSObjects(Items.ToArray()); set => SetContent(value as IEnumerable ?? (value == null ? null : new[] { value })); }
 
 		[Export("contentArray")]
 		internal object ContentArray { get => Items.ToArray(); set => SetContent(value as IEnumerable); }
