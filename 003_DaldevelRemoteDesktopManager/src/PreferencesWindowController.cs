@@ -1,6 +1,7 @@
 using AppKit;
 using Client;
 using CoreGraphics;
+using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -15,7 +16,7 @@ namespace Daldevel.RemoteDesktopManager
 			: base(new NSWindow(new CGRect(0, 0, 500, 600), NSWindowStyle.Titled | NSWindowStyle.Closable, NSBackingStore.Buffered, false))
 		{
 			this.Pages = pages;
-			this.Window.Title = "Preferences";
+			this.Window.Title = UIResources.mnuPreferences;
 			var tabs = new NSTabView(new CGRect(0, 0, 500, 600));
 			tabs.DidSelect += (sender, e) => ((BasePreferencesViewController)e.Item.ViewController).WillAppear();
 			foreach (var page in pages)

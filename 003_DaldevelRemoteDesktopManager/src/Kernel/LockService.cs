@@ -1,8 +1,7 @@
 using System;
-using System.Security.Cryptography;
-using System.Text;
 using AppKit;
 using Daldevel.RemoteDesktopManager.Managers;
+using OtpNet;
 
 namespace Daldevel.RemoteDesktopManager.Kernel
 {
@@ -16,19 +15,59 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 			get { return !string.IsNullOrEmpty(OptionManager.Options.ApplicationLogon); }
 		}
 
+		/// <summary>
+		/// The computer's own password is asked by the system's authentication, which this lock
+		/// does not reach, so it locks only behind a typed application password.
+		/// </summary>
 		public static bool CanLockApplication
 		{
-			get { return CanLockWithApplicationPassword; }
+			get { return CanLockWithApplicationPassword && !CanLockWithWindowsPassword; }
 		}
 
-		static string Hash(string password)
+		/// <summary>
+		/// Saved in place of a typed password when the computer's password unlocks the application.
+		/// </summary>
+		public static string IntegratedValue
 		{
-			return Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(password ?? string.Empty)));
+			get { return "[Integrated]"; }
+		}
+
+		public static bool CanLockWithWindowsPassword
+		{
+			get { return OptionManager.Options.ApplicationLogon == EncryptionService.CreateHash(IntegratedValue); }
+		}
+
+		public static string Yubikey
+		{
+			get { return OptionManager.Options.LockYubikey; }
+			set { OptionManager.Options.LockYubikey = value; }
+		}
+
+		public static bool CanLockWithYubikey
+		{
+			get { return !string.IsNullOrEmpty(Yubikey); }
+		}
+
+		public static string GoogleAuthenticatorKey
+		{
+			get { return OptionManager.Options.LockGoogleAuthenticatorKey; }
+			set { OptionManager.Options.LockGoogleAuthenticatorKey = value; }
+		}
+
+		public static bool CanLockWithGoogleAuthenticator
+		{
+			get { return !string.IsNullOrEmpty(GoogleAuthenticatorKey); }
+		}
+
+		public static bool ProtectWithFingerprint
+		{
+			get { return OptionManager.Options.LockProtectWithFingerprint; }
+			set { OptionManager.Options.LockProtectWithFingerprint = value; }
 		}
 
 		public static void SaveApplicationLogon(string password)
 		{
-			OptionManager.Options.ApplicationLogon = Hash(password);
+			OptionManager.Options.ApplicationLogon = EncryptionService.CreateHash(password);
 			OptionManager.SaveOptions(true);
 		}
 
@@ -39,7 +78,8 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 		}
 
 		/// <summary>
-		/// Hides the main window until the application password is given; Quit ends the application.
+		/// Hides the main window until the application password is given, then the Yubikey and the
+		/// authenticator code when they are required; Quit ends the application.
 		/// </summary>
 		public static void Lock(bool hideWindows)
 		{
@@ -49,24 +89,35 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 			var mainWindow = NSApplication.SharedApplication.MainWindow;
 			if (hideWindows)
 				mainWindow?.OrderOut(null);
+			if (!Ask(Properties.MsgResources.EnterTheApplicationPasswordToUnlockIt, password => EncryptionService.CreateHash(password) == OptionManager.Options.ApplicationLogon)
+				|| (CanLockWithYubikey && !Ask(Properties.MsgResources.TouchTheYubikeyToUnlockIt, otp => otp.StartsWith(Yubikey.Substring(0, 12)) && YubikeyManager.ValidateKey(otp)))
+				|| (CanLockWithGoogleAuthenticator && !Ask(Properties.MsgResources.EnterTheAuthenticatorCodeToUnlockIt, code => new Totp(Base32Encoding.ToBytes(GoogleAuthenticatorKey)).VerifyTotp(code, out _))))
+			{
+				NSApplication.SharedApplication.Terminate(null);
+				return;
+			}
+
+			mainWindow?.MakeKeyAndOrderFront(null);
+		}
+
+		/// <summary>
+		/// Asks until the answer passes the check; false when Quit is chosen.
+		/// </summary>
+		static bool Ask(string informativeText, Func<string, bool> check)
+		{
 			while (true)
 			{
-				var alert = new NSAlert { MessageText = Properties.MsgResources.TheApplicationIsLocked, InformativeText = Properties.MsgResources.EnterTheApplicationPasswordToUnlockIt };
+				var alert = new NSAlert { MessageText = Properties.MsgResources.TheApplicationIsLocked, InformativeText = informativeText };
 				var password = new NSSecureTextField { Identifier = "password" };
 				alert.AccessoryView = password;
 				alert.AddButton("Unlock");
 				alert.AddButton("Quit");
 				if (alert.RunModal() != (nint)(long)NSAlertButtonReturn.First)
-				{
-					NSApplication.SharedApplication.Terminate(null);
-					return;
-				}
+					return false;
 
-				if (Hash(password.StringValue) == OptionManager.Options.ApplicationLogon)
-					break;
+				if (check(password.StringValue))
+					return true;
 			}
-
-			mainWindow?.MakeKeyAndOrderFront(null);
 		}
 	}
 }

@@ -257,28 +257,24 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			RDMOManager.Logout();
 		}
 
+		/// <summary>
+		/// Help > Register: the registration dialog; what it accepted is saved and the edition follows.
+		/// </summary>
 		public static void RegisterVersion()
 		{
-			UIService.ShowMessage(RegistrationService.IsFreeEdition ? MsgResources.ThisCopyRunsAsTheFreeEdition : ApplicationManager.ApplicationName);
+			using (var controller = new RegistrationOptionViewController { Title = UIResources.mnuRegisterVersion })
+			{
+				if (DialogHelper.RunSheetForController(controller) != DialogResult.OK)
+					return;
+			}
+
+			RegistrationService.Load();
+			OptionManager.SaveOptions(true);
 		}
 
 		public static void ShowOptions()
 		{
-			var options = OptionManager.Options;
-			var controller = new FieldsViewController(UIResources.mnuPreferences, "?Hide navigation", "?Hide details", "?Show dashboard", "?Automatic sign in", "*Application password")
-			{
-				Initial = new[] { options.HideNavigationPanel.ToString(), options.HideDetailsPanel.ToString(), options.ShowDashboardSectionPane.ToString(), options.RDMOAutomaticSignIn.ToString(), null }
-			};
-			if (DialogHelper.RunSheetForController(controller) != DialogResult.OK)
-				return;
-			options.HideNavigationPanel = controller.Values[0] == bool.TrueString;
-			options.HideDetailsPanel = controller.Values[1] == bool.TrueString;
-			options.ShowDashboardSectionPane = controller.Values[2] == bool.TrueString;
-			options.RDMOAutomaticSignIn = controller.Values[3] == bool.TrueString;
-			if (controller.Values[4].Length > 0)
-				LockService.SaveApplicationLogon(controller.Values[4]);
-			BaseMenuManager.MainForm?.SetToolbarItemsVisibility();
-			OptionManager.SaveOptions(true);
+			PreferencesWindowController.Show();
 		}
 
 		/// <summary>

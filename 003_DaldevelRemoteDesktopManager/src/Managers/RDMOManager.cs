@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
@@ -39,6 +40,27 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			if (Client.DialogHelper.RunSheetForController(controller) != System.Windows.Forms.DialogResult.OK)
 				return false;
 			return SendSupportMessage(controller.Subject, controller.Message, false, null);
+		}
+
+		/// <summary>
+		/// Registers with the licence of the signed-in account; refused unless it passes the licence check.
+		/// </summary>
+		public static bool ApplyUserLicense()
+		{
+			var serial = IsLogged ? LicenseServer.GetUserLicense(GetAccountInfo().Email) : null;
+			if (!RegistrationManager.IsValidLicense(serial))
+			{
+				Client.Globals.ShowMessageBoxInformation(Properties.MsgResources.YourAccountHasNoValidLicense);
+				return false;
+			}
+
+			OptionManager.Options.RegistrationSerial = serial;
+			return true;
+		}
+
+		public static ValidateLicenseOnlineResult SendRegistrationEnterprise(string serial, string email)
+		{
+			return Enum.Parse<ValidateLicenseOnlineResult>(LicenseServer.ValidateSerial(serial, email));
 		}
 
 		public static bool SendSupportMessage(string subject, string message, bool includeSystemInformation, List<RDMOEmailAttachment> attachments)
