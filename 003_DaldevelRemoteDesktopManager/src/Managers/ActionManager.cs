@@ -412,19 +412,5 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public static void EditConnection(Connection connection)
 		{
 		}
-
-		/// <summary>
-		/// Sessions imported from the files chosen.
-		/// </summary>
-		public static void Import()
-		{
-		}
-
-		/// <summary>
-		/// The sessions (all when none is given) written to a file.
-		/// </summary>
-		public static void Export(Connection[] connections)
-		{
-		}
 	}
 }

@@ -226,9 +226,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			On(MnuAddConnection, (s, e) => ActionManager.AddConnection());
 			On(MnuEditConnection, EditConnectionClick);
 			On(MnuProperties, EditConnectionClick);
-			On(mnuImportFile, (s, e) => ActionManager.Import());
-			On(mnuExportAll, (s, e) => ActionManager.Export(null));
-			On(mnuExportSelection, (s, e) => ActionManager.Export(new ConnectionControlStates(Source).CurrentConnectionsWithGroups));
+			On(mnuImportFile, (s, e) => ImportExportManager.Import());
+			On(mnuExportAll, (s, e) => ImportExportManager.Export(null));
+			On(mnuExportSelection, (s, e) => ImportExportManager.Export(new ConnectionControlStates(Source).CurrentConnectionsWithGroups));
 		}
 
 		public override IToolStripMenuItem[] Menus
