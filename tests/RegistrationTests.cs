@@ -10,7 +10,7 @@ namespace Tests
 {
 	public class RegistrationTests
 	{
-		static string Run(string commands, System.Action action)
+		internal static string Run(string commands, System.Action action)
 		{
 			var output = new StringWriter();
 			NSApplication.Output = output;

@@ -1,3 +1,4 @@
+using System.Linq;
 using AppKit;
 using Client;
 using CoreGraphics;
@@ -22,14 +23,14 @@ namespace Daldevel.RemoteDesktopManager
 			foreach (var page in pages)
 				tabs.Add(new NSTabViewItem { Label = page.Title, ViewController = page });
 			this.Window.ContentView = tabs;
-			this.Window.WillClose += (sender, e) => current = null;
 		}
 
 		public BasePreferencesViewController[] Pages { get; }
 
 		public static void Show()
 		{
-			current = current ?? new PreferencesWindowController(new SecurityPreferencesViewController());
+			if (current == null || !NSApplication.SharedApplication.Windows.Contains(current.Window))
+				current = new PreferencesWindowController(new SecurityPreferencesViewController());
 			current.ShowWindow(null);
 		}
 	}

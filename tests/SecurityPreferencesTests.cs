@@ -1,0 +1,68 @@
+using System.Linq;
+using AppKit;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Kernel;
+using Daldevel.RemoteDesktopManager.Managers;
+using Xunit;
+
+namespace Tests
+{
+	public class SecurityPreferencesTests
+	{
+		static SecurityPreferencesViewController Open()
+		{
+			NSApplication.Init();
+			ActionManager.ShowOptions();
+			return (SecurityPreferencesViewController)((PreferencesWindowController)NSApplication.SharedApplication.KeyWindow.WindowController).Pages.Single();
+		}
+
+		static string Apply(SecurityPreferencesViewController page, bool accepted, string answers = "")
+		{
+			return RegistrationTests.Run(answers, () => Assert.Equal(accepted, page.ApplyChanges()));
+		}
+
+		[Fact]
+		public void ApplicationPasswordMustMatchAndThenLocksTheApplication()
+		{
+			using (new TempHome())
+			{
+				var page = Open();
+				StartTests.Perform("click Application password", "type txtApplicationPassword a1", "type txtConfirmApplicationPassword b2");
+				Assert.Contains("ALERT: The application password does not match its confirmation.", Apply(page, false));
+				StartTests.Perform("type txtConfirmApplicationPassword a1");
+				Apply(page, true);
+				var locked = RegistrationTests.Run("type password b2; click Unlock; type password a1; click Unlock", () => LockService.Lock(true));
+				Assert.Equal(2, locked.Split("ALERT: The application is locked").Length - 1);
+				StartTests.Perform("click Computer password");
+				Apply(page, true);
+				Assert.True(LockService.CanLockWithWindowsPassword);
+				StartTests.Perform("click None");
+				Apply(page, true);
+				Assert.False(LockService.CanLockWithApplicationPassword);
+			}
+		}
+
+		[Fact]
+		public void OfflinePasswordGuardsLaterChangesYubikeyFormIsCheckedAndRevertReloads()
+		{
+			using (new TempHome())
+			{
+				var page = Open();
+				StartTests.Perform("click Enhanced security", "type txtEnhancedSecurityPassword o1", "type txtConfirmEnhancedSecurityPassword o1", "click Prompt for the offline password");
+				Apply(page, true);
+				Assert.Equal(OfflineSecurity.EnhancedSecurity, OptionManager.Options.OfflineSecurity);
+				StartTests.Perform("click Default security");
+				var asked = Apply(page, true, "type txtOfflinePassword bad; click OK; type txtOfflinePassword o1; click OK");
+				Assert.Equal(2, asked.Split("ALERT: Offline password").Length - 1);
+				Assert.Equal(OfflineSecurity.DefaultSecurity, OptionManager.Options.OfflineSecurity);
+				StartTests.Perform("click Require a Yubikey", "type txtYubikey 12345");
+				Assert.Contains("ALERT: The Yubikey is invalid.", Apply(page, false));
+				StartTests.Perform("click Enhanced security");
+				Assert.True(page.RevertChanges());
+				Assert.Equal(OfflineSecurity.DefaultSecurity, page.SelectedOfflineSecurity);
+				Assert.Contains("radio \"Default security\" [x]", StartTests.Perform("screen"));
+			}
+		}
+	}
+}
