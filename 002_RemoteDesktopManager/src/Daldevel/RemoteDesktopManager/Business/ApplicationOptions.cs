@@ -1,4 +1,7 @@
+using System.Security;
+using System.Xml.Serialization;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.Utils;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
@@ -26,6 +29,46 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public bool RDPLogOffDisableOnMultipleSelection { get; set; }
 
 		public bool ShowDashboardSectionPane { get; set; }
+
+		public string RegistrationSerial { get; set; }
+
+		public string RegistrationName { get; set; }
+
+		public string RegistrationEmail { get; set; }
+
+		public bool UseDefaultRegistration { get; set; }
+
+		public bool EditionSelected { get; set; }
+
+		public bool DontShowFreeUpgradePeriodOver { get; set; }
+
+		public OfflineSecurity OfflineSecurity { get; set; }
+
+		/// <summary>
+		/// The hash of the offline password; saved as OfflinePasswordHash.
+		/// </summary>
+		[XmlIgnore]
+		public SecureString OfflinePassword { get; set; }
+
+		public string OfflinePasswordHash
+		{
+			get { return StringUtils.FromSecureString(this.OfflinePassword); }
+			set { this.OfflinePassword = StringUtils.ToSecureString(value); }
+		}
+
+		public bool PromptForOfflineAccess { get; set; }
+
+		public string GoogleAuthenticatorAccountNameOverride { get; set; }
+
+		/// <summary>
+		/// What File > Lock asks for besides the application password: the Yubikey, the authenticator
+		/// secret, the fingerprint.
+		/// </summary>
+		public string LockYubikey { get; set; }
+
+		public string LockGoogleAuthenticatorKey { get; set; }
+
+		public bool LockProtectWithFingerprint { get; set; }
 
 		public bool RDMOAutomaticSignIn { get; set; }
 

@@ -71,6 +71,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// </summary>
 	public class Policy
 	{
+		public bool DisableImportInPrivateVault { get; set; }
+
 		public bool DisableMyPersonalCredentials { get; set; }
 	}
 
@@ -86,6 +88,14 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string KeeperUsername { get; set; }
 
 		public string KeeperPassword { get; set; }
+
+		public string MyPersonalUserName { get; set; }
+
+		public string MyPersonalDomain { get; set; }
+
+		public string MyPersonalPassword { get; set; }
+
+		public string MyPersonalPrivateKeyFile { get; set; }
 	}
 
 	public class Repository

@@ -1,3 +1,6 @@
+using System;
+using Servers;
+using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Kernel
@@ -9,6 +12,33 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 		/// </summary>
 		public static bool IsReady { get; private set; }
 
+		public static bool IsTrial
+		{
+			get { return RegistrationManager.IsTrialLicense(OptionManager.Options.RegistrationSerial); }
+		}
+
+		public static DateTime? UpgradeExpiration
+		{
+			get { return RegistrationManager.GetProductLicense(OptionManager.Options.RegistrationSerial)?.UpgradeExpiration; }
+		}
+
+		/// <summary>
+		/// A trial licence would tell its end; none decodes here, so there are no days to show.
+		/// </summary>
+		public static string GetTrialRemainingDaysLabel()
+		{
+			return string.Empty;
+		}
+
+		/// <summary>
+		/// Asks the licence server to send a trial key to the registered e-mail.
+		/// </summary>
+		public static void RequestTrial()
+		{
+			if (!LicenseServer.RequestTrial(OptionManager.Options.RegistrationEmail))
+				UIService.ShowErrorMessage(MsgResources.TheTrialRequestWasRefused);
+		}
+
 		/// <summary>
 		/// Without a licence that passed validation the application runs as the free edition.
 		/// </summary>
@@ -18,7 +48,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 		}
 
 		/// <summary>
-		/// Set only by a licence check that passes; none is made here.
+		/// Set by Load only when the stored serial passes the licence check.
 		/// </summary>
 		public static bool IsLicensed { get; private set; }
 
@@ -39,6 +69,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 		public static void Load()
 		{
 			IsReady = OptionManager.Options != null;
+			IsLicensed = IsReady && RegistrationManager.IsValidLicense(OptionManager.Options.RegistrationSerial);
 		}
 	}
 }
