@@ -8,50 +8,48 @@ namespace Daldevel.RemoteDesktopManager
 	/// <summary>
 	/// Lists the kinds of entries the model offers; the picked kinds give new entries.
 	/// </summary>
-	public class AddConnectionViewController : ListViewController
+	public class AddConnectionViewController : PickListViewController
 	{
-		public AddConnectionViewController(ConnectionItemListViewModel model)
+		public AddConnectionViewController(ConnectionItemListViewModel model) : base("Add")
 		{
-			Title = "Add";
-			SetItems(model.GetItems().Select(d => new ListItem(d.Name, d)).ToArray());
+			IConnectionTypeDescriptor[] types = model.GetItems();
+			SetItems(types.Select(d => d.Name).ToArray(), types);
 		}
 
 		public Connection[] GetList()
 		{
-			return SelectedItems.Select(i => ConnectionItemListViewModel.CreateConnection((IConnectionTypeDescriptor)i.Value)).ToArray();
+			return SelectedValues.Select(d => ConnectionItemListViewModel.CreateConnection((IConnectionTypeDescriptor)d)).ToArray();
 		}
 	}
 
 	/// <summary>
 	/// Picks one of the given entries (ActionManager.BrowseCredentials, the jump host).
 	/// </summary>
-	public class SelectConnectionViewController : ListViewController
+	public class SelectConnectionViewController : PickListViewController
 	{
-		public SelectConnectionViewController(string title, Connection[] connections, string noneText)
+		public SelectConnectionViewController(string title, Connection[] connections, string noneText) : base(title)
 		{
-			Title = title;
-			var items = connections.Select(c => new ListItem(string.IsNullOrEmpty(c.Group) ? c.Name : c.Group + "\\" + c.Name, c));
-			SetItems((noneText == null ? items : new[] { new ListItem(noneText, null) }.Concat(items)).ToArray());
+			Connection[] values = new Connection[] { null }.Concat(connections).ToArray();
+			SetItems(values.Select(c => c == null ? noneText : string.IsNullOrEmpty(c.Group) ? c.Name : c.Group + "\\" + c.Name).ToArray(), values);
 		}
 
-		public Connection SelectedConnection => SelectedItems.FirstOrDefault()?.Value as Connection;
+		public Connection SelectedConnection => SelectedValues.FirstOrDefault() as Connection;
 	}
 
 	/// <summary>
 	/// Picks a folder of the loaded entries; the first row is the root.
 	/// </summary>
-	public class SelectGroupController : ListViewController
+	public class SelectGroupController : PickListViewController
 	{
-		public SelectGroupController()
+		public SelectGroupController() : base("Folder")
 		{
-			Title = "Folder";
 		}
 
 		public bool ShowSessionGroup { get; set; }
 
 		public bool ShowCredentialGroup { get; set; }
 
-		public TreeListNode[] SelectedNodes => SelectedItems.Select(i => (TreeListNode)i.Value).ToArray();
+		public TreeListNode[] SelectedNodes => SelectedValues.Cast<TreeListNode>().ToArray();
 
 		public void LoadConnectionList(Connection[] connections)
 		{
@@ -73,7 +71,8 @@ namespace Daldevel.RemoteDesktopManager
 				}
 			}
 
-			SetItems(new[] { new ListItem(root.Text, root) }.Concat(nodes.Values.Select(n => new ListItem(new string(' ', 2 * n.Tag.ToString().Count(ch => ch == '\\') + 2) + n.Text, n))).ToArray());
+			TreeListNode[] all = new[] { root }.Concat(nodes.Values).ToArray();
+			SetItems(all.Select(n => new string(' ', n.ParentNode == null ? 0 : 2 * n.Tag.ToString().Split('\\').Length) + n.Text).ToArray(), all);
 		}
 	}
 }

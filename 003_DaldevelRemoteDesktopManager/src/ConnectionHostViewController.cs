@@ -60,7 +60,13 @@ namespace Daldevel.RemoteDesktopManager
 			using (BaseConnectionViewController editor = CreateEditor(connection))
 			using (var host = new ConnectionHostViewController(editor, connection, connection.ConnectionType, ConnectionOverrideMode.None, editMode, isTemplateMode))
 			{
-				return DialogHelper.RunSheetForController(host) == DialogResult.OK;
+				if (DialogHelper.RunSheetForController(host) != DialogResult.OK)
+				{
+					return false;
+				}
+
+				BaseMenuManager.MainForm?.RefreshView(true);
+				return true;
 			}
 		}
 

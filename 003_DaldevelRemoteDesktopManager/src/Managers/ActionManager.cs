@@ -6,6 +6,7 @@ using System.Security.Cryptography;
 using System.Windows.Forms;
 using AppKit;
 using Client;
+using Client.Scaffolds;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Kernel;
@@ -172,23 +173,28 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		public static void EditTemplates()
 		{
-			ShowList(UIResources.mnuTemplates, TemplateService.Templates.Select(t => t.Name).ToArray());
+			DialogHelper.RunSheetForController(new TemplateOptionsViewController(null));
 		}
 
 		public static void EditDefaultSessionTypeTemplates()
 		{
-			if (RegistrationService.ValidateEnterprise())
-				EditTemplates();
+			EditDefaultTemplates(new ConnectionItemListViewModel { CanLoadSessionTypes = true });
 		}
 
 		public static void EditDefaultCredentialTypeTemplates()
 		{
-			EditDefaultSessionTypeTemplates();
+			EditDefaultTemplates(new ConnectionItemListViewModel { CanLoadCredentialTypes = true });
 		}
 
 		public static void EditDefaultGroupTypeTemplates()
 		{
-			EditDefaultSessionTypeTemplates();
+			EditDefaultTemplates(new ConnectionItemListViewModel { CanLoadGroupTypes = true });
+		}
+
+		static void EditDefaultTemplates(ConnectionItemListViewModel types)
+		{
+			if (RegistrationService.ValidateEnterprise())
+				DialogHelper.RunSheetForController(new TemplateOptionsViewController(types));
 		}
 
 		public static void EditMyPersonalCredentials()
@@ -400,17 +406,21 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
-		/// A new session in the session editor.
+		/// A new entry of a picked kind (sessions unless kinds are given) in its editor; the saved entry, or null.
 		/// </summary>
-		public static void AddConnection()
+		public static Connection AddConnection(ConnectionItemListViewModel kinds = null)
 		{
+			var viewController = new AddConnectionViewController(kinds ?? new ConnectionItemListViewModel { CanLoadSessionTypes = true });
+			Connection connection = DialogHelper.RunSheetForController(viewController) == DialogResult.OK ? viewController.GetList().FirstOrDefault() : null;
+			return connection != null && ConnectionHostViewController.Edit(connection, ConnectionEditMode.Normal, false) ? connection : null;
 		}
 
 		/// <summary>
-		/// The entry in the session editor.
+		/// The entry in its editor, on a copy kept only when saved.
 		/// </summary>
-		public static void EditConnection(Connection connection)
+		public static bool EditConnection(Connection connection)
 		{
+			return connection != null && ConnectionHostViewController.Edit(connection.Clone(true, true), ConnectionEditMode.Normal, false);
 		}
 	}
 }
