@@ -9,7 +9,7 @@ namespace Tests
 {
     public class DataSourceTests
     {
-        static MariaDBConnectionDataSource MariaDB()
+        internal static MariaDBConnectionDataSource MariaDB()
         {
             string Setting(string name) => Environment.GetEnvironmentVariable("RDM_TEST_MARIADB_" + name) ?? throw new InvalidOperationException("test.sh sets RDM_TEST_MARIADB_" + name);
             return new MariaDBConnectionDataSource { Host = Setting("HOST"), Port = int.Parse(Setting("PORT")), Database = Setting("DATABASE"), UserName = Setting("USER"), Password = Setting("PASSWORD") };

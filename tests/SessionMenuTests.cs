@@ -55,7 +55,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ImportNeedsAReadyOnlineDataSource()
+        public void ImportNeedsAReadyOnlineDataSourceAndTheRight()
         {
             Select("0");
             Assert.True(importExport.ImportMenus[0].Enabled);
@@ -63,6 +63,11 @@ namespace Tests
             Select("1");
             Assert.False(importExport.ImportMenus[0].Enabled);
             OfflineService.GoOnline();
+            Select("0");
+            Assert.True(importExport.ImportMenus[0].Enabled);
+            ConnectionManager.OpenDataSource(DataSourceTests.MariaDB());
+            importExport.SetControlStates();
+            Assert.False(importExport.ImportMenus[0].Enabled);
         }
 
         [Fact]

@@ -5,6 +5,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public static class SecurityManager
 	{
+		/// <summary>
+		/// Import and export move whole sets of entries: an administrator's right. Entries themselves are
+		/// added, edited, moved and deleted by any user of the open data source.
+		/// </summary>
 		public static bool CanExport
 		{
 			get { return IsAdministrator; }
@@ -17,7 +21,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		public static bool CanMove
 		{
-			get { return IsAdministrator; }
+			get { return ConnectionManager.IsReady; }
 		}
 
 		public static bool CanViewInformations
@@ -27,22 +31,22 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		public static bool CanViewPassword(Connection connection)
 		{
-			return connection != null && IsAdministrator;
+			return connection != null;
 		}
 
 		public static bool EnableAdd(Connection connection, bool isRootSelected)
 		{
-			return ConnectionManager.IsReady && IsAdministrator;
+			return ConnectionManager.IsReady;
 		}
 
 		public static bool EnableDelete(Connection connection)
 		{
-			return connection != null && IsAdministrator;
+			return connection != null && ConnectionManager.IsReady;
 		}
 
 		public static bool EnableEdit(Connection connection)
 		{
-			return IsAdministrator;
+			return ConnectionManager.IsReady;
 		}
 
 		public static bool IsAdministrator
