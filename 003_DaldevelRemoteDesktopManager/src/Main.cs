@@ -1,4 +1,5 @@
 using AppKit;
+using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -7,7 +8,7 @@ namespace Daldevel.RemoteDesktopManager
 		static void Main(string[] args)
 		{
 			NSApplication.Init();
-			NSApplication.SharedApplication.Delegate = new AppDelegate();
+			NSApplication.SharedApplication.Delegate = new AppDelegate(() => new BaseMenuManager[] { new MenuBarManager(new MainMenuManager()) });
 			NSApplication.Main(args);
 		}
 	}
