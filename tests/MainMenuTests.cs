@@ -102,8 +102,8 @@ namespace Tests
 			Assert.False(RegistrationService.ValidateEnterprise());
 
 			Assert.EndsWith("(hidden)", Menu("Lock Application"));
-			NSApplication.Input = new StringReader("type applicationpassword secret\nclick OK\n");
-			Perform("menu File > Preferences");
+			LockService.SaveApplicationLogon("secret");
+			Assert.Equal("Lock Application", Menu("Lock Application").Trim());
 			NSApplication.Input = new StringReader("type password wrong\nclick Unlock\ntype password secret\nclick Unlock\n");
 			Assert.Equal(2, Perform("menu File > Lock Application").Split("ALERT: The application is locked.").Length - 1);
 			Assert.NotNull(NSApplication.SharedApplication.MainWindow);
