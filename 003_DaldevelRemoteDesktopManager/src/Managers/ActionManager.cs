@@ -363,5 +363,54 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			foreach (var line in File.ReadAllLines(files[index]))
 				ConnectionManager.SaveConnection(Connection.FromXml(line));
 		}
+
+		public static bool CanCopyUserName(Connection connection)
+		{
+			return connection != null && !string.IsNullOrEmpty(connection.GetUserName());
+		}
+
+		public static bool CanCopyPassword(Connection connection)
+		{
+			return connection != null && !string.IsNullOrEmpty(connection.GetPassword()) && SecurityManager.CanViewPassword(connection);
+		}
+
+		public static bool CanCopyDomain(Connection connection)
+		{
+			return connection != null && !string.IsNullOrEmpty(connection.Domain);
+		}
+
+		public static bool CanCopyConnectionString(Connection connection)
+		{
+			return ConnectionTypeService.SupportConnectionString(connection);
+		}
+
+		public static bool CanCopyHostName(Connection[] connections)
+		{
+			return connections.Any(c => !string.IsNullOrEmpty(c.Host));
+		}
+
+		public static bool CanCopyUrl(Connection connection)
+		{
+			return connection != null && !string.IsNullOrEmpty(connection.DataEntry.Url);
+		}
+
+		public static bool CanViewPasswordHistory(Connection connection)
+		{
+			return SecurityRoleManager.CanViewPasswordHistory(connection);
+		}
+
+		/// <summary>
+		/// A new session in the session editor.
+		/// </summary>
+		public static void AddConnection()
+		{
+		}
+
+		/// <summary>
+		/// The entry in the session editor.
+		/// </summary>
+		public static void EditConnection(Connection connection)
+		{
+		}
 	}
 }
