@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using Amazon;
 using Amazon.EC2;
@@ -10,6 +11,7 @@ using AppKit;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
+using System.Xml.Linq;
 using Xunit;
 
 namespace Tests
@@ -17,11 +19,21 @@ namespace Tests
 	/// <summary>The AWS tests need moto_server at AWS_ENDPOINT_URL (test.sh starts it).</summary>
 	public class EmbeddedViewTests
 	{
-		static AmazonEC2Client EmptyAccount()
+		// A fresh, empty account of moto_server (an assumed role's keys lead there) and a client of it.
+		static AmazonEC2Client EmptyAccount(out Connection session)
 		{
+			var role = "arn:aws:iam::" + Random.Shared.NextInt64(100000000000, 999999999999) + ":role/tests";
+			var request = new HttpRequestMessage(HttpMethod.Post, Environment.GetEnvironmentVariable("AWS_ENDPOINT_URL"))
+			{
+				Content = new FormUrlEncodedContent(new Dictionary<string, string> { ["Action"] = "AssumeRole", ["Version"] = "2011-06-15", ["RoleArn"] = role, ["RoleSessionName"] = "tests" })
+			};
+			request.Headers.TryAddWithoutValidation("Authorization", "AWS4-HMAC-SHA256 Credential=tests/20260101/us-east-1/sts/aws4_request, SignedHeaders=host, Signature=0");
 			using (var http = new HttpClient())
-				http.PostAsync(Environment.GetEnvironmentVariable("AWS_ENDPOINT_URL") + "/moto-api/reset", null).Result.EnsureSuccessStatusCode();
-			var client = new AmazonEC2Client(new BasicAWSCredentials("AKIDTEST", "secret"), RegionEndpoint.USEast1);
+			{
+				var keys = XDocument.Parse(http.Send(request).Content.ReadAsStringAsync().Result).Descendants().ToDictionary(e => e.Name.LocalName, e => e.Value);
+				session = new Connection { Name = "Account", ConnectionType = ConnectionType.AWSConsole, Host = "us-east-1", UserName = keys["AccessKeyId"], Password = keys["SecretAccessKey"] };
+			}
+			var client = new AmazonEC2Client(new BasicAWSCredentials(session.UserName, session.Password), RegionEndpoint.USEast1);
 			client.DeleteSecurityGroupAsync(new DeleteSecurityGroupRequest { GroupName = "default" }).Wait();
 			return client;
 		}
@@ -38,17 +50,12 @@ namespace Tests
 			Assert.True(EmbeddedViewManager.OpenConnection(connection));
 		}
 
-		static Connection Aws()
-		{
-			return new Connection { Name = "Account", ConnectionType = ConnectionType.AWSConsole, Host = "us-east-1", UserName = "AKIDTEST", Password = "secret" };
-		}
-
 		[Fact]
 		public void AwsSessionListsKeyPairsGroupsAndTheSelectedGroupsRules()
 		{
 			using (new TempHome())
 			{
-				var client = EmptyAccount();
+				var client = EmptyAccount(out var session);
 				client.CreateKeyPairAsync(new CreateKeyPairRequest { KeyName = "admin-key" }).Wait();
 				client.CreateKeyPairAsync(new CreateKeyPairRequest { KeyName = "deploy-key" }).Wait();
 				client.CreateSecurityGroupAsync(new CreateSecurityGroupRequest { GroupName = "empty", Description = "No rules" }).Wait();
@@ -62,7 +69,7 @@ namespace Tests
 						new IpPermission { IpProtocol = "icmp", FromPort = -1, ToPort = -1, Ipv4Ranges = new List<IpRange> { new IpRange { CidrIp = "10.0.0.0/8" } } },
 					}
 				}).Wait();
-				Open(Aws());
+				Open(session);
 
 				var keyPairs = StartTests.Perform("screen");
 				Assert.Contains("row 0: admin-key", keyPairs);
@@ -83,8 +90,8 @@ namespace Tests
 		{
 			using (new TempHome())
 			{
-				EmptyAccount();
-				Open(Aws());
+				EmptyAccount(out var session);
+				Open(session);
 				Assert.DoesNotContain("row 0", StartTests.Perform("screen", "click Security Groups", "screen"));
 			}
 		}
