@@ -261,12 +261,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		bool IsReady
 		{
-			get { return RegistrationService.IsReady && ConnectionManager.IsReady; }
+			get { return MainMenuManager.IsReady; }
 		}
 
 		bool IsReadyOrOffline
 		{
-			get { return RegistrationService.IsReady && ConnectionManager.IsReadyOrOffline; }
+			get { return MainMenuManager.IsReadyOrOffline; }
 		}
 
 		static ToolStripMenuItem Item(string text)
