@@ -23,7 +23,7 @@ namespace Tests
 
 		static string Menu(string path) => Perform("menu").Replace("\r", "").Split('\n').First(line => line.Trim().StartsWith(path));
 
-		static TempHome Start(params string[] sessions)
+		internal static TempHome Start(params string[] sessions)
 		{
 			var home = new TempHome();
 			OfflineService.GoOnline();

@@ -22,15 +22,15 @@ namespace Tests
 		[Fact]
 		public void RegisterShowsTheTrialEditionAndStoresNothingWhenRefused()
 		{
-			using (new TempHome())
+			using (MainMenuTests.Start())
 			{
-				NSApplication.Init();
-				var output = Run("screen; click Request a trial; click OK; type txtSerialTrial ABCD-1234; click OK; click OK; click Cancel", ActionManager.RegisterVersion);
+				NSApplication.Input = new StringReader("screen\nclick Request a trial\nclick OK\ntype txtSerialTrial ABCD-1234\nclick OK\nclick OK\nclick Cancel\n");
+				var output = StartTests.Perform("menu Help > Register");
 				Assert.Contains("radio \"Trial\" [x]", output);
 				Assert.Contains("ALERT: The trial request was refused", output);
 				Assert.Contains("ALERT: The serial number is not valid.", output);
 				Assert.Null(OptionManager.Options.RegistrationSerial);
-				Assert.False(File.Exists(OptionManager.FileName));
+				Assert.DoesNotContain("<Registration", File.ReadAllText(OptionManager.FileName));
 			}
 		}
 

@@ -12,8 +12,7 @@ namespace Tests
 	{
 		static SecurityPreferencesViewController Open()
 		{
-			NSApplication.Init();
-			ActionManager.ShowOptions();
+			StartTests.Perform("menu File > Preferences");
 			return (SecurityPreferencesViewController)((PreferencesWindowController)NSApplication.SharedApplication.KeyWindow.WindowController).Pages.Single();
 		}
 
@@ -25,15 +24,16 @@ namespace Tests
 		[Fact]
 		public void ApplicationPasswordMustMatchAndThenLocksTheApplication()
 		{
-			using (new TempHome())
+			using (MainMenuTests.Start())
 			{
 				var page = Open();
 				StartTests.Perform("click Application password", "type txtApplicationPassword a1", "type txtConfirmApplicationPassword b2");
 				Assert.Contains("ALERT: The application password does not match its confirmation.", Apply(page, false));
 				StartTests.Perform("type txtConfirmApplicationPassword a1");
 				Apply(page, true);
-				var locked = RegistrationTests.Run("type password b2; click Unlock; type password a1; click Unlock", () => LockService.Lock(true));
-				Assert.Equal(2, locked.Split("ALERT: The application is locked").Length - 1);
+				NSApplication.Input = new System.IO.StringReader("type password b2\nclick Unlock\ntype password a1\nclick Unlock\n");
+				Assert.Equal(2, StartTests.Perform("menu File > Lock Application").Split("ALERT: The application is locked").Length - 1);
+				Open();
 				StartTests.Perform("click Computer password");
 				Apply(page, true);
 				Assert.True(LockService.CanLockWithWindowsPassword);
@@ -46,7 +46,7 @@ namespace Tests
 		[Fact]
 		public void OfflinePasswordGuardsLaterChangesYubikeyFormIsCheckedAndRevertReloads()
 		{
-			using (new TempHome())
+			using (MainMenuTests.Start())
 			{
 				var page = Open();
 				StartTests.Perform("click Enhanced security", "type txtEnhancedSecurityPassword o1", "type txtConfirmEnhancedSecurityPassword o1", "click Prompt for the offline password");
