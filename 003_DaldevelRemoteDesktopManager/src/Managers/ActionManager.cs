@@ -400,17 +400,19 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
-		/// A new session in the session editor.
+		/// A new session in the session editor; the saved entry, or null.
 		/// </summary>
-		public static void AddConnection()
+		public static Connection AddConnection()
 		{
+			return null;
 		}
 
 		/// <summary>
-		/// The entry in the session editor.
+		/// The entry in the session editor; true when it was saved.
 		/// </summary>
-		public static void EditConnection(Connection connection)
+		public static bool EditConnection(Connection connection)
 		{
+			return false;
 		}
 	}
 }
