@@ -7,11 +7,12 @@ using Foundation;
 namespace Core.Graphics
 {
 	/// <summary>
-	/// An image kept as its encoded bytes; placeholders have no bytes.
+	/// An image kept as its encoded bytes; placeholders have no bytes. It is an NSImage of its size,
+	/// as the views that cast an image to NSImage need.
 	/// </summary>
-	public class BitmapWrapper : IImage
+	public class BitmapWrapper : NSImage, IImage
 	{
-		public BitmapWrapper(int width, int height, byte[] bytes)
+		public BitmapWrapper(int width, int height, byte[] bytes) : base(new CGSize(width, height))
 		{
 			this.Width = width;
 			this.Height = height;
