@@ -22,7 +22,11 @@ namespace Tests
             ConnectionManager.Open();
         }
 
-        public void Dispose() => home.Dispose();
+        public void Dispose()
+        {
+            NSApplication.Output = Console.Out;
+            home.Dispose();
+        }
 
         static Connection Saved(string name) => ConnectionManager.Connections.Single(c => c.Name == name);
 
@@ -33,15 +37,26 @@ namespace Tests
         }
 
         [Fact]
-        public void OkSavesTheSessionToTheDataSource()
+        public void NewSessionFromTheEditMenuIsSavedOnOk()
         {
             ConnectionManager.SaveConnection(new Connection { Name = "Other", Group = "Servers\\Web", ConnectionType = ConnectionType.SSHShell });
-            Assert.True(Edit(TemplateService.CreateConnection(ConnectionType.RDPConfigured, ""),
-                "type txtName Web 1\nclick Choose Folder\nselect 2\nclick OK\nclick Embedded (tabbed)\nclick OK\n"));
+            new AppDelegate(() => new BaseMenuManager[] { new SessionMenuManager(SessionMenuMode.Edit) }).DidFinishLaunching(null);
+            NSApplication.Input = new StringReader("select 0\nclick OK\ntype txtName Web 1\nclick Choose Folder\nselect 2\nclick OK\nclick Embedded (tabbed)\nclick OK\n");
+            NSApplication.SharedApplication.Perform("menu Edit > New Session…");
 
             ConnectionManager.Refresh();
             Connection saved = Saved("Web 1");
             Assert.Equal(("Servers\\Web", ConnectionType.RDPConfigured, ConnectionDisplayMode.Tab), (saved.Group, saved.ConnectionType, saved.DisplayMode));
+        }
+
+        [Fact]
+        public void DoubleClickInDefaultSettingsEditsThatTypesDefault()
+        {
+            NSApplication.Input = new StringReader("doubleclick 1\nclick Embedded (tabbed)\nclick OK\nclick OK\n");
+            ActionManager.EditDefaultSessionTypeTemplates();
+
+            Assert.Equal(ConnectionDisplayMode.Tab, TemplateService.CreateConnection(ConnectionType.HyperV, "").DisplayMode);
+            Assert.Equal(ConnectionDisplayMode.Embedded, TemplateService.CreateConnection(ConnectionType.RDPConfigured, "").DisplayMode);
         }
 
         [Fact]

@@ -193,8 +193,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		static void EditDefaultTemplates(ConnectionItemListViewModel types)
 		{
-			if (RegistrationService.ValidateEnterprise())
-				DialogHelper.RunSheetForController(new TemplateOptionsViewController(types));
+			DialogHelper.RunSheetForController(new TemplateOptionsViewController(types));
 		}
 
 		public static void EditMyPersonalCredentials()
