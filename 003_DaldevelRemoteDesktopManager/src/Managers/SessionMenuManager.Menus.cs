@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Client;
+using Client.Scaffolds;
 using Client.Mac.Controls;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Kernel;
@@ -224,6 +225,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			On(MnuAddAttachment, (s, e) => AttachmentManager.AddAttachment(Source.CurrentConnectionWithGroup));
 			On(MnuViewAttachments, (s, e) => AttachmentManager.ViewAttachments(Source.CurrentConnectionWithGroup));
 			On(MnuAddConnection, (s, e) => ActionManager.AddConnection());
+			On(MnuAddEntry, (s, e) => ActionManager.AddConnection(new ConnectionItemListViewModel { CanLoadSessionTypes = true, CanLoadCredentialTypes = true, CanLoadGroupTypes = true, CanLoadDataEntryTypes = true, CanLoadDocumentTypes = true, CanLoadContactTypes = true }));
+			On(MnuAddGroup, (s, e) => ActionManager.AddConnection(new ConnectionItemListViewModel { CanLoadGroupTypes = true }));
+			On(MnuAddCredential, (s, e) => ActionManager.AddConnection(new ConnectionItemListViewModel { CanLoadCredentialTypes = true }));
 			On(MnuEditConnection, EditConnectionClick);
 			On(MnuProperties, EditConnectionClick);
 			On(mnuImportFile, (s, e) => ImportExportManager.Import());
