@@ -46,6 +46,9 @@ namespace Daldevel.RemoteDesktopManager
 
 		public bool ShowSidebar { get; set; }
 
+		// The editor's model, for key paths set on the sheet (`set ConnectionModel.Group …`).
+		public ConnectionModel ConnectionModel => editor.ConnectionModel;
+
 		public static BaseConnectionViewController CreateEditor(Connection connection)
 		{
 			Type type;
