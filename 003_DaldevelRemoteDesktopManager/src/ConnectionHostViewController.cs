@@ -94,11 +94,11 @@ namespace Daldevel.RemoteDesktopManager
 
 			if (CanChangeType)
 			{
-				var model = new ConnectionItemListViewModel { CanLoadCredentialTypes = connection.ConnectionType == ConnectionType.Credential, CanLoadSessionTypes = connection.ConnectionType != ConnectionType.Credential };
-				IConnectionTypeDescriptor[] types = model.GetItems();
+				bool credentials = editor is ConnectionCredentialsViewController;
+				IConnectionTypeDescriptor[] types = new ConnectionItemListViewModel { CanLoadCredentialTypes = credentials, CanLoadSessionTypes = !credentials }.GetItems();
 				var popup = new NSPopUpButton(new CGRect(left, size.Height + 48, 200, 24), false);
 				popup.AddItems(types.Select(t => t.Name).ToArray());
-				popup.SelectItem(connection.ConnectionType == ConnectionType.Credential ? connection.Credentials.CredentialType.ToString() : Title);
+				popup.SelectItem(credentials ? connection.Credentials.CredentialType.ToString() : Title);
 				popup.Activated += (sender, e) => editor.SaveSelectedType(new[] { types[(int)popup.IndexOfSelectedItem] });
 				View.AddSubview(popup);
 			}
