@@ -50,13 +50,16 @@ namespace Tests
         }
 
         [Fact]
-        public void DoubleClickInDefaultSettingsEditsThatTypesDefault()
+        public void DoubleClickInDefaultSettingsEditsTheTemplate()
         {
-            NSApplication.Input = new StringReader("doubleclick 1\nclick Embedded (tabbed)\nclick OK\nclick OK\n");
-            ActionManager.EditDefaultSessionTypeTemplates();
+            using var started = MainMenuTests.Start();
+            TemplateService.SaveTemplate(new Connection { TemplateName = "Intranet", ConnectionType = ConnectionType.RDPConfigured });
+            Assert.Contains("Default Session Templates (hidden)", StartTests.Perform("menu"));
 
-            Assert.Equal(ConnectionDisplayMode.Tab, TemplateService.CreateConnection(ConnectionType.HyperV, "").DisplayMode);
-            Assert.Equal(ConnectionDisplayMode.Embedded, TemplateService.CreateConnection(ConnectionType.RDPConfigured, "").DisplayMode);
+            NSApplication.Input = new StringReader("doubleclick 0\nclick Embedded (tabbed)\nclick OK\nclick OK\n");
+            NSApplication.SharedApplication.Perform("menu File > Default Settings > Templates");
+
+            Assert.Equal(ConnectionDisplayMode.Tab, TemplateService.Templates.Single().DisplayMode);
         }
 
         [Fact]
