@@ -68,7 +68,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// </summary>
 		public static void OpenConnection(Connection connection)
 		{
-			EmbeddedViewManager.Open(connection, new SessionViewController(connection), OpenConnectionMode.Normal);
+			if (!EmbeddedViewManager.OpenConnection(connection))
+				EmbeddedViewManager.Open(connection, new SessionViewController(connection), OpenConnectionMode.Normal);
 			OpenedConnectionManager.Opened(connection, true);
 		}
 
