@@ -73,7 +73,8 @@ namespace Client
 		public Daldevel.RemoteDesktopManager.Business.WorkspaceSplitItem ToWorkspaceSplitItem()
 		{
 			var item = new Daldevel.RemoteDesktopManager.Business.WorkspaceSplitItem();
-			item.ConnectionIDs.AddRange(views.Values.OfType<Daldevel.RemoteDesktopManager.SessionViewController>().Select(view => view.Connection.ID));
+			item.ConnectionIDs.AddRange(views.Values.Select(view => (view as Daldevel.RemoteDesktopManager.SessionViewController)?.Connection ?? (view as BaseEmbeddedViewController)?.EmbeddedConnectionResult?.Connection)
+				.Where(connection => connection != null).Select(connection => connection.ID));
 			return item;
 		}
 	}

@@ -64,13 +64,16 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
-		/// Opens the session in a tab of the main window.
+		/// Opens the session in a tab of the main window or in its add-on's program, by default as its type supports.
 		/// </summary>
-		public static void OpenConnection(Connection connection)
+		public static void OpenConnection(Connection connection, bool? embedded = null)
 		{
-			if (!EmbeddedViewManager.OpenConnection(connection))
+			bool inTab = embedded ?? !ConnectionTypeService.SupportExternal(connection.ConnectionType, connection.ConnectionSubType);
+			if (!inTab && global::RemoteDesktopManager.Managers.AddOnManager.ConnectExternal(connection) == null)
+				return;
+			if (inTab && !EmbeddedViewManager.OpenConnection(connection))
 				EmbeddedViewManager.Open(connection, new SessionViewController(connection), OpenConnectionMode.Normal);
-			OpenedConnectionManager.Opened(connection, true);
+			OpenedConnectionManager.Opened(connection, inTab);
 		}
 
 		public static Connection BrowseCredentials(Connection[] credentials = null)

@@ -294,11 +294,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		void Open(bool? embedded)
 		{
 			foreach (Connection connection in new ConnectionControlStates(Source).CurrentConnections)
-			{
-				bool inTab = embedded ?? ConnectionTypeService.SupportEmbedded(connection.ConnectionType, connection.ConnectionSubType);
-				if (inTab ? EmbeddedViewManager.OpenConnection(connection) : AddOnManager.ConnectExternal(connection) != null)
-					OpenedConnectionManager.Opened(connection, inTab);
-			}
+				ActionManager.OpenConnection(connection, embedded);
 		}
 
 		void EditConnectionClick(object sender, EventArgs e)

@@ -64,7 +64,8 @@ namespace Daldevel.RemoteDesktopManager
 	}
 
 	/// <summary>
-	/// An opened session in its tab.
+	/// Stand-in for the engines that show a session in its tab (remote desktop, terminal, …), which are
+	/// not here: the tab shows the session's name, type and host.
 	/// </summary>
 	public class SessionViewController : TextViewController
 	{
