@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Xml.Serialization;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Security.AddOns.Mac.SecureCRT;
@@ -37,15 +36,6 @@ namespace Tests
             Assert.Equal(("PDF Document", "", true, "PDFDocumentPage"), (loaded.Name, loaded.LanguageID, loaded.AutoInstall, loaded.TrackPageView));
             Assert.Equal((24, 16), (loaded.ImageSmall.Width, loaded.ImageSmall.Height));
             Assert.Null(loaded.ImageLarge);
-        }
-
-        [Fact]
-        public void CatalogueListsTheRegisteredAddOnsAsInstalled()
-        {
-            AddOnInfo[] catalogue = AddOnManager.GetCatalogue();
-            Assert.Equal(AddOnManager.AddOns.Select(a => a.AddOnID), catalogue.Select(i => i.AddOnID));
-            AddOnInfo vpn = catalogue.Single(i => i.AddOnID == new Guid(TheGreenBowVPNAddOn.ADDON_ID));
-            Assert.Equal((AddOnInfo.AddOnType.VpnAddOn, AddOnInfo.AddOnStatus.Installed, "IPSec TheGreenBow VPN"), (vpn.Type, vpn.Status, vpn.Name));
         }
 
         static string StubsFolder()

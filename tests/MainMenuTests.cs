@@ -58,7 +58,12 @@ namespace Tests
 			Assert.EndsWith("(hidden)", Menu("Manage Password"));
 			Assert.Equal(("Go Offline", "Go Online (hidden)"), (Menu("Go Offline").Trim(), Menu("Go Online").Trim()));
 
-			ConnectionManager.SaveConnection(new Connection { Name = "Shared " + Guid.NewGuid() });
+			Assert.Contains("New password", Modal("screen", "menu Administration > Change Current Password"));
+			var other = DataSourceTests.MariaDB();
+			var shared = new Connection { Name = "Shared " + Guid.NewGuid() };
+			other.Open();
+			other.SaveConnection(shared);
+			Assert.Contains(shared.Name, Perform("menu File > Refresh (alternate)", "screen"));
 			var count = ConnectionManager.Connections.Length;
 			Perform("menu File > Go Offline");
 			Assert.Equal(("Go Offline (hidden)", "Go Online"), (Menu("Go Offline").Trim(), Menu("Go Online").Trim()));

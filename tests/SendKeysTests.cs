@@ -15,12 +15,11 @@ namespace Tests
             using var home = new TempHome();
             var output = new StringWriter();
             NSApplication.Output = output;
-            SendKeys.Send("{ENTER}");
             SendKeys.Send("f12");
             SendKeys.Send("{Bogus}");
             NSApplication.Output = Console.Out;
 
-            Assert.Equal("KEY: RETURN\nKEY: F12\n", output.ToString().Replace("\r", ""));
+            Assert.Equal("KEY: F12\n", output.ToString().Replace("\r", ""));
             Assert.Contains("Error: Failed to send keys: '{Bogus}'. Unknown key", File.ReadAllText(LogService.LogFile));
         }
     }

@@ -40,6 +40,7 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			this.dataSource = dataSource;
 			this.Title = Properties.UIResources.mnuMyDataSourceInfo;
+			ConnectionManager.DataSourceChanged += (sender, e) => this.DataSourceChanged?.Invoke(this, EventArgs.Empty);
 		}
 
 		public event EventHandler DataSourceChanged;

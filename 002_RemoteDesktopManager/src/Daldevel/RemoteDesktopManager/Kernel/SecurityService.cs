@@ -16,11 +16,11 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 		}
 
 		/// <summary>
-		/// Users, groups and roles can be managed: the data source has a security layer and the user administers it.
+		/// The data source has a security layer (users, groups, roles); the menu items ask for the rights each needs.
 		/// </summary>
 		public static bool HasSecurityManagement()
 		{
-			return ConnectionManager.DataSource != null && ConnectionManager.DataSource.Security.IsSupported && IsAdministrator;
+			return ConnectionManager.DataSource != null && ConnectionManager.DataSource.Security.IsSupported;
 		}
 	}
 
