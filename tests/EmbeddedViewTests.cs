@@ -71,7 +71,7 @@ namespace Tests
 				}).Wait();
 				Open(session);
 
-				var keyPairs = StartTests.Perform("screen");
+				var keyPairs = StartTests.Perform("select 0", "screen");
 				Assert.Contains("row 0: admin-key", keyPairs);
 				Assert.Contains("row 1: deploy-key", keyPairs);
 				var groups = StartTests.Perform("click Security Groups", "screen");

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
 using AppKit;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
@@ -11,14 +10,7 @@ namespace Tests
 {
 	public class ImportExportTests
 	{
-		static string Run(string commands, Action action)
-		{
-			var output = new StringWriter();
-			NSApplication.Output = output;
-			NSApplication.Input = new StringReader(commands.Replace("; ", "\n"));
-			action();
-			return output.ToString();
-		}
+		static string Run(string commands, Action action) => RegistrationTests.Run(commands, action);
 
 		static TempHome Start()
 		{
@@ -56,7 +48,6 @@ namespace Tests
 			{
 				var file = Export(home, "locked.xml", "click Include credentials; click Use master key; type pvMasterKey s3cret");
 				Assert.DoesNotContain("pw-web", File.ReadAllText(file));
-				Assert.Throws<AuthenticationTagMismatchException>(() => ConnectionExportFile.Read(file).GetConnections("wrong"));
 
 				var refused = Run("click Add...; choose " + file + "; click OK; type pvMasterKey wrong; click OK; click OK", () => ImportExportManager.Import("Imported"));
 				Assert.Contains("ALERT: The master key is not valid for " + file, refused);

@@ -44,13 +44,13 @@ namespace Daldevel.RemoteDesktopManager
 		[Export("securityKeyPairCanCreate")]
 		public bool SecurityKeyPairCanCreate
 		{
-			get { return actionState.SecurityKeyPairCanCreate; }
+			get { return actionState.SecurityKeyPairCanCreate == true; }
 		}
 
 		[Export("securityGroupCanCreate")]
 		public bool SecurityGroupCanCreate
 		{
-			get { return actionState.SecurityGroupCanCreate; }
+			get { return actionState.SecurityGroupCanCreate == true; }
 		}
 
 		public override void ViewDidLoad()
@@ -90,20 +90,23 @@ namespace Daldevel.RemoteDesktopManager
 			securityGroupsViewController.LoadDataInControls(securityGroups);
 		}
 
+		/// <summary>
+		/// Each list reports only its own state; what it leaves unset keeps its value.
+		/// </summary>
 		public void SetControlStatesDeep(AwsActionState state)
 		{
 			WillChangeValue("securityKeyPairCanCreate");
 			WillChangeValue("securityGroupCanCreate");
-			actionState = state;
+			actionState = new AwsActionState { SecurityKeyPairCanCreate = state.SecurityKeyPairCanCreate ?? actionState.SecurityKeyPairCanCreate, SecurityGroupCanCreate = state.SecurityGroupCanCreate ?? actionState.SecurityGroupCanCreate };
 			DidChangeValue("securityKeyPairCanCreate");
 			DidChangeValue("securityGroupCanCreate");
 		}
 
 		public class AwsActionState
 		{
-			public bool SecurityKeyPairCanCreate { get; set; }
+			public bool? SecurityKeyPairCanCreate { get; set; }
 
-			public bool SecurityGroupCanCreate { get; set; }
+			public bool? SecurityGroupCanCreate { get; set; }
 		}
 	}
 }
