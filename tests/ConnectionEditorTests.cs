@@ -39,8 +39,8 @@ namespace Tests
         [Fact]
         public void NewSessionFromTheEditMenuIsSavedOnOk()
         {
+            using var started = MainMenuTests.Start();
             ConnectionManager.SaveConnection(new Connection { Name = "Other", Group = "Servers\\Web", ConnectionType = ConnectionType.SSHShell });
-            new AppDelegate(() => new BaseMenuManager[] { new SessionMenuManager(SessionMenuMode.Edit) }).DidFinishLaunching(null);
             NSApplication.Input = new StringReader("select 0\nclick OK\ntype txtName Web 1\nclick Choose Folder\nselect 2\nclick OK\nclick Embedded (tabbed)\nclick OK\n");
             NSApplication.SharedApplication.Perform("menu Edit > New Session…");
 
@@ -96,6 +96,18 @@ namespace Tests
             var linked = new Connection { Name = "B", ConnectionType = ConnectionType.SSHShell, UserName = "bob", Password = "secret", Domain = "corp", CredentialSource = CredentialSourceMode.Session, CredentialConnectionID = credential.ID };
             Assert.True(Edit(linked, "click OK\n"));
             Assert.Equal((credential.ID, "", "", ""), (Saved("B").CredentialConnectionID, Saved("B").UserName, Saved("B").Password, Saved("B").Domain));
+        }
+
+        [Fact]
+        public void SelectFromListTakesAPasswordManagerEntry()
+        {
+            string vault = Path.Combine(home.Path, "vault.json");
+            File.WriteAllText(vault, "[{\"id\": \"1\", \"name\": \"Router\"}, {\"id\": \"2\", \"name\": \"Mail\"}]");
+            var lastPass = new Connection { Name = "LP", ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialType.LastPass, VaultFile = vault } };
+            ConnectionManager.SaveConnection(lastPass);
+            var session = new Connection { Name = "A", ConnectionType = ConnectionType.SSHShell, CredentialSource = CredentialSourceMode.Session, CredentialConnectionID = lastPass.ID };
+            Assert.True(Edit(session, "click Select From List\nselect 1\nclick OK\nclick OK\n"));
+            Assert.Equal(("2", "Mail"), (Saved("A").CredentialDynamicValue, Saved("A").CredentialDynamicDescription));
         }
     }
 }

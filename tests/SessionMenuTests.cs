@@ -14,18 +14,22 @@ namespace Tests
     {
         readonly TempHome home = new TempHome();
         readonly StringWriter output = new StringWriter();
-        readonly SessionMenuManager edit = new SessionMenuManager(SessionMenuMode.Edit);
-        readonly SessionMenuManager importExport = new SessionMenuManager(SessionMenuMode.ImportExport);
+        readonly MainMenuManager main;
+        SessionMenuManager edit => main.EditMenuManager;
+        SessionMenuManager importExport => main.ImportExportMenuManager;
 
         public SessionMenuTests()
         {
             NSApplication.Init();
             NSApplication.Output = output;
+            main = new MainMenuManager();
             ConnectionManager.Open();
             ConnectionManager.SaveConnection(new Connection { Name = "A Server", ConnectionType = ConnectionType.RDPConfigured, Host = "srv", UserName = "admin", Password = "pw", Events = { AfterConnectionTypingMacro = "{TAB}{ENTER}" } });
             ConnectionManager.SaveConnection(new Connection { Name = "B Admin", ConnectionType = ConnectionType.Credential, UserName = "root", Password = "pw" });
             ConnectionManager.SaveConnection(new Connection { Name = "C Web", ConnectionType = ConnectionType.DataEntry, UserName = "me", Password = "pw", DataEntry = { ConnectionType = DataEntryConnectionType.Credentials, Url = "https://example.org" } });
-            new AppDelegate(() => new BaseMenuManager[] { edit, importExport }).DidFinishLaunching(null);
+            var app = new AppDelegate(() => new BaseMenuManager[] { new MenuBarManager(main) });
+            NSApplication.SharedApplication.Delegate = app;
+            app.DidFinishLaunching(null);
         }
 
         public void Dispose()
@@ -66,7 +70,6 @@ namespace Tests
             Select("0");
             Assert.True(importExport.ImportMenus[0].Enabled);
             ConnectionManager.OpenDataSource(DataSourceTests.MariaDB());
-            importExport.SetControlStates();
             Assert.False(importExport.ImportMenus[0].Enabled);
         }
 

@@ -228,6 +228,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			On(MnuAddEntry, (s, e) => ActionManager.AddConnection(new ConnectionItemListViewModel { CanLoadSessionTypes = true, CanLoadCredentialTypes = true, CanLoadGroupTypes = true, CanLoadDataEntryTypes = true, CanLoadDocumentTypes = true, CanLoadContactTypes = true }));
 			On(MnuAddGroup, (s, e) => ActionManager.AddConnection(new ConnectionItemListViewModel { CanLoadGroupTypes = true }));
 			On(MnuAddCredential, (s, e) => ActionManager.AddConnection(new ConnectionItemListViewModel { CanLoadCredentialTypes = true }));
+			On(MnuAddDataEntry, (s, e) => ActionManager.AddConnection(new ConnectionItemListViewModel { CanLoadDataEntryTypes = true }));
+			On(MnuAddDocument, (s, e) => ActionManager.AddConnection(new ConnectionItemListViewModel { CanLoadDocumentTypes = true }));
+			On(MnuAddContact, (s, e) => ActionManager.AddConnection(new ConnectionItemListViewModel { CanLoadContactTypes = true }));
+			On(MnuAddSessionScriptTool, (s, e) => ActionManager.AddConnection(new ConnectionItemListViewModel { CanLoadSessionScriptToolTypes = true }));
 			On(MnuEditConnection, EditConnectionClick);
 			On(MnuProperties, EditConnectionClick);
 			On(mnuImportFile, (s, e) => ImportExportManager.Import());
