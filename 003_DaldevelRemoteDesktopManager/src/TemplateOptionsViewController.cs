@@ -66,7 +66,7 @@ namespace Daldevel.RemoteDesktopManager
 			object value = ((ListItem)collection.Content[(int)collection.SelectionIndexes.FirstIndex]).Value;
 			var descriptor = value as IConnectionTypeDescriptor;
 			Connection template = descriptor == null ? (Connection)value : TemplateService.GetDefaultTemplate(ConnectionTypeDescriptor.ToConnectionType(descriptor.TypeValue), descriptor.SubType);
-			if (ConnectionHostViewController.Edit(template, descriptor == null ? ConnectionEditMode.Normal : ConnectionEditMode.ConnectionType, true))
+			if (ConnectionHostViewController.Edit(template.Clone(true, true), descriptor == null ? ConnectionEditMode.Normal : ConnectionEditMode.ConnectionType, true))
 			{
 				LoadItems();
 			}
