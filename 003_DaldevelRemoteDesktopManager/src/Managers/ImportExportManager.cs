@@ -36,12 +36,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
-		/// The current folder is the one of the session selected in the main window.
+		/// The current folder is the one selected in the main window.
 		/// </summary>
 		public static void Import()
 		{
-			var selected = (BaseMenuManager.MainForm as MainWindowController)?.SelectedConnections;
-			Import(selected != null && selected.Length > 0 ? selected[0].Group : null);
+			Import((BaseMenuManager.MainForm as MainWindowController)?.CurrentFolder);
 		}
 
 		/// <summary>

@@ -88,12 +88,26 @@ namespace RemoteDesktopManager
 		{
 			get
 			{
-				Connection group = CurrentGroupConnection;
-				if (group == null)
+				if (CurrentGroupConnection == null)
 					return SelectedConnections;
 
-				string path = string.IsNullOrEmpty(group.Group) ? group.Name : group.Group + "\\" + group.Name;
+				string path = CurrentFolder;
 				return connections.Where(c => c.ConnectionType != ConnectionType.Group && (c.Group == path || (c.Group ?? string.Empty).StartsWith(path + "\\"))).ToArray();
+			}
+		}
+
+		/// <summary>
+		/// The folder a selected group stands for, else the folder of the first selected session.
+		/// </summary>
+		public string CurrentFolder
+		{
+			get
+			{
+				Connection group = CurrentGroupConnection;
+				if (group == null)
+					return SelectedConnections.FirstOrDefault()?.Group;
+
+				return string.IsNullOrEmpty(group.Group) ? group.Name : group.Group + "\\" + group.Name;
 			}
 		}
 
