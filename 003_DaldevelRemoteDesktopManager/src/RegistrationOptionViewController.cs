@@ -121,7 +121,7 @@ namespace Daldevel.RemoteDesktopManager
             
 
             // Each radio button maps to an Edition enum value, so selecting a button writes that
-            // value into the bound "Edition" key and vice versa.
+            // value into the bound "model.edition" key and vice versa.
             ModelBinder.BindRadioButtonsToEnum(d, this, "model.edition");
 
             

@@ -22,9 +22,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			get { return Tabs?.SelectedView; }
 		}
 
-		public static void Open(Connection connection, IEmbeddedView view, OpenConnectionMode openConnectionMode = OpenConnectionMode.Normal, bool forceNewTab = false, bool shouldSelect = true, string overrideName = null, Core.Graphics.IImage overrideImage = null)
+		public static void Open(Connection connection, IEmbeddedView view, OpenConnectionMode openConnectionMode = OpenConnectionMode.Normal, bool forceNewTab = false, bool shouldSelect = true, Core.Graphics.IImage overrideName = null)
 		{
-			Tabs?.Open(view, overrideName ?? view.Title, forceNewTab, shouldSelect);
+			Tabs?.Open(view, view.Title, forceNewTab, shouldSelect);
 		}
 
 		/// <summary>

@@ -483,7 +483,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			this.MnuForceRefresh.Enabled = ConnectionManager.DataSource != null;
 			this.MnuDataSources.Enabled = true;
 			this.MnuWorkspaces.Visible = ApplicationService.IsRemoteDesktopManager;
-			// Create Workspace needs the key window to be an ISplitableForm. This mirrors the
+			// Create Workspace needs the key window's controller to be an ISplitableForm. This mirrors the
 			// guard in MnuWorkspacesCreateClick.
 			this.MnuWorkspacesCreate.Enabled = NSApplication.SharedApplication.KeyWindow != null && NSApplication.SharedApplication.KeyWindow.WindowController is ISplitableForm;
 
@@ -1788,7 +1788,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				}
 			}
 
-			EmbeddedViewManager.Open(null, dataSourceInfoView, openConnectionMode: OpenConnectionMode.Normal, forceNewTab: false, shouldSelect: true, overrideImage: ConnectionManager.DataSource.ImageSmall);
+			EmbeddedViewManager.Open(null, dataSourceInfoView, openConnectionMode: OpenConnectionMode.Normal, forceNewTab: false, shouldSelect: true, overrideName: ConnectionManager.DataSource.ImageSmall);
 		}
 
 		void mnuMyDefaultCredentials_Click(object sender, EventArgs e)

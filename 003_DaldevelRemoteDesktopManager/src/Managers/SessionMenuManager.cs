@@ -4,7 +4,9 @@ using System.Windows.Forms;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Data;
+using Daldevel.RemoteDesktopManager.Helpers;
 using Daldevel.RemoteDesktopManager.Kernel;
+using Daldevel.Utils;
 using Client;
 using Daldevel.RemoteDesktopManager.Security;
 

@@ -2,6 +2,7 @@ using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Services;
 using System.Linq;
+using Daldevel.Utils;
 using System.Collections.Generic;
 using System;
 
