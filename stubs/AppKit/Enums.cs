@@ -32,5 +32,4 @@ namespace AppKit
 
 	public enum NSBackingStore : ulong { Retained, Nonretained, Buffered }
 
-	public enum NSApplicationTerminateReply : ulong { Cancel, Now, Later }
 }

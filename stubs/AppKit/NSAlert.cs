@@ -9,23 +9,13 @@ namespace AppKit
 	public class NSAlert : NSObject
 	{
 		readonly List<NSButton> buttons = new List<NSButton>();
-		NSButton suppression;
 
 		public virtual string MessageText { get; set; } = string.Empty;
 		public virtual string InformativeText { get; set; } = string.Empty;
 		public virtual NSAlertStyle AlertStyle { get; set; }
 		public virtual NSImage Icon { get; set; }
-		public virtual bool ShowsSuppressionButton { get; set; }
 		public virtual NSView AccessoryView { get; set; }
-		public virtual NSButton SuppressionButton => suppression ??= Checkbox("Do not show this message again");
 		public virtual NSPanel Window { get; } = new NSPanel();
-
-		static NSButton Checkbox(string title)
-		{
-			var b = new NSButton { Title = title };
-			b.SetButtonType(NSButtonType.Switch);
-			return b;
-		}
 
 		public virtual NSButton AddButton(string title)
 		{
@@ -46,8 +36,6 @@ namespace AppKit
 			view.AddSubview(NSTextField.CreateLabel(InformativeText));
 			if (AccessoryView != null)
 				view.AddSubview(AccessoryView);
-			if (ShowsSuppressionButton)
-				view.AddSubview(SuppressionButton);
 			foreach (var b in buttons)
 				view.AddSubview(b);
 			Window.ContentView = view;
@@ -70,7 +58,6 @@ namespace AppKit
 			ContentView.AddSubview(cancel);
 		}
 
-		public static NSSavePanel SavePanel => new NSSavePanel();
 		public virtual string Message { get; set; }
 		public virtual string NameFieldStringValue { get; set; }
 		public virtual string[] AllowedFileTypes { get; set; }

@@ -12,14 +12,8 @@ namespace AppKit
 {
 	public class NSApplicationDelegate : NSObject
 	{
-		[Export("applicationWillFinishLaunching:")]
-		public virtual void WillFinishLaunching(NSNotification notification) { }
 		[Export("applicationDidFinishLaunching:")]
 		public virtual void DidFinishLaunching(NSNotification notification) { }
-		[Export("applicationWillTerminate:")]
-		public virtual void WillTerminate(NSNotification notification) { }
-		[Export("applicationShouldTerminate:")]
-		public virtual NSApplicationTerminateReply ApplicationShouldTerminate(NSApplication sender) => NSApplicationTerminateReply.Now;
 		[Export("applicationShouldTerminateAfterLastWindowClosed:")]
 		public virtual bool ApplicationShouldTerminateAfterLastWindowClosed(NSApplication sender) => false;
 	}
@@ -70,14 +64,9 @@ namespace AppKit
 			if (WeakDelegate == null && type != null)
 				Delegate = (NSApplicationDelegate)NSNib.Create(type);
 			var n = new NSNotification("NSApplicationDidFinishLaunchingNotification", this, null);
-			Delegate?.WillFinishLaunching(n);
 			Delegate?.DidFinishLaunching(n);
 			Loop(null);
-			if (!terminated)
-			{
-				terminated = true;
-				Delegate?.WillTerminate(new NSNotification("NSApplicationWillTerminateNotification", this, null));
-			}
+			terminated = true;
 		}
 
 		void Loop(Run run)
@@ -109,8 +98,6 @@ namespace AppKit
 
 		// Runs the command loop until StopModal; at the end of input the result is Cancel.
 		public virtual nint RunModalForWindow(NSWindow theWindow) => RunFor(theWindow, false);
-
-		public virtual void StopModal() => StopModalWithCode((nint)(long)NSModalResponse.Stop);
 
 		public virtual void StopModalWithCode(nint returnCode)
 		{
@@ -157,10 +144,7 @@ namespace AppKit
 
 		public virtual void Terminate(NSObject sender)
 		{
-			if (terminated || (Delegate?.ApplicationShouldTerminate(this) ?? NSApplicationTerminateReply.Now) != NSApplicationTerminateReply.Now)
-				return;
 			terminated = true;
-			Delegate?.WillTerminate(new NSNotification("NSApplicationWillTerminateNotification", this, null));
 		}
 
 		// Sends an action to its target, or along the responder chain: the sender's views and their controllers, the key and main windows' controllers and delegates, the application's delegate.

@@ -21,7 +21,6 @@ namespace AppKit
 		public virtual bool Enabled { get; set; } = true;
 		string stringValue = string.Empty;
 		public virtual string StringValue { get => stringValue; set => stringValue = value ?? string.Empty; }
-		public virtual NSObject ObjectValue { get => new NSString(StringValue); set => StringValue = value?.ToString() ?? string.Empty; }
 		public virtual Selector Action { get; set; }
 		public virtual NSObject Target { get; set; }
 		public virtual nint Tag { get; set; }

@@ -10,9 +10,7 @@ namespace AppKit
 {
 	public class NSMenuDelegate : NSObject
 	{
-		public virtual void MenuWillOpen(NSMenu menu) { }
 		public virtual void NeedsUpdate(NSMenu menu) { }
-		public virtual void MenuWillHighlightItem(NSMenu menu, NSMenuItem item) { }
 	}
 
 	public class NSMenu : NSObject
@@ -64,7 +62,6 @@ namespace AppKit
 		// What a menu does as it opens: its delegate hears of it, then items validate.
 		internal void Open()
 		{
-			Delegate?.MenuWillOpen(this);
 			Delegate?.NeedsUpdate(this);
 			foreach (var i in items.ToArray())
 				if (i.ValidateMenuItem != null)

@@ -64,7 +64,6 @@ namespace AppKit
 	public class NSPasteboard : NSObject
 	{
 		public static readonly NSString NSPasteboardTypeString = new NSString("public.utf8-plain-text");
-		public static NSString NSStringType => NSPasteboardTypeString;
 		public static NSPasteboard GeneralPasteboard { get; } = new NSPasteboard();
 		readonly NSMutableDictionary items = new NSMutableDictionary();
 

@@ -43,12 +43,9 @@ namespace AppKit
 		public virtual nint ClickedRow { get; private set; } = -1;
 		internal NSArrayController Controller { get; private set; }
 
-		public virtual NSTableColumn[] TableColumns() => columns.ToArray();
 		public virtual void AddColumn(NSTableColumn tableColumn) => columns.Add(tableColumn);
-		public virtual void ReloadData() { }
 		public virtual nint RowCount => Controller?.Items.Count ?? 0;
 		public virtual NSIndexSet SelectedRows => Controller?.SelectionIndexes ?? selected;
-		public virtual nint SelectedRow => SelectedRows.Count == 0 ? -1 : (nint)SelectedRows.FirstIndex;
 		public virtual void SelectRow(nint row, bool byExtendingSelection) => SelectRows(new NSIndexSet((nuint)row), byExtendingSelection);
 
 		public virtual void SelectRows(NSIndexSet indexes, bool byExtendingSelection)

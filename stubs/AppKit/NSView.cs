@@ -75,7 +75,6 @@ namespace AppKit
 		public virtual void SetFrameSize(CGSize newSize) => Frame = new CGRect(Frame.Location, newSize);
 		public virtual void ScrollPoint(CGPoint aPoint) { }
 		public virtual void Display() { }
-		public virtual bool IsDescendantOf(NSView aView) => this == aView || (Superview != null && Superview.IsDescendantOf(aView));
 
 		internal IEnumerable<NSView> Descendants() => Hidden ? new NSView[0] : new[] { this }.Concat(Shown.SelectMany(v => v.Descendants()));
 

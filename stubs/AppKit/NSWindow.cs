@@ -1,4 +1,4 @@
-// Stand-in for AppKit's windows: NSWindow(+Delegate), NSWindowController, NSPanel; windows live on NSApplication's window stack.
+// Stand-in for AppKit's windows: NSWindow, NSWindowController, NSPanel; windows live on NSApplication's window stack.
 using System;
 using System.IO;
 using System.Linq;
@@ -7,12 +7,6 @@ using Foundation;
 
 namespace AppKit
 {
-	public class NSWindowDelegate : NSObject
-	{
-		[Export("windowWillClose:")]
-		public virtual void WillClose(NSNotification notification) { }
-	}
-
 	public class NSWindow : NSResponder
 	{
 		NSView contentView;
@@ -31,12 +25,10 @@ namespace AppKit
 		public virtual CGRect Frame { get; set; }
 		public virtual NSWindowStyle StyleMask { get; set; }
 		public virtual NSObject WeakDelegate { get; set; }
-		public virtual NSWindowDelegate Delegate { get => WeakDelegate as NSWindowDelegate; set => WeakDelegate = value; }
 		public virtual NSWindowController WindowController { get; internal set; }
 		public virtual NSWindow AttachedSheet { get; internal set; }
 		public virtual NSWindow SheetParent { get; internal set; }
 		public virtual NSResponder FirstResponder { get; private set; }
-		public event EventHandler WillClose;
 
 		public virtual NSView ContentView
 		{
@@ -66,9 +58,6 @@ namespace AppKit
 
 		public virtual void Close()
 		{
-			var n = new NSNotification("NSWindowWillCloseNotification", this, null);
-			Kvc.Perform(WeakDelegate, "windowWillClose:", n);
-			WillClose?.Invoke(this, EventArgs.Empty);
 			NSApplication.SharedApplication.Hide(this);
 		}
 

@@ -29,8 +29,6 @@ namespace CoreGraphics
 		public NFloat Y => Location.Y;
 		public NFloat Width => Size.Width;
 		public NFloat Height => Size.Height;
-		public NFloat Right => X + Width;
-		public NFloat Bottom => Y + Height;
 		public static readonly CGRect Empty;
 	}
 }

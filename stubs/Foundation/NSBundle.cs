@@ -33,10 +33,6 @@ namespace Foundation
 			UserInfo = userInfo ?? new NSDictionary();
 		}
 
-		public static NSNotification FromName(string name, NSObject obj, NSDictionary userInfo) => new NSNotification(name, obj, userInfo);
-
-		public static NSNotification FromName(string name, NSObject obj) => new NSNotification(name, obj, null);
-
 		public string Name { get; }
 		public NSObject Object { get; }
 		public NSDictionary UserInfo { get; }

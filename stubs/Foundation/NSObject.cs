@@ -40,8 +40,6 @@ namespace Foundation
 
 		public virtual NSObject ValueForKeyPath(NSString keyPath) => FromObject(Kvc.Get(this, keyPath));
 
-		public virtual void SetValueForKey(NSObject value, NSString key) => Kvc.Set(this, key, value);
-
 		public virtual void SetValueForKeyPath(NSObject value, NSString keyPath) => Kvc.Set(this, keyPath, value);
 
 		internal virtual object GetManagedValue(string key) => Kvc.Reflect(this, key);

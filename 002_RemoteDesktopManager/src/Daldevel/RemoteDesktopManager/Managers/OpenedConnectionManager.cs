@@ -32,10 +32,5 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			opened[connection.ID] = embedded;
 			MRUConnectionManager.Add(connection);
 		}
-
-		public static void Closed(Connection connection)
-		{
-			opened.Remove(connection.ID);
-		}
 	}
 }

@@ -171,10 +171,6 @@ namespace Client.Mac.Controls
 				this.owner = owner;
 			}
 
-			public override void MenuWillHighlightItem(NSMenu menu, NSMenuItem item)
-			{
-			}
-
 			public override void NeedsUpdate(NSMenu menu)
 			{
 				owner.SubMenuWillNeedsUpdate?.Invoke(menu, EventArgs.Empty);
