@@ -264,6 +264,8 @@ namespace AppKit
 				popup.Choose(Array.IndexOf(popup.ItemTitles, title));
 			else if (tabs != null)
 				tabs.Select(tabs.Items.First(i => i.Label == title));
+			else if (title == "Close" && KeyWindow != null && KeyWindow.StyleMask.HasFlag(NSWindowStyle.Closable))
+				KeyWindow.Close();
 			else
 				Output.WriteLine("no button " + title);
 		}
