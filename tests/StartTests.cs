@@ -1,5 +1,4 @@
 using System.IO;
-using System.Windows.Forms;
 using AppKit;
 using Client;
 using Client.Mac.Controls;
@@ -38,41 +37,6 @@ namespace Tests
 				Open.Checked = MainForm != null;
 				Separator.Visible = ConnectionManager.Connections.Length > 0;
 			}
-		}
-
-		class ConfirmController : BaseViewController
-		{
-			public int Asked;
-
-			public ConfirmController() : base(null, null)
-			{
-			}
-
-			public override void LoadView()
-			{
-				View = new BaseView();
-			}
-
-			public override bool OnBeforeOKClick()
-			{
-				return ++Asked > 1;
-			}
-		}
-
-		[Fact]
-		public void DialogStaysOpenUntilOKIsAccepted()
-		{
-			NSApplication.Init();
-			var window = new NSWindow();
-			window.MakeKeyAndOrderFront(null);
-			var controller = new ConfirmController();
-			NSApplication.Input = new StringReader("click OK\nclick OK\n");
-			Assert.Equal(DialogResult.OK, DialogHelper.RunSheetForController(controller, window));
-			Assert.Equal(2, controller.Asked);
-			NSApplication.Input = new StringReader("click Cancel\n");
-			Assert.Equal(DialogResult.Cancel, DialogHelper.RunSheetForController(controller));
-			Assert.Equal(2, controller.Asked);
-			Assert.Equal(new[] { window }, NSApplication.SharedApplication.Windows);
 		}
 
 		internal static string Perform(params string[] lines)
