@@ -77,10 +77,5 @@ namespace Daldevel.RemoteDesktopManager
 				bar.AddItem(menu.MenuItem);
 			NSApplication.SharedApplication.MainMenu = bar;
 		}
-
-		public override bool ApplicationShouldTerminateAfterLastWindowClosed(NSApplication sender)
-		{
-			return true;
-		}
 	}
 }

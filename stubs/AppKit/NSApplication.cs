@@ -14,8 +14,6 @@ namespace AppKit
 	{
 		[Export("applicationDidFinishLaunching:")]
 		public virtual void DidFinishLaunching(NSNotification notification) { }
-		[Export("applicationShouldTerminateAfterLastWindowClosed:")]
-		public virtual bool ApplicationShouldTerminateAfterLastWindowClosed(NSApplication sender) => false;
 	}
 
 	public class NSApplication : NSResponder

@@ -93,14 +93,11 @@ namespace AppKit
 		public NSTextField(NSCoder coder) { }
 		public NSTextField(CGRect frameRect) : base(frameRect) { }
 
-		public static NSTextField CreateLabel(string stringValue) => new NSTextField { StringValue = stringValue, Editable = false, Bezeled = false, DrawsBackground = false };
+		public static NSTextField CreateLabel(string stringValue) => new NSTextField { StringValue = stringValue, Editable = false };
 
 		public virtual NSObject WeakDelegate { get; set; }
 		public virtual NSTextFieldDelegate Delegate { get => WeakDelegate as NSTextFieldDelegate; set => WeakDelegate = value; }
 		public virtual bool Editable { get; set; } = true;
-		public virtual bool Selectable { get; set; } = true;
-		public virtual bool Bezeled { get; set; } = true;
-		public virtual bool DrawsBackground { get; set; } = true;
 		public virtual string PlaceholderString { get; set; }
 		public virtual NSColor TextColor { get; set; }
 
@@ -134,10 +131,9 @@ namespace AppKit
 		public NSPopUpButton() { }
 		public NSPopUpButton(IntPtr handle) : base(handle) { }
 		public NSPopUpButton(NSCoder coder) { }
-		public NSPopUpButton(CGRect buttonFrame, bool pullsDown) : base(buttonFrame) { PullsDown = pullsDown; }
+		public NSPopUpButton(CGRect buttonFrame, bool pullsDown) : base(buttonFrame) { }
 
 		public virtual NSMenu Menu { get; set; } = new NSMenu();
-		public virtual bool PullsDown { get; set; }
 		public virtual nint ItemCount => Menu.Count;
 		public virtual string[] ItemTitles => Menu.Items.Select(i => i.Title).ToArray();
 		public virtual NSMenuItem SelectedItem => SelectedIndex >= 0 && SelectedIndex < ItemCount ? Menu.ItemAt(SelectedIndex) : null;
@@ -214,7 +210,6 @@ namespace AppKit
 		public NSText(CGRect frameRect) : base(frameRect) { }
 		public virtual string Value { get; set; } = string.Empty;
 		public virtual bool Editable { get; set; } = true;
-		public virtual bool Selectable { get; set; } = true;
 		internal override string BindingKey(string binding) => binding.ToLowerInvariant() is "value" or "string" or "attributedstring" ? nameof(Value) : binding;
 	}
 

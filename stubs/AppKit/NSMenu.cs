@@ -104,8 +104,6 @@ namespace AppKit
 		public virtual NSEventModifierMask KeyEquivalentModifierMask { get; set; }
 		public virtual nint Tag { get; set; }
 		public virtual NSImage Image { get; set; }
-		public virtual string ToolTip { get; set; }
-		public virtual NSObject RepresentedObject { get; set; }
 		public virtual NSObject Target { get; set; }
 		public virtual Selector Action { get; set; }
 		public virtual bool IsSeparatorItem { get; private set; }

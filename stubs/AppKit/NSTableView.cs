@@ -155,7 +155,6 @@ namespace AppKit
 		}
 
 		public virtual void Remove(NSObject[] objects) => RemoveObjects(objects);
-		public virtual void RemoveObject(NSObject obj) => RemoveObjects(new[] { obj });
 		public virtual void RemoveObjects(NSObject[] objects) => Store(Items.Where(i => !objects.Contains(i)).ToList());
 
 		// The new content goes to the bound array (the same mutable array, or a new value), then comes back through the binding.

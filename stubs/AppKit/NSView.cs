@@ -13,7 +13,6 @@ namespace AppKit
 		public NSResponder() { }
 		public NSResponder(IntPtr handle) : base(handle) { }
 		public NSResponder(NSCoder coder) { }
-		public virtual NSResponder NextResponder { get; set; }
 		public virtual bool BecomeFirstResponder() => true;
 		public virtual void MouseDown(NSEvent theEvent) { }
 		public virtual void KeyDown(NSEvent theEvent) { }
@@ -34,7 +33,6 @@ namespace AppKit
 		public virtual bool Hidden { get; set; }
 		public virtual string Identifier { get; set; }
 		public virtual NSViewResizingMask AutoresizingMask { get; set; }
-		public virtual string ToolTip { get; set; }
 		public NSView Superview { get; private set; }
 		public NSView[] Subviews => subviews.ToArray();
 		public NSWindow Window => Superview != null ? Superview.Window : window;
@@ -46,7 +44,6 @@ namespace AppKit
 			aView.RemoveFromSuperview();
 			subviews.Add(aView);
 			aView.Superview = this;
-			aView.NextResponder = this;
 			if (Window != null)
 				aView.MovedToWindow();
 		}
@@ -145,7 +142,6 @@ namespace AppKit
 		public virtual NSObject[] Content { get; set; } = new NSObject[0];
 		[Export("selectionIndexes")]
 		public virtual NSIndexSet SelectionIndexes { get; set; } = new NSIndexSet(new nuint[0]);
-		public virtual bool Selectable { get; set; }
 		internal override string Kind => "collectionView";
 		internal override void PrintRows(TextWriter w, string indent) => NSTableView.PrintObjects(w, indent, Content, SelectionIndexes, null);
 

@@ -24,7 +24,6 @@ namespace AppKit
 		public virtual string NibName { get; }
 		public virtual NSBundle NibBundle { get; }
 		public virtual string Title { get; set; }
-		public virtual NSObject RepresentedObject { get; set; }
 		public virtual bool IsViewLoaded => view != null;
 		internal NSObject[] NibObjects { get; private set; } = new NSObject[0];
 

@@ -18,12 +18,10 @@ namespace AppKit
 		public NSWindow(CGRect contentRect, NSWindowStyle aStyle, NSBackingStore bufferingType, bool deferCreation)
 		{
 			Frame = contentRect;
-			StyleMask = aStyle;
 		}
 
 		public virtual string Title { get; set; } = string.Empty;
 		public virtual CGRect Frame { get; set; }
-		public virtual NSWindowStyle StyleMask { get; set; }
 		public virtual NSObject WeakDelegate { get; set; }
 		public virtual NSWindowController WindowController { get; internal set; }
 		public virtual NSWindow AttachedSheet { get; internal set; }
@@ -104,10 +102,7 @@ namespace AppKit
 			get
 			{
 				if (window == null && WindowNibName != null)
-				{
 					LoadWindow();
-					WindowDidLoad();
-				}
 				return window;
 			}
 			set
@@ -136,7 +131,6 @@ namespace AppKit
 				Window = top.OfType<NSWindow>().FirstOrDefault();
 		}
 
-		public virtual void WindowDidLoad() { }
 		public virtual void ShowWindow(NSObject sender) => Window?.MakeKeyAndOrderFront(sender);
 		public virtual void Close() => Window?.Close();
 	}

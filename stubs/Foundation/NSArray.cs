@@ -50,7 +50,6 @@ namespace Foundation
 
 		public void Insert(NSObject obj, nint index) => Items.Insert((int)index, obj);
 
-		public void RemoveObject(nint index) => Items.RemoveAt((int)index);
 	}
 
 	public class NSSet : NSObject, IEnumerable<NSObject>

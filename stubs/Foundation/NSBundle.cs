@@ -29,12 +29,10 @@ namespace Foundation
 		public NSNotification(string name, NSObject obj, NSDictionary userInfo)
 		{
 			Name = name;
-			Object = obj;
 			UserInfo = userInfo ?? new NSDictionary();
 		}
 
 		public string Name { get; }
-		public NSObject Object { get; }
 		public NSDictionary UserInfo { get; }
 	}
 }

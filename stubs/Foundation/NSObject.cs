@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using ObjCRuntime;
 
 namespace Foundation
@@ -12,19 +11,15 @@ namespace Foundation
 
 	public class NSObject : IDisposable
 	{
-		static long lastHandle;
 		public static readonly NSString ChangeNewKey = new NSString("new");
 
 		public NSObject()
 		{
-			Handle = new IntPtr(Interlocked.Increment(ref lastHandle));
 		}
 
 		public NSObject(IntPtr handle) : this()
 		{
 		}
-
-		public IntPtr Handle { get; }
 
 		public virtual string Description => GetType().Name;
 
