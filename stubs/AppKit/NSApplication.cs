@@ -262,7 +262,7 @@ namespace AppKit
 				popup.Choose(Array.IndexOf(popup.ItemTitles, title));
 			else if (tabs != null)
 				tabs.Select(tabs.Items.First(i => i.Label == title));
-			else if (title == "Close" && KeyWindow != null && KeyWindow.StyleMask.HasFlag(NSWindowStyle.Closable))
+			else if (title == "Close" && KeyWindow != null && KeyWindow.Closable)
 				KeyWindow.Close();
 			else
 				Output.WriteLine("no button " + title);

@@ -18,7 +18,10 @@ namespace AppKit
 		public NSWindow(CGRect contentRect, NSWindowStyle aStyle, NSBackingStore bufferingType, bool deferCreation)
 		{
 			Frame = contentRect;
+			Closable = aStyle.HasFlag(NSWindowStyle.Closable);
 		}
+
+		internal bool Closable { get; }
 
 		public virtual string Title { get; set; } = string.Empty;
 		public virtual CGRect Frame { get; set; }
