@@ -41,6 +41,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		public override bool IsAdvancedDataSource { get { return true; } }
 
+		public override bool IsDataSourceSettingsSupported { get { return true; } }
+
 		protected override DatabaseAttachmentSubDataSource CreateAttachmentSubDataSource()
 		{
 			return new MySQLAttachmentSubDataSource();
