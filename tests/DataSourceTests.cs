@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using AppKit;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Managers;
@@ -42,6 +44,22 @@ namespace Tests
             SecuritySubDataSource security = ConnectionManager.DataSource.Security;
             Assert.Equal((true, false, false, false, true), (security.IsSystemAdministrator, security.IsSupported, security.IsUserSupported, security.IsSecurityGroupSupported, security.IsOfflineTwoFactorSupported));
             Assert.False(dataSource.Attachment.IsSupported);
+        }
+
+        [Fact]
+        public void AnUnreachableDataSourceIsExplainedAndTheLocalOneStandsInForTheRun()
+        {
+            using var home = new TempHome();
+            var unreachable = MariaDB();
+            unreachable.Port = 1;
+            OptionManager.Options.DataSource = unreachable;
+            var output = new StringWriter();
+            (NSApplication.Output, NSApplication.Input) = (output, new StringReader(""));
+            Assert.False(ConnectionManager.Open());
+            (NSApplication.Output, NSApplication.Input) = (Console.Out, Console.In);
+            Assert.StartsWith("ALERT: Unable to open the data source: ", output.ToString());
+            Assert.IsType<SQLiteConnectionDataSource>(ConnectionManager.DataSource);
+            Assert.Same(unreachable, OptionManager.Options.DataSource);
         }
 
         [Fact]

@@ -66,7 +66,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
-		/// Opens the data source that the options name; false (logged) when it cannot be opened.
+		/// Opens the data source that the options name; when it cannot be opened, says why and opens the local
+		/// SQLite data source for this run (the options keep their data source), then answers false.
 		/// </summary>
 		public static bool Open()
 		{
@@ -78,7 +79,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			}
 			catch (Exception ex)
 			{
-				LogService.LogError(string.Format("Unable to open the data source {0}: {1}", dataSource.TypeName, ex.Message));
+				UIService.ShowErrorMessage(string.Format(Properties.MsgResources.UnableToOpenTheDataSourceX, ex.Message));
+				var local = new SQLiteConnectionDataSource();
+				local.Open();
+				Connections = local.LoadConnections();
+				DataSource = local;
 				return false;
 			}
 		}
