@@ -26,4 +26,8 @@ if ! (exec 3<>/dev/tcp/127.0.0.1/5000) 2>/dev/null; then
 	setsid nohup moto_server -H 127.0.0.1 -p 5000 >/dev/null 2>&1 &
 	for i in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/5000) 2>/dev/null && break; sleep 0.2; done
 fi
-dotnet test Client.sln
+log=$(mktemp)
+status=0
+dotnet test Client.sln | tee "$log" || status=$?
+sed -n 's/.*Failed: *\([0-9]*\), Passed: *\([0-9]*\), Skipped: *\([0-9]*\).*/Tests: \2 passed, \1 failed, \3 skipped/p' "$log"
+exit $status
