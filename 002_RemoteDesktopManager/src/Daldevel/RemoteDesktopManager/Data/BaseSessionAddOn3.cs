@@ -30,8 +30,12 @@ namespace Daldevel.RemoteDesktopManager.Data
 
 		public virtual bool SupportExternal { get { return false; } }
 
+		/// <summary>
+		/// An add-on without a program of its own says so.
+		/// </summary>
 		public virtual Process ConnectExternal(string parameters)
 		{
+			Kernel.UIService.ShowErrorMessage(string.Format(Properties.MsgResources.UnableToFindTheXApplicationMakeSureItSInstalled, this.Name), false);
 			return null;
 		}
 
