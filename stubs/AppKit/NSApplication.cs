@@ -110,8 +110,6 @@ namespace AppKit
 		public virtual void BeginSheet(NSWindow sheet, NSWindow docWindow)
 		{
 			sheet.SheetParent = docWindow;
-			if (docWindow != null)
-				docWindow.AttachedSheet = sheet;
 			Show(sheet);
 		}
 
@@ -128,8 +126,6 @@ namespace AppKit
 
 		public virtual void EndSheet(NSWindow sheet, nint returnCode)
 		{
-			if (sheet.SheetParent != null)
-				sheet.SheetParent.AttachedSheet = null;
 			sheet.SheetParent = null;
 			Hide(sheet);
 			var run = runs.LastOrDefault(r => r.Sheet && r.Window == sheet && !r.Done);

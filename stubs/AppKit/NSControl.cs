@@ -146,7 +146,6 @@ namespace AppKit
 		public virtual void AddItem(string title) => Menu.AddItem(new NSMenuItem(title));
 		public virtual void AddItems(string[] itemTitles) { foreach (var t in itemTitles) AddItem(t); }
 		public virtual void RemoveAllItems() { Menu.RemoveAllItems(); SelectedIndex = -1; }
-		public virtual NSMenuItem ItemWithTitle(string title) => Menu.ItemWithTitle(title);
 		public virtual void SelectItem(nint index) => SelectedIndex = index;
 		public virtual void SelectItem(string title) => SelectedIndex = Menu.IndexOf(Menu.ItemWithTitle(title));
 		public virtual void SelectItem(NSMenuItem item) => SelectedIndex = Menu.IndexOf(item);

@@ -25,7 +25,6 @@ namespace AppKit
 		public virtual string Title { get; set; } = string.Empty;
 		public virtual bool AutoEnablesItems { get; set; } = true;
 		public virtual NSMenuDelegate Delegate { get; set; }
-		public virtual NSMenu Supermenu { get; internal set; }
 		public virtual nint Count => items.Count;
 		public virtual NSMenuItem[] Items
 		{
@@ -45,8 +44,6 @@ namespace AppKit
 			newItem.Menu?.RemoveItem(newItem);
 			items.Insert((int)index, newItem);
 			newItem.Menu = this;
-			if (newItem.Submenu != null)
-				newItem.Submenu.Supermenu = this;
 		}
 		public virtual void RemoveItem(NSMenuItem item)
 		{
@@ -59,14 +56,8 @@ namespace AppKit
 		public virtual nint IndexOf(NSMenuItem item) => items.IndexOf(item);
 		public virtual void Update() { }
 
-		// What a menu does as it opens: its delegate hears of it, then items validate.
-		internal void Open()
-		{
-			Delegate?.NeedsUpdate(this);
-			foreach (var i in items.ToArray())
-				if (i.ValidateMenuItem != null)
-					i.Enabled = i.ValidateMenuItem(i);
-		}
+		// What a menu does as it opens: its delegate hears of it.
+		internal void Open() => Delegate?.NeedsUpdate(this);
 
 		internal void Print(TextWriter w, string indent)
 		{
@@ -108,7 +99,6 @@ namespace AppKit
 		public virtual Selector Action { get; set; }
 		public virtual bool IsSeparatorItem { get; private set; }
 		public virtual NSMenu Menu { get; internal set; }
-		public Func<NSMenuItem, bool> ValidateMenuItem { get; set; }
 		public event EventHandler Activated;
 
 		public virtual NSMenu Submenu
@@ -117,12 +107,8 @@ namespace AppKit
 			set
 			{
 				submenu = value;
-				if (value != null)
-				{
-					value.Supermenu = Menu;
-					if (string.IsNullOrEmpty(value.Title))
-						value.Title = Title;
-				}
+				if (value != null && string.IsNullOrEmpty(value.Title))
+					value.Title = Title;
 			}
 		}
 

@@ -40,7 +40,6 @@ namespace AppKit
 
 		public virtual NSObject WeakDelegate { get; set; }
 		public virtual Selector DoubleAction { get; set; }
-		public virtual nint ClickedRow { get; private set; } = -1;
 		internal NSArrayController Controller { get; private set; }
 
 		public virtual void AddColumn(NSTableColumn tableColumn) => columns.Add(tableColumn);
@@ -64,10 +63,8 @@ namespace AppKit
 		internal void DoubleClick(nint row)
 		{
 			SelectRow(row, false);
-			ClickedRow = row;
 			if (DoubleAction != null)
 				SendAction(DoubleAction, Target);
-			ClickedRow = -1;
 		}
 
 		public override void Bind(NSString binding, NSObject observable, string keyPath, NSDictionary options)
@@ -94,7 +91,7 @@ namespace AppKit
 				w.WriteLine(indent + "row " + r + ": " + string.Join(" | ", shown.Select(c => Cell(c, r))) + (SelectedRows.Contains((nuint)r) ? " (selected)" : ""));
 		}
 
-		internal static void PrintObjects(TextWriter w, string indent, IEnumerable<NSObject> rows, NSIndexSet selection, string path)
+		internal static void PrintObjects(TextWriter w, string indent, IEnumerable<NSObject> rows, NSIndexSet selection)
 		{
 			int r = 0;
 			foreach (var o in rows)
@@ -121,7 +118,6 @@ namespace AppKit
 		internal string Name { get; set; }
 		public virtual bool AvoidsEmptySelection { get; set; } = true;
 		public virtual bool SelectsInsertedObjects { get; set; } = true;
-		public virtual bool PreservesSelection { get; set; } = true;
 
 		[Export("content")]
 		public virtual NSObject Content { get => NSArray.FromNSObjects(Items.ToArray()); set => SetContent(value as IEnumerable ?? (value == null ? null : new[] { value })); }
@@ -154,8 +150,7 @@ namespace AppKit
 				SelectedObjects = objects.Items.ToArray();
 		}
 
-		public virtual void Remove(NSObject[] objects) => RemoveObjects(objects);
-		public virtual void RemoveObjects(NSObject[] objects) => Store(Items.Where(i => !objects.Contains(i)).ToList());
+		public virtual void Remove(NSObject[] objects) => Store(Items.Where(i => !objects.Contains(i)).ToList());
 
 		// The new content goes to the bound array (the same mutable array, or a new value), then comes back through the binding.
 		void Store(List<NSObject> items)
@@ -179,8 +174,7 @@ namespace AppKit
 			var kept = SelectedObjects;
 			Items = items?.Cast<object>().Select(FromObject).ToList() ?? new List<NSObject>();
 			Notify("arrangedObjects");
-			var sel = PreservesSelection ? kept.Select(o => Items.IndexOf(o)).Where(i => i >= 0).ToList() : new List<int>();
-			Select(sel);
+			Select(kept.Select(o => Items.IndexOf(o)).Where(i => i >= 0));
 		}
 
 		void Select(IEnumerable<int> indexes)
@@ -202,7 +196,7 @@ namespace AppKit
 			DidChangeValue(key);
 		}
 
-		internal void PrintRows(TextWriter w, string indent) => NSTableView.PrintObjects(w, indent, Items, SelectionIndexes, null);
+		internal void PrintRows(TextWriter w, string indent) => NSTableView.PrintObjects(w, indent, Items, SelectionIndexes);
 	}
 
 	public class NSTabViewItem : NSObject
@@ -215,7 +209,6 @@ namespace AppKit
 		public virtual string Label { get; set; }
 		public virtual NSObject Identifier { get; set; }
 		public virtual NSView View { get; set; }
-		public virtual NSTabView TabView { get; internal set; }
 		public virtual NSViewController ViewController
 		{
 			get => controller;
@@ -242,7 +235,6 @@ namespace AppKit
 		public virtual void Insert(NSTabViewItem tabViewItem, nint index)
 		{
 			items.Insert((int)index, tabViewItem);
-			tabViewItem.TabView = this;
 			if (Selected == null)
 				Select(tabViewItem);
 		}
@@ -250,7 +242,6 @@ namespace AppKit
 		public virtual void Remove(NSTabViewItem tabViewItem)
 		{
 			items.Remove(tabViewItem);
-			tabViewItem.TabView = null;
 			if (Selected == tabViewItem)
 			{
 				Selected = null;

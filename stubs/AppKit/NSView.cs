@@ -143,7 +143,7 @@ namespace AppKit
 		[Export("selectionIndexes")]
 		public virtual NSIndexSet SelectionIndexes { get; set; } = new NSIndexSet(new nuint[0]);
 		internal override string Kind => "collectionView";
-		internal override void PrintRows(TextWriter w, string indent) => NSTableView.PrintObjects(w, indent, Content, SelectionIndexes, null);
+		internal override void PrintRows(TextWriter w, string indent) => NSTableView.PrintObjects(w, indent, Content, SelectionIndexes);
 
 		internal void Select(int[] rows, int clickCount)
 		{

@@ -27,7 +27,6 @@ namespace AppKit
 		public virtual CGRect Frame { get; set; }
 		public virtual NSObject WeakDelegate { get; set; }
 		public virtual NSWindowController WindowController { get; internal set; }
-		public virtual NSWindow AttachedSheet { get; internal set; }
 		public virtual NSWindow SheetParent { get; internal set; }
 		public virtual NSResponder FirstResponder { get; private set; }
 
