@@ -65,21 +65,14 @@ namespace AppKit
 	{
 		public static readonly NSString NSPasteboardTypeString = new NSString("public.utf8-plain-text");
 		public static NSPasteboard GeneralPasteboard { get; } = new NSPasteboard();
-		readonly NSMutableDictionary items = new NSMutableDictionary();
 
-		public nint ClearContents()
-		{
-			items.Items.Clear();
-			return 0;
-		}
+		public nint ClearContents() => 0;
 
 		public bool SetStringForType(string str, string dataType)
 		{
-			items[dataType] = new NSString(str);
 			NSApplication.Output.WriteLine("PASTEBOARD: " + str);
 			return true;
 		}
-
 	}
 
 	public class NSWorkspace : NSObject
