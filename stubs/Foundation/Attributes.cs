@@ -1,4 +1,4 @@
-// Stand-in for Foundation's registration attributes (Register, Export, Outlet, Action, Connect).
+// Stand-in for Foundation's registration attributes (Register, Export, Outlet, Action).
 using System;
 
 namespace Foundation
@@ -31,13 +31,5 @@ namespace Foundation
 	{
 		public ActionAttribute() { }
 		public ActionAttribute(string selector) : base(selector) { }
-	}
-
-	[AttributeUsage(AttributeTargets.Property)]
-	public class ConnectAttribute : Attribute
-	{
-		public ConnectAttribute() { }
-		public ConnectAttribute(string name) { Name = name; }
-		public string Name { get; set; }
 	}
 }

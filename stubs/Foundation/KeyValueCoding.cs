@@ -114,13 +114,11 @@ namespace Foundation
 			return null;
 		}
 
-		public static bool Perform(object target, string selector, object arg) => TryCall(target, selector, out _, arg);
-
-		// Calls the method exported under a selector, with as many of the arguments as it takes.
-		public static bool TryCall(object target, string selector, out object result, params object[] args)
+		// Calls the method exported under a selector, with the argument if it takes one.
+		public static bool Perform(object target, string selector, object arg)
 		{
 			var m = target == null ? null : Method(target.GetType(), selector);
-			result = m?.Invoke(target, args.Take(m.GetParameters().Length).ToArray());
+			m?.Invoke(target, new[] { arg }.Take(m.GetParameters().Length).ToArray());
 			return m != null;
 		}
 

@@ -43,13 +43,6 @@ namespace Foundation
 		public NSMutableArray()
 		{
 		}
-
-		public void Add(NSObject obj) => Items.Add(obj);
-
-		public void AddObjects(NSObject[] objects) => Items.AddRange(objects);
-
-		public void Insert(NSObject obj, nint index) => Items.Insert((int)index, obj);
-
 	}
 
 	public class NSSet : NSObject, IEnumerable<NSObject>

@@ -57,12 +57,6 @@ namespace Foundation
 				o.Fire();
 		}
 
-		public void RemoveObserver(NSObject observer, NSString keyPath, IntPtr context) => RemoveObserver(observer, (string)keyPath, context);
-
-		public void RemoveObserver(NSObject observer, NSString keyPath) => RemoveObserver(observer, (string)keyPath);
-
-		public void RemoveObserver(NSObject observer, string keyPath) => Kvo.All.RemoveAll(o => o.Root == this && o.Observer == observer && o.Path == keyPath);
-
 		public void RemoveObserver(NSObject observer, string keyPath, IntPtr context) => Kvo.All.RemoveAll(o => o.Root == this && o.Observer == observer && o.Path == keyPath && o.Context == context);
 
 		public virtual void ObserveValue(NSString keyPath, NSObject ofObject, NSDictionary change, IntPtr context)
@@ -98,8 +92,6 @@ namespace Foundation
 		static bool Same(string a, string b) => string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
 
 		public void PerformSelector(Selector sel, NSObject obj, double delay) => Kvc.Perform(this, sel.Name, obj);
-
-		public void PerformSelector(Selector sel) => Kvc.Perform(this, sel.Name, null);
 
 		public void Dispose()
 		{
