@@ -53,14 +53,9 @@ namespace AppKit
 
 		internal void Hide(NSWindow w) => windows.Remove(w);
 
-		// The delegate comes from Resources/MainMenu.xib (File's Owner is the application), else it is the program's NSApplicationDelegate class.
+		// The program sets its delegate before Main.
 		void Start()
 		{
-			if (WeakDelegate == null && NSBundle.MainBundle.PathForResource("MainMenu", "xib") != null)
-				NSNib.Load("MainMenu", NSBundle.MainBundle, this);
-			var type = Assembly.GetEntryAssembly()?.GetTypes().FirstOrDefault(t => typeof(NSApplicationDelegate).IsAssignableFrom(t) && !t.IsAbstract);
-			if (WeakDelegate == null && type != null)
-				Delegate = (NSApplicationDelegate)NSNib.Create(type);
 			var n = new NSNotification("NSApplicationDidFinishLaunchingNotification", this, null);
 			Delegate?.DidFinishLaunching(n);
 			Loop(null);

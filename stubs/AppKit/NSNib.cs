@@ -34,7 +34,7 @@ namespace AppKit
 				throw new InvalidOperationException($"Could not load the nib '{name}': {path} is missing.");
 			var l = new Loader { Owner = owner };
 			var top = XDocument.Load(path).Root.Element("objects").Elements().Select(e => l.Build(e, null))
-				.Where(o => o != null && o != owner && o != NSApplication.SharedApplication).ToArray();
+				.Where(o => o != null && o != owner).ToArray();
 			l.Connect();
 			if (owner is NSViewController vc && !vc.IsViewLoaded)
 				vc.View = top.OfType<NSView>().FirstOrDefault();
@@ -87,8 +87,6 @@ namespace AppKit
 				NSObject obj = null;
 				if (id == "-2")
 					obj = Owner;
-				else if (id == "-3")
-					obj = NSApplication.SharedApplication;
 				else if (id != "-1")
 				{
 					var cls = (string)e.Attribute("customClass");

@@ -12,12 +12,6 @@ namespace Foundation
 
 		// The program's resources (nibs, images) sit in a Resources folder beside it.
 		public string ResourcePath => Path.Combine(AppContext.BaseDirectory, "Resources");
-
-		public string PathForResource(string name, string ofType)
-		{
-			var path = Path.Combine(ResourcePath, string.IsNullOrEmpty(ofType) ? name : name + "." + ofType);
-			return File.Exists(path) ? path : null;
-		}
 	}
 
 	public class NSCoder : NSObject
