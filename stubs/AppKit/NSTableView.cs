@@ -256,11 +256,7 @@ namespace AppKit
 		{
 			Selected = tabViewItem;
 			if (tabViewItem.View != null && tabViewItem.View.Superview != this)
-			{
-				foreach (var v in Subviews)
-					v.RemoveFromSuperview();
-				AddSubview(tabViewItem.View);
-			}
+				ReplaceSubviews(tabViewItem.View);
 			DidSelect?.Invoke(this, new NSTabViewItemEventArgs(tabViewItem));
 		}
 

@@ -54,6 +54,15 @@ namespace AppKit
 			Superview = null;
 		}
 
+		// The one subview of a container that shows one view at a time.
+		internal void ReplaceSubviews(NSView view)
+		{
+			foreach (var v in Subviews)
+				v.RemoveFromSuperview();
+			if (view != null)
+				AddSubview(view);
+		}
+
 		internal void SetWindow(NSWindow w)
 		{
 			window = w;
@@ -113,7 +122,7 @@ namespace AppKit
 		public virtual NSView ContentView
 		{
 			get => Subviews.FirstOrDefault();
-			set { foreach (var v in Subviews) v.RemoveFromSuperview(); if (value != null) AddSubview(value); }
+			set => ReplaceSubviews(value);
 		}
 		internal override string Kind => "box";
 		internal override string Details => string.IsNullOrEmpty(Title) ? null : Quote(Title);
@@ -128,7 +137,7 @@ namespace AppKit
 		public virtual NSView DocumentView
 		{
 			get => Subviews.FirstOrDefault();
-			set { foreach (var v in Subviews) v.RemoveFromSuperview(); if (value != null) AddSubview(value); }
+			set => ReplaceSubviews(value);
 		}
 		internal override string Kind => "scrollView";
 	}
