@@ -67,7 +67,8 @@ namespace AppKit
 		// Array controllers of this controller's nib that no table shows are printed with their rows.
 		internal void PrintControllers(TextWriter w, string indent)
 		{
-			foreach (var ac in NibObjects.OfType<NSArrayController>().Where(a => !view.Descendants().OfType<NSTableView>().Any(t => t.Controller == a)))
+			var shown = view.Descendants().OfType<NSTableView>().Select(t => t.Controller).ToList();
+			foreach (var ac in NibObjects.OfType<NSArrayController>().Except(shown))
 			{
 				w.WriteLine(indent + "arrayController" + (ac.Name == null ? "" : " #" + ac.Name));
 				ac.PrintRows(w, indent + "  ");
