@@ -331,7 +331,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		static bool HasHost(Connection[] connections)
 		{
-			return connections.Any(c => !string.IsNullOrEmpty(c.Host));
+			return ActionManager.CanCopyHostName(connections);
 		}
 
 		static bool CheckTerminalServiceSupport(Connection[] connections)
