@@ -83,18 +83,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return index < 0 ? null : credentials[index];
 		}
 
-		static void ShowSearch(Connection[] connections)
+		public static void ShowAdvancedSearch()
 		{
 			var controller = new FieldsViewController(UIResources.mnuAdvancedSearch, "Find");
 			if (DialogHelper.RunSheetForController(controller) != DialogResult.OK)
 				return;
 			var text = controller.Values[0];
-			ShowSessionList(UIResources.mnuAdvancedSearch, connections.Where(c => new[] { c.Name, c.Group, c.Host }.Any(value => value != null && value.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)).ToArray());
-		}
-
-		public static void ShowAdvancedSearch()
-		{
-			ShowSearch(ConnectionManager.Connections);
+			ShowSessionList(UIResources.mnuAdvancedSearch, ConnectionManager.Connections.Where(c => new[] { c.Name, c.Group, c.Host }.Any(value => value != null && value.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)).ToArray());
 		}
 
 		/// <summary>
@@ -102,7 +97,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// </summary>
 		public static void ShowMultiVaultAdvancedSearch()
 		{
-			ShowSearch(ConnectionManager.Connections);
+			ShowAdvancedSearch();
 		}
 
 		public static void ShowQuickConnect()
