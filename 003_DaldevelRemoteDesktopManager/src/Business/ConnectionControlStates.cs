@@ -47,11 +47,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 			CanAdd = SecurityManager.EnableAdd(ConnectionWithGroup, IsRootSelected) && OfflineManager.IsOnlineOrWritableOffline;
 			CanEdit = CurrentConnectionsWithGroups.All(SecurityManager.EnableEdit) && OfflineManager.IsOnlineOrWritableOffline;
 			CanEditRoot = IsRootSelected && RootConnectionService.CanEditRoot;
-			CanCopyUserName = SingleConnection != null && ActionManager.CanCopyUserName(SingleConnection);
-			CanCopyPassword = SingleConnection != null && ActionManager.CanCopyPassword(SingleConnection);
-			CanCopyDomain = SingleConnection != null && ActionManager.CanCopyDomain(SingleConnection);
-			CanCopyUserNameWithGroup = ConnectionWithGroup != null && ActionManager.CanCopyUserName(ConnectionWithGroup);
-			CanCopyPasswordWithGroup = ConnectionWithGroup != null && ActionManager.CanCopyPassword(ConnectionWithGroup);
+			CanCopyUserName = ActionManager.CanCopyUserName(SingleConnection);
+			CanCopyPassword = ActionManager.CanCopyPassword(SingleConnection);
+			CanCopyDomain = ActionManager.CanCopyDomain(SingleConnection);
+			CanCopyUserNameWithGroup = ActionManager.CanCopyUserName(ConnectionWithGroup);
+			CanCopyPasswordWithGroup = ActionManager.CanCopyPassword(ConnectionWithGroup);
 			BatchEditEnabled = HasConnection && CanEdit;
 			BatchEditOpenEnabled = BatchEditEnabled && SupportOpen;
 			IsAllowOffline = OfflineManager.IsOnlineOrWritableOffline;
