@@ -34,11 +34,10 @@ namespace Daldevel.RemoteDesktopManager
 	public class DataSourceInfoViewController : BaseViewController, IEmbeddedView
 	{
 		readonly NSTextField text = NSTextField.CreateLabel(string.Empty);
-		ConnectionDataSource dataSource;
 
 		public DataSourceInfoViewController(ConnectionDataSource dataSource) : base(null, null)
 		{
-			this.dataSource = dataSource;
+			this.DataSource = dataSource;
 			this.Title = Properties.UIResources.mnuMyDataSourceInfo;
 			ConnectionManager.DataSourceChanged += (sender, e) => this.DataSourceChanged?.Invoke(this, EventArgs.Empty);
 		}
@@ -47,16 +46,7 @@ namespace Daldevel.RemoteDesktopManager
 
 		public ActionToolbar Toolbar { get; } = new ActionToolbar { Frame = new CGRect(0, 372, 600, 28) };
 
-		public ConnectionDataSource DataSource
-		{
-			get { return this.dataSource; }
-			set
-			{
-				this.dataSource = value;
-				this.RefreshInformation();
-				this.DataSourceChanged?.Invoke(this, EventArgs.Empty);
-			}
-		}
+		public ConnectionDataSource DataSource { get; }
 
 		public override void LoadView()
 		{
@@ -70,7 +60,7 @@ namespace Daldevel.RemoteDesktopManager
 		public void RefreshInformation()
 		{
 			var lines = new List<string>();
-			foreach (var row in DataSourceInformationManager.GetInformation(this.dataSource))
+			foreach (var row in DataSourceInformationManager.GetInformation(this.DataSource))
 				lines.Add(row[0] + ": " + row[1]);
 			this.text.StringValue = string.Join("\n", lines);
 		}
