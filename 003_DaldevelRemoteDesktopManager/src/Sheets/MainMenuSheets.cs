@@ -69,6 +69,7 @@ namespace Daldevel.RemoteDesktopManager
 	public class WorkspacesManagerViewController : FormViewController
 	{
 		NSArrayController list;
+		string[] names;
 
 		public WorkspacesManagerViewController() : base(UIResources.mnuWorkspaces)
 		{
@@ -81,21 +82,23 @@ namespace Daldevel.RemoteDesktopManager
 
 		protected override void BuildView()
 		{
-			this.list = this.AddList(UIResources.mnuWorkspaces, WorkspaceManager.GetWorkspaceNames());
+			this.names = WorkspaceManager.GetWorkspaceNames();
+			this.list = this.AddList(UIResources.mnuWorkspaces, this.names);
 			this.AddButton("Delete", () =>
 			{
 				var index = SelectedIndex(this.list);
 				if (index < 0)
 					return;
-				WorkspaceManager.DeleteWorkspace(WorkspaceManager.GetWorkspaceNames()[index]);
-				this.list.Content = Foundation.NSArray.FromNSObjects(WorkspaceManager.GetWorkspaceNames().Select(name => new Foundation.NSString(name)).ToArray());
+				WorkspaceManager.DeleteWorkspace(this.names[index]);
+				this.names = WorkspaceManager.GetWorkspaceNames();
+				this.list.Content = Foundation.NSArray.FromNSObjects(this.names.Select(name => new Foundation.NSString(name)).ToArray());
 			});
 		}
 
 		public override bool OnBeforeOKClick()
 		{
 			var index = SelectedIndex(this.list);
-			this.Workspace = index < 0 ? null : WorkspaceManager.GetWorkspace(WorkspaceManager.GetWorkspaceNames()[index]);
+			this.Workspace = index < 0 ? null : WorkspaceManager.GetWorkspace(this.names[index]);
 			return true;
 		}
 	}
