@@ -1,6 +1,7 @@
 using System.Windows.Forms;
 using AppKit;
 using CoreGraphics;
+using Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Client
 {
@@ -68,9 +69,7 @@ namespace Client
 	{
 		public static void ShowMessageBoxInformation(string message)
 		{
-			var alert = new NSAlert { AlertStyle = NSAlertStyle.Informational, MessageText = message ?? string.Empty };
-			alert.AddButton("OK");
-			alert.RunModal();
+			UIService.ShowMessage(message);
 		}
 	}
 }
