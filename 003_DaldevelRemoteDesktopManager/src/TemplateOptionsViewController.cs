@@ -76,8 +76,8 @@ namespace Daldevel.RemoteDesktopManager
 		void butAddClick(NSObject sender)
 		{
 			var viewController = new AddConnectionViewController(new ConnectionItemListViewModel { CanLoadSessionTypes = true });
-			if (DialogHelper.RunSheetForController(viewController) == DialogResult.OK && viewController.GetList().Length != 0
-				&& ConnectionHostViewController.Edit(viewController.GetList()[0], ConnectionEditMode.Normal, true))
+			Connection template = DialogHelper.RunSheetForController(viewController) == DialogResult.OK ? viewController.GetList().FirstOrDefault() : null;
+			if (template != null && ConnectionHostViewController.Edit(template, ConnectionEditMode.Normal, true))
 			{
 				LoadItems();
 			}
