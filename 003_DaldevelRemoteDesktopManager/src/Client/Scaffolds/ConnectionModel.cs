@@ -132,8 +132,6 @@ namespace Client.Scaffolds
 
 		public string CredentialConnectionID => Connection.CredentialConnectionID;
 
-		public static NSSet KeyPathsForValuesAffectingCredentialConnectionID() => new NSSet("CredentialConnection");
-
 		public string CredentialConnectionGroup
 		{
 			get => Connection.CredentialConnectionGroup;
