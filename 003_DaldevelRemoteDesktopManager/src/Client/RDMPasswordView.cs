@@ -18,10 +18,6 @@ namespace Client
 		readonly NSButton optionButton = new NSButton(new CGRect(268, 0, 60, 22)) { Title = "Copy", Hidden = true };
 		bool isEnabled = true;
 
-		public RDMPasswordView() : this(new CGRect(0, 0, 330, 44))
-		{
-		}
-
 		public RDMPasswordView(IntPtr handle) : base(handle)
 		{
 			Build();
