@@ -53,7 +53,6 @@ namespace RemoteDesktopManager
 			content.AddSubview(SplitableTabContainerViewController.View);
 			sessions.AddObserver(this, new NSString("selectionIndexes"), NSKeyValueObservingOptions.New, IntPtr.Zero);
 
-			ReinitializeWindow();
 			SetToolbarItemsVisibility();
 			RefreshView(true);
 		}
