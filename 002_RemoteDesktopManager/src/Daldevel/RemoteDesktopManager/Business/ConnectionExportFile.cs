@@ -31,7 +31,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 		/// </summary>
 		public static void Write(string fileName, Connection[] connections, bool includeCredentials, string masterKey)
 		{
-			var copies = connections.Select(c => Connection.FromXml(c.ToXml())).ToArray();
+			var copies = connections.Select(c => c.Clone(true, true)).ToArray();
 			if (!includeCredentials)
 			{
 				foreach (var copy in copies)
