@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
@@ -32,8 +33,16 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		{
 			if (dataSource == null)
 				return null;
-			var rows = GetInformation(dataSource).Select(row => string.Format("<tr><th>{0}</th><td>{1}</td></tr>", WebUtility.HtmlEncode(row[0]), WebUtility.HtmlEncode(row[1])));
-			return "<html><body><h1>" + WebUtility.HtmlEncode(dataSource.Name) + "</h1><table>" + string.Concat(rows) + "</table></body></html>";
+			return ToHtml(dataSource.Name, GetInformation(dataSource));
+		}
+
+		/// <summary>
+		/// A page with the title and a table of the rows of name and value.
+		/// </summary>
+		internal static string ToHtml(string title, IEnumerable<string[]> rows)
+		{
+			var cells = rows.Select(row => string.Format("<tr><th>{0}</th><td>{1}</td></tr>", WebUtility.HtmlEncode(row[0]), WebUtility.HtmlEncode(row[1])));
+			return "<html><body><h1>" + WebUtility.HtmlEncode(title) + "</h1><table>" + string.Concat(cells) + "</table></body></html>";
 		}
 	}
 }

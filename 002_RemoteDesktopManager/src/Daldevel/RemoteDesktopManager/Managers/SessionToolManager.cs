@@ -36,9 +36,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				new[] { "Processors", System.Environment.ProcessorCount.ToString() },
 				new[] { "User", System.Environment.UserName }
 			}.Concat(System.IO.DriveInfo.GetDrives().Where(d => d.IsReady && d.DriveType == System.IO.DriveType.Fixed).Select(d => new[] { "Drive " + d.Name, (d.TotalSize >> 30) + " GB" }));
-			var html = "<html><body><h1>" + System.Net.WebUtility.HtmlEncode(title) + "</h1><table>" + string.Concat(rows.Select(r => "<tr><th>" + r[0] + "</th><td>" + System.Net.WebUtility.HtmlEncode(r[1]) + "</td></tr>")) + "</table></body></html>";
 			var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), tool + "-" + System.Guid.NewGuid().ToString("N") + ".html");
-			System.IO.File.WriteAllText(file, html);
+			System.IO.File.WriteAllText(file, DataSourceInformationManager.ToHtml(title, rows));
 			Kernel.WebBrowserService.OpenBrowser(file);
 		}
 
