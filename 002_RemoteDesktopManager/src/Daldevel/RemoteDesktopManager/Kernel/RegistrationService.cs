@@ -60,9 +60,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 			if (!IsFreeEdition)
 				return true;
 
-			var alert = new AppKit.NSAlert { MessageText = Properties.MsgResources.ThisFeatureRequiresAnEnterpriseLicense, InformativeText = Properties.MsgResources.RegisterAnEnterpriseLicenseToUseIt };
-			alert.AddButton("OK");
-			alert.RunModal();
+			UIService.ShowAlert(MsgResources.ThisFeatureRequiresAnEnterpriseLicense, AppKit.NSAlertStyle.Warning, MsgResources.RegisterAnEnterpriseLicenseToUseIt);
 			return false;
 		}
 

@@ -104,7 +104,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 			}
 		}
 
-		static bool ShowAlert(string message, NSAlertStyle style, string informativeText = null)
+		internal static bool ShowAlert(string message, NSAlertStyle style, string informativeText = null)
 		{
 			using (var alert = new NSAlert { MessageText = message, AlertStyle = style, InformativeText = informativeText ?? string.Empty })
 			{
