@@ -80,10 +80,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			catch (Exception ex)
 			{
 				UIService.ShowErrorMessage(string.Format(Properties.MsgResources.UnableToOpenTheDataSourceX, ex.Message));
-				var local = new SQLiteConnectionDataSource();
-				local.Open();
-				Connections = local.LoadConnections();
-				DataSource = local;
+				Use(new SQLiteConnectionDataSource());
 				return false;
 			}
 		}
@@ -93,13 +90,18 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// </summary>
 		public static void OpenDataSource(ConnectionDataSource dataSource)
 		{
-			dataSource.Open();
-			Connections = dataSource.LoadConnections();
-			DataSource = dataSource;
+			Use(dataSource);
 			OptionManager.Options.DataSource = dataSource;
 			OptionManager.SaveOptions(false);
 
 			DataSourceChanged?.Invoke(null, EventArgs.Empty);
+		}
+
+		static void Use(ConnectionDataSource dataSource)
+		{
+			dataSource.Open();
+			Connections = dataSource.LoadConnections();
+			DataSource = dataSource;
 		}
 
 		public static void Refresh()
