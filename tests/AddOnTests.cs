@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Xml.Serialization;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Security.AddOns.Mac.SecureCRT;
 using RemoteDesktopManager.AddOn;
 using RemoteDesktopManager.Managers;
@@ -53,7 +54,7 @@ namespace Tests
             string sessions = Path.Combine(home.Path, "Shared Sessions");
             Directory.CreateDirectory(Path.Combine(sessions, "Data"));
             File.WriteAllText(Path.Combine(sessions, "Data", "web1.ini"), "S:\"Protocol Name\"=SSH2\nS:\"Hostname\"= web1.example.com \n");
-            Connection connection = AddOnManager.CreateConnection(AddOnManager.FindSessionAddOn(new Guid(SecureCRTAddOn.ADDON_ID)));
+            Connection connection = TemplateService.CreateConnection(ConnectionType.AddOn, SecureCRTAddOn.ADDON_ID);
             connection.AddOnSettings = new SecureCRTConfiguration { NewTab = true, SessionName = "web1", SharedSessionsDirectory = sessions, OtherParameters = "/N" }.ToXml();
             connection.SetUserName("bob");
             connection.SetPassword("p\"w");

@@ -37,11 +37,6 @@ namespace RemoteDesktopManager.Managers
 			get { return AddOns.OfType<BaseVPNAddOn3>().ToArray(); }
 		}
 
-		public static Connection CreateConnection(BaseSessionAddOn3 addOn)
-		{
-			return new Connection { ConnectionType = ConnectionType.AddOn, AddOnID = addOn.AddOnID, Name = addOn.Name };
-		}
-
 		public static BaseSessionAddOn3 FindSessionAddOn(Guid addOnID)
 		{
 			return SessionAddOns.FirstOrDefault(addOn => addOn.AddOnID == addOnID);
