@@ -16,13 +16,11 @@ namespace AppKit
 	{
 		static readonly Dictionary<string, Type> tags = new Dictionary<string, Type>
 		{
-			["customView"] = typeof(NSView), ["view"] = typeof(NSView), ["textField"] = typeof(NSTextField),
-			["secureTextField"] = typeof(NSSecureTextField), ["button"] = typeof(NSButton), ["popUpButton"] = typeof(NSPopUpButton),
-			["box"] = typeof(NSBox), ["scrollView"] = typeof(NSScrollView), ["textView"] = typeof(NSTextView),
-			["imageView"] = typeof(NSImageView), ["tableView"] = typeof(NSTableView), ["tableColumn"] = typeof(NSTableColumn),
-			["collectionView"] = typeof(NSCollectionView), ["tabView"] = typeof(NSTabView), ["tabViewItem"] = typeof(NSTabViewItem),
-			["arrayController"] = typeof(NSArrayController), ["popover"] = typeof(NSPopover), ["viewController"] = typeof(NSViewController),
-			["window"] = typeof(NSWindow), ["menu"] = typeof(NSMenu), ["menuItem"] = typeof(NSMenuItem), ["customObject"] = typeof(NSObject),
+			["customView"] = typeof(NSView), ["textField"] = typeof(NSTextField), ["secureTextField"] = typeof(NSSecureTextField),
+			["button"] = typeof(NSButton), ["popUpButton"] = typeof(NSPopUpButton), ["box"] = typeof(NSBox), ["scrollView"] = typeof(NSScrollView),
+			["tableView"] = typeof(NSTableView), ["tableColumn"] = typeof(NSTableColumn), ["collectionView"] = typeof(NSCollectionView),
+			["tabView"] = typeof(NSTabView), ["tabViewItem"] = typeof(NSTabViewItem), ["arrayController"] = typeof(NSArrayController),
+			["popover"] = typeof(NSPopover), ["menu"] = typeof(NSMenu), ["menuItem"] = typeof(NSMenuItem), ["customObject"] = typeof(NSObject),
 		};
 		static Dictionary<string, Type> registered;
 
@@ -116,7 +114,6 @@ namespace AppKit
 
 			static void Apply(XElement e, NSObject obj)
 			{
-				bool yes(string n) => A(e, n) == "YES";
 				bool no(string n) => A(e, n) == "NO";
 				var title = A(e, "title");
 				switch (obj)
@@ -125,23 +122,15 @@ namespace AppKit
 						var r = e.Elements("rect").FirstOrDefault(x => (string)x.Attribute("key") == "frame");
 						if (r != null)
 							v.Frame = new CGRect(N(r, "x"), N(r, "y"), N(r, "width"), N(r, "height"));
-						v.Hidden = yes("hidden");
 						v.Identifier = A(e, "identifier");
 						break;
 					case NSMenuItem mi:
 						mi.Title = title ?? "";
-						mi.KeyEquivalent = A(e, "keyEquivalent") ?? "";
-						mi.Hidden = yes("hidden");
-						mi.Enabled = !no("enabled");
 						mi.State = A(e, "state") == "on" ? NSCellStateValue.On : NSCellStateValue.Off;
-						if (yes("isSeparatorItem"))
-							typeof(NSMenuItem).GetProperty("IsSeparatorItem").SetValue(mi, true);
 						break;
-					case NSMenu m: m.Title = title ?? ""; break;
-					case NSWindow w: w.Title = title ?? ""; break;
 					case NSTableColumn tc:
 						tc.Identifier = A(e, "identifier");
-						tc.Title = title ?? (string)e.Elements().FirstOrDefault(c => (string)c.Attribute("key") == "headerCell")?.Attribute("title") ?? tc.Identifier;
+						tc.Title = title ?? tc.Identifier;
 						break;
 					case NSTabViewItem ti: ti.Label = A(e, "label"); ti.Identifier = new NSString(A(e, "identifier") ?? ti.Label ?? ""); break;
 					case NSArrayController ac:
@@ -150,8 +139,6 @@ namespace AppKit
 						ac.SelectsInsertedObjects = !no("selectsInsertedObjects");
 						break;
 				}
-				if (obj is NSControl c)
-					c.Enabled = !no("enabled");
 				switch (obj)
 				{
 					case NSPopUpButton: break;
@@ -166,10 +153,6 @@ namespace AppKit
 						f.Editable = !no("editable");
 						f.PlaceholderString = A(e, "placeholderString");
 						break;
-					case NSText t:
-						t.Editable = !no("editable");
-						t.Value = A(e, "string") ?? "";
-						break;
 					case NSBox box: box.Title = title; break;
 				}
 			}
@@ -182,15 +165,11 @@ namespace AppKit
 				{
 					case (NSScrollView s, NSView v): s.DocumentView = v; break;
 					case (NSBox b, NSView v): b.ContentView = v; break;
-					case (NSViewController c, NSView v): c.View = v; break;
-					case (NSWindow w, NSView v): w.ContentView = v; break;
-					case (NSTabViewItem i, NSView v): i.View = v; break;
 					case (NSTabView t, NSTabViewItem i): t.Add(i); break;
 					case (NSView p, NSView v): p.AddSubview(v); break;
 					case (NSTableView t, NSTableColumn c): t.AddColumn(c); break;
 					case (NSPopUpButton p, NSMenu m): p.Menu = m; break;
 					case (NSMenu m, NSMenuItem i): m.AddItem(i); break;
-					case (NSMenuItem i, NSMenu m): i.Submenu = m; break;
 				}
 			}
 
