@@ -1,7 +1,6 @@
 // Stand-in for AppKit's windows: NSWindow, NSWindowController, NSPanel; windows live on NSApplication's window stack.
 using System;
 using System.IO;
-using System.Linq;
 using CoreGraphics;
 using Foundation;
 
@@ -28,7 +27,6 @@ namespace AppKit
 		public virtual NSObject WeakDelegate { get; set; }
 		public virtual NSWindowController WindowController { get; internal set; }
 		public virtual NSWindow SheetParent { get; internal set; }
-		public virtual NSResponder FirstResponder { get; private set; }
 
 		public virtual NSView ContentView
 		{
@@ -54,7 +52,7 @@ namespace AppKit
 		public virtual void MakeKeyAndOrderFront(NSObject sender) => NSApplication.SharedApplication.Show(this);
 		public virtual void OrderOut(NSObject sender) => NSApplication.SharedApplication.Hide(this);
 		public virtual void SetFrame(CGRect frameRect, bool display) => Frame = frameRect;
-		public virtual bool MakeFirstResponder(NSResponder aResponder) { FirstResponder = aResponder; return true; }
+		public virtual bool MakeFirstResponder(NSResponder aResponder) => true;
 
 		public virtual void Close()
 		{
@@ -90,47 +88,17 @@ namespace AppKit
 	{
 		NSWindow window;
 
-		public NSWindowController() { }
-		public NSWindowController(IntPtr handle) : base(handle) { }
-		public NSWindowController(NSCoder coder) { }
 		public NSWindowController(NSWindow window) { Window = window; }
-		public NSWindowController(string windowNibName) { WindowNibName = windowNibName; }
-		public NSWindowController(string windowNibName, NSObject owner) { WindowNibName = windowNibName; }
-
-		public virtual string WindowNibName { get; }
 
 		public virtual NSWindow Window
 		{
-			get
-			{
-				if (window == null && WindowNibName != null)
-					LoadWindow();
-				return window;
-			}
+			get => window;
 			set
 			{
 				window = value;
 				if (value != null)
 					value.WindowController = this;
 			}
-		}
-
-		public virtual NSViewController ContentViewController
-		{
-			get => Window?.ContentViewController;
-			set
-			{
-				if (Window == null)
-					Window = new NSWindow();
-				Window.ContentViewController = value;
-			}
-		}
-
-		public virtual void LoadWindow()
-		{
-			var top = NSNib.Load(WindowNibName, NSBundle.MainBundle, this);
-			if (window == null)
-				Window = top.OfType<NSWindow>().FirstOrDefault();
 		}
 
 		public virtual void ShowWindow(NSObject sender) => Window?.MakeKeyAndOrderFront(sender);
