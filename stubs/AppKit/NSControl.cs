@@ -14,8 +14,6 @@ namespace AppKit
 		NSText editor;
 
 		public NSControl() { }
-		public NSControl(IntPtr handle) : base(handle) { }
-		public NSControl(NSCoder coder) { }
 		public NSControl(CGRect frameRect) : base(frameRect) { }
 
 		public virtual bool Enabled { get; set; } = true;
@@ -46,8 +44,6 @@ namespace AppKit
 		NSButtonType type;
 
 		public NSButton() { }
-		public NSButton(IntPtr handle) : base(handle) { }
-		public NSButton(NSCoder coder) { }
 		public NSButton(CGRect frameRect) : base(frameRect) { }
 
 		public virtual string Title { get; set; } = string.Empty;
@@ -89,8 +85,6 @@ namespace AppKit
 	public class NSTextField : NSControl
 	{
 		public NSTextField() { }
-		public NSTextField(IntPtr handle) : base(handle) { }
-		public NSTextField(NSCoder coder) { }
 		public NSTextField(CGRect frameRect) : base(frameRect) { }
 
 		public static NSTextField CreateLabel(string stringValue) => new NSTextField { StringValue = stringValue, Editable = false };
@@ -117,8 +111,6 @@ namespace AppKit
 	public class NSSecureTextField : NSTextField
 	{
 		public NSSecureTextField() { }
-		public NSSecureTextField(IntPtr handle) : base(handle) { }
-		public NSSecureTextField(NSCoder coder) { }
 		public NSSecureTextField(CGRect frameRect) : base(frameRect) { }
 		internal override string Kind => "secureTextField";
 		internal override string Details => Quote(new string('*', StringValue.Length));
@@ -129,8 +121,6 @@ namespace AppKit
 		List<object> content;
 
 		public NSPopUpButton() { }
-		public NSPopUpButton(IntPtr handle) : base(handle) { }
-		public NSPopUpButton(NSCoder coder) { }
 		public NSPopUpButton(CGRect buttonFrame, bool pullsDown) : base(buttonFrame) { }
 
 		public virtual NSMenu Menu { get; set; } = new NSMenu();
@@ -204,8 +194,6 @@ namespace AppKit
 	public class NSText : NSView
 	{
 		public NSText() { }
-		public NSText(IntPtr handle) : base(handle) { }
-		public NSText(NSCoder coder) { }
 		public NSText(CGRect frameRect) : base(frameRect) { }
 		public virtual string Value { get; set; } = string.Empty;
 		public virtual bool Editable { get; set; } = true;
@@ -215,8 +203,6 @@ namespace AppKit
 	public class NSTextView : NSText
 	{
 		public NSTextView() { }
-		public NSTextView(IntPtr handle) : base(handle) { }
-		public NSTextView(NSCoder coder) { }
 		public NSTextView(CGRect frameRect) : base(frameRect) { }
 		internal override string Kind => "textView";
 		internal override string Details => Quote(Value.Replace("\n", "\\n")) + (Editable ? "" : " (read-only)");
@@ -225,8 +211,6 @@ namespace AppKit
 	public class NSImageView : NSControl
 	{
 		public NSImageView() { }
-		public NSImageView(IntPtr handle) : base(handle) { }
-		public NSImageView(NSCoder coder) { }
 		public NSImageView(CGRect frameRect) : base(frameRect) { }
 		public virtual NSImage Image { get; set; }
 		public virtual bool Editable { get; set; }

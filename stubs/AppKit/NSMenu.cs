@@ -19,8 +19,6 @@ namespace AppKit
 
 		public NSMenu() { }
 		public NSMenu(string aTitle) { Title = aTitle; }
-		public NSMenu(IntPtr handle) : base(handle) { }
-		public NSMenu(NSCoder coder) { }
 
 		public virtual string Title { get; set; } = string.Empty;
 		public virtual bool AutoEnablesItems { get; set; } = true;
@@ -81,8 +79,6 @@ namespace AppKit
 		public NSMenuItem(string title, string charCode) : this(title) { KeyEquivalent = charCode; }
 		public NSMenuItem(string title, string charCode, EventHandler handler) : this(title, handler) { KeyEquivalent = charCode; }
 		public NSMenuItem(string title, Selector selectorAction, string charCode) : this(title, charCode) { Action = selectorAction; }
-		public NSMenuItem(IntPtr handle) : base(handle) { }
-		public NSMenuItem(NSCoder coder) { }
 
 		public static NSMenuItem SeparatorItem => new NSMenuItem { IsSeparatorItem = true };
 

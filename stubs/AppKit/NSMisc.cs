@@ -38,8 +38,6 @@ namespace AppKit
 	public class NSPopover : NSResponder
 	{
 		public NSPopover() { }
-		public NSPopover(IntPtr handle) : base(handle) { }
-		public NSPopover(NSCoder coder) { }
 		public virtual NSViewController ContentViewController { get; set; }
 		public virtual CGSize ContentSize { get; set; }
 		public virtual bool Shown { get; private set; }

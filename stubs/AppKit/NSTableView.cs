@@ -14,7 +14,6 @@ namespace AppKit
 	{
 		public NSTableColumn() { }
 		public NSTableColumn(string identifier) { Identifier = identifier; }
-		public NSTableColumn(NSCoder coder) { }
 		public virtual string Identifier { get; set; }
 		public virtual string Title { get; set; }
 		public virtual nfloat Width { get; set; }
@@ -34,8 +33,6 @@ namespace AppKit
 		NSIndexSet selected = new NSIndexSet(new nuint[0]);
 
 		public NSTableView() { }
-		public NSTableView(IntPtr handle) : base(handle) { }
-		public NSTableView(NSCoder coder) { }
 		public NSTableView(CGRect frameRect) : base(frameRect) { }
 
 		public virtual NSObject WeakDelegate { get; set; }
@@ -102,8 +99,6 @@ namespace AppKit
 	public class NSObjectController : NSObject
 	{
 		public NSObjectController() { }
-		public NSObjectController(IntPtr handle) : base(handle) { }
-		public NSObjectController(NSCoder coder) { }
 	}
 
 	public class NSArrayController : NSObjectController
@@ -112,8 +107,6 @@ namespace AppKit
 		List<int> selection = new List<int>();
 
 		public NSArrayController() { }
-		public NSArrayController(IntPtr handle) : base(handle) { }
-		public NSArrayController(NSCoder coder) { }
 
 		internal string Name { get; set; }
 		public virtual bool AvoidsEmptySelection { get; set; } = true;
@@ -205,7 +198,6 @@ namespace AppKit
 
 		public NSTabViewItem() { }
 		public NSTabViewItem(NSObject identifier) { Identifier = identifier; }
-		public NSTabViewItem(NSCoder coder) { }
 		public virtual string Label { get; set; }
 		public virtual NSObject Identifier { get; set; }
 		public virtual NSView View { get; set; }
@@ -221,8 +213,6 @@ namespace AppKit
 		readonly List<NSTabViewItem> items = new List<NSTabViewItem>();
 
 		public NSTabView() { }
-		public NSTabView(IntPtr handle) : base(handle) { }
-		public NSTabView(NSCoder coder) { }
 		public NSTabView(CGRect frameRect) : base(frameRect) { }
 
 		public virtual NSTabViewItem[] Items => items.ToArray();

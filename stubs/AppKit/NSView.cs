@@ -12,7 +12,6 @@ namespace AppKit
 	{
 		public NSResponder() { }
 		public NSResponder(IntPtr handle) : base(handle) { }
-		public NSResponder(NSCoder coder) { }
 		public virtual bool BecomeFirstResponder() => true;
 		public virtual void MouseDown(NSEvent theEvent) { }
 		public virtual void KeyDown(NSEvent theEvent) { }
@@ -116,8 +115,6 @@ namespace AppKit
 	public class NSBox : NSView
 	{
 		public NSBox() { }
-		public NSBox(IntPtr handle) : base(handle) { }
-		public NSBox(NSCoder coder) { }
 		public virtual string Title { get; set; }
 		public virtual NSView ContentView
 		{
@@ -131,8 +128,6 @@ namespace AppKit
 	public class NSScrollView : NSView
 	{
 		public NSScrollView() { }
-		public NSScrollView(IntPtr handle) : base(handle) { }
-		public NSScrollView(NSCoder coder) { }
 		public virtual bool HasVerticalScroller { get; set; }
 		public virtual NSView DocumentView
 		{
@@ -146,7 +141,6 @@ namespace AppKit
 	{
 		public NSCollectionView() { }
 		public NSCollectionView(IntPtr handle) : base(handle) { }
-		public NSCollectionView(NSCoder coder) { }
 		[Export("content")]
 		public virtual NSObject[] Content { get; set; } = new NSObject[0];
 		[Export("selectionIndexes")]

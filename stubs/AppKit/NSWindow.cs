@@ -12,8 +12,6 @@ namespace AppKit
 		NSViewController contentViewController;
 
 		public NSWindow() { }
-		public NSWindow(IntPtr handle) : base(handle) { }
-		public NSWindow(NSCoder coder) { }
 		public NSWindow(CGRect contentRect, NSWindowStyle aStyle, NSBackingStore bufferingType, bool deferCreation)
 		{
 			Frame = contentRect;
@@ -79,8 +77,6 @@ namespace AppKit
 	public class NSPanel : NSWindow
 	{
 		public NSPanel() { }
-		public NSPanel(IntPtr handle) : base(handle) { }
-		public NSPanel(NSCoder coder) { }
 		public NSPanel(CGRect contentRect, NSWindowStyle aStyle, NSBackingStore bufferingType, bool deferCreation) : base(contentRect, aStyle, bufferingType, deferCreation) { }
 	}
 
