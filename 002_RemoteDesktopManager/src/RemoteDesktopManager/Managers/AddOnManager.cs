@@ -27,15 +27,9 @@ namespace RemoteDesktopManager.Managers
 			new TheGreenBowVPNAddOn()
 		};
 
-		public static BaseSessionAddOn3[] SessionAddOns
-		{
-			get { return AddOns.OfType<BaseSessionAddOn3>().ToArray(); }
-		}
+		public static BaseSessionAddOn3[] SessionAddOns { get; } = AddOns.OfType<BaseSessionAddOn3>().ToArray();
 
-		public static BaseVPNAddOn3[] VPNAddOns
-		{
-			get { return AddOns.OfType<BaseVPNAddOn3>().ToArray(); }
-		}
+		public static BaseVPNAddOn3[] VPNAddOns { get; } = AddOns.OfType<BaseVPNAddOn3>().ToArray();
 
 		public static BaseSessionAddOn3 FindSessionAddOn(Guid addOnID)
 		{
