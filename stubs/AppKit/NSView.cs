@@ -54,6 +54,15 @@ namespace AppKit
 			Superview = null;
 		}
 
+		// The one subview of a container that shows one view at a time.
+		internal void ReplaceSubviews(NSView view)
+		{
+			foreach (var v in Subviews)
+				v.RemoveFromSuperview();
+			if (view != null)
+				AddSubview(view);
+		}
+
 		internal void SetWindow(NSWindow w)
 		{
 			window = w;
@@ -113,7 +122,7 @@ namespace AppKit
 		public virtual NSView ContentView
 		{
 			get => Subviews.FirstOrDefault();
-			set { foreach (var v in Subviews) v.RemoveFromSuperview(); if (value != null) AddSubview(value); }
+			set => ReplaceSubviews(value);
 		}
 		internal override string Kind => "box";
 		internal override string Details => string.IsNullOrEmpty(Title) ? null : Quote(Title);
@@ -128,7 +137,7 @@ namespace AppKit
 		public virtual NSView DocumentView
 		{
 			get => Subviews.FirstOrDefault();
-			set { foreach (var v in Subviews) v.RemoveFromSuperview(); if (value != null) AddSubview(value); }
+			set => ReplaceSubviews(value);
 		}
 		internal override string Kind => "scrollView";
 	}
@@ -143,7 +152,7 @@ namespace AppKit
 		[Export("selectionIndexes")]
 		public virtual NSIndexSet SelectionIndexes { get; set; } = new NSIndexSet(new nuint[0]);
 		internal override string Kind => "collectionView";
-		internal override void PrintRows(TextWriter w, string indent) => NSTableView.PrintObjects(w, indent, Content, SelectionIndexes, null);
+		internal override void PrintRows(TextWriter w, string indent) => NSTableView.PrintObjects(w, indent, Content, SelectionIndexes);
 
 		internal void Select(int[] rows, int clickCount)
 		{
