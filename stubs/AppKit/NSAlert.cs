@@ -42,8 +42,6 @@ namespace AppKit
 			Window.OrderOut(null);
 			return code;
 		}
-
-		public virtual void BeginSheet(NSWindow window) => RunModal();
 	}
 
 	public class NSSavePanel : NSPanel

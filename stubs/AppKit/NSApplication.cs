@@ -21,7 +21,7 @@ namespace AppKit
 		class Run
 		{
 			public NSWindow Window;
-			public bool Sheet, Done;
+			public bool Done;
 			public nint Code = (nint)(long)NSModalResponse.Cancel;
 		}
 
@@ -79,22 +79,20 @@ namespace AppKit
 			}
 		}
 
-		nint RunFor(NSWindow window, bool sheet)
+		// Runs the command loop until StopModal; at the end of input the result is Cancel.
+		public virtual nint RunModalForWindow(NSWindow theWindow)
 		{
-			var run = new Run { Window = window, Sheet = sheet };
+			var run = new Run { Window = theWindow };
 			runs.Add(run);
-			Show(window);
+			Show(theWindow);
 			Loop(run);
 			runs.Remove(run);
 			return run.Code;
 		}
 
-		// Runs the command loop until StopModal; at the end of input the result is Cancel.
-		public virtual nint RunModalForWindow(NSWindow theWindow) => RunFor(theWindow, false);
-
 		public virtual void StopModalWithCode(nint returnCode)
 		{
-			var run = runs.LastOrDefault(r => !r.Sheet && !r.Done);
+			var run = runs.LastOrDefault(r => !r.Done);
 			if (run != null)
 			{
 				run.Done = true;
@@ -108,27 +106,10 @@ namespace AppKit
 			Show(sheet);
 		}
 
-		internal nint RunSheet(NSWindow sheet, NSWindow docWindow)
-		{
-			BeginSheet(sheet, docWindow);
-			var code = RunFor(sheet, true);
-			if (sheet.SheetParent != null)
-				EndSheet(sheet, code);
-			return code;
-		}
-
-		public virtual void EndSheet(NSWindow sheet) => EndSheet(sheet, 0);
-
-		public virtual void EndSheet(NSWindow sheet, nint returnCode)
+		public virtual void EndSheet(NSWindow sheet)
 		{
 			sheet.SheetParent = null;
 			Hide(sheet);
-			var run = runs.LastOrDefault(r => r.Sheet && r.Window == sheet && !r.Done);
-			if (run != null)
-			{
-				run.Done = true;
-				run.Code = returnCode;
-			}
 		}
 
 		public virtual void Terminate(NSObject sender)

@@ -1,5 +1,4 @@
 // Stand-in for AppKit's windows: NSWindow, NSWindowController, NSPanel; windows live on NSApplication's window stack.
-using System;
 using System.IO;
 using CoreGraphics;
 using Foundation;
@@ -56,16 +55,6 @@ namespace AppKit
 		{
 			NSApplication.SharedApplication.Hide(this);
 		}
-
-		// A sheet with a completion handler: the command loop runs until EndSheet, then the handler gets the code.
-		public virtual void BeginSheet(NSWindow sheetWindow, Action<nint> completionHandler)
-		{
-			var code = NSApplication.SharedApplication.RunSheet(sheetWindow, this);
-			completionHandler?.Invoke(code);
-		}
-
-		public virtual void EndSheet(NSWindow sheetWindow) => EndSheet(sheetWindow, (nint)(long)NSModalResponse.Stop);
-		public virtual void EndSheet(NSWindow sheetWindow, nint returnCode) => NSApplication.SharedApplication.EndSheet(sheetWindow, returnCode);
 
 		internal void Print(TextWriter w)
 		{
