@@ -117,7 +117,7 @@ namespace AppKit
 			terminated = true;
 		}
 
-		// Sends an action to its target, or along the responder chain: the sender's views and their controllers, the key and main windows' controllers and delegates, the application's delegate.
+		// Sends an action to its target, or along the responder chain: the sender's views and their controllers, the key and main windows and their controllers, the application's delegate.
 		public virtual bool SendAction(Selector theAction, NSObject theTarget, NSObject sender)
 		{
 			if (theTarget != null)
@@ -126,7 +126,7 @@ namespace AppKit
 			for (var v = sender as NSView; v != null; v = v.Superview)
 				chain.AddRange(new NSObject[] { v, v.ViewController });
 			foreach (var w in new[] { KeyWindow, MainWindow })
-				chain.AddRange(new[] { w, w?.ContentViewController, w?.WindowController, w?.WeakDelegate });
+				chain.AddRange(new NSObject[] { w, w?.ContentViewController, w?.WindowController });
 			chain.AddRange(new[] { WeakDelegate, this });
 			return chain.Where(o => o != null).Any(o => Kvc.Perform(o, theAction.Name, sender));
 		}
@@ -245,10 +245,8 @@ namespace AppKit
 			var views = Views().ToList();
 			var target = views.FirstOrDefault(v => v is NSTableView || v is NSCollectionView);
 			var ac = views.Where(v => v.ViewController != null).SelectMany(v => v.ViewController.NibObjects.OfType<NSArrayController>()).FirstOrDefault();
-			if (target is NSTableView t && twice)
-				t.DoubleClick(rows[0]);
-			else if (target is NSTableView t2)
-				t2.SelectRows(new NSIndexSet(rows.Select(r => (nuint)r)), false);
+			if (target is NSTableView t)
+				t.SelectRows(new NSIndexSet(rows.Take(twice ? 1 : rows.Length).Select(r => (nuint)r)), false);
 			else if (target is NSCollectionView c)
 				c.Select(rows, twice ? 2 : 1);
 			else if (ac != null)

@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using CoreGraphics;
 using Foundation;
-using ObjCRuntime;
 
 namespace AppKit
 {
@@ -30,39 +29,19 @@ namespace AppKit
 	public class NSTableView : NSControl
 	{
 		readonly List<NSTableColumn> columns = new List<NSTableColumn>();
-		NSIndexSet selected = new NSIndexSet(new nuint[0]);
 
 		public NSTableView() { }
 		public NSTableView(CGRect frameRect) : base(frameRect) { }
 
-		public virtual NSObject WeakDelegate { get; set; }
-		public virtual Selector DoubleAction { get; set; }
 		internal NSArrayController Controller { get; private set; }
 
 		public virtual void AddColumn(NSTableColumn tableColumn) => columns.Add(tableColumn);
 		public virtual nint RowCount => Controller?.Items.Count ?? 0;
-		public virtual NSIndexSet SelectedRows => Controller?.SelectionIndexes ?? selected;
-		public virtual void SelectRow(nint row, bool byExtendingSelection) => SelectRows(new NSIndexSet((nuint)row), byExtendingSelection);
+		public virtual NSIndexSet SelectedRows => Controller.SelectionIndexes;
 
-		public virtual void SelectRows(NSIndexSet indexes, bool byExtendingSelection)
-		{
-			var rows = byExtendingSelection ? SelectedRows.Concat(indexes) : indexes;
-			if (Controller != null)
-				Controller.SelectionIndexes = new NSIndexSet(rows);
-			else
-			{
-				selected = new NSIndexSet(rows);
-				Kvc.Perform(WeakDelegate, "tableViewSelectionDidChange:", new NSNotification("NSTableViewSelectionDidChangeNotification", this, null));
-			}
-		}
-
-		// Double-clicking a row sends the double action.
-		internal void DoubleClick(nint row)
-		{
-			SelectRow(row, false);
-			if (DoubleAction != null)
-				SendAction(DoubleAction, Target);
-		}
+		// Rows come from the bound array controller, so the selection is its selection.
+		public virtual void SelectRows(NSIndexSet indexes, bool byExtendingSelection) =>
+			Controller.SelectionIndexes = new NSIndexSet(byExtendingSelection ? SelectedRows.Concat(indexes) : indexes);
 
 		public override void Bind(NSString binding, NSObject observable, string keyPath, NSDictionary options)
 		{

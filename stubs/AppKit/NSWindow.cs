@@ -21,7 +21,6 @@ namespace AppKit
 
 		public virtual string Title { get; set; } = string.Empty;
 		public virtual CGRect Frame { get; set; }
-		public virtual NSObject WeakDelegate { get; set; }
 		public virtual NSWindowController WindowController { get; internal set; }
 		public virtual NSWindow SheetParent { get; internal set; }
 
