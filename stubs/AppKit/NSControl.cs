@@ -138,7 +138,6 @@ namespace AppKit
 		public virtual void RemoveAllItems() { Menu.RemoveAllItems(); SelectedIndex = -1; }
 		public virtual void SelectItem(nint index) => SelectedIndex = index;
 		public virtual void SelectItem(string title) => SelectedIndex = Menu.IndexOf(Menu.ItemWithTitle(title));
-		public virtual void SelectItem(NSMenuItem item) => SelectedIndex = Menu.IndexOf(item);
 
 		// The user picks an item: bound selections follow and the action runs.
 		internal void Choose(nint index)
@@ -194,7 +193,6 @@ namespace AppKit
 	public class NSText : NSView
 	{
 		public NSText() { }
-		public NSText(CGRect frameRect) : base(frameRect) { }
 		public virtual string Value { get; set; } = string.Empty;
 		public virtual bool Editable { get; set; } = true;
 		internal override string BindingKey(string binding) => binding.ToLowerInvariant() is "value" or "string" or "attributedstring" ? nameof(Value) : binding;
@@ -203,7 +201,6 @@ namespace AppKit
 	public class NSTextView : NSText
 	{
 		public NSTextView() { }
-		public NSTextView(CGRect frameRect) : base(frameRect) { }
 		internal override string Kind => "textView";
 		internal override string Details => Quote(Value.Replace("\n", "\\n")) + (Editable ? "" : " (read-only)");
 	}

@@ -24,19 +24,9 @@ namespace AppKit
 		public virtual bool AutoEnablesItems { get; set; } = true;
 		public virtual NSMenuDelegate Delegate { get; set; }
 		public virtual nint Count => items.Count;
-		public virtual NSMenuItem[] Items
-		{
-			get => items.ToArray();
-			set { RemoveAllItems(); foreach (var i in value) AddItem(i); }
-		}
+		public virtual NSMenuItem[] Items => items.ToArray();
 
 		public virtual void AddItem(NSMenuItem newItem) => InsertItem(newItem, items.Count);
-		public virtual NSMenuItem AddItem(string title, Selector action, string charCode)
-		{
-			var i = new NSMenuItem(title, action, charCode);
-			AddItem(i);
-			return i;
-		}
 		public virtual void InsertItem(NSMenuItem newItem, nint index)
 		{
 			newItem.Menu?.RemoveItem(newItem);
@@ -52,7 +42,6 @@ namespace AppKit
 		public virtual NSMenuItem ItemAt(nint index) => index >= 0 && index < items.Count ? items[(int)index] : null;
 		public virtual NSMenuItem ItemWithTitle(string title) => items.FirstOrDefault(i => i.Title == title);
 		public virtual nint IndexOf(NSMenuItem item) => items.IndexOf(item);
-		public virtual void Update() { }
 
 		// What a menu does as it opens: its delegate hears of it.
 		internal void Open() => Delegate?.NeedsUpdate(this);
@@ -75,10 +64,6 @@ namespace AppKit
 
 		public NSMenuItem() { }
 		public NSMenuItem(string title) { Title = title; }
-		public NSMenuItem(string title, EventHandler handler) : this(title) { Activated += handler; }
-		public NSMenuItem(string title, string charCode) : this(title) { KeyEquivalent = charCode; }
-		public NSMenuItem(string title, string charCode, EventHandler handler) : this(title, handler) { KeyEquivalent = charCode; }
-		public NSMenuItem(string title, Selector selectorAction, string charCode) : this(title, charCode) { Action = selectorAction; }
 
 		public static NSMenuItem SeparatorItem => new NSMenuItem { IsSeparatorItem = true };
 

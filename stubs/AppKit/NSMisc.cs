@@ -20,7 +20,6 @@ namespace AppKit
 		public NSImage() { }
 		public NSImage(NSData data) { Data = data; }
 		public NSImage(CGSize aSize) { Size = aSize; }
-		public NSImage(string fileName) { Name = System.IO.Path.GetFileNameWithoutExtension(fileName); }
 		public NSData Data { get; }
 		public string Name { get; set; }
 		public virtual CGSize Size { get; set; }
@@ -85,6 +84,5 @@ namespace AppKit
 
 		public bool OpenUrl(NSUrl url) => Open(url.AbsoluteString);
 		public bool OpenFile(string fullPath) => Open(fullPath);
-		public bool OpenFile(string fullPath, string appName) => Open(fullPath + (string.IsNullOrEmpty(appName) ? "" : " with " + appName));
 	}
 }

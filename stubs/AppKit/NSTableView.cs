@@ -31,7 +31,6 @@ namespace AppKit
 		readonly List<NSTableColumn> columns = new List<NSTableColumn>();
 
 		public NSTableView() { }
-		public NSTableView(CGRect frameRect) : base(frameRect) { }
 
 		internal NSArrayController Controller { get; private set; }
 
@@ -176,7 +175,6 @@ namespace AppKit
 		NSViewController controller;
 
 		public NSTabViewItem() { }
-		public NSTabViewItem(NSObject identifier) { Identifier = identifier; }
 		public virtual string Label { get; set; }
 		public virtual NSObject Identifier { get; set; }
 		public virtual NSView View { get; set; }

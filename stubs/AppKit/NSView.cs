@@ -79,7 +79,6 @@ namespace AppKit
 		public virtual void SetFrameOrigin(CGPoint newOrigin) => Frame = new CGRect(newOrigin, Frame.Size);
 		public virtual void SetFrameSize(CGSize newSize) => Frame = new CGRect(Frame.Location, newSize);
 		public virtual void ScrollPoint(CGPoint aPoint) { }
-		public virtual void Display() { }
 
 		internal IEnumerable<NSView> Descendants() => Hidden ? new NSView[0] : new[] { this }.Concat(Shown.SelectMany(v => v.Descendants()));
 

@@ -8,7 +8,6 @@ namespace CoreGraphics
 		public CGPoint(NFloat x, NFloat y) { X = x; Y = y; }
 		public NFloat X { get; set; }
 		public NFloat Y { get; set; }
-		public static readonly CGPoint Empty;
 	}
 
 	public struct CGSize
@@ -29,6 +28,5 @@ namespace CoreGraphics
 		public NFloat Y => Location.Y;
 		public NFloat Width => Size.Width;
 		public NFloat Height => Size.Height;
-		public static readonly CGRect Empty;
 	}
 }

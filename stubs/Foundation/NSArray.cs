@@ -16,8 +16,6 @@ namespace Foundation
 
 		public nuint Count => (nuint)Items.Count;
 
-		public static NSArray FromNSObjects(params NSObject[] items) => FromObjects(items);
-
 		public static NSArray FromNSObjects<T>(params T[] items) where T : NSObject => FromObjects(items);
 
 		public static NSArray FromObjects(params object[] items)
@@ -76,7 +74,6 @@ namespace Foundation
 			items = new SortedSet<nuint>(indexes);
 		}
 
-		public NSIndexSet(nuint index) : this(new[] { index }) { }
 
 		public nuint Count => (nuint)items.Count;
 

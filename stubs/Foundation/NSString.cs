@@ -69,7 +69,6 @@ namespace Foundation
 			Value = str ?? string.Empty;
 		}
 
-		public NSAttributedString(string str, NSDictionary attributes) : this(str) { }
 
 		public string Value { get; }
 		public override string ToString() => Value;
