@@ -144,7 +144,6 @@ namespace AppKit
 		{
 			SelectedIndex = index;
 			PushBinding("selectedIndex", index);
-			PushBinding("selectedValue", TitleOfSelectedItem);
 			if (content != null && index >= 0 && index < content.Count)
 				PushBinding("selectedObject", content[(int)index]);
 			Fire();
@@ -157,17 +156,10 @@ namespace AppKit
 				case "content":
 					content = (value as IEnumerable)?.Cast<object>().ToList();
 					Fill(content?.Select(o => o?.ToString()));
-					BindingOf("contentValues")?.Fire();
 					BindingOf("selectedObject")?.Fire();
-					break;
-				case "contentvalues":
-					Fill((value as IEnumerable)?.Cast<object>().Select(o => o?.ToString()));
 					break;
 				case "selectedobject":
 					SelectedIndex = content?.IndexOf(value) ?? -1;
-					break;
-				case "selectedvalue":
-					SelectItem(value?.ToString());
 					break;
 				case "selectedindex":
 					SelectedIndex = (nint)Convert.ToInt64(Kvc.Convert(value, typeof(long)));
@@ -195,7 +187,7 @@ namespace AppKit
 		public NSText() { }
 		public virtual string Value { get; set; } = string.Empty;
 		public virtual bool Editable { get; set; } = true;
-		internal override string BindingKey(string binding) => binding.ToLowerInvariant() is "value" or "string" or "attributedstring" ? nameof(Value) : binding;
+		internal override string BindingKey(string binding) => binding.Equals("string", StringComparison.OrdinalIgnoreCase) ? nameof(Value) : binding;
 	}
 
 	public class NSTextView : NSText
@@ -211,7 +203,6 @@ namespace AppKit
 		public NSImageView(CGRect frameRect) : base(frameRect) { }
 		public virtual NSImage Image { get; set; }
 		public virtual bool Editable { get; set; }
-		internal override string BindingKey(string binding) => binding.ToLowerInvariant() is "value" or "image" ? nameof(Image) : binding;
 		internal override string Kind => "image";
 		internal override string Details => Image?.Name == null ? null : Quote(Image.Name);
 	}
