@@ -184,7 +184,6 @@ namespace AppKit
 
 	public class NSText : NSView
 	{
-		public NSText() { }
 		public virtual string Value { get; set; } = string.Empty;
 		public virtual bool Editable { get; set; } = true;
 		internal override string BindingKey(string binding) => binding.Equals("string", StringComparison.OrdinalIgnoreCase) ? nameof(Value) : binding;
@@ -192,7 +191,6 @@ namespace AppKit
 
 	public class NSTextView : NSText
 	{
-		public NSTextView() { }
 		internal override string Kind => "textView";
 		internal override string Details => Quote(Value.Replace("\n", "\\n")) + (Editable ? "" : " (read-only)");
 	}

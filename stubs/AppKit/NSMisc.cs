@@ -36,7 +36,6 @@ namespace AppKit
 
 	public class NSPopover : NSResponder
 	{
-		public NSPopover() { }
 		public virtual NSViewController ContentViewController { get; set; }
 		public virtual CGSize ContentSize { get; set; }
 		public virtual bool Shown { get; private set; }

@@ -30,8 +30,6 @@ namespace AppKit
 	{
 		readonly List<NSTableColumn> columns = new List<NSTableColumn>();
 
-		public NSTableView() { }
-
 		internal NSArrayController Controller { get; private set; }
 
 		public virtual void AddColumn(NSTableColumn tableColumn) => columns.Add(tableColumn);
@@ -74,17 +72,10 @@ namespace AppKit
 		}
 	}
 
-	public class NSObjectController : NSObject
-	{
-		public NSObjectController() { }
-	}
-
-	public class NSArrayController : NSObjectController
+	public class NSArrayController : NSObject
 	{
 		internal List<NSObject> Items = new List<NSObject>();
 		List<int> selection = new List<int>();
-
-		public NSArrayController() { }
 
 		internal string Name { get; set; }
 		public virtual bool AvoidsEmptySelection { get; set; } = true;
@@ -174,7 +165,6 @@ namespace AppKit
 	{
 		NSViewController controller;
 
-		public NSTabViewItem() { }
 		public virtual string Label { get; set; }
 		public virtual NSObject Identifier { get; set; }
 		public virtual NSView View { get; set; }

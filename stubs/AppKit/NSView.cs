@@ -113,7 +113,6 @@ namespace AppKit
 
 	public class NSBox : NSView
 	{
-		public NSBox() { }
 		public virtual string Title { get; set; }
 		public virtual NSView ContentView
 		{
@@ -126,7 +125,6 @@ namespace AppKit
 
 	public class NSScrollView : NSView
 	{
-		public NSScrollView() { }
 		public virtual bool HasVerticalScroller { get; set; }
 		public virtual NSView DocumentView
 		{
