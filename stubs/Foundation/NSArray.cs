@@ -27,8 +27,6 @@ namespace Foundation
 
 		public T GetItem<T>(nuint index) where T : NSObject => (T)Items[(int)index];
 
-		public static T[] FromArray<T>(NSArray array) where T : NSObject => array?.Items.OfType<T>().ToArray();
-
 		internal override object GetManagedValue(string key) => key == "@count" ? Items.Count : Items.Select(i => Kvc.GetKey(i, key)).ToArray();
 
 		public IEnumerator<NSObject> GetEnumerator() => Items.GetEnumerator();
@@ -55,10 +53,6 @@ namespace Foundation
 		public NSSet(params string[] objs) : this(objs.Select(s => (NSObject)new NSString(s)).ToArray())
 		{
 		}
-
-		public nuint Count => (nuint)items.Count;
-
-		public bool Contains(NSObject obj) => items.Contains(obj);
 
 		public IEnumerator<NSObject> GetEnumerator() => items.GetEnumerator();
 

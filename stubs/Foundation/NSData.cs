@@ -9,13 +9,6 @@ namespace Foundation
 		byte[] bytes = new byte[0];
 		public static NSData FromArray(byte[] buffer) => new NSData { bytes = (byte[])buffer.Clone() };
 		public static NSData FromFile(string path) => File.Exists(path) ? FromArray(File.ReadAllBytes(path)) : null;
-		public static NSData FromStream(Stream stream)
-		{
-			var m = new MemoryStream();
-			stream.CopyTo(m);
-			return FromArray(m.ToArray());
-		}
-		public nuint Length => (nuint)bytes.Length;
 		public byte[] ToArray() => (byte[])bytes.Clone();
 		public override string ToString() => Encoding.UTF8.GetString(bytes);
 	}

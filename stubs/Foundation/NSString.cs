@@ -15,8 +15,6 @@ namespace Foundation
 
 		public static implicit operator string(NSString str) => str?.value;
 
-		public static explicit operator NSString(string str) => str == null ? null : new NSString(str);
-
 		public override string ToString() => value;
 
 		public override bool Equals(object obj) => obj is NSString s && s.value == value;
