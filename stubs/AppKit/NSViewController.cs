@@ -67,8 +67,7 @@ namespace AppKit
 		// Array controllers of this controller's nib that no table shows are printed with their rows.
 		internal void PrintControllers(TextWriter w, string indent)
 		{
-			var shown = view.Descendants().OfType<NSTableView>().Select(t => t.Controller).ToList();
-			foreach (var ac in NibObjects.OfType<NSArrayController>().Except(shown))
+			foreach (var ac in NibObjects.OfType<NSArrayController>().Where(a => !view.Descendants().OfType<NSTableView>().Any(t => t.Controller == a)))
 			{
 				w.WriteLine(indent + "arrayController" + (ac.Name == null ? "" : " #" + ac.Name));
 				ac.PrintRows(w, indent + "  ");
