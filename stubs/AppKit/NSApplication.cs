@@ -192,7 +192,7 @@ namespace AppKit
 			foreach (var title in path.Split('>').Select(t => t.Trim()))
 			{
 				menu?.Open();
-				item = menu?.Items.Where(i => (i.Title == title || i.Alternate && i.Title + " (alternate)" == title) && !i.IsSeparatorItem).OrderBy(i => i.Alternate).FirstOrDefault();
+				item = menu?.Items.Where(i => (i.Title == title || i.Alternate && i.Title + " (alternate)" == title) && !i.IsSeparatorItem).OrderBy(i => i.Alternate).ThenBy(i => i.Hidden).FirstOrDefault();
 				if (item == null || item.Hidden || !item.Enabled)
 				{
 					Output.WriteLine(path + (item == null ? ": no such item" : item.Hidden ? " (hidden)" : " (disabled)"));

@@ -73,7 +73,7 @@ namespace Client
 		public Daldevel.RemoteDesktopManager.Business.WorkspaceSplitItem ToWorkspaceSplitItem()
 		{
 			var item = new Daldevel.RemoteDesktopManager.Business.WorkspaceSplitItem();
-			item.ConnectionIDs.AddRange(views.Values.Select(view => (view as Daldevel.RemoteDesktopManager.SessionViewController)?.Connection ?? (view as BaseEmbeddedViewController)?.EmbeddedConnectionResult?.Connection)
+			item.ConnectionIDs.AddRange(views.Values.Select(view => (view as BaseEmbeddedViewController)?.EmbeddedConnectionResult?.Connection)
 				.Where(connection => connection != null).Select(connection => connection.ID));
 			return item;
 		}

@@ -302,7 +302,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			panel.AllowedFileTypes = new[] { "trp" };
 			if (panel.RunModal() != 1 || panel.Url == null)
 				return;
-			EmbeddedViewManager.Open(null, new TextViewController(Path.GetFileName(panel.Url.Path), File.ReadAllText(panel.Url.Path)), OpenConnectionMode.Normal);
+			EmbeddedViewManager.Open(null, new EmbeddedTextViewController(null, new NSAttributedString(File.ReadAllText(panel.Url.Path))) { Title = Path.GetFileName(panel.Url.Path) }, OpenConnectionMode.Normal);
 		}
 
 		public static void ViewApplicationLog()

@@ -29,7 +29,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		/// <summary>
 		/// Opens the session in a tab: an AWS session lists its account, a text document shows its
-		/// text, read-only. False for any other session, or when the document cannot be read.
+		/// text, read-only; a document that cannot be read shows its error. False for any other session.
 		/// </summary>
 		public static bool OpenConnection(Connection connection)
 		{
@@ -46,7 +46,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				catch (IOException ex)
 				{
 					UIService.ShowErrorMessage(ex.Message);
-					return false;
+					return true;
 				}
 			}
 			else

@@ -1,8 +1,9 @@
 using System.Linq;
 using AppKit;
 using Client;
-using CoreGraphics;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+using Foundation;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -43,37 +44,14 @@ namespace Daldevel.RemoteDesktopManager
 	}
 
 	/// <summary>
-	/// Text shown read-only in a tab.
-	/// </summary>
-	public class TextViewController : BaseViewController, IEmbeddedView
-	{
-		readonly string text;
-
-		public TextViewController(string title, string text) : base(null, null)
-		{
-			this.Title = title;
-			this.text = text;
-		}
-
-		public override void LoadView()
-		{
-			var view = new NSView(new CGRect(0, 0, 600, 400));
-			view.AddSubview(new NSTextField(new CGRect(0, 0, 600, 400)) { StringValue = this.text ?? string.Empty, Editable = false });
-			this.View = view;
-		}
-	}
-
-	/// <summary>
 	/// Stand-in for the engines that show a session in its tab (remote desktop, terminal, …), which are
 	/// not here: the tab shows the session's name, type and host.
 	/// </summary>
-	public class SessionViewController : TextViewController
+	public class SessionViewController : EmbeddedTextViewController
 	{
-		public SessionViewController(Connection connection) : base(connection.Name, string.Format("{0}\n{1}\n{2}", connection.Name, connection.ConnectionType, connection.Host))
+		public SessionViewController(Connection connection) : base(new EmbeddedConnectionResult(connection), new NSAttributedString(string.Format("{0}\n{1}\n{2}", connection.Name, connection.ConnectionType, connection.Host)))
 		{
-			this.Connection = connection;
+			this.Title = connection.Name;
 		}
-
-		public Connection Connection { get; private set; }
 	}
 }
