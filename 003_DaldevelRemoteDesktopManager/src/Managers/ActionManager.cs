@@ -18,7 +18,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 	/// <summary>
 	/// What the menus and views ask the application to do.
 	/// </summary>
-	public static class ActionManager
+	public static partial class ActionManager
 	{
 		const string WebSite = "https://daldevel.example";
 
