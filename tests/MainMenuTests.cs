@@ -32,11 +32,16 @@ namespace Tests
 			ConnectionManager.Open();
 			foreach (var name in sessions)
 				ConnectionManager.SaveConnection(new Connection { Name = name, ConnectionType = ConnectionType.SSHShell });
+			Launch();
+			return home;
+		}
+
+		internal static void Launch()
+		{
 			NSApplication.Init();
 			var app = new AppDelegate(() => new BaseMenuManager[] { new MenuBarManager(new MainMenuManager()) });
 			NSApplication.SharedApplication.Delegate = app;
 			app.DidFinishLaunching(null);
-			return home;
 		}
 
 		[Fact]

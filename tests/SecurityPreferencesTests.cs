@@ -44,6 +44,35 @@ namespace Tests
 		}
 
 		[Fact]
+		public void StartLocksAndWhileLockedOnlyItemsThatCannotLockRun()
+		{
+			using (MainMenuTests.Start("Web 1"))
+			{
+				LockService.SaveApplicationLogon("a1");
+				var output = RegistrationTests.Run("menu File > Preferences; menu Help > About; click OK; type password b2; click Unlock; type password a1; click Unlock", MainMenuTests.Launch);
+				Assert.Contains("File > Preferences (disabled)\nALERT: Remote Desktop Manager", output.Replace("\r", ""));
+				Assert.Equal(2, output.Split("ALERT: The application is locked").Length - 1);
+				Assert.Contains("Web 1", StartTests.Perform("screen"));
+				RegistrationTests.Run("click Quit", MainMenuTests.Launch);
+				Assert.False(NSApplication.SharedApplication.Perform("screen"));
+			}
+		}
+
+		[Fact]
+		public void GoOfflineAsksTheOfflinePasswordAndAWrongOneStaysOnline()
+		{
+			using (MainMenuTests.Start())
+			{
+				OfflineService.ChangeOfflineSecurity(OptionManager.Options.OfflineSecurity = OfflineSecurity.EnhancedSecurity, "o1", OptionManager.Options.PromptForOfflineAccess = true);
+				ConnectionManager.OpenDataSource(DataSourceTests.MariaDB());
+				Assert.Contains("ALERT: Offline password", RegistrationTests.Run("type txtOfflinePassword bad; click OK", () => NSApplication.SharedApplication.Perform("menu File > Go Offline")));
+				Assert.False(OfflineService.IsOffline);
+				RegistrationTests.Run("type txtOfflinePassword o1; click OK", () => NSApplication.SharedApplication.Perform("menu File > Go Offline"));
+				Assert.True(OfflineService.IsOffline);
+			}
+		}
+
+		[Fact]
 		public void OfflinePasswordGuardsLaterChangesYubikeyFormIsCheckedAndRevertReloads()
 		{
 			using (MainMenuTests.Start())

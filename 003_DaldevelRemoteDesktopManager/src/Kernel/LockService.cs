@@ -10,6 +10,11 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 	/// </summary>
 	public static class LockService
 	{
+		/// <summary>
+		/// True while the lock waits for its answers: menu items that can lock do not run.
+		/// </summary>
+		public static bool IsLocked { get; private set; }
+
 		public static bool CanLockWithApplicationPassword
 		{
 			get { return !string.IsNullOrEmpty(OptionManager.Options.ApplicationLogon); }
@@ -112,7 +117,10 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 				alert.AccessoryView = password;
 				alert.AddButton("Unlock");
 				alert.AddButton("Quit");
-				if (alert.RunModal() != (nint)(long)NSAlertButtonReturn.First)
+				IsLocked = true;
+				var answer = alert.RunModal();
+				IsLocked = false;
+				if (answer != (nint)(long)NSAlertButtonReturn.First)
 					return false;
 
 				if (check(password.StringValue))

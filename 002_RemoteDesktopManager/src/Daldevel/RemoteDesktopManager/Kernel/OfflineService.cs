@@ -36,11 +36,22 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 
 		public static void GoOffline(ConnectionDataSource dataSource)
 		{
-			if (dataSource == null || IsOffline)
+			if (dataSource == null || IsOffline || !AskOfflinePassword())
 				return;
 			new XElement("Offline", ConnectionManager.Connections.Select(connection => XElement.Parse(connection.ToXml()))).Save(CacheFile);
 			IsOffline = true;
 			ConnectionManager.Refresh();
+		}
+
+		/// <summary>
+		/// Enhanced security with the prompt asks for the offline password, checked against its hash.
+		/// </summary>
+		static bool AskOfflinePassword()
+		{
+			if (OptionManager.Options.OfflineSecurity != OfflineSecurity.EnhancedSecurity || !OptionManager.Options.PromptForOfflineAccess)
+				return true;
+			var result = UIService.ShowOfflinePassword(string.Empty, false);
+			return !result.Canceled && EncryptionService.CreateHash(result.Password) == StringUtils.FromSecureString(OptionManager.Options.OfflinePassword);
 		}
 
 		public static void GoOnline()

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using AppKit;
 using Core.Graphics;
+using Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Client.Mac.Controls
 {
@@ -157,7 +158,7 @@ namespace Client.Mac.Controls
 			{
 				if (!(child is ToolStripMenuItem childItem))
 					continue;
-				childItem.item.Enabled = childItem.enabled && (childItem.ShouldEnable == null || childItem.ShouldEnable());
+				childItem.item.Enabled = childItem.enabled && (childItem.ShouldEnable == null || childItem.ShouldEnable()) && !(childItem.CanLock && LockService.IsLocked);
 				menu.AddItem(childItem.MenuItem);
 			}
 		}
