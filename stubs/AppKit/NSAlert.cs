@@ -12,7 +12,6 @@ namespace AppKit
 
 		public virtual string MessageText { get; set; } = string.Empty;
 		public virtual string InformativeText { get; set; } = string.Empty;
-		public virtual NSAlertStyle AlertStyle { get; set; }
 		public virtual NSView AccessoryView { get; set; }
 		public virtual NSPanel Window { get; } = new NSPanel();
 

@@ -56,7 +56,7 @@ namespace AppKit
 		// The program sets its delegate before Main.
 		void Start()
 		{
-			var n = new NSNotification("NSApplicationDidFinishLaunchingNotification", this, null);
+			var n = new NSNotification(null);
 			Delegate?.DidFinishLaunching(n);
 			Loop(null);
 			terminated = true;
@@ -118,18 +118,7 @@ namespace AppKit
 		}
 
 		// Sends an action to its target, or along the responder chain: the sender's views and their controllers, the key and main windows and their controllers, the application's delegate.
-		public virtual bool SendAction(Selector theAction, NSObject theTarget, NSObject sender)
-		{
-			if (theTarget != null)
-				return Kvc.Perform(theTarget, theAction.Name, sender);
-			var chain = new List<NSObject>();
-			for (var v = sender as NSView; v != null; v = v.Superview)
-				chain.AddRange(new NSObject[] { v, v.ViewController });
-			foreach (var w in new[] { KeyWindow, MainWindow })
-				chain.AddRange(new NSObject[] { w, w?.ContentViewController, w?.WindowController });
-			chain.AddRange(new[] { WeakDelegate, this });
-			return chain.Where(o => o != null).Any(o => Kvc.Perform(o, theAction.Name, sender));
-		}
+		public virtual bool SendAction(Selector theAction, NSObject theTarget, NSObject sender) => Kvc.Perform(theTarget, theAction.Name, sender);
 
 		// Runs one command line; false once the application has ended.
 		public bool Perform(string line)

@@ -1,4 +1,4 @@
-// Stand-in for AppKit's controls: NSControl, NSButton, NSTextField(+Delegate), NSSecureTextField, NSPopUpButton, NSText, NSTextView, NSImageView.
+// Stand-in for AppKit's controls: NSControl, NSButton, NSTextField, NSSecureTextField, NSPopUpButton, NSText, NSTextView, NSImageView.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,7 +21,6 @@ namespace AppKit
 		public virtual string StringValue { get => stringValue; set => stringValue = value ?? string.Empty; }
 		public virtual Selector Action { get; set; }
 		public virtual NSObject Target { get; set; }
-		public virtual nint Tag { get; set; }
 		public virtual NSText CurrentEditor => editor ??= new NSText();
 		public event EventHandler Activated;
 
@@ -48,8 +47,6 @@ namespace AppKit
 
 		public virtual string Title { get; set; } = string.Empty;
 		public virtual NSCellStateValue State { get; set; }
-		public virtual NSImage Image { get; set; }
-		public virtual string KeyEquivalent { get; set; }
 		public virtual void SetButtonType(NSButtonType aType) => type = aType;
 		internal bool IsCheckbox => type == NSButtonType.Switch;
 		internal bool IsRadio => type == NSButtonType.Radio;
@@ -76,12 +73,6 @@ namespace AppKit
 		internal override string Details => Quote(Title) + (IsCheckbox || IsRadio ? State == NSCellStateValue.On ? " [x]" : " [ ]" : "");
 	}
 
-	public class NSTextFieldDelegate : NSObject
-	{
-		[Export("controlTextDidChange:")]
-		public virtual void Changed(NSNotification notification) { }
-	}
-
 	public class NSTextField : NSControl
 	{
 		public NSTextField() { }
@@ -90,9 +81,7 @@ namespace AppKit
 		public static NSTextField CreateLabel(string stringValue) => new NSTextField { StringValue = stringValue, Editable = false };
 
 		public virtual NSObject WeakDelegate { get; set; }
-		public virtual NSTextFieldDelegate Delegate { get => WeakDelegate as NSTextFieldDelegate; set => WeakDelegate = value; }
 		public virtual bool Editable { get; set; } = true;
-		public virtual string PlaceholderString { get; set; }
 		public virtual NSColor TextColor { get; set; }
 
 		// Typing: the bound value follows and the delegate hears controlTextDidChange: with the field editor.
@@ -100,7 +89,7 @@ namespace AppKit
 		{
 			StringValue = text;
 			PushBinding("value", text);
-			var n = new NSNotification("NSControlTextDidChangeNotification", this, new NSDictionary(new NSString("NSFieldEditor"), CurrentEditor));
+			var n = new NSNotification(new NSDictionary(new NSString("NSFieldEditor"), CurrentEditor));
 			Kvc.Perform(WeakDelegate, "controlTextDidChange:", n);
 		}
 
@@ -135,7 +124,6 @@ namespace AppKit
 
 		public virtual void AddItem(string title) => Menu.AddItem(new NSMenuItem(title));
 		public virtual void AddItems(string[] itemTitles) { foreach (var t in itemTitles) AddItem(t); }
-		public virtual void RemoveAllItems() { Menu.RemoveAllItems(); SelectedIndex = -1; }
 		public virtual void SelectItem(nint index) => SelectedIndex = index;
 		public virtual void SelectItem(string title) => SelectedIndex = Menu.IndexOf(Menu.ItemWithTitle(title));
 

@@ -10,7 +10,6 @@ namespace AppKit
 		NSColor(string name) { Name = name; }
 		public string Name { get; }
 		public static NSColor ControlText { get; } = new NSColor("controlText");
-		public static NSColor Text { get; } = new NSColor("text");
 		public static NSColor FromRgb(nfloat red, nfloat green, nfloat blue) => new NSColor($"rgb({red},{green},{blue})");
 		public override string Description => Name;
 	}
@@ -23,7 +22,6 @@ namespace AppKit
 		public NSData Data { get; }
 		public string Name { get; set; }
 		public virtual CGSize Size { get; set; }
-		public virtual bool Template { get; set; }
 		// Images the program names are blank placeholders here.
 		public static NSImage ImageNamed(string name) => new NSImage { Name = name };
 		public override string Description => Name ?? "image";

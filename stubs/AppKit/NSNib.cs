@@ -132,7 +132,7 @@ namespace AppKit
 						tc.Identifier = A(e, "identifier");
 						tc.Title = title ?? tc.Identifier;
 						break;
-					case NSTabViewItem ti: ti.Label = A(e, "label"); ti.Identifier = new NSString(A(e, "identifier") ?? ti.Label ?? ""); break;
+					case NSTabViewItem ti: ti.Label = A(e, "label"); break;
 					case NSArrayController ac:
 						ac.Name = A(e, "userLabel");
 						ac.AvoidsEmptySelection = !no("avoidsEmptySelection");
@@ -151,7 +151,6 @@ namespace AppKit
 					case NSTextField f:
 						f.StringValue = title ?? "";
 						f.Editable = !no("editable");
-						f.PlaceholderString = A(e, "placeholderString");
 						break;
 					case NSBox box: box.Title = title; break;
 				}
@@ -184,7 +183,6 @@ namespace AppKit
 						var target = Find((string)a.Attribute("target"));
 						var sel = new Selector((string)a.Attribute("selector"));
 						if (obj is NSControl ctl) { ctl.Target = target; ctl.Action = sel; }
-						else if (obj is NSMenuItem mi) { mi.Target = target; mi.Action = sel; }
 					}
 				foreach (var p in Created.OfType<NSPopUpButton>().Where(p => p.ItemCount > 0))
 					p.SelectItem(Math.Max(0, Array.FindIndex(p.Menu.Items, i => i.State == NSCellStateValue.On)));

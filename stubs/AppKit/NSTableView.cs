@@ -15,7 +15,6 @@ namespace AppKit
 		public NSTableColumn(string identifier) { Identifier = identifier; }
 		public virtual string Identifier { get; set; }
 		public virtual string Title { get; set; }
-		public virtual nfloat Width { get; set; }
 		public virtual bool Hidden { get; set; }
 		internal string ValuePath { get; private set; }
 
@@ -166,7 +165,6 @@ namespace AppKit
 		NSViewController controller;
 
 		public virtual string Label { get; set; }
-		public virtual NSObject Identifier { get; set; }
 		public virtual NSView View { get; set; }
 		public virtual NSViewController ViewController
 		{
@@ -183,7 +181,6 @@ namespace AppKit
 		public NSTabView(CGRect frameRect) : base(frameRect) { }
 
 		public virtual NSTabViewItem[] Items => items.ToArray();
-		public virtual nint Count => items.Count;
 		public virtual NSTabViewItem Selected { get; private set; }
 		public event EventHandler<NSTabViewItemEventArgs> DidSelect;
 
@@ -207,7 +204,6 @@ namespace AppKit
 			}
 		}
 
-		public virtual nint IndexOf(NSTabViewItem tabViewItem) => items.IndexOf(tabViewItem);
 
 		public virtual void Select(NSTabViewItem tabViewItem)
 		{

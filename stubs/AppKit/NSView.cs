@@ -14,7 +14,6 @@ namespace AppKit
 		public NSResponder(IntPtr handle) : base(handle) { }
 		public virtual bool BecomeFirstResponder() => true;
 		public virtual void MouseDown(NSEvent theEvent) { }
-		public virtual void KeyDown(NSEvent theEvent) { }
 	}
 
 	public class NSView : NSResponder
@@ -136,7 +135,6 @@ namespace AppKit
 
 	public class NSCollectionView : NSView
 	{
-		public NSCollectionView() { }
 		public NSCollectionView(IntPtr handle) : base(handle) { }
 		[Export("content")]
 		public virtual NSObject[] Content { get; set; } = new NSObject[0];

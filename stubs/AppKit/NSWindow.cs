@@ -13,14 +13,12 @@ namespace AppKit
 		public NSWindow() { }
 		public NSWindow(CGRect contentRect, NSWindowStyle aStyle, NSBackingStore bufferingType, bool deferCreation)
 		{
-			Frame = contentRect;
 			Closable = aStyle.HasFlag(NSWindowStyle.Closable);
 		}
 
 		internal bool Closable { get; }
 
 		public virtual string Title { get; set; } = string.Empty;
-		public virtual CGRect Frame { get; set; }
 		public virtual NSWindowController WindowController { get; internal set; }
 		public virtual NSWindow SheetParent { get; internal set; }
 
@@ -47,7 +45,7 @@ namespace AppKit
 
 		public virtual void MakeKeyAndOrderFront(NSObject sender) => NSApplication.SharedApplication.Show(this);
 		public virtual void OrderOut(NSObject sender) => NSApplication.SharedApplication.Hide(this);
-		public virtual void SetFrame(CGRect frameRect, bool display) => Frame = frameRect;
+		public virtual void SetFrame(CGRect frameRect, bool display) { }
 		public virtual bool MakeFirstResponder(NSResponder aResponder) => true;
 
 		public virtual void Close()
@@ -86,6 +84,5 @@ namespace AppKit
 		}
 
 		public virtual void ShowWindow(NSObject sender) => Window?.MakeKeyAndOrderFront(sender);
-		public virtual void Close() => Window?.Close();
 	}
 }

@@ -20,13 +20,11 @@ namespace Foundation
 
 	public class NSNotification : NSObject
 	{
-		public NSNotification(string name, NSObject obj, NSDictionary userInfo)
+		public NSNotification(NSDictionary userInfo)
 		{
-			Name = name;
 			UserInfo = userInfo ?? new NSDictionary();
 		}
 
-		public string Name { get; }
 		public NSDictionary UserInfo { get; }
 	}
 }

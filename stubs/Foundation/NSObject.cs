@@ -7,7 +7,7 @@ using ObjCRuntime;
 namespace Foundation
 {
 	[Flags]
-	public enum NSKeyValueObservingOptions : ulong { New = 1, Old = 2, OldNew = 3, Initial = 4, Prior = 8 }
+	public enum NSKeyValueObservingOptions : ulong { New = 1, Initial = 4 }
 
 	public class NSObject : IDisposable
 	{

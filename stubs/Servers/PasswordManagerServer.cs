@@ -1,5 +1,5 @@
 // Stand-in for the LastPass and 1Password servers: a vault is a JSON file of entries
-// ([{"id": …, "name": …, "userName": …, "password": …}]) named in the credential entry's settings.
+// ([{"id": …, "name": …, "userName": …}]) named in the credential entry's settings.
 using System.IO;
 using System.Text.Json;
 
@@ -10,7 +10,6 @@ namespace Servers
 		public string Id { get; set; }
 		public string Name { get; set; }
 		public string UserName { get; set; }
-		public string Password { get; set; }
 	}
 
 	public static class PasswordManagerServer

@@ -30,9 +30,9 @@ namespace Client
 			panel.Title = controller.Title ?? string.Empty;
 			panel.ContentViewController = controller;
 
-			var cancel = new NSButton(new CGRect(size.Width - 2 * ButtonWidth - 20, 0, ButtonWidth, 32)) { Title = "Cancel", KeyEquivalent = "\u001b" };
+			var cancel = new NSButton(new CGRect(size.Width - 2 * ButtonWidth - 20, 0, ButtonWidth, 32)) { Title = "Cancel" };
 			cancel.Activated += (sender, e) => app.StopModalWithCode((int)NSModalResponse.Cancel);
-			var ok = new NSButton(new CGRect(size.Width - ButtonWidth - 10, 0, ButtonWidth, 32)) { Title = "OK", KeyEquivalent = "\r" };
+			var ok = new NSButton(new CGRect(size.Width - ButtonWidth - 10, 0, ButtonWidth, 32)) { Title = "OK" };
 			ok.Activated += (sender, e) =>
 			{
 				if (!(controller is BaseViewController baseController) || baseController.OnBeforeOKClick())
@@ -59,7 +59,7 @@ namespace Client
 
 		public static void ShowValidationMessage(string message, string informativeText, NSWindow window)
 		{
-			var alert = new NSAlert { AlertStyle = NSAlertStyle.Warning, MessageText = message ?? string.Empty, InformativeText = informativeText ?? string.Empty };
+			var alert = new NSAlert { MessageText = message ?? string.Empty, InformativeText = informativeText ?? string.Empty };
 			alert.AddButton("OK");
 			alert.RunModal();
 		}

@@ -31,7 +31,7 @@ namespace RemoteDesktopManager
 		public MainWindowController() : base(new NSWindow(DefaultFrame, NSWindowStyle.Titled | NSWindowStyle.Closable | NSWindowStyle.Miniaturizable | NSWindowStyle.Resizable, NSBackingStore.Buffered, false))
 		{
 			SplitableTabContainerViewController = new SplitableTabContainerViewController();
-			txtFilter = new NSTextField(new CGRect(0, 620, NavigationWidth, 24)) { PlaceholderString = "Filter", WeakDelegate = this };
+			txtFilter = new NSTextField(new CGRect(0, 620, NavigationWidth, 24)) { WeakDelegate = this };
 
 			var column = new NSTableColumn("name") { Title = "Sessions" };
 			column.Bind(new NSString("value"), sessions, "arrangedObjects.name", null);

@@ -16,7 +16,7 @@ namespace Daldevel.RemoteDesktopManager
 	{
 		public NSButton AddActionButton(EventHandler handler, NSImage image, string title)
 		{
-			var button = new NSButton(new CGRect(this.Subviews.Length * 100, 0, 96, 28)) { Title = title, Image = image };
+			var button = new NSButton(new CGRect(this.Subviews.Length * 100, 0, 96, 28)) { Title = title };
 			button.Activated += handler;
 			this.AddSubview(button);
 			return button;

@@ -60,7 +60,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 			if (!IsFreeEdition)
 				return true;
 
-			UIService.ShowAlert(MsgResources.ThisFeatureRequiresAnEnterpriseLicense, AppKit.NSAlertStyle.Warning, MsgResources.RegisterAnEnterpriseLicenseToUseIt);
+			UIService.ShowAlert(MsgResources.ThisFeatureRequiresAnEnterpriseLicense, MsgResources.RegisterAnEnterpriseLicenseToUseIt);
 			return false;
 		}
 

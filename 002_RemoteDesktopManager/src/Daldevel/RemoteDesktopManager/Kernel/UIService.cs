@@ -53,7 +53,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 		public static bool ShowErrorMessage(string message, bool logOnly = false)
 		{
 			LogService.LogError(message);
-			return !logOnly && ShowAlert(message, NSAlertStyle.Critical);
+			return !logOnly && ShowAlert(message);
 		}
 
 		public static void ShowWarningMessage(string message, bool logOnly = false)
@@ -61,18 +61,18 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 			LogService.LogDebug(message, DebugLevel.Warning);
 			if (!logOnly)
 			{
-				ShowAlert(message, NSAlertStyle.Warning);
+				ShowAlert(message);
 			}
 		}
 
 		public static void ShowValidationMessage(string message)
 		{
-			ShowAlert(message, NSAlertStyle.Warning);
+			ShowAlert(message);
 		}
 
 		public static void ShowMessage(string message)
 		{
-			ShowAlert(message, NSAlertStyle.Informational);
+			ShowAlert(message);
 		}
 
 		public class OfflinePasswordResult
@@ -104,9 +104,9 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 			}
 		}
 
-		internal static bool ShowAlert(string message, NSAlertStyle style, string informativeText = null)
+		internal static bool ShowAlert(string message, string informativeText = null)
 		{
-			using (var alert = new NSAlert { MessageText = message, AlertStyle = style, InformativeText = informativeText ?? string.Empty })
+			using (var alert = new NSAlert { MessageText = message, InformativeText = informativeText ?? string.Empty })
 			{
 				alert.RunModal();
 			}
@@ -130,7 +130,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 		public static void ShowDiagnosticManager()
 		{
 			var dataSource = ConnectionManager.DataSource;
-			ShowAlert(Properties.UIResources.mnuDiagnostic, NSAlertStyle.Informational, string.Join(Environment.NewLine,
+			ShowAlert(Properties.UIResources.mnuDiagnostic, string.Join(Environment.NewLine,
 				"Application: " + ApplicationManager.ApplicationName,
 				"Operating system: " + Environment.OSVersion,
 				"Runtime: " + Environment.Version,
@@ -142,7 +142,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 
 		public static bool ShowOnePasswordMyAccountSettings()
 		{
-			return ShowAlert(Properties.UIResources.mnuOnePassword, NSAlertStyle.Informational, Properties.MsgResources.OnePasswordEntriesAreReadThroughTheOnePasswordApplication);
+			return ShowAlert(Properties.UIResources.mnuOnePassword, Properties.MsgResources.OnePasswordEntriesAreReadThroughTheOnePasswordApplication);
 		}
 	}
 }
