@@ -188,7 +188,6 @@ namespace AppKit
 		public NSImageView() { }
 		public NSImageView(CGRect frameRect) : base(frameRect) { }
 		public virtual NSImage Image { get; set; }
-		public virtual bool Editable { get; set; }
 		internal override string Kind => "image";
 		internal override string Details => Image?.Name == null ? null : Quote(Image.Name);
 	}
