@@ -6,6 +6,8 @@ using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Security.AddOns.Mac.SecureCRT;
+using RemoteDesktopManager.AddOn;
 using Xunit;
 
 namespace Tests
@@ -96,6 +98,19 @@ namespace Tests
             var linked = new Connection { Name = "B", ConnectionType = ConnectionType.SSHShell, UserName = "bob", Password = "secret", Domain = "corp", CredentialSource = CredentialSourceMode.Session, CredentialConnectionID = credential.ID };
             Assert.True(Edit(linked, "click OK\n"));
             Assert.Equal((credential.ID, "", "", ""), (Saved("B").CredentialConnectionID, Saved("B").UserName, Saved("B").Password, Saved("B").Domain));
+        }
+
+        [Fact]
+        public void TheFieldsReachTheSavedSessionAndAnAddOnKeepsThemInItsSettings()
+        {
+            Assert.True(Edit(new Connection { ConnectionType = ConnectionType.SSHShell }, "type txtName A\ntype txtHost h\ntype txtUserName bob\ntype txtDomain corp\ntype txtPassword pw\ntype txtTypingMacro {ENTER}\nclick OK\n"));
+            Connection ssh = Saved("A");
+            Assert.Equal(("h", "bob", "corp", "pw", "{ENTER}"), (ssh.Host, ssh.UserName, ssh.Domain, ssh.Password, ssh.Events.AfterConnectionTypingMacro));
+
+            var secureCrt = new Connection { ConnectionType = ConnectionType.AddOn, AddOnID = new Guid(SecureCRTAddOn.ADDON_ID) };
+            Assert.True(Edit(secureCrt, "type txtName B\ntype txtSessionName prod\ntype txtSharedSessionsDirectory /s\nclick New tab\ntype txtOtherParameters /x\ntype txtUserName alice\ntype txtPassword pw\nclick OK\n"));
+            SecureCRTConfiguration c = SecureCRTConfiguration.FromXml(Saved("B").AddOnSettings);
+            Assert.Equal(("prod", "/s", true, "/x", "alice", "pw"), (c.SessionName, c.SharedSessionsDirectory, c.NewTab, c.OtherParameters, c.UserName, c.Password));
         }
 
         [Fact]

@@ -1127,6 +1127,16 @@ namespace Daldevel.RemoteDesktopManager
             ConnectionModel.Group = group;
         }
 
+        [Action("butChooseFileClick:")]
+        private void butChooseFileClick(NSObject sender)
+        {
+            NSOpenPanel panel = NSOpenPanel.OpenPanel;
+            if (panel.RunModal() == 1)
+            {
+                ConnectionModel.DocumentFileName = panel.Url.Path;
+            }
+        }
+
         [Action("butBrowseCredentialsClick:")]
         private void butBrowseCredentialsClick(NSObject sender)
         {

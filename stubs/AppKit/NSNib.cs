@@ -190,7 +190,11 @@ namespace AppKit
 					p.SelectItem(Math.Max(0, Array.FindIndex(p.Menu.Items, i => i.State == NSCellStateValue.On)));
 				foreach (var (c, obj) in connections)
 					foreach (var b in c.Elements("binding"))
-						obj.Bind(new NSString((string)b.Attribute("name")), Find((string)b.Attribute("destination")), (string)b.Attribute("keyPath"), null);
+					{
+						var option = b.Element("dictionary")?.Element("string");
+						obj.Bind(new NSString((string)b.Attribute("name")), Find((string)b.Attribute("destination")), (string)b.Attribute("keyPath"),
+							option == null ? null : new NSDictionary(new NSString((string)option.Attribute("key")), new NSString(option.Value)));
+					}
 			}
 
 			NSObject Find(string id) => id != null && ids.TryGetValue(id, out var o) ? o : null;

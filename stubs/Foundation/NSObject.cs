@@ -67,7 +67,8 @@ namespace Foundation
 		{
 			Unbind(binding);
 			var o = new Observation { Root = observable, Path = keyPath, Owner = this, Binding = binding };
-			o.Apply = v => SetBindingValue(o.Binding, v);
+			bool negate = options?["NSValueTransformerName"]?.ToString() == "NSNegateBoolean";
+			o.Apply = v => SetBindingValue(o.Binding, negate ? !(bool)Kvc.Convert(v, typeof(bool)) : v);
 			Kvo.All.Add(o);
 			o.Fire();
 		}

@@ -5,7 +5,9 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
+using Daldevel.RemoteDesktopManager.Security.AddOns.Mac.SecureCRT;
 using Foundation;
+using RemoteDesktopManager.AddOn;
 
 namespace Client.Scaffolds
 {
@@ -87,6 +89,105 @@ namespace Client.Scaffolds
 				Connection.Image = value?.Data?.ToArray();
 				Connection.ImageName = value?.Name;
 			});
+		}
+
+		public string Host
+		{
+			get => Connection.Host;
+			set => Change("Host", () => Connection.Host = value);
+		}
+
+		public string UserName
+		{
+			get => Connection.GetUserName();
+			set => Change("UserName", () => Connection.SetUserName(value));
+		}
+
+		public string Domain
+		{
+			get => Connection.Domain;
+			set => Change("Domain", () => Connection.SetDomain(value));
+		}
+
+		public string Password
+		{
+			get => Connection.GetPassword();
+			set => Change("Password", () => Connection.SetPassword(value));
+		}
+
+		public string TypingMacro
+		{
+			get => Connection.Events.AfterConnectionTypingMacro;
+			set => Change("TypingMacro", () => Connection.Events.AfterConnectionTypingMacro = value);
+		}
+
+		// A chosen file is the document itself; no file leaves the document's text embedded.
+		public string DocumentFileName
+		{
+			get => Connection.Document.FileName;
+			set => Change("DocumentFileName", () =>
+			{
+				Connection.Document.FileName = value;
+				Connection.Document.DocumentDataMode = string.IsNullOrEmpty(value) ? DocumentDataMode.Embedded : DocumentDataMode.FileExists;
+			});
+		}
+
+		public string DocumentData
+		{
+			get => Connection.Document.Data;
+			set => Change("DocumentData", () => Connection.Document.Data = value);
+		}
+
+		public bool IsEmbeddedDocument => Connection.Document.DocumentDataMode == DocumentDataMode.Embedded;
+
+		public static NSSet KeyPathsForValuesAffectingIsEmbeddedDocument() => new NSSet("DocumentFileName");
+
+		public string DataEntryUrl
+		{
+			get => Connection.DataEntry.Url;
+			set => Change("DataEntryUrl", () => Connection.DataEntry.Url = value);
+		}
+
+		// What the editor shows of each kind: a session's host (an add-on finds its own), a document's file or text, a data entry's URL, SecureCRT's settings.
+		public bool HasHost => ConnectionTypeService.IsSessionType(Connection.ConnectionType) && Connection.AddOn == null;
+
+		public bool IsDocument => Connection.ConnectionType == ConnectionType.Document;
+
+		public bool IsDataEntry => Connection.ConnectionType == ConnectionType.DataEntry;
+
+		public bool IsSecureCRT => Connection.AddOn is SecureCRTAddOn;
+
+		public string SecureCRTSessionName
+		{
+			get => SecureCRT.SessionName;
+			set => ChangeSecureCRT("SecureCRTSessionName", c => c.SessionName = value);
+		}
+
+		public string SecureCRTSharedSessionsDirectory
+		{
+			get => SecureCRT.SharedSessionsDirectory;
+			set => ChangeSecureCRT("SecureCRTSharedSessionsDirectory", c => c.SharedSessionsDirectory = value);
+		}
+
+		public bool SecureCRTNewTab
+		{
+			get => SecureCRT.NewTab;
+			set => ChangeSecureCRT("SecureCRTNewTab", c => c.NewTab = value);
+		}
+
+		public string SecureCRTOtherParameters
+		{
+			get => SecureCRT.OtherParameters;
+			set => ChangeSecureCRT("SecureCRTOtherParameters", c => c.OtherParameters = value);
+		}
+
+		SecureCRTConfiguration SecureCRT => SecureCRTConfiguration.FromXml(Connection.AddOnSettings);
+
+		void ChangeSecureCRT(string key, Action<SecureCRTConfiguration> change)
+		{
+			SecureCRTConfiguration configuration = SecureCRT;
+			change(configuration);
+			Change(key, () => Connection.AddOnSettings = configuration.ToXml());
 		}
 
 		public EnumValueModel CredentialSourceModeValue
