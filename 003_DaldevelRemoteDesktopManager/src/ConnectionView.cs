@@ -8,10 +8,6 @@ namespace Daldevel.RemoteDesktopManager
 	[Register("ConnectionView")]
 	public class ConnectionView : BaseView
 	{
-		public ConnectionView(IntPtr handle) : base(handle)
-		{
-		}
-
 		[Export("initWithCoder:")]
 		public ConnectionView(NSCoder coder) : base(coder)
 		{

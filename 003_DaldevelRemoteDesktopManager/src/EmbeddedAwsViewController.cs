@@ -36,11 +36,6 @@ namespace Daldevel.RemoteDesktopManager
 		[Outlet]
 		NSTabView tabView { get; set; }
 
-		public new EmbeddedAwsView View
-		{
-			get { return (EmbeddedAwsView)base.View; }
-		}
-
 		[Export("securityKeyPairCanCreate")]
 		public bool SecurityKeyPairCanCreate
 		{

@@ -11,10 +11,6 @@ namespace Daldevel.RemoteDesktopManager
 	{
 		CGSize? preferredSize;
 
-		public RegistrationOptionView(IntPtr handle) : base(handle)
-		{
-		}
-
 		[Export("initWithCoder:")]
 		public RegistrationOptionView(NSCoder coder) : base(coder)
 		{

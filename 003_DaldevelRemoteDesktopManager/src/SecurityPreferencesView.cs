@@ -1,4 +1,3 @@
-using System;
 using Client;
 using Foundation;
 
@@ -7,10 +6,6 @@ namespace Daldevel.RemoteDesktopManager
 	[Register("SecurityPreferencesView")]
 	public class SecurityPreferencesView : BaseView
 	{
-		public SecurityPreferencesView(IntPtr handle) : base(handle)
-		{
-		}
-
 		[Export("initWithCoder:")]
 		public SecurityPreferencesView(NSCoder coder) : base(coder)
 		{

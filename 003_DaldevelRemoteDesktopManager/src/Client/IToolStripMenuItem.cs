@@ -14,7 +14,6 @@ namespace Client
 		List<IToolStripMenuItem> DropDownItems { get; }
 		bool Enabled { get; set; }
 		string KeyEquivalent { get; set; }
-		IImage LargeImage { get; set; }
 		NSEventModifierMask KeyEquivalentModifierMask { get; set; }
 		string Name { get; set; }
 		Func<bool> ShouldEnable { get; set; }

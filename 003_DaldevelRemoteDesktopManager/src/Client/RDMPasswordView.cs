@@ -1,4 +1,3 @@
-using System;
 using AppKit;
 using CoreGraphics;
 using Foundation;
@@ -17,11 +16,6 @@ namespace Client
 		readonly NSButton toggleButton = new NSButton(new CGRect(204, 0, 60, 22)) { Title = "Show", Hidden = true };
 		readonly NSButton optionButton = new NSButton(new CGRect(268, 0, 60, 22)) { Title = "Copy", Hidden = true };
 		bool isEnabled = true;
-
-		public RDMPasswordView(IntPtr handle) : base(handle)
-		{
-			Build();
-		}
 
 		[Export("initWithCoder:")]
 		public RDMPasswordView(NSCoder coder) : base(coder)

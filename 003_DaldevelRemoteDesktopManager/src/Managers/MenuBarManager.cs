@@ -22,11 +22,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			main.MnuTools.DropDownItems.Add(main.MnuTrpPlayer);
 		}
 
-		public MainMenuManager MainMenuManager
-		{
-			get { return this.main; }
-		}
-
 		public override IToolStripMenuItem[] Menus
 		{
 			get

@@ -77,20 +77,13 @@ namespace Daldevel.RemoteDesktopManager
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	/// <summary>
-	/// Creators of views registered per data source type; none gives null and the caller uses its default.
+	/// A view of its own for a data source type: none here, so the caller uses its default.
 	/// </summary>
 	public class ViewControllerFactory
 	{
-		readonly Dictionary<DataSourceType, Func<ConnectionDataSource, object>> creators = new Dictionary<DataSourceType, Func<ConnectionDataSource, object>>();
-
-		public void Register(DataSourceType type, Func<ConnectionDataSource, object> create)
-		{
-			this.creators[type] = create;
-		}
-
 		public object CreateController(ConnectionDataSource dataSource)
 		{
-			return this.creators.TryGetValue(dataSource.DataSourceType, out var create) ? create(dataSource) : null;
+			return null;
 		}
 	}
 

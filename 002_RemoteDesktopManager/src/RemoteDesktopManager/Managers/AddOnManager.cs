@@ -60,7 +60,6 @@ namespace RemoteDesktopManager.Managers
 			{
 				BaseAddOn addOn = AddOns.FirstOrDefault(a => a.AddOnID == entry.AddOnID);
 				entry.InstalledVersion = addOn?.Version ?? string.Empty;
-				entry.Status = addOn == null ? AddOnInfo.AddOnStatus.Available : entry.InstalledVersion == entry.LastVersion ? AddOnInfo.AddOnStatus.Installed : AddOnInfo.AddOnStatus.Outdated;
 			}
 
 			return entries;

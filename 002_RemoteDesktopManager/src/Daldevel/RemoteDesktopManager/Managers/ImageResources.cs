@@ -10,14 +10,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public static IImage CredentialDPSLarge { get; } = BitmapWrapperUtils.CreateBlank(32);
 		public static IImage CredentialKeeperLarge { get; } = BitmapWrapperUtils.CreateBlank(32);
 		public static IImage DashboardMariaDBLarge { get; } = BitmapWrapperUtils.CreateBlank(32);
-		public static IImage DashboardMySQLLarge { get; } = BitmapWrapperUtils.CreateBlank(32);
-		public static IImage DashboardSQLiteLarge { get; } = BitmapWrapperUtils.CreateBlank(32);
 		public static IImage DataSourceMariaDBLarge { get; } = BitmapWrapperUtils.CreateBlank(32);
 		public static IImage DataSourceMariaDBSmall { get; } = BitmapWrapperUtils.CreateBlank(16);
-		public static IImage DataSourceMySQLLarge { get; } = BitmapWrapperUtils.CreateBlank(32);
-		public static IImage DataSourceMySQLSmall { get; } = BitmapWrapperUtils.CreateBlank(16);
-		public static IImage DataSourceSQLiteLarge { get; } = BitmapWrapperUtils.CreateBlank(32);
-		public static IImage DataSourceSQLiteSmall { get; } = BitmapWrapperUtils.CreateBlank(16);
 		public static IImage DocumentOfficeLarge { get; } = BitmapWrapperUtils.CreateBlank(32);
 		public static IImage DocumentOfficeSmall { get; } = BitmapWrapperUtils.CreateBlank(16);
 		public static IImage DocumentPDFLarge { get; } = BitmapWrapperUtils.CreateBlank(32);

@@ -29,13 +29,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		public string Password { get; set; }
 
-		public override IImage DashboardImageLarge { get { return ImageResources.DashboardMySQLLarge; } }
-
 		public override DataSourceType DataSourceType { get { return DataSourceType.MySQL; } }
-
-		public override IImage ImageLarge { get { return ImageResources.DataSourceMySQLLarge; } }
-
-		public override IImage ImageSmall { get { return ImageResources.DataSourceMySQLSmall; } }
 
 		public override string TypeName { get { return TextResources.MySQL; } }
 

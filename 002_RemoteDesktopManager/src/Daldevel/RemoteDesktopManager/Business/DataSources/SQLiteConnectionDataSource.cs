@@ -18,13 +18,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		public string FileName { get; set; }
 
-		public override IImage DashboardImageLarge { get { return ImageResources.DashboardSQLiteLarge; } }
-
 		public override DataSourceType DataSourceType { get { return DataSourceType.SQLite; } }
-
-		public override IImage ImageLarge { get { return ImageResources.DataSourceSQLiteLarge; } }
-
-		public override IImage ImageSmall { get { return ImageResources.DataSourceSQLiteSmall; } }
 
 		public override string TypeName { get { return TextResources.SQLite; } }
 
