@@ -73,7 +73,7 @@ namespace Daldevel.RemoteDesktopManager
 			foreach (var manager in MenuManagers)
 				manager.SetControlStates();
 
-			var bar = new NSMenu(string.Empty);
+			var bar = new NSMenu();
 			foreach (var menu in MenuManagers.SelectMany(manager => manager.Menus).OfType<ToolStripMenuItem>())
 				bar.AddItem(menu.MenuItem);
 			NSApplication.SharedApplication.MainMenu = bar;

@@ -18,10 +18,7 @@ namespace AppKit
 		readonly List<NSMenuItem> items = new List<NSMenuItem>();
 
 		public NSMenu() { }
-		public NSMenu(string aTitle) { Title = aTitle; }
 
-		public virtual string Title { get; set; } = string.Empty;
-		public virtual bool AutoEnablesItems { get; set; } = true;
 		public virtual NSMenuDelegate Delegate { get; set; }
 		public virtual nint Count => items.Count;
 		public virtual NSMenuItem[] Items => items.ToArray();
@@ -60,8 +57,6 @@ namespace AppKit
 
 	public class NSMenuItem : NSObject
 	{
-		NSMenu submenu;
-
 		public NSMenuItem() { }
 		public NSMenuItem(string title) { Title = title; }
 
@@ -72,35 +67,14 @@ namespace AppKit
 		public virtual bool Hidden { get; set; }
 		public virtual bool Alternate { get; set; }
 		public virtual NSCellStateValue State { get; set; }
-		public virtual string KeyEquivalent { get; set; } = string.Empty;
-		public virtual NSEventModifierMask KeyEquivalentModifierMask { get; set; }
-		public virtual nint Tag { get; set; }
-		public virtual NSImage Image { get; set; }
-		public virtual NSObject Target { get; set; }
-		public virtual Selector Action { get; set; }
 		public virtual bool IsSeparatorItem { get; private set; }
 		public virtual NSMenu Menu { get; internal set; }
 		public event EventHandler Activated;
 
-		public virtual NSMenu Submenu
-		{
-			get => submenu;
-			set
-			{
-				submenu = value;
-				if (value != null && string.IsNullOrEmpty(value.Title))
-					value.Title = Title;
-			}
-		}
+		public virtual NSMenu Submenu { get; set; }
 
-		// A click: the handler runs, or the action is sent to its target (or along the responder chain).
-		internal void Click()
-		{
-			if (Activated != null)
-				Activated(this, EventArgs.Empty);
-			else if (Action != null)
-				NSApplication.SharedApplication.SendAction(Action, Target, this);
-		}
+		// A click: the handler runs.
+		internal void Click() => Activated?.Invoke(this, EventArgs.Empty);
 
 		internal string Describe()
 		{

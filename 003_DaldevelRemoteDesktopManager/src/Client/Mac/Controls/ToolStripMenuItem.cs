@@ -18,7 +18,7 @@ namespace Client.Mac.Controls
 	}
 
 	/// <summary>
-	/// A menu entry kept as an NSMenuItem: its properties write through to the item, and its
+	/// A menu entry kept as an NSMenuItem: what the menu shows writes through to the item, and its
 	/// submenu is rebuilt from DropDownItems when it is installed and each time it opens.
 	/// </summary>
 	public class ToolStripMenuItem : IToolStripMenuItem
@@ -26,7 +26,6 @@ namespace Client.Mac.Controls
 		readonly NSMenuItem item;
 		SubMenuDelegate subMenuDelegate;
 		bool enabled = true;
-		IImage templateImage;
 
 		public ToolStripMenuItem() : this(false)
 		{
@@ -82,19 +81,11 @@ namespace Client.Mac.Controls
 			}
 		}
 
-		public string KeyEquivalent
-		{
-			get { return item.KeyEquivalent; }
-			set { item.KeyEquivalent = value ?? string.Empty; }
-		}
+		public string KeyEquivalent { get; set; }
 
 		public IImage LargeImage { get; set; }
 
-		public NSEventModifierMask KeyEquivalentModifierMask
-		{
-			get { return item.KeyEquivalentModifierMask; }
-			set { item.KeyEquivalentModifierMask = value; }
-		}
+		public NSEventModifierMask KeyEquivalentModifierMask { get; set; }
 
 		public string Name { get; set; }
 
@@ -104,15 +95,7 @@ namespace Client.Mac.Controls
 
 		public object Tag { get; set; }
 
-		public IImage TemplateImage
-		{
-			get { return templateImage; }
-			set
-			{
-				templateImage = value;
-				item.Image = value?.ToNSImage();
-			}
-		}
+		public IImage TemplateImage { get; set; }
 
 		public string Text
 		{
@@ -148,11 +131,10 @@ namespace Client.Mac.Controls
 			if (item.Submenu == null)
 			{
 				subMenuDelegate = new SubMenuDelegate(this);
-				item.Submenu = new NSMenu(Text) { AutoEnablesItems = false, Delegate = subMenuDelegate };
+				item.Submenu = new NSMenu() { Delegate = subMenuDelegate };
 			}
 
 			var menu = item.Submenu;
-			menu.Title = Text;
 			menu.RemoveAllItems();
 			foreach (var child in DropDownItems)
 			{
