@@ -25,7 +25,7 @@ namespace Tests
             main = new MainMenuManager();
             ConnectionManager.Open();
             ConnectionManager.SaveConnection(new Connection { Name = "A Server", ConnectionType = ConnectionType.RDPConfigured, Host = "srv", UserName = "admin", Password = "pw", Events = { AfterConnectionTypingMacro = "{TAB}{ENTER}" } });
-            ConnectionManager.SaveConnection(new Connection { Name = "B Admin", ConnectionType = ConnectionType.Credential, UserName = "root", Password = "pw" });
+            ConnectionManager.SaveConnection(new Connection { Name = "B Admin", ConnectionType = ConnectionType.Credential, Credentials = { UserName = "root", Password = "root-pw" } });
             ConnectionManager.SaveConnection(new Connection { Name = "C Web", ConnectionType = ConnectionType.DataEntry, UserName = "me", Password = "pw", DataEntry = { ConnectionType = DataEntryConnectionType.Credentials, Url = "https://example.org" } });
             var app = new AppDelegate(() => new BaseMenuManager[] { new MenuBarManager(main) });
             NSApplication.SharedApplication.Delegate = app;
@@ -79,6 +79,29 @@ namespace Tests
             Select("0");
             NSApplication.SharedApplication.Perform("menu Edit > Run Typing Macro");
             Assert.Equal("KEY: TAB\nKEY: RETURN\n", output.ToString().Replace("\r", ""));
+        }
+
+        [Fact]
+        public void CopyItemsPutTheValuesOfASessionAndOfACredentialEntryOnThePasteboard()
+        {
+            Select("0");
+            foreach (var item in new[] { "Host", "User Name", "Password", "User Name and Password" })
+                NSApplication.SharedApplication.Perform("menu Edit > Clipboard > Copy " + item);
+            Select("1");
+            foreach (var item in new[] { "User Name", "Password" })
+                NSApplication.SharedApplication.Perform("menu Edit > Clipboard > Copy " + item);
+            Assert.Equal("PASTEBOARD: srv\nPASTEBOARD: admin\nPASTEBOARD: pw\nPASTEBOARD: admin\npw\nPASTEBOARD: root\nPASTEBOARD: root-pw\n", output.ToString().Replace("\r", ""));
+        }
+
+        [Fact]
+        public void ExportWithoutCredentialsHoldsNoPassword()
+        {
+            var file = Path.Combine(home.Path, "export.xml");
+            NSApplication.Input = new StringReader("click OK\nchoose " + file + "\n");
+            NSApplication.SharedApplication.Perform("menu File > Export > Export All Sessions…");
+            var text = File.ReadAllText(file);
+            Assert.Contains("<UserName>root</UserName>", text);
+            Assert.DoesNotContain("<Password>", text);
         }
     }
 }

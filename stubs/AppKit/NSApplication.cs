@@ -131,9 +131,10 @@ namespace AppKit
 			return chain.Where(o => o != null).Any(o => Kvc.Perform(o, theAction.Name, sender));
 		}
 
-		// Runs one command line; false once the application has ended.
+		// Runs one command line, after the calls handed to the main thread; false once the application has ended.
 		public bool Perform(string line)
 		{
+			NSObject.RunMainThreadCalls();
 			line = line.Trim();
 			var sp = line.IndexOf(' ');
 			var cmd = sp < 0 ? line : line.Substring(0, sp);

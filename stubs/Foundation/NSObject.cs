@@ -1,4 +1,5 @@
-// Stand-in for Foundation's NSObject: key-value coding and observing by [Export] name, bindings, selectors.
+// Stand-in for Foundation's NSObject: key-value coding and observing by [Export] name, bindings, selectors,
+// calls handed to the main thread (the command loop runs them before its next command).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -92,6 +93,16 @@ namespace Foundation
 		static bool Same(string a, string b) => string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
 
 		public void PerformSelector(Selector sel, NSObject obj, double delay) => Kvc.Perform(this, sel.Name, obj);
+
+		static readonly System.Collections.Concurrent.ConcurrentQueue<Action> mainThread = new System.Collections.Concurrent.ConcurrentQueue<Action>();
+
+		public void BeginInvokeOnMainThread(Action action) => mainThread.Enqueue(action);
+
+		internal static void RunMainThreadCalls()
+		{
+			while (mainThread.TryDequeue(out var action))
+				action();
+		}
 
 		public void Dispose()
 		{

@@ -59,7 +59,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 			HasOverrideAvailableSelection = IsSingle && IsSessionType && ConnectionTypeService.SupportUserSettings(Connection.ConnectionType, Connection.ConnectionSubType);
 			IsVPNVisible = CurrentConnectionsWithGroups.Any(c => c.VPN.Mode != VPNMode.None);
 			AllowRemoteTools = IsSingle && RemoteCommandService.SupportsRemoteCommands(Connection);
-			AllowInventoryReport = SecurityRoleService.CanExecuteInventoryReport(SingleConnection);
 			ToolSingleExecuteAreAvailable = IsSingle && !string.IsNullOrEmpty(Connection.Host);
 
 			// No data source here keeps check-out state: nothing is checked out, so a check-out is never missing.
@@ -128,7 +127,10 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public bool HasOverrideAvailableSelection { get; }
 		public bool IsVPNVisible { get; }
 		public bool AllowRemoteTools { get; }
-		public bool AllowInventoryReport { get; }
+		/// <summary>
+		/// A host's inventory is read through a channel to the remote Windows host that this client does not have.
+		/// </summary>
+		public bool AllowInventoryReport { get { return false; } }
 		public bool ToolSingleExecuteAreAvailable { get; }
 		public bool CanCheckOut { get; }
 		public bool ContainsCheckedOut { get { return false; } }

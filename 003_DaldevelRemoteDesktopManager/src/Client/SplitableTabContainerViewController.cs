@@ -40,12 +40,16 @@ namespace Client
 				tabView.Select(tab);
 		}
 
+		/// <summary>
+		/// A closed tab's view is disposed: what it runs ends with it.
+		/// </summary>
 		public void Close(IFormConnectionContainer view)
 		{
 			foreach (var tab in views.Where(pair => pair.Value == view).Select(pair => pair.Key).ToList())
 			{
 				tabView.Remove(tab);
 				views.Remove(tab);
+				(view as System.IDisposable)?.Dispose();
 			}
 		}
 

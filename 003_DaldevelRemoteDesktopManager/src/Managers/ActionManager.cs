@@ -56,11 +56,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return DialogHelper.RunSheetForController(controller) == DialogResult.OK ? controller.SelectedIndex : -1;
 		}
 
-		static void ShowSessionList(string title, Connection[] connections)
+		static void ShowSessionList(string title, Connection[] connections, Action<Connection> action = null)
 		{
 			var index = ShowList(title, connections.Select(c => string.IsNullOrEmpty(c.Group) ? c.Name : c.Group + "\\" + c.Name).ToArray());
 			if (index >= 0)
-				OpenConnection(connections[index]);
+				(action ?? (c => OpenConnection(c)))(connections[index]);
 		}
 
 		/// <summary>
@@ -291,8 +291,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				return null;
 			const string characters = "abcdefghijkmnopqrstuvwxyzABCDEFGHJKLMNPQRSTUVWXYZ23456789!@#$%&*?-_";
 			var password = new string(Enumerable.Range(0, length).Select(i => characters[RandomNumberGenerator.GetInt32(characters.Length)]).ToArray());
-			NSPasteboard.GeneralPasteboard.ClearContents();
-			NSPasteboard.GeneralPasteboard.SetStringForType(password, NSPasteboard.NSPasteboardTypeString);
+			SetClipboard(password);
 			return password;
 		}
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Client;
 using Client.Scaffolds;
@@ -222,6 +221,31 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			On(MnuOpenExternalConnection, (s, e) => Open(false));
 			On(MnuRunTypingMacro, RunTypingMacroClick);
 			On(MnuDataEntryRunTypingMacro, RunTypingMacroClick);
+			On(MnuDataEntryRunTypingMacroFromList, (s, e) => ActionManager.RunTypingMacroFromList());
+			On(MnuClipboardHost, (s, e) => ActionManager.SetClipboard(string.Join("\n", Source.CurrentConnections.Select(c => c.Host).Where(h => !string.IsNullOrEmpty(h)))));
+			On(MnuClipboardUrl, (s, e) => ActionManager.SetClipboard(Source.CurrentConnectionWithGroup.DataEntry.Url));
+			On(MnuClipboardConnectionString, (s, e) => ActionManager.SetClipboard(ActionManager.GetConnectionString(Source.CurrentConnectionWithGroup)));
+			On(MnuClipboardUserName, (s, e) => ActionManager.SetClipboard(Source.CurrentConnectionWithGroup.GetUserName()));
+			On(MnuDataEntryCopyUserName, (s, e) => ActionManager.SetClipboard(Source.CurrentConnectionWithGroup.GetUserName()));
+			On(MnuClipboardPassword, (s, e) => ActionManager.SetClipboard(Source.CurrentConnectionWithGroup.GetPassword()));
+			On(MnuDataEntryCopyPassword, (s, e) => ActionManager.SetClipboard(Source.CurrentConnectionWithGroup.GetPassword()));
+			On(MnuClipboardUserNameAndPassword, (s, e) => ActionManager.SetClipboard(Source.CurrentConnectionWithGroup.GetUserName() + "\n" + Source.CurrentConnectionWithGroup.GetPassword()));
+			On(MnuDataEntryCopyUserNameAndPassword, (s, e) => ActionManager.SetClipboard(Source.CurrentConnectionWithGroup.GetUserName() + "\n" + Source.CurrentConnectionWithGroup.GetPassword()));
+			On(MnuClipboardDomain, (s, e) => ActionManager.SetClipboard(Source.CurrentConnectionWithGroup.Domain));
+			On(MnuPasswordView, (s, e) => ActionManager.ViewPassword(Source.CurrentConnectionWithGroup));
+			On(MnuDataEntryPasswordView, (s, e) => ActionManager.ViewPassword(Source.CurrentConnectionWithGroup));
+			On(MnuViewDetails, (s, e) => ActionManager.ShowDetails(Source.CurrentConnectionWithGroup));
+			On(MnuViewInformation, (s, e) => ActionManager.ShowInformation(Source.CurrentConnectionWithGroup));
+			On(MnuDataEntryView, (s, e) => ActionManager.ViewEntry(Source.CurrentConnectionWithGroup));
+			On(MnuDataEntryOpenUrl, (s, e) => ActionManager.OpenUrl(Source.CurrentConnectionWithGroup, false));
+			On(MnuDataEntryExternalView, (s, e) => ActionManager.OpenUrl(Source.CurrentConnectionWithGroup, false));
+			On(MnuDataEntryEmbeddedView, (s, e) => ActionManager.OpenUrl(Source.CurrentConnectionWithGroup, true));
+			On(MnuExportDocument, (s, e) => ActionManager.ExportDocument(Source.CurrentConnectionWithGroup));
+			On(MnuUpdateDocument, (s, e) => ActionManager.UpdateDocument(Source.CurrentConnectionWithGroup));
+			On(MnuPingConnection, (s, e) => ActionManager.RunNetworkTool(Source.CurrentConnections, MnuPingConnection.Text, "ping", "-c", "4"));
+			On(MnuContinuousPingConnection, (s, e) => ActionManager.RunNetworkTool(Source.CurrentConnections, MnuContinuousPingConnection.Text, "ping"));
+			On(MnuTraceRouteConnection, (s, e) => ActionManager.RunNetworkTool(Source.CurrentConnections, MnuTraceRouteConnection.Text, "traceroute"));
+			On(MnuQuickConnect, (s, e) => ActionManager.ShowQuickConnect());
 			On(MnuAddAttachment, (s, e) => AttachmentManager.AddAttachment(Source.CurrentConnectionWithGroup));
 			On(MnuViewAttachments, (s, e) => AttachmentManager.ViewAttachments(Source.CurrentConnectionWithGroup));
 			On(MnuAddConnection, (s, e) => ActionManager.AddConnection());
@@ -306,13 +330,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			ActionManager.EditConnection(Source.CurrentConnectionWithGroup);
 		}
 
-		/// <summary>
-		/// SendKeys takes one key a call, so the macro is sent key by key: a braced name or a single character.
-		/// </summary>
 		void RunTypingMacroClick(object sender, EventArgs e)
 		{
-			foreach (Match key in Regex.Matches(Source.CurrentConnectionWithGroup.Events.AfterConnectionTypingMacro, @"\{[^}]*\}|."))
-				SendKeys.Send(key.Value);
+			ActionManager.RunTypingMacro(Source.CurrentConnectionWithGroup);
 		}
 
 		void SetControlLabels(Connection[] connections, ConnectionControlStates states)

@@ -158,14 +158,17 @@ namespace Daldevel.RemoteDesktopManager.Business
 			return this.AddOn4 == null;
 		}
 
+		/// <summary>
+		/// A credential entry keeps its user name, domain and password in Credentials.
+		/// </summary>
 		public string GetUserName()
 		{
-			return this.AddOn4 != null ? this.AddOn4.GetUserName(this.AddOnSettings) : this.UserName;
+			return this.AddOn4 != null ? this.AddOn4.GetUserName(this.AddOnSettings) : this.ConnectionType == ConnectionType.Credential ? this.Credentials.UserName : this.UserName;
 		}
 
 		public string GetPassword()
 		{
-			return this.AddOn4 != null ? this.AddOn4.GetPassword(this.AddOnSettings) : this.Password;
+			return this.AddOn4 != null ? this.AddOn4.GetPassword(this.AddOnSettings) : this.ConnectionType == ConnectionType.Credential ? this.Credentials.Password : this.Password;
 		}
 
 		public void SetUserName(string userName)
@@ -173,6 +176,10 @@ namespace Daldevel.RemoteDesktopManager.Business
 			if (this.AddOn4 != null)
 			{
 				this.AddOnSettings = this.AddOn4.SetUserName(this.AddOnSettings, userName);
+			}
+			else if (this.ConnectionType == ConnectionType.Credential)
+			{
+				this.Credentials.UserName = userName;
 			}
 			else
 			{
@@ -185,6 +192,10 @@ namespace Daldevel.RemoteDesktopManager.Business
 			if (this.AddOn4 != null)
 			{
 				this.AddOnSettings = this.AddOn4.SetPassword(this.AddOnSettings, password);
+			}
+			else if (this.ConnectionType == ConnectionType.Credential)
+			{
+				this.Credentials.Password = password;
 			}
 			else
 			{
@@ -202,7 +213,15 @@ namespace Daldevel.RemoteDesktopManager.Business
 				return false;
 			}
 
-			this.Domain = domain;
+			if (this.ConnectionType == ConnectionType.Credential)
+			{
+				this.Credentials.Domain = domain;
+			}
+			else
+			{
+				this.Domain = domain;
+			}
+
 			return true;
 		}
 

@@ -5,11 +5,11 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 	public static class RemoteCommandService
 	{
 		/// <summary>
-		/// Remote management tools reach Windows hosts, the ones opened through terminal services.
+		/// Remote management tools need a channel to the Windows host that this client does not have.
 		/// </summary>
 		public static bool SupportsRemoteCommands(Connection connection)
 		{
-			return connection != null && !string.IsNullOrEmpty(connection.Host) && ConnectionTypeService.SupportTerminalServices(connection.ConnectionType);
+			return false;
 		}
 	}
 }

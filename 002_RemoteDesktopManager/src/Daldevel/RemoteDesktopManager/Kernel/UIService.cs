@@ -104,7 +104,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 			}
 		}
 
-		internal static bool ShowAlert(string message, NSAlertStyle style, string informativeText = null)
+		public static bool ShowAlert(string message, NSAlertStyle style, string informativeText = null)
 		{
 			using (var alert = new NSAlert { MessageText = message, AlertStyle = style, InformativeText = informativeText ?? string.Empty })
 			{

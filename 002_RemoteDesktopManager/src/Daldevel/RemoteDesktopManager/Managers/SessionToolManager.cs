@@ -9,11 +9,17 @@ namespace Daldevel.RemoteDesktopManager.Managers
 	public static class SessionToolManager
 	{
 		/// <summary>
-		/// The built-in network tools (named by the item's tag) work on a session's host.
+		/// Of the built-in tools (named by the item's tag) ping and trace route run here, on a session's host;
+		/// Wake on LAN and the inventory report need a channel to the host that this client does not have.
 		/// </summary>
 		public static bool IsNativeSessionToolVisible(Connection connection, string tool)
 		{
-			return tool != null && connection != null && !string.IsNullOrEmpty(connection.Host);
+			return (tool == "Ping" || tool == "ContinuousPing" || tool == "TraceRoute") && HasHost(connection);
+		}
+
+		static bool HasHost(Connection connection)
+		{
+			return connection != null && !string.IsNullOrEmpty(connection.Host);
 		}
 
 		/// <summary>
@@ -46,7 +52,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// </summary>
 		public static bool IsSessionToolVisible(Connection connection, Connection tool)
 		{
-			return tool.ConnectionType == ConnectionType.SessionTool && IsNativeSessionToolVisible(connection, tool.Name);
+			return tool.ConnectionType == ConnectionType.SessionTool && HasHost(connection);
 		}
 	}
 }
