@@ -120,9 +120,10 @@ namespace AppKit
 		// Sends an action to its target, or along the responder chain: the sender's views and their controllers, the key and main windows and their controllers, the application's delegate.
 		public virtual bool SendAction(Selector theAction, NSObject theTarget, NSObject sender) => Kvc.Perform(theTarget, theAction.Name, sender);
 
-		// Runs one command line; false once the application has ended.
+		// Runs one command line, after the calls handed to the main thread; false once the application has ended.
 		public bool Perform(string line)
 		{
+			NSObject.RunMainThreadCalls();
 			line = line.Trim();
 			var sp = line.IndexOf(' ');
 			var cmd = sp < 0 ? line : line.Substring(0, sp);

@@ -104,7 +104,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 			}
 		}
 
-		internal static bool ShowAlert(string message, string informativeText = null)
+		public static bool ShowAlert(string message, string informativeText = null)
 		{
 			using (var alert = new NSAlert { MessageText = message, InformativeText = informativeText ?? string.Empty })
 			{
