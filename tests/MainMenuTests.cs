@@ -125,7 +125,8 @@ namespace Tests
 			Assert.True(OptionManager.Options.HideDetailsPanel);
 			Assert.Equal("Show Details", Menu("Show Details").Trim());
 
-			NSApplication.Input = new StringReader("select 1\nclick OK\n");
+			OptionManager.Options.PlayLists.Add(new Workspace(new WorkspaceSplitItem { ConnectionIDs = { ConnectionManager.Connections[1].ID } }));
+			NSApplication.Input = new StringReader("select 0\nclick OK\n");
 			Assert.Contains("tab \"Web 2\"", Perform("menu View > Play List", "screen"));
 			NSApplication.Input = new StringReader("type name Daily\nclick OK\n");
 			Perform("menu Workspaces > Create Workspace", "menu Window > Close All");

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using AppKit;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
@@ -71,6 +72,24 @@ namespace Tests
             Assert.True(importExport.ImportMenus[0].Enabled);
             ConnectionManager.OpenDataSource(DataSourceTests.MariaDB());
             Assert.False(importExport.ImportMenus[0].Enabled);
+        }
+
+        [Fact]
+        public void UserAndLocalSettingsApplyWhenTheSessionIsOpenedOrEditedAgain()
+        {
+            var server = ConnectionManager.Connections.Single(c => c.Name == "A Server");
+            Select("0");
+            NSApplication.Input = new StringReader("type txtName Mine\nclick OK\nscreen\nclick Cancel\n");
+            NSApplication.SharedApplication.Perform("menu Edit > Modify > Edit User Settings…");
+            NSApplication.SharedApplication.Perform("menu Edit > Modify > Edit User Settings…");
+            Assert.Contains("textField \"Mine\" #txtName", output.ToString());
+            ActionManager.OpenConnection(server);
+            NSApplication.Input = new StringReader("type txtName Here\nclick OK\n");
+            NSApplication.SharedApplication.Perform("menu Edit > Modify > Edit Local Settings…");
+            ActionManager.OpenConnection(server);
+            NSApplication.SharedApplication.Perform("screen");
+            Assert.Contains("tab \"Mine\"\n      tab \"Here\" (selected)", output.ToString().Replace("\r", ""));
+            Assert.Equal("A Server", ConnectionManager.FindConnection(server.ID).Name);
         }
 
         [Fact]

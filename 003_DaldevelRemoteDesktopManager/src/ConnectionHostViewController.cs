@@ -15,7 +15,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	/// <summary>
 	/// Hosts an entry's editor in a sheet. OK asks the editor, then saves the entry: to the data
-	/// source, as a template, or (embedded credentials) not at all, the entry that holds it saving it.
+	/// source, as a template, or (embedded credentials, user or local settings) not at all, the caller keeping it.
 	/// </summary>
 	public class ConnectionHostViewController : BaseViewController
 	{
@@ -56,12 +56,12 @@ namespace Daldevel.RemoteDesktopManager
 		}
 
 		/// <summary>
-		/// Edits the entry in its editor; true when it was saved.
+		/// Edits the entry in its editor; true when it was saved (by the caller, unless overrideMode is None).
 		/// </summary>
-		public static bool Edit(Connection connection, ConnectionEditMode editMode, bool isTemplateMode)
+		public static bool Edit(Connection connection, ConnectionEditMode editMode, bool isTemplateMode, ConnectionOverrideMode overrideMode = ConnectionOverrideMode.None)
 		{
 			using (BaseConnectionViewController editor = CreateEditor(connection))
-			using (var host = new ConnectionHostViewController(editor, connection, connection.ConnectionType, ConnectionOverrideMode.None, editMode, isTemplateMode))
+			using (var host = new ConnectionHostViewController(editor, connection, connection.ConnectionType, overrideMode, editMode, isTemplateMode))
 			{
 				if (DialogHelper.RunSheetForController(host) != DialogResult.OK)
 				{
@@ -111,7 +111,7 @@ namespace Daldevel.RemoteDesktopManager
 				return false;
 			}
 
-			if (overrideMode == ConnectionOverrideMode.EmbeddedCredential)
+			if (overrideMode != ConnectionOverrideMode.None)
 			{
 				return true;
 			}

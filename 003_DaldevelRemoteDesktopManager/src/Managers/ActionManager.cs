@@ -68,6 +68,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// </summary>
 		public static void OpenConnection(Connection connection, bool? embedded = null)
 		{
+			connection = ApplyOverrides(connection);
 			bool inTab = embedded ?? !ConnectionTypeService.SupportExternal(connection.ConnectionType, connection.ConnectionSubType);
 			if (!inTab && global::RemoteDesktopManager.Managers.AddOnManager.ConnectExternal(connection) == null)
 				return;
@@ -112,7 +113,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		public static void ShowPlayListManager()
 		{
-			ShowSessionList(UIResources.mnuPlayList, UIService.GetViewModeConnections(ConnectionManager.Connections).Where(c => c.ConnectionType != ConnectionType.Group).ToArray());
+			ShowSessionList(UIResources.mnuPlayList, FindConnections(OptionManager.Options.PlayLists.SelectMany(p => p.Root.ConnectionIDs).Distinct()));
 		}
 
 		public static bool ChangeMasterKey()
@@ -312,7 +313,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		public static void ViewLogLocal()
 		{
-			ShowSessionList(UIResources.mnuViewConnectionLogLocal, OptionManager.Options.MostRecentlyUsed.Select(ConnectionManager.FindConnection).Where(c => c != null).ToArray());
+			ShowSessionList(UIResources.mnuViewConnectionLogLocal, FindConnections(OptionManager.Options.MostRecentlyUsed));
 		}
 
 		public static void ViewLogGlobal()

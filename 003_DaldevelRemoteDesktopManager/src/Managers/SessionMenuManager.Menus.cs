@@ -237,6 +237,23 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			On(mnuImportFile, (s, e) => ImportExportManager.Import());
 			On(mnuExportAll, (s, e) => ImportExportManager.Export(null));
 			On(mnuExportSelection, (s, e) => ImportExportManager.Export(new ConnectionControlStates(Source).CurrentConnectionsWithGroups));
+			On(MnuAddToLocalFavorites, (s, e) => ActionManager.SetFavorite(Selected, true));
+			On(MnuRemoveFromLocalFavorites, (s, e) => ActionManager.SetFavorite(Selected, false));
+			On(MnuStatusEdit, (s, e) => ActionManager.EditStatus(Selected));
+			On(MnuCreatePlayList, (s, e) => ActionManager.CreatePlayList(Source.CurrentConnections));
+			On(MnuAddToPlayList, (s, e) => ActionManager.AddToPlayList(Source.CurrentConnections));
+			On(MnuPlayListManager, (s, e) => ActionManager.ManagePlayLists());
+			On(MnuBatchEditGeneral, (s, e) => ActionManager.BatchEditEntries(Source.CurrentConnections));
+			On(MnuBatchEditSession, (s, e) => ActionManager.BatchEditSessionSettings(Source.CurrentConnections));
+			On(MnuBatchEditChangeCredential, (s, e) => ActionManager.BatchChangeCredentials(Source.CurrentConnections));
+			On(MnuBatchEditChangeHostName, (s, e) => ActionManager.BatchChangeHostName(Source.CurrentConnections));
+			On(MnuBatchEditResetCredential, (s, e) => ActionManager.BatchResetCredentials(Source.CurrentConnections, false));
+			On(MnuBatchEditResetPassword, (s, e) => ActionManager.BatchResetCredentials(Source.CurrentConnections, true));
+			On(MnuBatchEditBatchActions, (s, e) => ActionManager.RunBatchAction(MnuBatchEdit.DropDownItems.OfType<ToolStripMenuItem>().Where(i => i != MnuBatchEditBatchActions && i.Visible && i.Enabled && i.Command != null).ToArray()));
+			On(MnuEditConnectionOverride, (s, e) => ActionManager.EditOverrides(Source.CurrentConnections, false));
+			On(MnuEditConnectionLocalOverride, (s, e) => ActionManager.EditOverrides(Source.CurrentConnections, true));
+			On(MnuBatchEditConnectionOverride, (s, e) => ActionManager.EditOverrides(Source.CurrentConnections, false));
+			On(MnuBatchEditConnectionLocalOverride, (s, e) => ActionManager.EditOverrides(Source.CurrentConnections, true));
 		}
 
 		public override IToolStripMenuItem[] Menus
@@ -257,6 +274,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public IConnectionSource Source
 		{
 			get { return MainForm as IConnectionSource; }
+		}
+
+		/// <summary>
+		/// The selected entries; a selected group itself rather than the entries it holds.
+		/// </summary>
+		Connection[] Selected
+		{
+			get { return Source.CurrentGroupConnection != null ? new[] { Source.CurrentGroupConnection } : Source.CurrentConnections; }
 		}
 
 		/// <summary>

@@ -78,6 +78,16 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public System.Collections.Generic.List<string> LocalFavorites { get; set; } = new System.Collections.Generic.List<string>();
 
 		/// <summary>
+		/// The play lists: each a name and the IDs of its sessions.
+		/// </summary>
+		public System.Collections.Generic.List<Workspace> PlayLists { get; set; } = new System.Collections.Generic.List<Workspace>();
+
+		/// <summary>
+		/// This computer's overrides of entries, applied when they are opened.
+		/// </summary>
+		public System.Collections.Generic.List<Connection> ConnectionOverrides { get; set; } = new System.Collections.Generic.List<Connection>();
+
+		/// <summary>
 		/// IDs of the sessions opened last, the most recent first.
 		/// </summary>
 		public System.Collections.Generic.List<string> MostRecentlyUsed { get; set; } = new System.Collections.Generic.List<string>();

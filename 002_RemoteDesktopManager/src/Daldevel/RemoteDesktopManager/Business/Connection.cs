@@ -134,6 +134,10 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string JumpConnectionID { get; set; }
 
+		public ConnectionStatus Status { get; set; }
+
+		public string StatusMessage { get; set; }
+
 		/// <summary>
 		/// A deep copy through the XML form; a new ID unless keepID, no children unless keepChildren.
 		/// </summary>

@@ -19,12 +19,23 @@ namespace Daldevel.RemoteDesktopManager.Business
 		EmbeddedCredential = 5
 	}
 
+	// An entry's status, kept with it and edited from Edit > Status.
+	public enum ConnectionStatus
+	{
+		Default = 0,
+		Disabled = 1,
+		Expired = 2,
+		Locked = 3,
+		Warning = 4
+	}
+
 	// How the edited entry is kept: None saves it to the data source, EmbeddedCredential leaves the
-	// saving to the entry that embeds it.
+	// saving to the entry that embeds it, UserSettings to the caller that keeps it as an override.
 	public enum ConnectionOverrideMode
 	{
 		None = 0,
-		EmbeddedCredential = 1
+		EmbeddedCredential = 1,
+		UserSettings = 2
 	}
 
 	// ConnectionType edits the default settings of a type; InternalUri an entry opened by an internal link.

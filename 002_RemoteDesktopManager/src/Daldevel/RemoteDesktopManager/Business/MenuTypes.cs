@@ -77,7 +77,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	}
 
 	/// <summary>
-	/// The user's own settings for the credential services, kept per user.
+	/// The user's own settings for the credential services and the user's overrides of entries, kept per user.
 	/// </summary>
 	public class UserSettings
 	{
@@ -96,6 +96,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string MyPersonalPassword { get; set; }
 
 		public string MyPersonalPrivateKeyFile { get; set; }
+
+		public System.Collections.Generic.List<Connection> ConnectionOverrides { get; set; } = new System.Collections.Generic.List<Connection>();
 	}
 
 	public class Repository
