@@ -46,7 +46,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		static bool Confirm(string message)
 		{
-			using (var alert = new NSAlert { MessageText = message, AlertStyle = NSAlertStyle.Warning })
+			using (var alert = new NSAlert { MessageText = message })
 			{
 				alert.AddButton("OK");
 				alert.AddButton("Cancel");
