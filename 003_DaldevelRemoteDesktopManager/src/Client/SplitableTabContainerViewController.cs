@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using AppKit;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Client
 {
@@ -40,6 +42,9 @@ namespace Client
 				tabView.Select(tab);
 		}
 
+		/// <summary>
+		/// Closes the view's tab; a session shown only there is no longer opened.
+		/// </summary>
 		public void Close(IFormConnectionContainer view)
 		{
 			foreach (var tab in views.Where(pair => pair.Value == view).Select(pair => pair.Key).ToList())
@@ -47,6 +52,23 @@ namespace Client
 				tabView.Remove(tab);
 				views.Remove(tab);
 			}
+			var connection = Connection(view);
+			if (connection != null && ViewsOf(connection).Length == 0)
+				OpenedConnectionManager.Closed(connection);
+			BaseMenuManager.MainForm?.RefreshView(false);
+		}
+
+		static Connection Connection(IFormConnectionContainer view)
+		{
+			return (view as BaseEmbeddedViewController)?.EmbeddedConnectionResult?.Connection;
+		}
+
+		/// <summary>
+		/// The views that show the session.
+		/// </summary>
+		public Daldevel.RemoteDesktopManager.IEmbeddedView[] ViewsOf(Connection connection)
+		{
+			return views.Values.Where(view => Connection(view)?.ID == connection.ID).Cast<Daldevel.RemoteDesktopManager.IEmbeddedView>().ToArray();
 		}
 
 		public void CloseAll()
@@ -73,8 +95,7 @@ namespace Client
 		public Daldevel.RemoteDesktopManager.Business.WorkspaceSplitItem ToWorkspaceSplitItem()
 		{
 			var item = new Daldevel.RemoteDesktopManager.Business.WorkspaceSplitItem();
-			item.ConnectionIDs.AddRange(views.Values.Select(view => (view as BaseEmbeddedViewController)?.EmbeddedConnectionResult?.Connection)
-				.Where(connection => connection != null).Select(connection => connection.ID));
+			item.ConnectionIDs.AddRange(views.Values.Select(Connection).Where(connection => connection != null).Select(connection => connection.ID));
 			return item;
 		}
 	}

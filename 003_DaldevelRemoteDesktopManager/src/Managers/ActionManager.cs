@@ -64,16 +64,22 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
-		/// Opens the session in a tab of the main window or in its add-on's program, by default as its type supports.
+		/// Opens the session in a tab of the main window or in its add-on's program, by default as its display mode
+		/// and type support; its VPN first when its mode asks, its typing macro once open.
 		/// </summary>
-		public static void OpenConnection(Connection connection, bool? embedded = null)
+		public static void OpenConnection(Connection connection, bool? embedded = null, bool fullScreen = false)
 		{
-			bool inTab = embedded ?? !ConnectionTypeService.SupportExternal(connection.ConnectionType, connection.ConnectionSubType);
+			if (connection.VPN.Mode == VPNMode.Always)
+				OpenVPN(connection);
+			bool inTab = embedded ?? (connection.DisplayMode != ConnectionDisplayMode.Window && ConnectionTypeService.SupportEmbedded(connection.ConnectionType, connection.ConnectionSubType)
+				|| !ConnectionTypeService.SupportExternal(connection.ConnectionType, connection.ConnectionSubType));
 			if (!inTab && global::RemoteDesktopManager.Managers.AddOnManager.ConnectExternal(connection) == null)
 				return;
 			if (inTab && !EmbeddedViewManager.OpenConnection(connection))
-				EmbeddedViewManager.Open(connection, new SessionViewController(connection), OpenConnectionMode.Normal);
+				EmbeddedViewManager.Open(connection, new SessionViewController(connection, fullScreen), OpenConnectionMode.Normal);
 			OpenedConnectionManager.Opened(connection, inTab);
+			RunTypingMacro(connection);
+			BaseMenuManager.MainForm?.RefreshView(false);
 		}
 
 		public static Connection BrowseCredentials(Connection[] credentials = null)

@@ -61,6 +61,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			Tabs?.Close(container);
 		}
 
+		/// <summary>
+		/// The views in the tabs that show the session.
+		/// </summary>
+		public static IEmbeddedView[] ViewsOf(Connection connection)
+		{
+			return Tabs?.ViewsOf(connection) ?? new IEmbeddedView[0];
+		}
+
 		public static void CloseAllEmbeddedView()
 		{
 			Tabs?.CloseAll();

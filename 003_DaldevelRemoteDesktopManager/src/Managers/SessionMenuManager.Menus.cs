@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.RegularExpressions;
-using System.Windows.Forms;
 using Client;
 using Client.Scaffolds;
 using Client.Mac.Controls;
@@ -220,12 +218,30 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			On(MnuDefaultOpenConnection, (s, e) => Open(null));
 			On(MnuOpenEmbeddedConnection, (s, e) => Open(true));
 			On(MnuOpenExternalConnection, (s, e) => Open(false));
+			On(MnuOpenConsoleConnection, (s, e) => OpenWith(c => c.Console = true));
+			On(MnuOpenNoConsoleConnection, (s, e) => OpenWith(c => c.Console = false));
+			On(MnuOpenFullScreenConnection, (s, e) => Open(true, true));
+			On(MnuOpenNoCredentialLogon, (s, e) => OpenWith(c => ActionManager.SetCredentials(c, null)));
+			On(MnuOpenConsoleNoCredentialLogon, (s, e) => OpenWith(c => { c.Console = true; ActionManager.SetCredentials(c, null); }));
+			On(MnuOpenFromCredentialEntry, (s, e) => ActionManager.OpenWithCredentialEntry(Source.CurrentConnections));
+			On(MnuOpenFromTemplate, (s, e) => ActionManager.OpenWithTemplate(Source.CurrentConnectionWithGroup));
+			On(MnuOpenPromptAlternateHost, (s, e) => ActionManager.OpenWithAlternateHost(Source.CurrentConnectionWithGroup));
+			On(MnuOpenShareFolders, (s, e) => ActionManager.OpenSharedFolders(Source.CurrentConnectionWithGroup));
+			On(MnuOpenNoVPN, (s, e) => OpenWith(c => c.VPN.Mode = VPNMode.NoVPN));
+			On(MnuVPNOpen, (s, e) => ActionManager.OpenVPN(Source.CurrentConnectionWithGroup));
+			On(MnuVPNClose, (s, e) => ActionManager.CloseVPN(Source.CurrentConnectionWithGroup));
+			On(MnuClose, (s, e) => ActionManager.CloseConnections(Source.CurrentConnections));
+			On(MnuCloseAll, (s, e) => ActionManager.CloseConnections(Source.CurrentConnections));
+			On(MnuLogOff, (s, e) => ActionManager.CloseConnections(Source.CurrentConnections));
+			On(MnuLogOffAll, (s, e) => ActionManager.CloseConnections(Source.CurrentConnections));
+			On(MnuFocus, (s, e) => ActionManager.FocusConnection(Source.CurrentConnectionWithGroup));
+			On(MnuReconnect, (s, e) => ActionManager.Reconnect(Source.CurrentConnectionWithGroup));
 			On(MnuRunTypingMacro, RunTypingMacroClick);
 			On(MnuDataEntryRunTypingMacro, RunTypingMacroClick);
 			On(MnuAddAttachment, (s, e) => AttachmentManager.AddAttachment(Source.CurrentConnectionWithGroup));
 			On(MnuViewAttachments, (s, e) => AttachmentManager.ViewAttachments(Source.CurrentConnectionWithGroup));
 			On(MnuAddConnection, (s, e) => ActionManager.AddConnection());
-			On(MnuAddEntry, (s, e) => ActionManager.AddConnection(new ConnectionItemListViewModel { CanLoadSessionTypes = true, CanLoadCredentialTypes = true, CanLoadGroupTypes = true, CanLoadDataEntryTypes = true, CanLoadDocumentTypes = true, CanLoadContactTypes = true }));
+			On(MnuAddEntry, (s, e) => ActionManager.AddConnection(new ConnectionItemListViewModel { CanLoadSessionTypes = true, CanLoadCredentialTypes = true, CanLoadGroupTypes = true, CanLoadDataEntryTypes = true, CanLoadDocumentTypes = true, CanLoadContactTypes = true, CanLoadVPNTypes = true }));
 			On(MnuAddGroup, (s, e) => ActionManager.AddConnection(new ConnectionItemListViewModel { CanLoadGroupTypes = true }));
 			On(MnuAddCredential, (s, e) => ActionManager.AddConnection(new ConnectionItemListViewModel { CanLoadCredentialTypes = true }));
 			On(MnuAddDataEntry, (s, e) => ActionManager.AddConnection(new ConnectionItemListViewModel { CanLoadDataEntryTypes = true }));
@@ -295,10 +311,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// <summary>
 		/// Opens the selected sessions in a tab or in their add-on's program, by default as their type supports.
 		/// </summary>
-		void Open(bool? embedded)
+		void Open(bool? embedded, bool fullScreen = false)
 		{
 			foreach (Connection connection in new ConnectionControlStates(Source).CurrentConnections)
-				ActionManager.OpenConnection(connection, embedded);
+				ActionManager.OpenConnection(connection, embedded, fullScreen);
+		}
+
+		void OpenWith(Action<Connection> change)
+		{
+			ActionManager.OpenConnections(Source.CurrentConnections, change);
 		}
 
 		void EditConnectionClick(object sender, EventArgs e)
@@ -306,13 +327,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			ActionManager.EditConnection(Source.CurrentConnectionWithGroup);
 		}
 
-		/// <summary>
-		/// SendKeys takes one key a call, so the macro is sent key by key: a braced name or a single character.
-		/// </summary>
 		void RunTypingMacroClick(object sender, EventArgs e)
 		{
-			foreach (Match key in Regex.Matches(Source.CurrentConnectionWithGroup.Events.AfterConnectionTypingMacro, @"\{[^}]*\}|."))
-				SendKeys.Send(key.Value);
+			ActionManager.RunTypingMacro(Source.CurrentConnectionWithGroup);
 		}
 
 		void SetControlLabels(Connection[] connections, ConnectionControlStates states)

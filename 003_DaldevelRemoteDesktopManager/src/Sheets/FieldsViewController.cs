@@ -3,6 +3,7 @@ using AppKit;
 using Client;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
 
 namespace Daldevel.RemoteDesktopManager
@@ -44,12 +45,13 @@ namespace Daldevel.RemoteDesktopManager
 	}
 
 	/// <summary>
-	/// Stand-in for the engines that show a session in its tab (remote desktop, terminal, …), which are
-	/// not here: the tab shows the session's name, type and host.
+	/// Stand-in for the engines that show a session in its tab (remote desktop, terminal, VNC, browser, …),
+	/// which are not here: the tab shows the session's name and type and what it was opened with.
 	/// </summary>
 	public class SessionViewController : EmbeddedTextViewController
 	{
-		public SessionViewController(Connection connection) : base(new EmbeddedConnectionResult(connection), new NSAttributedString(string.Format("{0}\n{1}\n{2}", connection.Name, connection.ConnectionType, connection.Host)))
+		public SessionViewController(Connection connection, bool fullScreen) : base(new EmbeddedConnectionResult(connection),
+			new NSAttributedString(string.Format(UIResources.lblSessionOpenedWithXXXXXX, connection.Name, connection.ConnectionType, connection.Host, connection.GetUserName(), connection.Console, fullScreen)))
 		{
 			this.Title = connection.Name;
 		}

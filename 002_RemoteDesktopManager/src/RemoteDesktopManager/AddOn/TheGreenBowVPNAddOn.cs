@@ -1,15 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Runtime.InteropServices;
 using RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Data.Security;
+using Daldevel.RemoteDesktopManager.Kernel;
 using Core.Graphics;
 using Core;
 
 namespace RemoteDesktopManager.AddOn
 {
 	/// <summary>
-	/// VPN add-on entry for TheGreenBow; its path properties and connection list always return
+	/// VPN add-on entry for TheGreenBow; its other path properties and connection list always return
 	/// empty values.
 	/// </summary>
 	public class TheGreenBowVPNAddOn : BaseVPNAddOn3
@@ -25,9 +27,9 @@ namespace RemoteDesktopManager.AddOn
 		}
 
 		/// <summary>
-		/// Always empty; callers cannot find an application path from this.
+		/// Where the application is installed, looked for as a session add-on's is; empty when it is not.
 		/// </summary>
-		public static string ApplicationPath { get { return string.Empty; } }
+		public static string ApplicationPath { get { return InstallationPathService.GetFullPathForApplication(APPLICATION_NAME); } }
 
 		public static string InstallationPath { get { return string.Empty; } }
 
@@ -44,6 +46,11 @@ namespace RemoteDesktopManager.AddOn
 		public override string Name { get { return "IPSec TheGreenBow VPN"; } }
 
 		public override IImage SmallImage { get { return Daldevel.RemoteDesktopManager.Properties.Resources.VPNTheGreenBowVPNSmall; } }
+
+		public override Process Connect()
+		{
+			return Start(ApplicationPath, APPLICATION_NAME);
+		}
 
 		/// <summary>
 		/// Always returns a new empty list; both arguments are ignored.

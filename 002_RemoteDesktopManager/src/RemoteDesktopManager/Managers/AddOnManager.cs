@@ -37,6 +37,14 @@ namespace RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
+		/// The VPN add-on of a VPN entry's application sub type.
+		/// </summary>
+		public static BaseVPNAddOn3 FindVPNAddOn(string subType)
+		{
+			return VPNAddOns.FirstOrDefault(a => a.AddOnID.ToString() == subType);
+		}
+
+		/// <summary>
 		/// Opens an add-on session in the add-on's program; null when it does not open.
 		/// </summary>
 		public static Process ConnectExternal(Connection connection)

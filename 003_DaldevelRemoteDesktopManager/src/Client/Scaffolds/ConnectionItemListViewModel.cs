@@ -59,6 +59,11 @@ namespace Client.Scaffolds
 				items.AddRange(Enum.GetValues<CredentialType>().Select(c => new ConnectionTypeDescriptor(ConnectionType.Credential, c.ToString(), c.ToString())));
 			}
 
+			if (CanLoadVPNTypes)
+			{
+				items.AddRange(AddOnManager.VPNAddOns.Select(a => new ConnectionTypeDescriptor(VPNApplication.AddOn, a.AddOnID.ToString(), a.Name)));
+			}
+
 			AddIf(items, CanLoadGroupTypes, ConnectionType.Group);
 			AddIf(items, CanLoadDocumentTypes, ConnectionType.Document);
 			AddIf(items, CanLoadDataEntryTypes, ConnectionType.DataEntry);
@@ -67,10 +72,12 @@ namespace Client.Scaffolds
 			return items.ToArray();
 		}
 
-		// A new entry of the kind, from its default template.
+		// A new entry of the kind, from its default template, its kind kept as its editor keeps a picked one.
 		public static Connection CreateConnection(IConnectionTypeDescriptor descriptor)
 		{
-			return TemplateService.CreateConnection(ConnectionTypeDescriptor.ToConnectionType(descriptor.TypeValue), descriptor.SubType);
+			Connection connection = TemplateService.CreateConnection(ConnectionTypeDescriptor.ToConnectionType(descriptor.TypeValue), descriptor.SubType);
+			ConnectionHostViewController.CreateEditor(connection).SaveSelectedType(new[] { descriptor });
+			return connection;
 		}
 
 		static void AddIf(List<IConnectionTypeDescriptor> items, bool load, ConnectionType type)

@@ -38,6 +38,7 @@ namespace Client.Scaffolds
 	public class ConnectionModel : NSObject
 	{
 		NSArray availableCredentialConnections;
+		NSArray availableVPNConnections;
 		NSImage image;
 
 		public ConnectionModel(Connection connection)
@@ -45,6 +46,7 @@ namespace Client.Scaffolds
 			Connection = connection;
 			AvailableCredentialModes = EnumValueModel.FromEnum<CredentialSourceMode>();
 			AvailableDisplayModes = EnumValueModel.FromEnum<ConnectionDisplayMode>();
+			AvailableVPNModes = EnumValueModel.FromEnum<VPNMode>();
 			Jump = new ConnectionJumpModel(connection);
 		}
 
@@ -53,6 +55,8 @@ namespace Client.Scaffolds
 		public NSArray AvailableCredentialModes { get; private set; }
 
 		public NSArray AvailableDisplayModes { get; private set; }
+
+		public NSArray AvailableVPNModes { get; private set; }
 
 		public ConnectionJumpModel Jump { get; private set; }
 
@@ -120,17 +124,31 @@ namespace Client.Scaffolds
 		}
 
 		// The credential entries a linked session can point at.
-		public NSArray AvailableCredentialConnections => availableCredentialConnections ??= NSArray.FromNSObjects(
-			ConnectionService.Credentials.Select(c => (NSObject)new ConnectionModel(c)).ToArray());
+		public NSArray AvailableCredentialConnections => availableCredentialConnections ??= Models(ConnectionService.Credentials);
 
 		public ConnectionModel CredentialConnection
 		{
-			get => AvailableCredentialConnections.ToManagedArray<ConnectionModel>().FirstOrDefault(c => c.Connection.ID == Connection.CredentialConnectionID)
+			get => Find(AvailableCredentialConnections, Connection.CredentialConnectionID)
 				?? (Connection.CredentialConnection == null ? null : new ConnectionModel(Connection.CredentialConnection));
 			set => Change("CredentialConnection", () => Connection.CredentialConnectionID = value?.Connection.ID);
 		}
 
 		public string CredentialConnectionID => Connection.CredentialConnectionID;
+
+		public EnumValueModel VPNModeValue
+		{
+			get => Find(AvailableVPNModes, (int)Connection.VPN.Mode);
+			set => Change("VPNModeValue", () => Connection.VPN.Mode = (VPNMode)(value?.Value ?? 0));
+		}
+
+		// The VPN entries a session can go through.
+		public NSArray AvailableVPNConnections => availableVPNConnections ??= Models(ConnectionManager.Connections.Where(c => c.ConnectionType == ConnectionType.VPNFile));
+
+		public ConnectionModel VPNConnection
+		{
+			get => Find(AvailableVPNConnections, Connection.VPN.ConnectionID);
+			set => Change("VPNConnection", () => Connection.VPN.ConnectionID = value?.Connection.ID);
+		}
 
 		public string CredentialConnectionGroup
 		{
@@ -166,6 +184,16 @@ namespace Client.Scaffolds
 		static EnumValueModel Find(NSArray values, int value)
 		{
 			return values.ToManagedArray<EnumValueModel>().FirstOrDefault(v => v.Value == value);
+		}
+
+		static ConnectionModel Find(NSArray models, string id)
+		{
+			return models.ToManagedArray<ConnectionModel>().FirstOrDefault(c => c.Connection.ID == id);
+		}
+
+		static NSArray Models(System.Collections.Generic.IEnumerable<Connection> connections)
+		{
+			return NSArray.FromNSObjects(connections.Select(c => (NSObject)new ConnectionModel(c)).ToArray());
 		}
 
 		void Change(string key, Action change)

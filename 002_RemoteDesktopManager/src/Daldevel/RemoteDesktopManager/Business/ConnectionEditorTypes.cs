@@ -108,7 +108,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public static ConnectionType ToConnectionType(object typeValue)
 		{
-			return typeValue is ConnectionType ? (ConnectionType)typeValue : (ConnectionType)Convert.ToInt32(typeValue);
+			return typeValue is ConnectionType ? (ConnectionType)typeValue : typeValue is VPNApplication ? ConnectionType.VPNFile : (ConnectionType)Convert.ToInt32(typeValue);
 		}
 	}
 }

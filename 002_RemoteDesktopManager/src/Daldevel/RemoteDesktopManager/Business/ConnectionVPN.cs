@@ -10,5 +10,10 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public VPNApplication Application { get; set; }
 
 		public string ApplicationSubType { get; set; }
+
+		/// <summary>
+		/// The VPN entry the session goes through.
+		/// </summary>
+		public string ConnectionID { get; set; }
 	}
 }

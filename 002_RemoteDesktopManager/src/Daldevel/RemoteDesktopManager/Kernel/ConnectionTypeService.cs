@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Data;
 using RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Kernel
@@ -10,9 +11,8 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 	/// </summary>
 	public static class ConnectionTypeService
 	{
-		static readonly ConnectionType[] entryTypes = { ConnectionType.Group, ConnectionType.DataEntry, ConnectionType.Credential, ConnectionType.Document, ConnectionType.Contact, ConnectionType.SessionTool, ConnectionType.MacroScriptTool };
+		static readonly ConnectionType[] entryTypes = { ConnectionType.Group, ConnectionType.DataEntry, ConnectionType.Credential, ConnectionType.Document, ConnectionType.Contact, ConnectionType.SessionTool, ConnectionType.MacroScriptTool, ConnectionType.VPNFile };
 		static readonly ConnectionType[] terminalServicesTypes = { ConnectionType.RDPConfigured, ConnectionType.RDPFile, ConnectionType.RdpCustomFile, ConnectionType.TerminalServices, ConnectionType.FreeRDP };
-		static readonly ConnectionType[] embeddedTypes = { ConnectionType.AWSConsole, ConnectionType.Document };
 
 		public static bool IsSessionType(ConnectionType type)
 		{
@@ -24,21 +24,27 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 			return Array.IndexOf(terminalServicesTypes, type) >= 0;
 		}
 
-		/// <summary>
-		/// Opened in a tab of the main window.
-		/// </summary>
-		public static bool SupportEmbedded(ConnectionType type, string subType)
+		static BaseSessionAddOn3 AddOn(ConnectionType type, string subType)
 		{
-			return Array.IndexOf(embeddedTypes, type) >= 0;
+			Guid addOnID;
+			return type == ConnectionType.AddOn && Guid.TryParse(subType, out addOnID) ? AddOnManager.FindSessionAddOn(addOnID) : null;
 		}
 
 		/// <summary>
-		/// Opened in its own application, through the session's add-on.
+		/// Opened in a tab of the main window: a document, or a session, an add-on's as its add-on says.
+		/// </summary>
+		public static bool SupportEmbedded(ConnectionType type, string subType)
+		{
+			return type == ConnectionType.AddOn ? AddOn(type, subType)?.SupportEmbedded == true : type == ConnectionType.Document || IsSessionType(type);
+		}
+
+		/// <summary>
+		/// Opened in its own application, through the session's add-on: as the add-on says, or when it has a program of its own.
 		/// </summary>
 		public static bool SupportExternal(ConnectionType type, string subType)
 		{
-			Guid addOnID;
-			return type == ConnectionType.AddOn && Guid.TryParse(subType, out addOnID) && AddOnManager.FindSessionAddOn(addOnID) != null;
+			BaseSessionAddOn3 addOn = AddOn(type, subType);
+			return addOn != null && (addOn.SupportExternal || addOn.GetType().GetMethod(nameof(addOn.ConnectExternal)).DeclaringType != typeof(BaseSessionAddOn3));
 		}
 
 		public static bool SupportEmbedded(ConnectionType type, string subType, int subMode)

@@ -27,7 +27,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 
 		public static IImage GetDefaultLargeImage(VPNApplication application, string subType)
 		{
-			return AddOnManager.VPNAddOns.FirstOrDefault(a => a.AddOnID.ToString() == subType)?.LargeImage ?? Placeholder(application.ToString());
+			return AddOnManager.FindVPNAddOn(subType)?.LargeImage ?? Placeholder(application.ToString());
 		}
 
 		static IImage Placeholder(string name)

@@ -32,5 +32,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			opened[connection.ID] = embedded;
 			MRUConnectionManager.Add(connection);
 		}
+
+		public static void Closed(Connection connection)
+		{
+			opened.Remove(connection.ID);
+		}
 	}
 }
