@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using AppKit;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Client
 {
@@ -41,7 +43,7 @@ namespace Client
 		}
 
 		/// <summary>
-		/// A closed tab's view is disposed: what it runs ends with it.
+		/// Closes the view's tab and disposes its view (what it runs ends with it); a session shown only there is no longer opened.
 		/// </summary>
 		public void Close(IFormConnectionContainer view)
 		{
@@ -51,6 +53,23 @@ namespace Client
 				views.Remove(tab);
 				(view as System.IDisposable)?.Dispose();
 			}
+			var connection = Connection(view);
+			if (connection != null && ViewsOf(connection).Length == 0)
+				OpenedConnectionManager.Closed(connection);
+			BaseMenuManager.MainForm?.RefreshView(false);
+		}
+
+		static Connection Connection(IFormConnectionContainer view)
+		{
+			return (view as BaseEmbeddedViewController)?.EmbeddedConnectionResult?.Connection;
+		}
+
+		/// <summary>
+		/// The views that show the session.
+		/// </summary>
+		public Daldevel.RemoteDesktopManager.IEmbeddedView[] ViewsOf(Connection connection)
+		{
+			return views.Values.Where(view => Connection(view)?.ID == connection.ID).Cast<Daldevel.RemoteDesktopManager.IEmbeddedView>().ToArray();
 		}
 
 		public void CloseAll()
@@ -77,8 +96,7 @@ namespace Client
 		public Daldevel.RemoteDesktopManager.Business.WorkspaceSplitItem ToWorkspaceSplitItem()
 		{
 			var item = new Daldevel.RemoteDesktopManager.Business.WorkspaceSplitItem();
-			item.ConnectionIDs.AddRange(views.Values.Select(view => (view as BaseEmbeddedViewController)?.EmbeddedConnectionResult?.Connection)
-				.Where(connection => connection != null).Select(connection => connection.ID));
+			item.ConnectionIDs.AddRange(views.Values.Select(Connection).Where(connection => connection != null).Select(connection => connection.ID));
 			return item;
 		}
 	}

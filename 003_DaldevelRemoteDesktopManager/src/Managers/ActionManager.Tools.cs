@@ -110,15 +110,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
-		/// SendKeys takes one key a call, so the macro is sent key by key: a braced name or a single character.
-		/// </summary>
-		public static void RunTypingMacro(Connection connection)
-		{
-			foreach (Match key in Regex.Matches(connection.Events.AfterConnectionTypingMacro, @"\{[^}]*\}|."))
-				SendKeys.Send(key.Value);
-		}
-
-		/// <summary>
 		/// The entries with a typing macro (sessions' after-connection macros, macro script tools); the chosen one's is sent.
 		/// </summary>
 		public static void RunTypingMacroFromList()
