@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using AppKit;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
@@ -43,6 +44,12 @@ namespace Tests
             NSApplication.SharedApplication.Perform("select " + rows);
         }
 
+        void Answer(string input, string menu)
+        {
+            NSApplication.Input = new StringReader(input.Replace("|", "\n") + "\n");
+            NSApplication.SharedApplication.Perform(menu);
+        }
+
         [Fact]
         public void CopyItemsFollowTheKindOfTheSelection()
         {
@@ -71,6 +78,30 @@ namespace Tests
             Assert.True(importExport.ImportMenus[0].Enabled);
             ConnectionManager.OpenDataSource(DataSourceTests.MariaDB());
             Assert.False(importExport.ImportMenus[0].Enabled);
+        }
+
+        [Fact]
+        public void DeleteAsksBeforeRemovingTheSelectedEntries()
+        {
+            Select("0 1");
+            Answer("click Cancel", "menu Edit > Delete 2 Entries");
+            Assert.Equal(3, ConnectionManager.Connections.Length);
+            Answer("click Delete", "menu Edit > Delete 2 Entries");
+            Assert.Equal("C Web", Assert.Single(ConnectionManager.Connections).Name);
+            Assert.Contains("ALERT: Do you want to delete A Server, B Admin? |  [Delete, Cancel]", output.ToString());
+        }
+
+        [Fact]
+        public void MoveAndRenameChangeTheSavedEntries()
+        {
+            ConnectionManager.SaveConnection(new Connection { Name = "Servers", ConnectionType = ConnectionType.Group });
+            BaseMenuManager.MainForm.RefreshView(true);
+            Select("0 1");
+            Answer("select 1|click OK", "menu Edit > Modify > Move to Folder…");
+            Select("2");
+            Answer("type name |click OK|click OK|type name Alpha|click OK", "menu Edit > Modify > Rename…");
+            Assert.Equal(new[] { "Alpha", "B Admin" }, ConnectionManager.Connections.Where(c => c.Group == "Servers").Select(c => c.Name).OrderBy(n => n));
+            Assert.Contains("ALERT: The session name is required.", output.ToString());
         }
 
         [Fact]

@@ -57,7 +57,7 @@ namespace Daldevel.RemoteDesktopManager
 			var nodes = new System.Collections.Generic.SortedDictionary<string, TreeListNode>(System.StringComparer.OrdinalIgnoreCase);
 			foreach (Connection connection in connections.Where(c => c.ConnectionType == ConnectionType.Credential ? ShowCredentialGroup : ShowSessionGroup))
 			{
-				foreach (string group in Managers.GroupConnectionTypeManager.SanitizeGroup(connection.Group).Split(';').Where(g => g.Length > 0))
+				foreach (string group in Managers.GroupConnectionTypeManager.SanitizeGroup(connection.ConnectionType == ConnectionType.Group ? connection.Group + "\\" + connection.Name : connection.Group).Split(';').Where(g => g.Length > 0))
 				{
 					string[] levels = group.Split('\\');
 					for (int i = 1; i <= levels.Length; i++)

@@ -62,13 +62,22 @@ namespace AppKit
 		public static readonly NSString NSPasteboardTypeString = new NSString("public.utf8-plain-text");
 		public static NSPasteboard GeneralPasteboard { get; } = new NSPasteboard();
 
-		public nint ClearContents() => 0;
+		string text;
+
+		public nint ClearContents()
+		{
+			text = null;
+			return 0;
+		}
 
 		public bool SetStringForType(string str, string dataType)
 		{
+			text = str;
 			NSApplication.Output.WriteLine("PASTEBOARD: " + str);
 			return true;
 		}
+
+		public string GetStringForType(string dataType) => text;
 	}
 
 	public class NSWorkspace : NSObject

@@ -234,6 +234,19 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			On(MnuAddSessionScriptTool, (s, e) => ActionManager.AddConnection(new ConnectionItemListViewModel { CanLoadSessionScriptToolTypes = true }));
 			On(MnuEditConnection, EditConnectionClick);
 			On(MnuProperties, EditConnectionClick);
+			On(MnuDeleteConnection, (s, e) => ActionManager.DeleteConnections(new ConnectionControlStates(Source).CurrentConnectionsWithGroups));
+			On(MnuRenameConnection, (s, e) => ActionManager.RenameConnection(Source.CurrentConnectionWithGroup));
+			On(MnuCloneConnection, (s, e) => ActionManager.DuplicateConnection(Source.CurrentConnectionWithGroup));
+			On(MnuMoveToAnotherGroup, (s, e) => ActionManager.MoveConnections(new ConnectionControlStates(Source).CurrentConnectionsWithGroups));
+			On(MnuCreateGroupShortcut, (s, e) => ActionManager.CreateShortcuts(Source.CurrentConnections));
+			On(MnuParent, (s, e) => ActionManager.MakeChildren(Source.CurrentConnections));
+			On(MnuUnParent, (s, e) => ActionManager.RemoveParent(Source.CurrentConnections));
+			On(MnuSortEntries, (s, e) => ActionManager.SortEntries(Source.CurrentGroupConnection));
+			On(MnuSaveAsTemplate, (s, e) => ActionManager.SaveAsTemplate(Source.CurrentConnectionWithGroup ?? Source.CurrentConnections[0]));
+			On(MnuAddFromTemplate, (s, e) => ActionManager.AddFromTemplate());
+			On(MnuAddFromImport, (s, e) => ImportExportManager.Import());
+			On(MnuClipboardCopy, (s, e) => ActionManager.CopyConnections(new ConnectionControlStates(Source).CurrentConnectionsWithGroups));
+			On(MnuClipboardPaste, (s, e) => ActionManager.PasteConnections());
 			On(mnuImportFile, (s, e) => ImportExportManager.Import());
 			On(mnuExportAll, (s, e) => ImportExportManager.Export(null));
 			On(mnuExportSelection, (s, e) => ImportExportManager.Export(new ConnectionControlStates(Source).CurrentConnectionsWithGroups));
@@ -301,9 +314,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				ActionManager.OpenConnection(connection, embedded);
 		}
 
+		/// <summary>
+		/// With nothing selected, the root's settings.
+		/// </summary>
 		void EditConnectionClick(object sender, EventArgs e)
 		{
-			ActionManager.EditConnection(Source.CurrentConnectionWithGroup);
+			if (Source.IsConnectionRootSelected)
+				ActionManager.EditRootSettings();
+			else
+				ActionManager.EditConnection(Source.CurrentConnectionWithGroup);
 		}
 
 		/// <summary>

@@ -73,11 +73,11 @@ namespace RemoteDesktopManager
 		}
 
 		/// <summary>
-		/// The sessions selected in the list.
+		/// The sessions selected in the list (a session shown in several folders counts once).
 		/// </summary>
 		public Connection[] SelectedConnections
 		{
-			get { return sessions.SelectedObjects.OfType<SessionItem>().Select(item => item.Connection).ToArray(); }
+			get { return sessions.SelectedObjects.OfType<SessionItem>().Select(item => item.Connection).Distinct().ToArray(); }
 		}
 
 		/// <summary>
@@ -141,7 +141,8 @@ namespace RemoteDesktopManager
 		}
 
 		/// <summary>
-		/// Shows the sessions again; reload reads them from the data source first.
+		/// Shows the sessions again, by folder (a session also in each folder of its shortcuts), sorted entries
+		/// in their order, children under their parent; reload reads them from the data source first.
 		/// </summary>
 		public void RefreshView(bool reload)
 		{
@@ -151,9 +152,10 @@ namespace RemoteDesktopManager
 			var filter = txtFilter.StringValue;
 			var selected = SelectedConnections;
 			var items = UIService.GetViewModeConnections(connections).Where(c => string.IsNullOrEmpty(filter) || (c.Name ?? string.Empty).IndexOf(filter, StringComparison.OrdinalIgnoreCase) >= 0)
-				.OrderBy(c => c.Group).ThenBy(c => c.Name).Select(c => new SessionItem(c)).ToArray();
+				.SelectMany(c => c.Shortcuts.Prepend(c.Group).Select(group => (group, c))).OrderBy(e => e.group).ThenBy(e => e.c.SortPriority).ThenBy(e => e.c.Name)
+				.SelectMany(e => e.c.Children.Prepend(e.c)).Select(c => new SessionItem(c)).ToArray();
 			sessions.Content = NSArray.FromNSObjects(items);
-			sessions.SelectedObjects = items.Where(item => selected.Contains(item.Connection)).ToArray();
+			sessions.SelectedObjects = items.Where(item => selected.Any(c => c.ID == item.Connection.ID)).ToArray();
 			UpdateDataSourceAndRepositoryLocation();
 			UpdateDetails();
 		}

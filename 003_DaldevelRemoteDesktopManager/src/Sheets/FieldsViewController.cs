@@ -25,6 +25,11 @@ namespace Daldevel.RemoteDesktopManager
 
 		public string[] Values { get; private set; }
 
+		/// <summary>
+		/// When set, OK with an empty first value shows this message and is refused.
+		/// </summary>
+		public string Required { get; set; }
+
 		protected override void BuildView()
 		{
 			this.controls = this.labels.Select((label, i) =>
@@ -39,7 +44,10 @@ namespace Daldevel.RemoteDesktopManager
 		public override bool OnBeforeOKClick()
 		{
 			this.Values = this.controls.Select(control => control is NSButton button ? (button.State == NSCellStateValue.On).ToString() : control.StringValue.Trim()).ToArray();
-			return true;
+			if (this.Required == null || this.Values[0].Length > 0)
+				return true;
+			this.ShowValidationMessage(this.Required);
+			return false;
 		}
 	}
 

@@ -32,6 +32,16 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string Group { get; set; }
 
+		/// <summary>
+		/// The other folders the entry also shows in (Create Shortcut).
+		/// </summary>
+		public string[] Shortcuts { get; set; } = new string[0];
+
+		/// <summary>
+		/// The entry's place in its folder, given by Sort Entries; 0 until then.
+		/// </summary>
+		public int SortPriority { get; set; }
+
 		public ConnectionType ConnectionType { get; set; }
 
 		public Guid AddOnID { get; set; }

@@ -46,8 +46,12 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public static ConnectionExportFile Read(string fileName)
 		{
-			using (var reader = File.OpenText(fileName))
-				return (ConnectionExportFile)serializer.Deserialize(reader);
+			return Parse(File.ReadAllText(fileName));
+		}
+
+		public static ConnectionExportFile Parse(string xml)
+		{
+			return (ConnectionExportFile)serializer.Deserialize(new StringReader(xml));
 		}
 
 		/// <summary>
@@ -63,7 +67,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 			return inner.Connections ?? new Connection[0];
 		}
 
-		string ToXml()
+		public string ToXml()
 		{
 			var writer = new StringWriter();
 			serializer.Serialize(writer, this);

@@ -54,10 +54,25 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return connections.Any(c => OpenedConnectionManager.IsOpenedEmbedded(c) && ConnectionTypeService.SupportLogOff(c.ConnectionType, c.ConnectionSubType));
 		}
 
+		/// <summary>
+		/// A child is kept in its parent's record: deleted from it, saved into it.
+		/// </summary>
 		public static void DeleteConnection(Connection connection)
 		{
-			DataSource.DeleteConnection(connection);
+			Connection parent = ParentOf(connection);
+			if (parent == null)
+				DataSource.DeleteConnection(connection);
+			else
+			{
+				parent.Children = parent.Children.Where(c => c.ID != connection.ID).ToArray();
+				DataSource.SaveConnection(parent);
+			}
 			Refresh();
+		}
+
+		static Connection ParentOf(Connection child)
+		{
+			return Connections.FirstOrDefault(c => c.Children.Any(other => other.ID == child.ID));
 		}
 
 		public static Connection FindConnection(string id)
@@ -111,7 +126,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		public static void SaveConnection(Connection connection)
 		{
-			DataSource.SaveConnection(connection);
+			Connection parent = ParentOf(connection);
+			if (parent != null)
+				parent.Children = parent.Children.Select(c => c.ID == connection.ID ? connection : c).ToArray();
+			DataSource.SaveConnection(parent ?? connection);
 			Refresh();
 		}
 	}

@@ -41,7 +41,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		public static bool EnableDelete(Connection connection)
 		{
-			return connection != null && ConnectionManager.IsReady;
+			return ConnectionManager.IsReady;
 		}
 
 		public static bool EnableEdit(Connection connection)
