@@ -44,11 +44,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return index < 0 ? null : values[index];
 		}
 
-		static bool Confirm(string message)
+		static bool Confirm(string message, string button = "OK")
 		{
 			using (var alert = new NSAlert { MessageText = message })
 			{
-				alert.AddButton("OK");
+				alert.AddButton(button);
 				alert.AddButton("Cancel");
 				return alert.RunModal() == (nint)(long)NSAlertButtonReturn.First;
 			}

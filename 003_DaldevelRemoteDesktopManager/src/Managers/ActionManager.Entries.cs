@@ -90,13 +90,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// </summary>
 		public static void DeleteConnections(Connection[] connections)
 		{
-			using (var alert = new NSAlert { MessageText = string.Format(MsgResources.DoYouWantToDeleteX, string.Join(", ", connections.Select(c => c.Name))) })
-			{
-				alert.AddButton(UIResources.mnuDeleteConnection);
-				alert.AddButton("Cancel");
-				if (alert.RunModal() != 1000)
-					return;
-			}
+			if (!Confirm(string.Format(MsgResources.DoYouWantToDeleteX, string.Join(", ", connections.Select(c => c.Name))), UIResources.mnuDeleteConnection))
+				return;
 
 			string[] folders = FolderPaths(connections);
 			foreach (Connection connection in connections.Concat(ConnectionManager.Connections.Where(c => folders.Any(f => IsInFolder(c.Group, f)))).ToArray())
