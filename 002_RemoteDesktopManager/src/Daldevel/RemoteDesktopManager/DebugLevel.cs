@@ -2,8 +2,6 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public enum DebugLevel
 	{
-		Debug,
-		Info,
 		Warning,
 		Error
 	}

@@ -3,7 +3,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 	public enum DataEntryConnectionType
 	{
 		Web,
-		Credentials,
-		SecureNote
+		Credentials
 	}
 }

@@ -3,7 +3,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 	public enum DataSourceType
 	{
 		Fake,
-		Xml,
 		SQLite,
 		MySQL,
 		MariaDB
