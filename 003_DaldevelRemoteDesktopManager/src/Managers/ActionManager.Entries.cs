@@ -225,8 +225,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// </summary>
 		public static void CopyConnections(Connection[] connections)
 		{
-			NSPasteboard.GeneralPasteboard.ClearContents();
-			NSPasteboard.GeneralPasteboard.SetStringForType(new ConnectionExportFile { Connections = connections }.ToXml(), NSPasteboard.NSPasteboardTypeString);
+			SetClipboard(new ConnectionExportFile { Connections = connections }.ToXml());
 		}
 
 		/// <summary>
