@@ -26,11 +26,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
-		/// The text entered in a one-field sheet; null on Cancel.
+		/// The text entered in a one-field sheet, an empty one refused with the required message when given; null on Cancel.
 		/// </summary>
-		static string AskText(string title, string label, string initial = null)
+		static string AskText(string title, string label, string initial = null, string required = null)
 		{
-			var controller = new FieldsViewController(title, label) { Initial = new[] { initial } };
+			var controller = new FieldsViewController(title, label) { Initial = new[] { initial }, Required = required };
 			return DialogHelper.RunSheetForController(controller) == DialogResult.OK ? controller.Values[0] : null;
 		}
 

@@ -40,15 +40,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
-		/// A name asked in a sheet, an empty one refused with the message; null when cancelled.
-		/// </summary>
-		static string AskEntryName(string title, string name, string required)
-		{
-			var controller = new FieldsViewController(title, "Name") { Initial = new[] { name }, Required = required };
-			return DialogHelper.RunSheetForController(controller) == DialogResult.OK ? controller.Values[0] : null;
-		}
-
-		/// <summary>
 		/// A folder path chosen in the folder picker ("" for the root); null when cancelled or none is chosen.
 		/// </summary>
 		static string PickEntryFolder()
@@ -101,7 +92,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		public static void RenameConnection(Connection connection)
 		{
-			string name = AskEntryName(UIResources.mnuRenameConnection, connection.Name, MsgResources.TheSessionNameIsRequired);
+			string name = AskText(UIResources.mnuRenameConnection, "Name", connection.Name, MsgResources.TheSessionNameIsRequired);
 			if (name == null)
 				return;
 			PlaceEntry(connection, connection.Group, name);
@@ -197,7 +188,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// </summary>
 		public static void SaveAsTemplate(Connection connection)
 		{
-			string name = AskEntryName(UIResources.mnuSaveAsTemplate, connection.Name, MsgResources.TheTemplateNameIsRequired);
+			string name = AskText(UIResources.mnuSaveAsTemplate, "Name", connection.Name, MsgResources.TheTemplateNameIsRequired);
 			if (name == null)
 				return;
 			Connection template = connection.Clone(false, false);
