@@ -84,5 +84,34 @@ namespace Tests
             ConnectionManager.DeleteConnection(connection);
             Assert.Empty(dataSource.Attachment.Load(connection));
         }
+
+        [Fact]
+        public void AddAttachmentAsksWhetherItIsPrivateAndTheListMarksIt()
+        {
+            using var home = new TempHome();
+            NSApplication.Init();
+            ConnectionManager.OpenDataSource(MariaDB());
+            var connection = new Connection { Name = "Docs" };
+            ConnectionManager.SaveConnection(connection);
+            File.WriteAllText(Path.Combine(home.Path, "a.txt"), "a");
+            File.WriteAllText(Path.Combine(home.Path, "b.txt"), "b");
+            RegistrationTests.Run("choose " + home.Path + "/a.txt; click Private; click OK", () => AttachmentManager.AddAttachment(connection));
+            RegistrationTests.Run("choose " + home.Path + "/b.txt; click OK", () => AttachmentManager.AddAttachment(connection));
+            Assert.Contains("Docs\na.txt (text/plain, Private)\nb.txt (text/plain) |", RegistrationTests.Run("", () => AttachmentManager.ViewAttachments(connection)));
+            ConnectionManager.DeleteConnection(connection);
+        }
+
+        [Fact]
+        public void DataSourceSettingsAreCheckBoxesReadByEveryUserOfTheDataSource()
+        {
+            using var home = new TempHome();
+            NSApplication.Init();
+            ConnectionManager.OpenDataSource(MariaDB());
+            Assert.Contains("checkbox \"DisableLocalFavorites\" [ ]", RegistrationTests.Run("screen; click DisableLocalFavorites; click OK", ActionManager.EditDataSourceSettings));
+            var other = MariaDB();
+            other.Open();
+            Assert.True(other.Settings.DisableLocalFavorites);
+            RegistrationTests.Run("click DisableLocalFavorites; click OK", ActionManager.EditDataSourceSettings);
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using AppKit;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
@@ -38,6 +39,18 @@ namespace Tests
 				var without = ConnectionExportFile.Read(Export(home, "without.xml", "")).GetConnections(null);
 				Assert.Equal(new[] { "pw-notes", "pw-web" }, with.Select(c => c.Password).OrderBy(p => p));
 				Assert.Equal(new[] { null, "admin" }, without.OrderBy(c => c.Name).Select(c => c.Password ?? c.UserName));
+			}
+		}
+
+		[Fact]
+		public void ExportFileDeclaresItsEncodingAndOldFilesStillImport()
+		{
+			using (var home = Start())
+			{
+				var file = Export(home, "plain.xml", "");
+				Assert.Equal(2, XDocument.Load(file).Descendants("Connection").Count());
+				File.WriteAllText(file, File.ReadAllText(file).Replace("utf-8", "utf-16"));
+				Assert.Equal(2, ConnectionExportFile.Read(file).GetConnections(null).Length);
 			}
 		}
 

@@ -49,6 +49,7 @@ namespace Daldevel.RemoteDesktopManager
 
 			MenuManagers = createMenuManagers();
 			RefreshStates();
+			RDMOManager.AutomaticSignIn();
 		}
 
 		/// <summary>

@@ -146,13 +146,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		{
 			var settings = ConnectionManager.DataSourceSettings;
 			var properties = settings.GetType().GetProperties().Where(p => p.PropertyType == typeof(bool) && p.CanWrite).ToArray();
-			var controller = new FieldsViewController(UIResources.mnuDatabaseSettings, properties.Select(p => p.Name).ToArray());
+			var controller = new FieldsViewController(UIResources.mnuDatabaseSettings, properties.Select(p => "?" + p.Name).ToArray());
 			controller.Initial = properties.Select(p => p.GetValue(settings).ToString()).ToArray();
 			if (DialogHelper.RunSheetForController(controller) != DialogResult.OK)
 				return;
 			for (int i = 0; i < properties.Length; i++)
-				properties[i].SetValue(settings, bool.TryParse(controller.Values[i], out var value) && value);
-			OptionManager.SaveOptions(true);
+				properties[i].SetValue(settings, controller.Values[i] == bool.TrueString);
+			((DatabaseConnectionDataSource)ConnectionManager.DataSource).SaveSettings();
 		}
 
 		public static void EditDataSourcePermissions()

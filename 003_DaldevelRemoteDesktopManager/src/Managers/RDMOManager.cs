@@ -16,9 +16,26 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			get { return OnlineAccountServer.Account != null; }
 		}
 
+		/// <summary>
+		/// Signs in and keeps the account for Automatic Sign In; the options' listeners hear of it.
+		/// </summary>
 		public static bool Login(string email, string password)
 		{
-			return OnlineAccountServer.SignIn(email, password) != null;
+			if (OnlineAccountServer.SignIn(email, password) == null)
+				return false;
+			OptionManager.Options.RDMOEmail = email;
+			OptionManager.Options.RDMOPassword = password;
+			OptionManager.SaveOptions(true);
+			return true;
+		}
+
+		/// <summary>
+		/// At start, once the menus are shown: signs in with the account last signed in when Automatic Sign In is set.
+		/// </summary>
+		public static void AutomaticSignIn()
+		{
+			if (OptionManager.Options.RDMOAutomaticSignIn)
+				Login(OptionManager.Options.RDMOEmail, OptionManager.Options.RDMOPassword);
 		}
 
 		public static void Logout()

@@ -167,7 +167,15 @@ namespace Daldevel.RemoteDesktopManager
 			{
 				case SecurityManagementType.Users:
 				case SecurityManagementType.Roles:
-					return dataSource?.GetServerAccounts(this.type == SecurityManagementType.Roles) ?? new string[0];
+					try
+					{
+						return dataSource?.GetServerAccounts(this.type == SecurityManagementType.Roles) ?? new string[0];
+					}
+					catch (Exception ex)
+					{
+						UIService.ShowErrorMessage(ex.Message);
+						return new string[0];
+					}
 				case SecurityManagementType.SecurityGroups:
 					return ConnectionManager.Connections.Where(c => c.ConnectionType == ConnectionType.Group).Select(c => c.Name).ToArray();
 				default:

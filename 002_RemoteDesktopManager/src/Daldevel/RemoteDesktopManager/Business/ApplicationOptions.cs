@@ -73,6 +73,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public bool RDMOAutomaticSignIn { get; set; }
 
 		/// <summary>
+		/// The online account last signed in, which Automatic Sign In signs in with at start.
+		/// </summary>
+		public string RDMOEmail { get; set; }
+
+		public string RDMOPassword { get; set; }
+
+		/// <summary>
 		/// IDs of the sessions marked favorite on this computer.
 		/// </summary>
 		public System.Collections.Generic.List<string> LocalFavorites { get; set; } = new System.Collections.Generic.List<string>();

@@ -41,9 +41,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 			var file = new ConnectionExportFile { Connections = copies };
 			if (masterKey != null)
 				file = new ConnectionExportFile { EncryptedData = Encrypt(file.ToXml(), masterKey) };
-			File.WriteAllText(fileName, file.ToXml());
+			using (var stream = File.Create(fileName))
+				serializer.Serialize(stream, file);
 		}
 
+		/// <summary>
+		/// Read as text, so files written before their declaration matched their UTF-8 bytes still read.
+		/// </summary>
 		public static ConnectionExportFile Read(string fileName)
 		{
 			using (var reader = File.OpenText(fileName))

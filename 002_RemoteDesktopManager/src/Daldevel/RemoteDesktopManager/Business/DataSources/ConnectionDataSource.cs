@@ -25,6 +25,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		[XmlIgnore]
 		public LogSubDataSource Log { get; } = new LogSubDataSource();
 
+		[XmlIgnore]
 		public DataSourceSettings Settings { get; set; } = new DataSourceSettings();
 
 		[XmlIgnore]

@@ -2,16 +2,20 @@ using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
 	/// <summary>
 	/// A data source in an SQL database: sessions in the Connections table (the session as XML),
-	/// attachments in the Attachments table; the schema is Schema.sql. Values go in as parameters
-	/// @p0, @p1, ...
+	/// attachments in the Attachments table, its settings (as XML) in the DataSourceSettings table;
+	/// the schema is Schema.sql. Values go in as parameters @p0, @p1, ...
 	/// </summary>
 	public abstract class DatabaseConnectionDataSource : ConnectionDataSource
 	{
+		static readonly XmlSerializer settingsSerializer = new XmlSerializer(typeof(DataSourceSettings));
+
 		private DatabaseAttachmentSubDataSource attachment;
 
 		public DatabaseAttachmentSubDataSource Attachment
@@ -107,6 +111,18 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			{
 				this.ExecuteNonQuery(new StreamReader(stream).ReadToEnd());
 			}
+
+			this.Settings = this.Query(reader => (DataSourceSettings)settingsSerializer.Deserialize(new StringReader(reader.GetString(0))), "SELECT Data FROM DataSourceSettings").FirstOrDefault() ?? new DataSourceSettings();
+		}
+
+		/// <summary>
+		/// Keeps the settings in the data source, for every one of its users.
+		/// </summary>
+		public void SaveSettings()
+		{
+			var writer = new StringWriter();
+			settingsSerializer.Serialize(writer, this.Settings);
+			this.ExecuteNonQuery("REPLACE INTO DataSourceSettings (ID, Data) VALUES (1, @p0)", writer.ToString());
 		}
 
 		public override Connection[] LoadConnections()
