@@ -50,6 +50,7 @@ namespace Daldevel.RemoteDesktopManager
 			MenuManagers = createMenuManagers();
 			RefreshStates();
 			LockService.Lock(true);
+			RDMOManager.AutomaticSignIn();
 		}
 
 		/// <summary>
