@@ -35,7 +35,7 @@ namespace Tests
 
             var loaded = (AddOnInfo)Serializer.Deserialize(new StringReader(xml.Replace("<LanguageID />", "")));
             Assert.Equal(("PDF Document", "", true, "PDFDocumentPage"), (loaded.Name, loaded.LanguageID, loaded.AutoInstall, loaded.TrackPageView));
-            Assert.Equal((24, 16), (loaded.ImageSmall.Width, loaded.ImageSmall.Height));
+            Assert.NotNull(loaded.ImageSmall);
             Assert.Null(loaded.ImageLarge);
         }
 

@@ -42,7 +42,7 @@ namespace Tests
 		static void Open(Connection connection)
 		{
 			NSApplication.Init();
-			var app = new AppDelegate();
+			var app = new AppDelegate(() => new BaseMenuManager[0]);
 			NSApplication.SharedApplication.Delegate = app;
 			app.DidFinishLaunching(null);
 			OptionManager.Options.HideNavigationPanel = true;

@@ -13,7 +13,7 @@ namespace Tests
 		static SecurityPreferencesViewController Open()
 		{
 			StartTests.Perform("menu File > Preferences");
-			return (SecurityPreferencesViewController)((PreferencesWindowController)NSApplication.SharedApplication.KeyWindow.WindowController).Pages.Single();
+			return (SecurityPreferencesViewController)((NSTabView)NSApplication.SharedApplication.KeyWindow.ContentView).Items.Single().ViewController;
 		}
 
 		static string Apply(SecurityPreferencesViewController page, bool accepted, string answers = "")

@@ -18,13 +18,9 @@ namespace Daldevel.RemoteDesktopManager
 	{
 		readonly Func<BaseMenuManager[]> createMenuManagers;
 
-		public AppDelegate() : this(null)
-		{
-		}
-
 		public AppDelegate(Func<BaseMenuManager[]> createMenuManagers)
 		{
-			this.createMenuManagers = createMenuManagers ?? (() => new BaseMenuManager[0]);
+			this.createMenuManagers = createMenuManagers;
 		}
 
 		public MainWindowController MainWindowController { get; private set; }

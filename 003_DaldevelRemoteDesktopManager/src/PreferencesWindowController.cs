@@ -16,7 +16,6 @@ namespace Daldevel.RemoteDesktopManager
 		public PreferencesWindowController(params BasePreferencesViewController[] pages)
 			: base(new NSWindow(new CGRect(0, 0, 500, 600), NSWindowStyle.Titled | NSWindowStyle.Closable, NSBackingStore.Buffered, false))
 		{
-			this.Pages = pages;
 			this.Window.Title = UIResources.mnuPreferences;
 			var tabs = new NSTabView(new CGRect(0, 0, 500, 600));
 			tabs.DidSelect += (sender, e) => ((BasePreferencesViewController)e.Item.ViewController).WillAppear();
@@ -24,8 +23,6 @@ namespace Daldevel.RemoteDesktopManager
 				tabs.Add(new NSTabViewItem { Label = page.Title, ViewController = page });
 			this.Window.ContentView = tabs;
 		}
-
-		public BasePreferencesViewController[] Pages { get; }
 
 		public static void Show()
 		{

@@ -4,10 +4,6 @@ namespace Core.Graphics
 {
 	public interface IImage
 	{
-		int Width { get; }
-
-		int Height { get; }
-
 		NSImage ToNSImage();
 	}
 }
