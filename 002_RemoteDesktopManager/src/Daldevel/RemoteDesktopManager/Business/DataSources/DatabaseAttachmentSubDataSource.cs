@@ -58,10 +58,5 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 				IsPrivate = Convert.ToBoolean(reader.GetValue(5))
 			}, "SELECT ID, ConnectionID, FileName, MimeType, Data, IsPrivate FROM Attachments WHERE ConnectionID = @p0 ORDER BY FileName", connection.ID).ToArray();
 		}
-
-		public void Delete(ConnectionAttachment attachment)
-		{
-			this.DataSource.ExecuteNonQuery("DELETE FROM Attachments WHERE ID = @p0", attachment.ID);
-		}
 	}
 }
