@@ -50,14 +50,10 @@ namespace Daldevel.RemoteDesktopManager
 		}
 
 		/// <summary>
-		/// Lists the sessions again and refreshes the menus, unless a later start has replaced
-		/// this delegate.
+		/// Lists the sessions again and refreshes the menus.
 		/// </summary>
 		void Refresh(object sender, EventArgs e)
 		{
-			if (NSApplication.SharedApplication.Delegate != this)
-				return;
-
 			MainWindowController.RefreshView(true);
 			RefreshStates();
 		}
