@@ -40,7 +40,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		static string Details(Connection connection)
 		{
-			return string.Format(UIResources.lblEntryDetails, connection.Name, connection.Group, connection.ConnectionType, connection.Host, connection.GetUserName(), connection.Domain, connection.DataEntry.Url, connection.Status, connection.StatusMessage);
+			return string.Format(UIResources.lblEntryDetails, connection.Name, connection.Group, connection.ConnectionType, connection.Host, connection.GetUserName(), connection.GetDomain(), connection.DataEntry.Url, connection.Status, connection.StatusMessage);
 		}
 
 		/// <summary>

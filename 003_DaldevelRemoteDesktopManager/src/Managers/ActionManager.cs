@@ -386,7 +386,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		public static bool CanCopyDomain(Connection connection)
 		{
-			return connection != null && !string.IsNullOrEmpty(connection.Domain);
+			return connection != null && !string.IsNullOrEmpty(connection.GetDomain());
 		}
 
 		public static bool CanCopyConnectionString(Connection connection)

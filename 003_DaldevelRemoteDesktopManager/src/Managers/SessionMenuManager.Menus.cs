@@ -248,7 +248,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			On(MnuDataEntryCopyPassword, (s, e) => ActionManager.SetClipboard(Source.CurrentConnectionWithGroup.GetPassword()));
 			On(MnuClipboardUserNameAndPassword, (s, e) => ActionManager.SetClipboard(Source.CurrentConnectionWithGroup.GetUserName() + "\n" + Source.CurrentConnectionWithGroup.GetPassword()));
 			On(MnuDataEntryCopyUserNameAndPassword, (s, e) => ActionManager.SetClipboard(Source.CurrentConnectionWithGroup.GetUserName() + "\n" + Source.CurrentConnectionWithGroup.GetPassword()));
-			On(MnuClipboardDomain, (s, e) => ActionManager.SetClipboard(Source.CurrentConnectionWithGroup.Domain));
+			On(MnuClipboardDomain, (s, e) => ActionManager.SetClipboard(Source.CurrentConnectionWithGroup.GetDomain()));
 			On(MnuPasswordView, (s, e) => ActionManager.ViewPassword(Source.CurrentConnectionWithGroup));
 			On(MnuDataEntryPasswordView, (s, e) => ActionManager.ViewPassword(Source.CurrentConnectionWithGroup));
 			On(MnuViewDetails, (s, e) => ActionManager.ShowDetails(Source.CurrentConnectionWithGroup));

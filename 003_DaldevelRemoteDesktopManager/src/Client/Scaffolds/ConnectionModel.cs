@@ -109,7 +109,7 @@ namespace Client.Scaffolds
 
 		public string Domain
 		{
-			get => Connection.Domain;
+			get => Connection.GetDomain();
 			set => Change("Domain", () => Connection.SetDomain(value));
 		}
 

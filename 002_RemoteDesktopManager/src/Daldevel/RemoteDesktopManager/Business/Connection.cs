@@ -180,6 +180,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 			return this.AddOn4 != null ? this.AddOn4.GetUserName(this.AddOnSettings) : this.ConnectionType == ConnectionType.Credential ? this.Credentials.UserName : this.UserName;
 		}
 
+		public string GetDomain()
+		{
+			return this.ConnectionType == ConnectionType.Credential ? this.Credentials.Domain : this.Domain;
+		}
+
 		public string GetPassword()
 		{
 			return this.AddOn4 != null ? this.AddOn4.GetPassword(this.AddOnSettings) : this.ConnectionType == ConnectionType.Credential ? this.Credentials.Password : this.Password;
