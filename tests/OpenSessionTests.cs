@@ -24,6 +24,19 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ALinkedSessionOpensWithItsCredentialEntrysUserNameAndIsSavedUnchanged()
+		{
+			using var home = MainMenuTests.Start();
+			var ops = new Connection { Name = "Ops Account", ConnectionType = ConnectionType.Credential, Credentials = { UserName = "ops", Password = "opspw" } };
+			var linked = new Connection { Name = "Linked", ConnectionType = ConnectionType.SSHShell, CredentialSource = CredentialSourceMode.Session, CredentialConnectionID = ops.ID };
+			ConnectionManager.SaveConnection(ops);
+			ConnectionManager.SaveConnection(linked);
+			ActionManager.OpenConnection(linked);
+			Assert.Contains("User name: ops\\n", Perform("screen"));
+			Assert.Null(ConnectionManager.FindConnection(linked.ID).GetUserName());
+		}
+
+		[Fact]
 		public void AddOnSessionsOpenAsTheirAddOnSays()
 		{
 			using var home = MainMenuTests.Start();

@@ -10,6 +10,7 @@ using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
 using RemoteDesktopManager.Managers;
+using Servers;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -42,6 +43,31 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			opening.CredentialSource = CredentialSourceMode.RDM;
 			opening.SetUserName(credential?.GetUserName());
 			opening.SetPassword(credential?.GetPassword());
+			opening.SetDomain(credential?.GetDomain());
+		}
+
+		/// <summary>
+		/// A copy of the session with the credentials its Credentials mode names: the linked entry's (a password
+		/// manager entry chosen from the list gives its user name), My Default Credentials or the embedded credential.
+		/// Its own credentials, and the modes whose source this client does not hold, leave the session as it is.
+		/// </summary>
+		static Connection ApplyCredentials(Connection connection)
+		{
+			UserSettings settings = DataSourceManager.UserSettings;
+			Connection credential = connection.CredentialSource switch
+			{
+				CredentialSourceMode.Session => connection.CredentialConnection,
+				CredentialSourceMode.MyPersonalCredential => new Connection { ConnectionType = ConnectionType.Credential, Credentials = { UserName = settings.MyPersonalUserName, Domain = settings.MyPersonalDomain, Password = settings.MyPersonalPassword } },
+				CredentialSourceMode.EmbeddedCredential => new Connection { ConnectionType = ConnectionType.Credential, Credentials = connection.Credentials },
+				_ => null
+			};
+			if (credential == null)
+				return connection;
+			Connection opening = connection.Clone(true, false);
+			SetCredentials(opening, credential);
+			if (!string.IsNullOrEmpty(connection.CredentialDynamicValue) && CredentialTypeService.SupportCredentialDynamicValue(credential.ID, false))
+				opening.SetUserName(PasswordManagerServer.GetEntries(credential.Credentials.VaultFile).FirstOrDefault(e => e.Id == connection.CredentialDynamicValue)?.UserName);
+			return opening;
 		}
 
 		public static void OpenWithCredentialEntry(Connection[] connections)

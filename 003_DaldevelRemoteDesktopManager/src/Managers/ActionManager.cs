@@ -65,19 +65,28 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		/// <summary>
 		/// Opens the session in a tab of the main window or in its add-on's program, by default as its display mode
-		/// and type support; its VPN first when its mode asks, its typing macro once open.
+		/// and type support, with the credentials its Credentials mode names; its VPN first when its mode asks, its
+		/// typing macro once open. A document that cannot be read shows its error and is not counted as opened.
 		/// </summary>
 		public static void OpenConnection(Connection connection, bool? embedded = null, bool fullScreen = false)
 		{
-			connection = ApplyOverrides(connection);
+			connection = ApplyCredentials(ApplyOverrides(connection));
 			if (connection.VPN.Mode == VPNMode.Always)
 				OpenVPN(connection);
 			bool inTab = embedded ?? (connection.DisplayMode != ConnectionDisplayMode.Window && ConnectionTypeService.SupportEmbedded(connection.ConnectionType, connection.ConnectionSubType)
 				|| !ConnectionTypeService.SupportExternal(connection.ConnectionType, connection.ConnectionSubType));
 			if (!inTab && global::RemoteDesktopManager.Managers.AddOnManager.ConnectExternal(connection) == null)
 				return;
-			if (inTab && !EmbeddedViewManager.OpenConnection(connection))
-				EmbeddedViewManager.Open(connection, new SessionViewController(connection, fullScreen), OpenConnectionMode.Normal);
+			try
+			{
+				if (inTab && !EmbeddedViewManager.OpenConnection(connection))
+					EmbeddedViewManager.Open(connection, new SessionViewController(connection, fullScreen), OpenConnectionMode.Normal);
+			}
+			catch (IOException ex)
+			{
+				UIService.ShowErrorMessage(ex.Message);
+				return;
+			}
 			OpenedConnectionManager.Opened(connection, inTab);
 			RunTypingMacro(connection);
 			BaseMenuManager.MainForm?.RefreshView(false);

@@ -1,8 +1,6 @@
-using System.IO;
 using Client;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
-using Daldevel.RemoteDesktopManager.Kernel;
 using Foundation;
 
 namespace Daldevel.RemoteDesktopManager.Managers
@@ -29,7 +27,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		/// <summary>
 		/// Opens the session in a tab: an AWS session lists its account, a text document shows its
-		/// text, read-only; a document that cannot be read shows its error. False for any other session.
+		/// text, read-only; a document that cannot be read throws IOException. False for any other session.
 		/// </summary>
 		public static bool OpenConnection(Connection connection)
 		{
@@ -38,17 +36,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			if (connection.ConnectionType == ConnectionType.AWSConsole)
 				view = new EmbeddedAwsViewController(result);
 			else if (connection.ConnectionType == ConnectionType.Document && connection.Document.IsText)
-			{
-				try
-				{
-					view = new EmbeddedTextViewController(result, new NSAttributedString(connection.Document.GetText())) { Title = connection.Name };
-				}
-				catch (IOException ex)
-				{
-					UIService.ShowErrorMessage(ex.Message);
-					return true;
-				}
-			}
+				view = new EmbeddedTextViewController(result, new NSAttributedString(connection.Document.GetText())) { Title = connection.Name };
 			else
 				return false;
 
