@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using AppKit;
+using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Managers;
@@ -99,6 +100,25 @@ namespace Tests
             RegistrationTests.Run("choose " + home.Path + "/b.txt; click OK", () => AttachmentManager.AddAttachment(connection));
             Assert.Contains("Docs\na.txt (text/plain, Private)\nb.txt (text/plain) |", RegistrationTests.Run("", () => AttachmentManager.ViewAttachments(connection)));
             ConnectionManager.DeleteConnection(connection);
+        }
+
+        [Fact]
+        public void ChangeSecurityGroupKeepsTheGroupChosenFromTheSecurityGroupsOnEachEntry()
+        {
+            using var home = new TempHome();
+            NSApplication.Init();
+            ConnectionManager.OpenDataSource(MariaDB());
+            var entries = new[] { new Connection { Name = "Admins", ConnectionType = ConnectionType.Group }, new Connection { Name = "Web One" }, new Connection { Name = "Web Two" } };
+            foreach (var entry in entries)
+                ConnectionManager.SaveConnection(entry);
+            var chosen = "select " + Array.IndexOf(SecurityManagementViewController.SecurityGroups(), "Admins");
+            RegistrationTests.Run(chosen + "; click OK", () => ActionManager.BatchChangeSecurityGroup(entries[1..]));
+            RegistrationTests.Run(chosen + "; click Cancel", () => ActionManager.BatchChangeSecurityGroup(entries[..2]));
+            var reopened = MariaDB();
+            reopened.Open();
+            Assert.Equal(new string[] { null, "Admins", "Admins" }, entries.Select(e => reopened.LoadConnections().Single(c => c.ID == e.ID).SecurityGroup));
+            foreach (var entry in entries)
+                ConnectionManager.DeleteConnection(entry);
         }
 
         [Fact]

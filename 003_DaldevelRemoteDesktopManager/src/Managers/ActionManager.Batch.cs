@@ -165,6 +165,17 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
+		/// One of the security groups that Administration > Security Groups lists, kept on every entry.
+		/// </summary>
+		public static void BatchChangeSecurityGroup(Connection[] connections)
+		{
+			var groups = SecurityManagementViewController.SecurityGroups();
+			var index = ShowList(UIResources.mnuBatchEditSecurityGroup, groups);
+			if (index >= 0)
+				SaveEach(connections, c => c.SecurityGroup = groups[index]);
+		}
+
+		/// <summary>
 		/// One of the items, chosen from a list by its title, is run.
 		/// </summary>
 		public static void RunBatchAction(ToolStripMenuItem[] items)

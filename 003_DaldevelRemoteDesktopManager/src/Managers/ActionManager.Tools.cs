@@ -118,7 +118,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
-		/// A tool's output and errors, line by line as they come, in a text tab; closing the tab ends the tool.
+		/// A tool's output and errors, line by line as they come, in a text tab; closing the tab or quitting ends the tool.
 		/// </summary>
 		class ToolViewController : EmbeddedTextViewController
 		{
@@ -128,6 +128,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			{
 				Title = title;
 				process = Process.Start(new ProcessStartInfo(tool, arguments) { RedirectStandardOutput = true, RedirectStandardError = true });
+				AppDomain.CurrentDomain.ProcessExit += (sender, e) => process.Kill();
 				process.OutputDataReceived += Received;
 				process.ErrorDataReceived += Received;
 				process.BeginOutputReadLine();

@@ -303,6 +303,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			On(MnuBatchEditChangeHostName, (s, e) => ActionManager.BatchChangeHostName(Source.CurrentConnections));
 			On(MnuBatchEditResetCredential, (s, e) => ActionManager.BatchResetCredentials(Source.CurrentConnections, false));
 			On(MnuBatchEditResetPassword, (s, e) => ActionManager.BatchResetCredentials(Source.CurrentConnections, true));
+			On(MnuBatchEditSecurityGroup, (s, e) => ActionManager.BatchChangeSecurityGroup(Source.CurrentConnections));
 			On(MnuBatchEditBatchActions, (s, e) => ActionManager.RunBatchAction(MnuBatchEdit.DropDownItems.OfType<ToolStripMenuItem>().Where(i => i != MnuBatchEditBatchActions && i.Visible && i.Enabled && i.Command != null).ToArray()));
 			On(MnuEditConnectionOverride, (s, e) => ActionManager.EditOverrides(Source.CurrentConnections, false));
 			On(MnuEditConnectionLocalOverride, (s, e) => ActionManager.EditOverrides(Source.CurrentConnections, true));

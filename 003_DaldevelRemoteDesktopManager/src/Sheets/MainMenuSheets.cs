@@ -160,6 +160,14 @@ namespace Daldevel.RemoteDesktopManager
 			this.type = type;
 		}
 
+		/// <summary>
+		/// The security groups: the names of the group entries.
+		/// </summary>
+		public static string[] SecurityGroups()
+		{
+			return ConnectionManager.Connections.Where(c => c.ConnectionType == ConnectionType.Group).Select(c => c.Name).ToArray();
+		}
+
 		string[] Items()
 		{
 			var dataSource = ConnectionManager.DataSource as DatabaseConnectionDataSource;
@@ -177,7 +185,7 @@ namespace Daldevel.RemoteDesktopManager
 						return new string[0];
 					}
 				case SecurityManagementType.SecurityGroups:
-					return ConnectionManager.Connections.Where(c => c.ConnectionType == ConnectionType.Group).Select(c => c.Name).ToArray();
+					return SecurityGroups();
 				default:
 					return RepositoryManager.Repositories.Select(r => r.Name).ToArray();
 			}

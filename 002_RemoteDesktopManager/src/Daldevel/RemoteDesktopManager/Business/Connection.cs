@@ -149,6 +149,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string StatusMessage { get; set; }
 
 		/// <summary>
+		/// One of the data source's security groups (Batch Edit > Change Security Group).
+		/// </summary>
+		public string SecurityGroup { get; set; }
+
+		/// <summary>
 		/// A deep copy through the XML form; a new ID unless keepID, no children unless keepChildren.
 		/// </summary>
 		public Connection Clone(bool keepID, bool keepChildren)
