@@ -97,6 +97,40 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AwsSessionListsOnlyTheKeyPairsOfItsRegion()
+		{
+			using (new TempHome())
+			{
+				var client = EmptyAccount(out var session);
+				client.CreateKeyPairAsync(new CreateKeyPairRequest { KeyName = "virginia-key" }).Wait();
+				var london = new AmazonEC2Client(new BasicAWSCredentials(session.UserName, session.Password), new AmazonEC2Config { RegionEndpoint = RegionEndpoint.EUWest2, AuthenticationRegion = "eu-west-2" });
+				london.CreateKeyPairAsync(new CreateKeyPairRequest { KeyName = "london-key" }).Wait();
+				session.Host = "eu-west-2";
+				Open(session);
+
+				var keyPairs = StartTests.Perform("screen");
+				Assert.Contains("row 0: london-key", keyPairs);
+				Assert.DoesNotContain("virginia-key", keyPairs);
+			}
+		}
+
+		[Fact]
+		public void CreateSecurityGroupAddsTheGroupAndRefusesAnEmptyName()
+		{
+			using (new TempHome())
+			{
+				var client = EmptyAccount(out var session);
+				Open(session);
+
+				NSApplication.Input = new StringReader("click OK\nclick OK\ntype name web2\ntype description Second web tier\nclick OK\n");
+				var output = StartTests.Perform("click Create Security Group", "click Security Groups", "screen");
+				Assert.Contains("ALERT: The name is required.", output);
+				Assert.Contains("row 0: web2 | ", output);
+				Assert.Equal("Second web tier", client.DescribeSecurityGroupsAsync(new DescribeSecurityGroupsRequest()).Result.SecurityGroups.Single().Description);
+			}
+		}
+
+		[Fact]
 		public void TextDocumentSessionShowsItsTextReadOnly()
 		{
 			using (var home = new TempHome())

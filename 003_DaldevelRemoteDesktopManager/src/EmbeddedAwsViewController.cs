@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Windows.Forms;
 using Amazon;
 using Amazon.EC2;
 using Amazon.EC2.Model;
@@ -69,8 +70,7 @@ namespace Daldevel.RemoteDesktopManager
 			var connection = EmbeddedConnectionResult.Connection;
 			try
 			{
-				var region = RegionEndpoint.GetBySystemName(string.IsNullOrEmpty(connection.Host) ? DefaultRegion : connection.Host);
-				using (var client = new AmazonEC2Client(new BasicAWSCredentials(connection.GetUserName() ?? string.Empty, connection.GetPassword() ?? string.Empty), region))
+				using (var client = CreateClient())
 				{
 					keyPairs = client.DescribeKeyPairsAsync(new DescribeKeyPairsRequest()).GetAwaiter().GetResult().KeyPairs;
 					securityGroups = client.DescribeSecurityGroupsAsync(new DescribeSecurityGroupsRequest()).GetAwaiter().GetResult().SecurityGroups;
@@ -83,6 +83,34 @@ namespace Daldevel.RemoteDesktopManager
 
 			keyPairsViewController.LoadDataInControls(keyPairs);
 			securityGroupsViewController.LoadDataInControls(securityGroups);
+		}
+
+		/// <summary>
+		/// A client of the session's account that signs for its region, also when AWS_ENDPOINT_URL gives the service URL.
+		/// </summary>
+		AmazonEC2Client CreateClient()
+		{
+			var connection = EmbeddedConnectionResult.Connection;
+			var region = RegionEndpoint.GetBySystemName(string.IsNullOrEmpty(connection.Host) ? DefaultRegion : connection.Host);
+			return new AmazonEC2Client(new BasicAWSCredentials(connection.GetUserName() ?? string.Empty, connection.GetPassword() ?? string.Empty), new AmazonEC2Config { RegionEndpoint = region, AuthenticationRegion = region.SystemName });
+		}
+
+		[Action("createSecurityGroup:")]
+		void CreateSecurityGroup(NSObject sender)
+		{
+			var controller = new FieldsViewController("Create Security Group", "Name", "Description") { Required = MsgResources.TheNameIsRequired };
+			if (DialogHelper.RunSheetForController(controller) != DialogResult.OK)
+				return;
+			try
+			{
+				using (var client = CreateClient())
+					client.CreateSecurityGroupAsync(new CreateSecurityGroupRequest { GroupName = controller.Values[0], Description = controller.Values[1] }).GetAwaiter().GetResult();
+			}
+			catch (Exception ex)
+			{
+				UIService.ShowErrorMessage(ex.Message);
+			}
+			LoadData();
 		}
 
 		/// <summary>

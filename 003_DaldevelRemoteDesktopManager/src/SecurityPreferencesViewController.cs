@@ -494,6 +494,9 @@ namespace Daldevel.RemoteDesktopManager
 
             #region Google Authenticator
 
+            // The account name is saved whether or not the authenticator is required.
+            OptionManager.Options.GoogleAuthenticatorAccountNameOverride = accountNameOverride;
+
             if (requireGoogleAuthenticator)
             {
                 // No secret yet, either never configured or dropped when the account name changed,
@@ -519,9 +522,6 @@ namespace Daldevel.RemoteDesktopManager
             {
                 Kernel.LockService.GoogleAuthenticatorKey = string.Empty;
             }
-
-            // The account name is saved whether or not the authenticator is required.
-            OptionManager.Options.GoogleAuthenticatorAccountNameOverride = accountNameOverride;
 
             #endregion Google Authenticator
 
