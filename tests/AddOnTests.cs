@@ -31,10 +31,10 @@ namespace Tests
             string xml = writer.ToString();
             Assert.DoesNotContain("<Author", xml);
             Assert.DoesNotContain("<AutoInstall", xml);
-            Assert.Contains("<LanguageID />", xml);
+            Assert.DoesNotContain("<LanguageID", xml);
 
-            var loaded = (AddOnInfo)Serializer.Deserialize(new StringReader(xml.Replace("<LanguageID />", "")));
-            Assert.Equal(("PDF Document", "", true, "PDFDocumentPage"), (loaded.Name, loaded.LanguageID, loaded.AutoInstall, loaded.TrackPageView));
+            var loaded = (AddOnInfo)Serializer.Deserialize(new StringReader(xml));
+            Assert.Equal(("PDF Document", "EN", true, "PDFDocumentPage"), (loaded.Name, loaded.LanguageID, loaded.AutoInstall, loaded.TrackPageView));
             Assert.NotNull(loaded.ImageSmall);
             Assert.Null(loaded.ImageLarge);
         }

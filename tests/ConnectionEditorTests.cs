@@ -124,5 +124,14 @@ namespace Tests
             Assert.True(Edit(session, "click Select From List\nselect 1\nclick OK\nclick OK\n"));
             Assert.Equal(("2", "Mail"), (Saved("A").CredentialDynamicValue, Saved("A").CredentialDynamicDescription));
         }
+
+        [Fact]
+        public void ChangingTheSubTypeWorksOutTheDisplayModesAgain()
+        {
+            var azure = new Connection { Name = "A", ConnectionType = ConnectionType.AddOn, AddOnID = new AzureStorageExplorerAddOn().AddOnID };
+            Assert.False(Edit(azure, "screen\nset ConnectionModel.ConnectionSubType " + SecureCRTAddOn.ADDON_ID + "\nscreen\nclick Cancel\n"));
+            Assert.Contains("[Embedded|Embedded (tabbed)]\n", output.ToString().Replace("\r", ""));
+            Assert.Contains("[Embedded|Embedded (tabbed)|External]", output.ToString());
+        }
     }
 }

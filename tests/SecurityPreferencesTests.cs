@@ -93,5 +93,44 @@ namespace Tests
 				Assert.Contains("radio \"Default security\" [x]", StartTests.Perform("screen"));
 			}
 		}
+
+		[Fact]
+		public void TheOfflinePromptIsShownAndSavedAloneAndANewOfflinePasswordIsNotAskedAgain()
+		{
+			using (MainMenuTests.Start())
+			{
+				OfflineService.ChangeOfflineSecurity(OptionManager.Options.OfflineSecurity = OfflineSecurity.EnhancedSecurity, "o1", OptionManager.Options.PromptForOfflineAccess = true);
+				var page = Open();
+				Assert.Contains("checkbox \"Prompt for the offline password\" [x]", StartTests.Perform("screen"));
+				StartTests.Perform("click Prompt for the offline password");
+				Apply(page, true, "type txtOfflinePassword o1; click OK");
+				Assert.False(OptionManager.Options.PromptForOfflineAccess);
+				StartTests.Perform("type txtEnhancedSecurityPassword o2", "type txtConfirmEnhancedSecurityPassword o2");
+				Apply(page, true);
+				StartTests.Perform("click Prompt for the offline password");
+				Apply(page, true);
+				Assert.True(OptionManager.Options.PromptForOfflineAccess);
+			}
+		}
+
+		[Fact]
+		public void AReenabledYubikeyIsStoredAgainAndRevertDropsATypedApplicationPassword()
+		{
+			using (MainMenuTests.Start())
+			{
+				const string otp = "cccccccccccbdefghijklnrtuvcbdefgh";
+				LockService.Yubikey = otp;
+				LockService.SaveApplicationLogon("a0");
+				var page = Open();
+				StartTests.Perform("click Require a Yubikey");
+				Apply(page, true);
+				StartTests.Perform("click Require a Yubikey");
+				Apply(page, true);
+				Assert.Equal(otp, LockService.Yubikey);
+				StartTests.Perform("type txtApplicationPassword a1", "type txtConfirmApplicationPassword a1", "click Revert");
+				Apply(page, true);
+				Assert.Equal(EncryptionService.CreateHash("a0"), OptionManager.Options.ApplicationLogon);
+			}
+		}
 	}
 }

@@ -19,7 +19,7 @@ namespace Tests
             SendKeys.Send("{Bogus}");
             NSApplication.Output = Console.Out;
 
-            Assert.Equal("KEY: F12\n", output.ToString().Replace("\r", ""));
+            Assert.Equal("KEY DOWN: F12\nKEY UP: F12\n", output.ToString().Replace("\r", ""));
             Assert.Contains("Error: Failed to send keys: '{Bogus}'. Unknown key", File.ReadAllText(LogService.LogFile));
         }
     }

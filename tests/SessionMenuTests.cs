@@ -127,7 +127,7 @@ namespace Tests
         {
             Select("0");
             NSApplication.SharedApplication.Perform("menu Edit > Run Typing Macro");
-            Assert.Equal("KEY: TAB\nKEY: RETURN\n", output.ToString().Replace("\r", ""));
+            Assert.Equal("KEY DOWN: TAB\nKEY UP: TAB\nKEY DOWN: RETURN\nKEY UP: RETURN\n", output.ToString().Replace("\r", ""));
         }
 
         [Fact]

@@ -668,13 +668,13 @@ namespace Daldevel.RemoteDesktopManager
             {
                 if (control == ConnectionModel)
                 {
-                    // This observer was registered with the New option only, so the new sub-type
-                    // is read from the change dictionary. The model is not read again here.
-                    NSNumber val = change[AppkitConstants.NSKeyValueChangeNewKey] as NSNumber;
+                    // This observer was registered with the New option only. The display modes
+                    // are worked out again for the new sub-type with the entry's own sub-mode.
+                    NSObject val = change[AppkitConstants.NSKeyValueChangeNewKey];
 
                     if (val != null)
                     {
-                        OnEmbeddedSupport(val.Int32Value);
+                        OnEmbeddedSupport(Connection.SubMode);
                     }
 
                     return;
@@ -718,7 +718,7 @@ namespace Daldevel.RemoteDesktopManager
 
             // A linked-session source with no linked entry falls back to the RDM mode. That keeps
             // the following checks from saving a dangling link.
-            if (ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.Session)
+            if (ConnectionModel.CredentialSourceModeValue?.Value == (int)CredentialSourceMode.Session)
             {
                 if (ConnectionModel.CredentialConnection == null)
                 {
@@ -726,14 +726,14 @@ namespace Daldevel.RemoteDesktopManager
                 }
             }
 
-            // The session-specific (RDM) mode holds no link, so any link id left over is dropped.
-            if (ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.RDM)
+            // The session-specific (RDM) mode, or none, holds no link, so any link id left over is dropped.
+            if (ConnectionModel.CredentialSourceModeValue == null || ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.RDM)
             {
                 Connection.CredentialConnectionID = string.Empty;
             }
 
             // The credential group only has meaning for the linked-session mode.
-            if (ConnectionModel.CredentialSourceModeValue.Value != (int)CredentialSourceMode.Session)
+            if (ConnectionModel.CredentialSourceModeValue?.Value != (int)CredentialSourceMode.Session)
             {
                 Connection.CredentialConnectionGroup = string.Empty;
             }
@@ -878,7 +878,7 @@ namespace Daldevel.RemoteDesktopManager
             // A dynamic value is kept only while the linked credential type supports one and the
             // link matches the entry the value was chosen against. In every other case it is
             // cleared and the "select from list" button is hidden.
-            if (ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.Session)
+            if (ConnectionModel.CredentialSourceModeValue?.Value == (int)CredentialSourceMode.Session)
             {
                 if (Kernel.CredentialTypeService.SupportCredentialDynamicValue(ConnectionModel.CredentialConnectionID, false))
                 {
@@ -928,7 +928,7 @@ namespace Daldevel.RemoteDesktopManager
             cbCredentials.Hidden = isHidden;
             // In the personal-folder mode the browse button keeps its current visibility and is
             // not hidden with the other link controls.
-            if (ConnectionModel.CredentialSourceModeValue.Value != (int)CredentialSourceMode.MyPersonalCredentialFolder)
+            if (ConnectionModel.CredentialSourceModeValue?.Value != (int)CredentialSourceMode.MyPersonalCredentialFolder)
             {
                 btnBrowseCredentials.Hidden = isHidden;
             }
@@ -983,7 +983,7 @@ namespace Daldevel.RemoteDesktopManager
 
         private void OnShowMyCredentialsButton()
         {
-            butMyCredentials.Hidden = !(ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.MyPersonalCredential);
+            butMyCredentials.Hidden = !(ConnectionModel.CredentialSourceModeValue?.Value == (int)CredentialSourceMode.MyPersonalCredential);
         }
 
         private void OnTitlePersonalCredentialEnabled()

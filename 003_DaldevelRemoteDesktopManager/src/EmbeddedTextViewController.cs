@@ -68,7 +68,7 @@ namespace Daldevel.RemoteDesktopManager
                 AutoresizingMask = NSViewResizingMask.HeightSizable | NSViewResizingMask.WidthSizable
             };
 
-            nsTextView.Bind("string".ToNSString(), this,"textAttributedString",new NSDictionary());
+            nsTextView.Bind("attributedString".ToNSString(), this,"textAttributedString",new NSDictionary());
             nsTextView.Bind("editable".ToNSString(), this,"isEditable",new NSDictionary());
             scrollview.DocumentView = nsTextView;
             View.AddSubview(scrollview);

@@ -458,14 +458,6 @@ namespace Daldevel.RemoteDesktopManager
                 return false;
             }
 
-            #region TouchID
-
-			// Touch ID is saved before the Yubikey check. If an invalid key stops Apply, this
-			// setting has already been stored.
-			Kernel.LockService.ProtectWithFingerprint = requiresTouchIDAuthentication;
-
-            #endregion TouchID
-
             #region Yubikey
 
             if (requireYubikeyAuthentication)
@@ -491,6 +483,14 @@ namespace Daldevel.RemoteDesktopManager
             
 
             #endregion Yubikey
+
+            #region TouchID
+
+			// Touch ID is saved after the Yubikey check, so an invalid key stops Apply before any
+			// setting is stored.
+			Kernel.LockService.ProtectWithFingerprint = requiresTouchIDAuthentication;
+
+            #endregion TouchID
 
             #region Google Authenticator
 
@@ -550,10 +550,10 @@ namespace Daldevel.RemoteDesktopManager
 
             #region Offline Password
 
-            // Offline data is re-protected only when the mode differs from the saved option or a
-            // new offline password was typed. An empty field with the same mode leaves the current
-            // protection as it is.
-            if (OptionManager.Options.OfflineSecurity != SelectedOfflineSecurity || !string.IsNullOrEmpty(txtEnhancedSecurityPassword.StringValue))
+            // Offline data is re-protected only when the mode or the prompt differs from the saved
+            // options or a new offline password was typed. An empty field with the same mode and
+            // prompt leaves the current protection as it is.
+            if (OptionManager.Options.OfflineSecurity != SelectedOfflineSecurity || OptionManager.Options.PromptForOfflineAccess != promptForOfflineAccess || !string.IsNullOrEmpty(txtEnhancedSecurityPassword.StringValue))
             {
                 // When the saved mode is enhanced, this may ask for the current offline password
                 // first. If that prompt is canceled, offlineSecurityChanged stays true and the
@@ -588,9 +588,12 @@ namespace Daldevel.RemoteDesktopManager
             // fields keeps the saved passwords.
             WillAppear();
 
-            // Later Applies treat an empty application password field as "keep" until the user
-            // types again.
+            // Later Applies treat empty password fields as "keep" until the user types again.
             ApplicationPasswordChanged = false;
+            OfflinePasswordChanged = false;
+
+            // A later Apply checks the Yubikey against the one now stored.
+            initialYubikey = Kernel.LockService.Yubikey;
 
             // After a save, an application password exists exactly when that mode is selected, so
             // the "keep existing" rule in the checks follows it.
@@ -676,11 +679,14 @@ namespace Daldevel.RemoteDesktopManager
 
         /// <summary>
         /// Revert reloads from the lock service and options, throwing away unsaved choices,
-        /// including a newly configured secret.
+        /// including a newly configured secret and typed passwords.
         /// </summary>
         public override bool RevertChanges()
         {
             LoadFromLockService();
+            WillAppear();
+            ApplicationPasswordChanged = false;
+            OfflinePasswordChanged = false;
             return true;
         }
 
@@ -828,9 +834,11 @@ namespace Daldevel.RemoteDesktopManager
             _requireGoogleAuthenticator = Kernel.LockService.CanLockWithGoogleAuthenticator;
 
             SelectedOfflineSecurity = OptionManager.Options.OfflineSecurity;
-            // This sets the field without the setter, so no KVO notification is sent and
-            // HasChanges is left alone for this value.
+            // This sets the field without the setter, so HasChanges is left alone for this value;
+            // the change notifications are sent by hand so the bound checkbox refreshes.
+            WillChangeValue("promptForOfflineAccess");
             promptForOfflineAccess = OptionManager.Options.PromptForOfflineAccess;
+            DidChangeValue("promptForOfflineAccess");
             // The backing field is set directly so the setter does not clear the loaded secret or
             // raise HasChanges. The change notifications are sent by hand so bound controls still
             // refresh.

@@ -174,7 +174,7 @@ namespace AppKit
 	{
 		public virtual string Value { get; set; } = string.Empty;
 		public virtual bool Editable { get; set; } = true;
-		internal override string BindingKey(string binding) => binding.Equals("string", StringComparison.OrdinalIgnoreCase) ? nameof(Value) : binding;
+		internal override string BindingKey(string binding) => binding.Equals("attributedString", StringComparison.OrdinalIgnoreCase) ? nameof(Value) : binding;
 	}
 
 	public class NSTextView : NSText

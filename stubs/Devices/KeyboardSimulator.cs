@@ -1,4 +1,4 @@
-// Stand-in for the keyboard device: each key sent to it is printed as "KEY: name".
+// Stand-in for the keyboard device: each key pressed or released on it is printed as "KEY DOWN: name" or "KEY UP: name".
 using System;
 using AppKit;
 
@@ -8,7 +8,13 @@ namespace Devices
 	{
 		public KeyboardSimulator KeyDown(Enum key)
 		{
-			NSApplication.Output.WriteLine("KEY: " + key);
+			NSApplication.Output.WriteLine("KEY DOWN: " + key);
+			return this;
+		}
+
+		public KeyboardSimulator KeyUp(Enum key)
+		{
+			NSApplication.Output.WriteLine("KEY UP: " + key);
 			return this;
 		}
 	}

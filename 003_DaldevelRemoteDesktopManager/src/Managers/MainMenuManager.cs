@@ -617,8 +617,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			this.MnuAdvancedSearch.Visible = true;
 			this.MnuAdvancedSearch.Enabled = isReady;
 			// Multi-vault search needs data source support and more than one repository or a
-			// private vault. DataSource is read without a null check here.
-			this.MnuMultiVaultAdvancedSearch.Visible = DataSourceManager.DataSource.SupportMultiVaultSearch && (RepositoryManager.Repositories.Length > 1 || PrivateConnectionManager.IsSupported);
+			// private vault; it stays hidden while no data source is selected.
+			this.MnuMultiVaultAdvancedSearch.Visible = DataSourceManager.DataSource?.SupportMultiVaultSearch == true && (RepositoryManager.Repositories.Length > 1 || PrivateConnectionManager.IsSupported);
 			this.MnuMultiVaultAdvancedSearch.Enabled = isReady;
 		}
 

@@ -115,10 +115,8 @@ namespace RemoteDesktopManager.AddOn
 			this.lastVersion = string.Empty;
 			this.lastVersionDescription = string.Empty;
 			this.changeHistory = string.Empty;
-			// LanguageID starts empty while its DefaultValue is "EN", so a new instance has a
-			// non-default value and "" is written out; an element that is absent on load leaves it
-			// empty, not "EN".
-			this.languageID = string.Empty;
+			// LanguageID starts as its DefaultValue "EN", so an absent element loads as "EN".
+			this.languageID = "EN";
 			this.InstalledVersion = string.Empty;
 			this.name = string.Empty;
 			this.sourcesUrl = string.Empty;
@@ -252,9 +250,9 @@ namespace RemoteDesktopManager.AddOn
 			get { return this.imageLargeBytes; }
 			set
 			{
-				// Replacing the bytes does not clear the cached image, so once ImageLarge has been
-				// decoded it keeps the old picture even though "ImageLarge" is raised here.
+				// Replacing the bytes clears the cached image, so ImageLarge decodes the new picture.
 				this.imageLargeBytes = value;
+				this.imageLarge = null;
 				this.NotifyPropertyChanged("ImageLargeBytes");
 				this.NotifyPropertyChanged("ImageLarge");
 			}
@@ -291,9 +289,9 @@ namespace RemoteDesktopManager.AddOn
 			get { return this.imageSmallBytes; }
 			set
 			{
-				// As with the large image, the cached ImageSmall is not reset when the bytes
-				// change.
+				// As with the large image, the cached ImageSmall is reset when the bytes change.
 				this.imageSmallBytes = value;
+				this.imageSmall = null;
 				this.NotifyPropertyChanged("ImageSmallBytes");
 				this.NotifyPropertyChanged("ImageSmall");
 			}

@@ -30,8 +30,7 @@ namespace RemoteDesktopManager.AddOn
 
 		/// <summary>
 		/// Reads the "User Sessions" value from SecureCRT's VShell.plist for the current user.
-		/// Empty when the file cannot be read; a missing key makes ValueForKey return null and
-		/// ToString throw.
+		/// Empty when the file cannot be read or has no such key.
 		/// </summary>
 		public static string LocalSessionFolder
 		{
@@ -40,7 +39,7 @@ namespace RemoteDesktopManager.AddOn
 				NSDictionary dic = NSDictionary.FromFile("/Users/" + Environment.UserName + "/Library/Preferences/VanDyke/SecureCRT/Config/VShell.plist");
 				if (dic != null)
 				{
-					return dic.ValueForKey(new NSString("User Sessions")).ToString();
+					return dic.ValueForKey(new NSString("User Sessions"))?.ToString() ?? string.Empty;
 				}
 				return string.Empty;
 			}
@@ -160,8 +159,8 @@ namespace RemoteDesktopManager.AddOn
 		{
 			List<Process> processes = new List<Process>();
 
-			// Searches using the bundle-relative executable path as the process name.
-			Process[] exes = Process.GetProcessesByName(APPLICATION_EXECUTABLE);
+			// The running program's process is named after the application.
+			Process[] exes = Process.GetProcessesByName(APPLICATION_NAME);
 			if (exes.Length > 0)
 			{
 				processes.AddRange(exes);

@@ -169,8 +169,8 @@ namespace System.Windows.Forms
 
 			if (word != VirtualKeyCode.NOOP)
 			{
-				// Only a key-down is issued here; no key-up follows in this method.
-				SendKeyManager.KeyboardSimulator.KeyDown(word);
+				// The key is pressed and released, so it is not left held.
+				SendKeyManager.KeyboardSimulator.KeyDown(word).KeyUp(word);
 			}
 			else
 			{
