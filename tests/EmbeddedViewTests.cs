@@ -67,6 +67,7 @@ namespace Tests
 					{
 						new IpPermission { IpProtocol = "tcp", FromPort = 22, ToPort = 22, Ipv4Ranges = new List<IpRange> { new IpRange { CidrIp = "0.0.0.0/0" } } },
 						new IpPermission { IpProtocol = "icmp", FromPort = -1, ToPort = -1, Ipv4Ranges = new List<IpRange> { new IpRange { CidrIp = "10.0.0.0/8" } } },
+						new IpPermission { IpProtocol = "-1", UserIdGroupPairs = new List<UserIdGroupPair> { new UserIdGroupPair { GroupId = web.GroupId } } },
 					}
 				}).Wait();
 				Open(session);
@@ -81,6 +82,7 @@ namespace Tests
 				var rules = StartTests.Perform("select 1", "screen");
 				Assert.Contains("tcp | 22 - 22 | 0.0.0.0/0", rules);
 				Assert.Contains("icmp | All | 10.0.0.0/8", rules);
+				Assert.Contains("-1 | All |  | " + web.GroupId, rules);
 				Assert.Contains("\"Create Security Group\" (disabled)", rules);
 			}
 		}

@@ -129,6 +129,8 @@ namespace Tests
 			Perform("menu View > All Sessions", "menu View > Hide Details");
 			Assert.True(OptionManager.Options.HideDetailsPanel);
 			Assert.Equal("Show Details", Menu("Show Details").Trim());
+			Perform("menu View > Show Dashboard");
+			Assert.Equal("Hide Dashboard", Menu("Hide Dashboard").Trim());
 
 			OptionManager.Options.PlayLists.Add(new Workspace(new WorkspaceSplitItem { ConnectionIDs = { ConnectionManager.Connections[1].ID } }));
 			NSApplication.Input = new StringReader("select 0\nclick OK\n");

@@ -272,9 +272,9 @@ namespace Daldevel.RemoteDesktopManager
 			{
 				get
 				{
-					// A FromPort of -1 is shown as the "all" label; otherwise the range is shown,
-					// e.g. 22 and 22 as "22 - 22".
-					if (this.AwsIpPermission.FromPort != -1)
+					// A FromPort of -1, or none as for an all-traffic rule, is shown as the "all"
+					// label; otherwise the range is shown, e.g. 22 and 22 as "22 - 22".
+					if (this.AwsIpPermission.FromPort != -1 && this.AwsIpPermission.FromPort != null)
 						return string.Format("{0} - {1}", this.AwsIpPermission.FromPort, this.AwsIpPermission.ToPort);
 
 					return UIResources.lblAll;
@@ -284,8 +284,8 @@ namespace Daldevel.RemoteDesktopManager
 			[Export("userIdGroupPairs")]
 			private string UserIdGroupPairs
 			{
-				// Each pair is rendered with its ToString and joined with ", ".
-				get { return string.Join<UserIdGroupPair>(", ", this.AwsIpPermission.UserIdGroupPairs); }
+				// Each pair is rendered as the id of its group and joined with ", ".
+				get { return string.Join(", ", this.AwsIpPermission.UserIdGroupPairs.Select(x => x.GroupId)); }
 			}
 		}
 

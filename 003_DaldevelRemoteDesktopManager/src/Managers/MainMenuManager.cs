@@ -1999,6 +1999,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		void MnuToggleDashboardClick(object sender, EventArgs e)
 		{
 			MainForm.ToggleDashboard();
+
+			if (OptionManager.Options.ShowDashboardSectionPane)
+				this.MnuToggleDashboard.Text = UIResources.mnuHideDashboard;
+			else
+				this.MnuToggleDashboard.Text = UIResources.mnuShowDashboard;
 		}
 
 		/// <summary>
