@@ -119,9 +119,12 @@ namespace Tests
 			using (MainMenuTests.Start())
 			{
 				const string otp = "cccccccccccbdefghijklnrtuvcbdefgh";
+				var page = Open();
+				StartTests.Perform("click Require a Yubikey");
+				Assert.Contains("ALERT: The Yubikey is invalid.", Apply(page, false));
 				LockService.Yubikey = otp;
 				LockService.SaveApplicationLogon("a0");
-				var page = Open();
+				page.RevertChanges();
 				StartTests.Perform("click Require a Yubikey");
 				Apply(page, true);
 				StartTests.Perform("click Require a Yubikey");

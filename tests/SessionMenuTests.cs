@@ -152,5 +152,27 @@ namespace Tests
             Assert.Contains("<UserName>root</UserName>", text);
             Assert.DoesNotContain("<Password>", text);
         }
+
+        [Fact]
+        public void FocusAndReconnectOnAFolderReachTheOpenedSessionItHoldsAndViewEntryShowsEachSelectedEntry()
+        {
+            Connection session = ConnectionManager.Connections.Single(c => c.Name == "A Server");
+            session.Group = "F";
+            ConnectionManager.SaveConnection(session);
+            var folder = new Connection { Name = "F", ConnectionType = ConnectionType.Group };
+            ConnectionManager.SaveConnection(folder);
+            ConnectionManager.SaveConnection(new Connection { Name = "D Web", ConnectionType = ConnectionType.DataEntry });
+            BaseMenuManager.MainForm.RefreshView(true);
+            ActionManager.OpenConnection(session);
+            Select("3");
+            NSApplication.SharedApplication.Perform("menu Edit > Focus");
+            NSApplication.SharedApplication.Perform("menu Edit > Reconnect");
+            Assert.Equal((1, 0), (EmbeddedViewManager.ViewsOf(session).Length, EmbeddedViewManager.ViewsOf(folder).Length));
+
+            Select("1 2");
+            Answer("screen|click OK|screen|click OK", "menu Edit > View Entry");
+            Assert.DoesNotContain("ERROR", output.ToString());
+            Assert.Contains("window \"D Web\"", output.ToString());
+        }
     }
 }

@@ -462,9 +462,9 @@ namespace Daldevel.RemoteDesktopManager
 
             if (requireYubikeyAuthentication)
             {
-                // The key is checked only when it differs from the one loaded, so an unchanged
-                // stored key is never checked again.
-                if (yubikey != initialYubikey)
+                // The key is checked when it differs from the one loaded or none is stored, so an
+                // unchanged stored key is never checked again.
+                if (yubikey != initialYubikey || !Kernel.LockService.CanLockWithYubikey)
                 {
 
                     if (!YubikeyManager.ValidateKey(yubikey))

@@ -234,8 +234,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			On(MnuCloseAll, (s, e) => ActionManager.CloseConnections(Source.CurrentConnections));
 			On(MnuLogOff, (s, e) => ActionManager.CloseConnections(Source.CurrentConnections));
 			On(MnuLogOffAll, (s, e) => ActionManager.CloseConnections(Source.CurrentConnections));
-			On(MnuFocus, (s, e) => ActionManager.FocusConnection(Source.CurrentConnectionWithGroup));
-			On(MnuReconnect, (s, e) => ActionManager.Reconnect(Source.CurrentConnectionWithGroup));
+			On(MnuFocus, (s, e) => ActionManager.FocusConnection(Source.CurrentConnections[0]));
+			On(MnuReconnect, (s, e) => ActionManager.Reconnect(Source.CurrentConnections[0]));
 			On(MnuRunTypingMacro, RunTypingMacroClick);
 			On(MnuDataEntryRunTypingMacro, RunTypingMacroClick);
 			On(MnuDataEntryRunTypingMacroFromList, (s, e) => ActionManager.RunTypingMacroFromList());
@@ -253,7 +253,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			On(MnuDataEntryPasswordView, (s, e) => ActionManager.ViewPassword(Source.CurrentConnectionWithGroup));
 			On(MnuViewDetails, (s, e) => ActionManager.ShowDetails(Source.CurrentConnectionWithGroup));
 			On(MnuViewInformation, (s, e) => ActionManager.ShowInformation(Source.CurrentConnectionWithGroup));
-			On(MnuDataEntryView, (s, e) => ActionManager.ViewEntry(Source.CurrentConnectionWithGroup));
+			On(MnuDataEntryView, (s, e) => Array.ForEach(Source.CurrentConnectionWithGroup == null ? Source.CurrentConnections : new[] { Source.CurrentConnectionWithGroup }, ActionManager.ViewEntry));
 			On(MnuDataEntryOpenUrl, (s, e) => ActionManager.OpenUrl(Source.CurrentConnectionWithGroup, false));
 			On(MnuDataEntryExternalView, (s, e) => ActionManager.OpenUrl(Source.CurrentConnectionWithGroup, false));
 			On(MnuDataEntryEmbeddedView, (s, e) => ActionManager.OpenUrl(Source.CurrentConnectionWithGroup, true));
