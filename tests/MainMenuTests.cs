@@ -74,6 +74,7 @@ namespace Tests
 			Assert.Equal(("Go Offline (hidden)", "Go Online"), (Menu("Go Offline").Trim(), Menu("Go Online").Trim()));
 			Assert.EndsWith("(hidden)", Menu("Users"));
 			Assert.Equal(count, ConnectionManager.Connections.Length);
+			Assert.Equal("Delete (disabled)", Perform("select 0") + Menu("Delete").Trim());
 			Perform("menu File > Go Online");
 			Assert.Equal("Go Offline", Menu("Go Offline").Trim());
 			foreach (var connection in ConnectionManager.Connections.Where(c => c.Name.StartsWith("Shared ")))

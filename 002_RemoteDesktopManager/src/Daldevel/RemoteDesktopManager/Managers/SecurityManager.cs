@@ -7,7 +7,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 	{
 		/// <summary>
 		/// Import and export move whole sets of entries: an administrator's right. Entries themselves are
-		/// added, edited, moved and deleted by any user of the open data source.
+		/// added, edited, moved and deleted by any user of the open data source; none is deleted from
+		/// the read-only offline cache.
 		/// </summary>
 		public static bool CanExport
 		{
@@ -41,7 +42,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		public static bool EnableDelete(Connection connection)
 		{
-			return ConnectionManager.IsReady;
+			return ConnectionManager.IsReady && OfflineService.IsOnlineOrWritableOffline;
 		}
 
 		public static bool EnableEdit(Connection connection)
