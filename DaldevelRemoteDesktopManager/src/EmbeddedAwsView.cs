@@ -1,12 +1,6 @@
 using System;
 using Foundation;
-using AppKit;
-using CoreGraphics;
-using Amazon.EC2.Model;
 using Client;
-using Daldevel.RemoteDesktopManager.Data;
-using System.Runtime.CompilerServices;
-#pragma warning disable CS0219
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -1,9 +1,7 @@
 using AppKit;
-using CoreGraphics;
 using Foundation;
 using Client;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
-using ObjCRuntime;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -1,9 +1,5 @@
 using System;
 using Foundation;
-using AppKit;
-using Daldevel.RemoteDesktopManager.Business;
-using ObjCRuntime;
-using Daldevel.RemoteDesktopManager;
 using Client;
 
 namespace Daldevel.RemoteDesktopManager

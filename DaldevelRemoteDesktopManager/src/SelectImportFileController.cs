@@ -3,11 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Foundation;
 using AppKit;
-using System.Linq;
-using Daldevel.RemoteDesktopManager.Business;
-using System.Collections;
-using ObjCRuntime;
-using Daldevel.RemoteDesktopManager;
 using Client;
 using Daldevel.RemoteDesktopManager.Managers;
 
