@@ -1,14 +1,8 @@
 using System;
 using System.Linq;
-using System.Windows.Forms;
-using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Data;
-using Daldevel.RemoteDesktopManager.Helpers;
 using Daldevel.RemoteDesktopManager.Kernel;
-using Daldevel.Utils;
 using Client;
-using Daldevel.RemoteDesktopManager.Security;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -50,7 +44,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			bool canCopyUsername = (states.IsDataEntry || states.IsCredentials) && states.IsSingle && ActionManager.CanCopyUserName(states.SingleConnection);
 			bool canCopyPassword = ActionManager.CanCopyPassword(states.SingleConnection);
 		
-			bool checkOutReadyOrCheckedOutByCurrentUser = states.ContainsCheckedOut;
+			bool containsCheckedOut = states.ContainsCheckedOut;
 		
 			// The ternary applies to the whole OR chain. If another user holds a check-out on an
 			// entry in a single or multiple selection, the result is false. Otherwise, and always
@@ -62,13 +56,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			// `&&` binds tighter than `||`, so this reads (allow offline AND offline) OR not
 			// offline. When online it is always true. When offline it is true only if the
 			// selection allows offline use.
-			bool isOnline = states.IsAllowOffline && OfflineManager.IsOffline || !OfflineManager.IsOffline;
+			bool isOnlineOrOfflineAllowed = states.IsAllowOffline && OfflineManager.IsOffline || !OfflineManager.IsOffline;
 		
 			if (states.ConnectionWithGroup != null)
 			{
 				if (states.SingleConnection != states.ConnectionWithGroup)
 				{
-					bool canCopyUsernameWithGroup = ActionManager.CanCopyPassword(states.ConnectionWithGroup);
+					bool canCopyPasswordWithGroup = ActionManager.CanCopyPassword(states.ConnectionWithGroup);
 				}
 
 			}
@@ -137,7 +131,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			// Check-in appears for the user's own check-outs. A distant check-in by another
 			// role-holder is offered only for exactly one selected entry that is not a group.
-			MnuCheckIn.Visible = !states.IsRootSelected && hasAccessCheckOutIn && checkOutReadyOrCheckedOutByCurrentUser && (states.ContainsCurrentUserCheckOut || (SecurityRoleManager.HasAccess(SecurityRoleDataSourceRight.DistantCheckIO) && states.CurrentConnections.Length == 1 && !states.IsGroupSelected));			
+			MnuCheckIn.Visible = !states.IsRootSelected && hasAccessCheckOutIn && containsCheckedOut && (states.ContainsCurrentUserCheckOut || (SecurityRoleManager.HasAccess(SecurityRoleDataSourceRight.DistantCheckIO) && states.CurrentConnections.Length == 1 && !states.IsGroupSelected));			
 			// Enabled is looser than Visible, so an item hidden by the Visible rule may still be
 			// marked enabled.
 			MnuCheckIn.Enabled = states.ContainsCurrentUserCheckOut || SecurityRoleManager.HasAccess(SecurityRoleDataSourceRight.DistantCheckIO);
@@ -145,7 +139,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			// `&&` binds tighter than `||`, so the middle clause means: nothing is checked out, or
 			// (several entries or a group are selected and none is checked out by the current
 			// user). The ready-entry and manual child check-out tests apply to both branches.
-			MnuCheckOut.Visible = !states.IsRootSelected && hasAccessCheckOutIn && (!checkOutReadyOrCheckedOutByCurrentUser || (states.CurrentConnections.Length > 1 || states.IsGroupSelected) && !states.ContainsCurrentUserCheckOut) && states.ContainsCheckOutReadyEntry && states.CanCheckOutChildConnectionManually;
+			MnuCheckOut.Visible = !states.IsRootSelected && hasAccessCheckOutIn && (!containsCheckedOut || (states.CurrentConnections.Length > 1 || states.IsGroupSelected) && !states.ContainsCurrentUserCheckOut) && states.ContainsCheckOutReadyEntry && states.CanCheckOutChildConnectionManually;
 		
 			MnuDefaultOpenConnection.Enabled = states.HasConnection;
 		
@@ -223,10 +217,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			// The user override needs the user-override service flag, but its visibility uses the
 			// local-override flag. It is unavailable in the private vault and when offline use is
 			// not allowed.
-			MnuEditConnectionOverride.Enabled = ConnectionOverrideService.ConnectionUserOverrideEnabled && states.HasOverrideAvailableSelection && ConnectionManager.DataSourceSettings.AllowUserSpecificSettings && !PrivateConnectionManager.IsCurrent && isOnline;
+			MnuEditConnectionOverride.Enabled = ConnectionOverrideService.ConnectionUserOverrideEnabled && states.HasOverrideAvailableSelection && ConnectionManager.DataSourceSettings.AllowUserSpecificSettings && !PrivateConnectionManager.IsCurrent && isOnlineOrOfflineAllowed;
 		
 			MnuEditConnectionLocalOverride.Visible = ConnectionOverrideService.ConnectionLocalOverrideEnabled && ConnectionManager.DataSourceSettings.AllowLocalSpecificSettings;
-			MnuEditConnectionLocalOverride.Enabled = ConnectionOverrideService.ConnectionLocalOverrideEnabled && states.HasOverrideAvailableSelection && ConnectionManager.DataSourceSettings.AllowLocalSpecificSettings && !PrivateConnectionManager.IsCurrent && requiredCheckOutFulfilled && isOnline;
+			MnuEditConnectionLocalOverride.Enabled = ConnectionOverrideService.ConnectionLocalOverrideEnabled && states.HasOverrideAvailableSelection && ConnectionManager.DataSourceSettings.AllowLocalSpecificSettings && !PrivateConnectionManager.IsCurrent && requiredCheckOutFulfilled && isOnlineOrOfflineAllowed;
 		
 		
 			MnuView.Enabled = states.IsSingle || states.IsGroupSelected;
@@ -320,29 +314,29 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		
 			//Menu - Open ---------------------------------
 		
-			const bool m_showOpenMenuItems = true;
+			const bool showOpenMenuItems = true;
 		
 			// Every open variant below also requires the check-out rule. When that rule fails the
 			// variants are hidden, not just disabled.
-			MnuOpenEmbeddedConnection.Visible = m_showOpenMenuItems && states.SupportOpenEmbedded && requiredCheckOutFulfilled && !states.IsExternalRepository;
+			MnuOpenEmbeddedConnection.Visible = showOpenMenuItems && states.SupportOpenEmbedded && requiredCheckOutFulfilled && !states.IsExternalRepository;
 			// Console and no-console are mutually exclusive, depending on the entry's current
 			// Console flag.
-			MnuOpenConsoleConnection.Visible = m_showOpenMenuItems && states.IsSingle && states.HasConnection && !states.Connection.Console && ConnectionTypeService.SupportConsole( states.Connection.ConnectionType, states.Connection.ConnectionSubType ) && requiredCheckOutFulfilled;
-			MnuOpenNoConsoleConnection.Visible = m_showOpenMenuItems && states.IsSingle && states.HasConnection && states.Connection.Console && ConnectionTypeService.SupportNoConsole( states.Connection.ConnectionType, states.Connection.ConnectionSubType ) && requiredCheckOutFulfilled;
-			MnuOpenExternalConnection.Visible = m_showOpenMenuItems && states.SupportOpenExternal && requiredCheckOutFulfilled && !states.IsExternalRepository;
-			MnuOpenFullScreenConnection.Visible = m_showOpenMenuItems && states.IsSingle && states.HasConnection && ConnectionTypeService.SupportFullScreen( states.Connection.ConnectionType, states.Connection.ConnectionSubType ) && requiredCheckOutFulfilled;
+			MnuOpenConsoleConnection.Visible = showOpenMenuItems && states.IsSingle && states.HasConnection && !states.Connection.Console && ConnectionTypeService.SupportConsole( states.Connection.ConnectionType, states.Connection.ConnectionSubType ) && requiredCheckOutFulfilled;
+			MnuOpenNoConsoleConnection.Visible = showOpenMenuItems && states.IsSingle && states.HasConnection && states.Connection.Console && ConnectionTypeService.SupportNoConsole( states.Connection.ConnectionType, states.Connection.ConnectionSubType ) && requiredCheckOutFulfilled;
+			MnuOpenExternalConnection.Visible = showOpenMenuItems && states.SupportOpenExternal && requiredCheckOutFulfilled && !states.IsExternalRepository;
+			MnuOpenFullScreenConnection.Visible = showOpenMenuItems && states.IsSingle && states.HasConnection && ConnectionTypeService.SupportFullScreen( states.Connection.ConnectionType, states.Connection.ConnectionSubType ) && requiredCheckOutFulfilled;
 			
-			MnuOpenNoCredentialLogon.Visible = m_showOpenMenuItems && states.CurrentConnections != null && ConnectionTypeService.SupportNoCredentialLogon( states.CurrentConnections ) && requiredCheckOutFulfilled;
-			MnuOpenConsoleNoCredentialLogon.Visible = m_showOpenMenuItems && states.IsSingle && states.HasConnection && ConnectionTypeService.SupportNoCredentialLogon( states.Connection.ConnectionType, states.Connection.ConnectionSubType ) && ConnectionTypeService.SupportConsole( states.Connection.ConnectionType, states.Connection.ConnectionSubType )  && requiredCheckOutFulfilled;
+			MnuOpenNoCredentialLogon.Visible = showOpenMenuItems && states.CurrentConnections != null && ConnectionTypeService.SupportNoCredentialLogon( states.CurrentConnections ) && requiredCheckOutFulfilled;
+			MnuOpenConsoleNoCredentialLogon.Visible = showOpenMenuItems && states.IsSingle && states.HasConnection && ConnectionTypeService.SupportNoCredentialLogon( states.Connection.ConnectionType, states.Connection.ConnectionSubType ) && ConnectionTypeService.SupportConsole( states.Connection.ConnectionType, states.Connection.ConnectionSubType )  && requiredCheckOutFulfilled;
 			
 			// Prompting for an alternate host only makes sense when the entry has at least one
 			// alternate host.
-			MnuOpenPromptAlternateHost.Visible = m_showOpenMenuItems && states.IsSingle && states.HasConnection && !states.Connection.AlternateHostList.IsNullOrEmpty() && requiredCheckOutFulfilled;
+			MnuOpenPromptAlternateHost.Visible = showOpenMenuItems && states.IsSingle && states.HasConnection && !states.Connection.AlternateHostList.IsNullOrEmpty() && requiredCheckOutFulfilled;
 		
-			MnuOpenFromTemplate.Visible = m_showOpenMenuItems && states.IsSingle && states.HasConnection && states.IsSessionType && states.SupportOpen && requiredCheckOutFulfilled;
-			MnuOpenFromCredentialEntry.Visible = m_showOpenMenuItems && states.CurrentConnections != null && states.IsSessionType && states.SupportOpen && requiredCheckOutFulfilled;
+			MnuOpenFromTemplate.Visible = showOpenMenuItems && states.IsSingle && states.HasConnection && states.IsSessionType && states.SupportOpen && requiredCheckOutFulfilled;
+			MnuOpenFromCredentialEntry.Visible = showOpenMenuItems && states.CurrentConnections != null && states.IsSessionType && states.SupportOpen && requiredCheckOutFulfilled;
 
-			bool openFolderShare = m_showOpenMenuItems && states.IsSingle && states.HasConnection && !string.IsNullOrEmpty(states.Connection.Host) && requiredCheckOutFulfilled;
+			bool openFolderShare = showOpenMenuItems && states.IsSingle && states.HasConnection && !string.IsNullOrEmpty(states.Connection.Host) && requiredCheckOutFulfilled;
 		
 			MnuOpenShareFolders.Visible = openFolderShare;
 			MnuOpenShareFolders.Enabled = openFolderShare;
@@ -368,7 +362,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			// Root edits depend only on CanEditRoot. Single or group edits need CanEdit and a
 			// non-root selection. All of them need the check-out rule and the offline allowance.
-			MnuEditConnection.Enabled = states.CurrentConnectionSupported && ((states.IsSingle && !source.IsConnectionRootSelected || states.IsGroupSelected && !source.IsConnectionRootSelected || states.CanEditRoot) && states.CanEdit || source.IsConnectionRootSelected && states.CanEditRoot) && requiredCheckOutFulfilled && isOnline;
+			MnuEditConnection.Enabled = states.CurrentConnectionSupported && ((states.IsSingle && !source.IsConnectionRootSelected || states.IsGroupSelected && !source.IsConnectionRootSelected || states.CanEditRoot) && states.CanEdit || source.IsConnectionRootSelected && states.CanEditRoot) && requiredCheckOutFulfilled && isOnlineOrOfflineAllowed;
 		
 			MnuModify.Enabled = requiredCheckOutFulfilled;
 			
@@ -380,7 +374,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		
 			MnuToolsGroup.Enabled = states.CurrentConnectionSupported && ConnectionManager.IsReadyOrOffline;
 
-			MnuBatchEdit.Enabled = states.HasConnection && requiredCheckOutFulfilled && isOnline;
+			MnuBatchEdit.Enabled = states.HasConnection && requiredCheckOutFulfilled && isOnlineOrOfflineAllowed;
 		
 			MnuBatchEditChangeCredential.Enabled = states.BatchEditEnabled && !states.IsSessionScriptTools ;
 			MnuBatchEditChangeHostName.Enabled = states.BatchEditEnabled && !states.IsSessionScriptTools;
@@ -417,9 +411,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			MnuMoveToAnotherGroup.Enabled = (states.CurrentConnections.Length > 0 || source.CurrentGroupConnection != null) && states.CanEdit && SecurityManager.CanMove;
 			
 			// Group shortcuts are offered for non-group, non-child selections only.
-			bool canShowFavorite = !states.IsRootSelected && (states.CurrentConnections.Length > 0 || source.CurrentGroupConnection != null) && states.CanEdit && states.CanAdd && !states.IsChildSelected && !states.IsGroupSelected;
-			MnuCreateGroupShortcut.Visible = canShowFavorite;
-			MnuCreateGroupShortcut.Enabled = canShowFavorite && requiredCheckOutFulfilled && isOnline;
+			bool canShowGroupShortcut = !states.IsRootSelected && (states.CurrentConnections.Length > 0 || source.CurrentGroupConnection != null) && states.CanEdit && states.CanAdd && !states.IsChildSelected && !states.IsGroupSelected;
+			MnuCreateGroupShortcut.Visible = canShowGroupShortcut;
+			MnuCreateGroupShortcut.Enabled = canShowGroupShortcut && requiredCheckOutFulfilled && isOnlineOrOfflineAllowed;
 
 			MnuSortEntries.Visible = states.IsGroupSelected;
 			MnuSortEntries.Enabled = states.CurrentConnections.Length > 0 && requiredCheckOutFulfilled;
@@ -445,7 +439,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		
 			// Parenting needs an entry that is neither a child nor a parent of any children.
 			MnuParent.Visible = (SecurityManager.IsAdministrator || PrivateConnectionManager.IsCurrent) && states.HasConnection && !states.Connection.IsChild && states.Connection.Children.Length == 0 && SubConnectionManager.IsSupported;
-			MnuParent.Enabled = states.HasConnection && requiredCheckOutFulfilled && isOnline && states.CanEdit;
+			MnuParent.Enabled = states.HasConnection && requiredCheckOutFulfilled && isOnlineOrOfflineAllowed && states.CanEdit;
 		
 			MnuAddFromTemplate.Visible = isConnectionValid && states.CanAdd && TemplateManager.Templates.Count != 0;
 			MnuAddFromTemplate.Enabled = states.IsAllowedByPrivateVaultCredentialPolicy;
@@ -485,7 +479,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			MnuAddApplicationTool.Visible = false;
 		
 			MnuRenameConnection.Visible = !spaceToLowerCase;
-			MnuRenameConnection.Enabled = !spaceToLowerCase && states.CanEdit && (states.IsSingle && states.HasConnection && !source.IsConnectionRootSelected || states.IsGroupSelected && !source.IsConnectionRootSelected) && requiredCheckOutFulfilled && isOnline;
+			MnuRenameConnection.Enabled = !spaceToLowerCase && states.CanEdit && (states.IsSingle && states.HasConnection && !source.IsConnectionRootSelected || states.IsGroupSelected && !source.IsConnectionRootSelected) && requiredCheckOutFulfilled && isOnlineOrOfflineAllowed;
 			
 			SepAddItemTools.Visible = true;
 			SepAddItemTemplates.Visible = true;
@@ -519,7 +513,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			MnuInventoryReport.Enabled = states.ToolSingleExecuteAreAvailable;
 			MnuInventoryReport.Visible = SessionToolManager.IsNativeSessionToolVisible(states.Connection, MnuInventoryReport.Tag as string) && states.AllowInventoryReport;
 			MnuUnParent.Visible = (SecurityManager.IsAdministrator || PrivateConnectionManager.IsCurrent) && states.HasConnection && states.Connection.IsChild;
-			MnuUnParent.Enabled = states.HasConnection && requiredCheckOutFulfilled && isOnline && states.CanEdit;
+			MnuUnParent.Enabled = states.HasConnection && requiredCheckOutFulfilled && isOnlineOrOfflineAllowed && states.CanEdit;
 		
 			MnuWakeOnLan.Enabled = states.CurrentConnections.Length > 0 && states.HasConnection && states.SupportOpen;
 			MnuWakeOnLan.Visible = SessionToolManager.IsNativeSessionToolVisible(states.Connection, MnuWakeOnLan.Tag as string);
@@ -571,7 +565,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			MnuRemoveFromLocalFavorites.Enabled = states.CurrentConnectionSupported && !ConnectionManager.DataSourceSettings.DisableLocalFavorites && states.HasConnection && (states.SupportOpen || states.IsDataEntry || states.IsCredentials) && !states.IsChildSelected && !PrivateConnectionManager.IsCurrent;
 		
 			//Status
-			MnuStatus.Visible =  (states.HasConnection || states.IsGroupSelected) && !states.IsRootSelected && requiredCheckOutFulfilled && isOnline && states.CanEdit;
+			MnuStatus.Visible =  (states.HasConnection || states.IsGroupSelected) && !states.IsRootSelected && requiredCheckOutFulfilled && isOnlineOrOfflineAllowed && states.CanEdit;
 			MnuStatusEdit.Enabled = (states.HasConnection || states.IsGroupSelected) && states.CanEdit && !states.IsRootSelected;
 		
 			//Treeview
@@ -619,10 +613,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			MnuClipboardUserName.Visible = hasAccessCopyPasswordOnly && !states.IsDataEntry && states.IsSingle && states.CanCopyUserNameWithGroup;
 			MnuClipboardUserName.Enabled = states.CurrentConnectionSupported && states.ConnectionWithGroup != null && states.CanCopyUserNameWithGroup && requiredCheckOutFulfilled;
 
-			bool dataEntryHasDomain = states.ConnectionWithGroup != null && ActionManager.CanCopyDomain(states.ConnectionWithGroup) && requiredCheckOutFulfilled;
+			bool canCopyDomain = states.ConnectionWithGroup != null && ActionManager.CanCopyDomain(states.ConnectionWithGroup) && requiredCheckOutFulfilled;
 			// Data entries show the domain item only when the state allows copying the domain.
-			MnuClipboardDomain.Visible = dataEntryHasDomain && states.IsSingle && (!states.IsDataEntry || states.CanCopyDomain);
-			MnuClipboardDomain.Enabled = states.CurrentConnectionSupported && dataEntryHasDomain;
+			MnuClipboardDomain.Visible = canCopyDomain && states.IsSingle && (!states.IsDataEntry || states.CanCopyDomain);
+			MnuClipboardDomain.Enabled = states.CurrentConnectionSupported && canCopyDomain;
 		
 		
 			SepClipboardCredentials.Visible = !states.IsDataEntry && states.HasConnection;
