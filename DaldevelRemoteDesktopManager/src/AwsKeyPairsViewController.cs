@@ -2,13 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AppKit;
-using CoreGraphics;
-using Daldevel.RemoteDesktopManager.Data;
 using Foundation;
 using Client;
 using Amazon.EC2.Model;
-using Daldevel.RemoteDesktopManager.Business;
-#pragma warning disable CS0219
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -36,7 +32,7 @@ namespace Daldevel.RemoteDesktopManager
 
 	    /// <summary>
 	    /// Loads the nib named after this class from the main bundle; only this constructor sets
-	    /// _parent, which DisableControls dereferences.
+	    /// _parent, which SetParentControlStates dereferences.
 	    /// </summary>
 	    public AwsKeyPairsViewController(EmbeddedAwsViewController parent) : base(nameof(AwsKeyPairsViewController), NSBundle.MainBundle)
 	    {
@@ -110,13 +106,13 @@ namespace Daldevel.RemoteDesktopManager
 	    {
 	        if (keyPairs == null)
 	        {
-	            this.DisableControls();
+	            this.SetParentControlStates();
 	            return;
 	        }
 
 	        if (keyPairs.Count == 0)
 	        {
-	            this.DisableControls();
+	            this.SetParentControlStates();
 	            this.KeyPairsTableView = new KeyPairWrapper[0];
 	            return;
 	        }
@@ -133,10 +129,9 @@ namespace Daldevel.RemoteDesktopManager
 
             if (this.KeyPairsTableView != null)
             {
-                var ac = this.acKeyPairs;
                 // Reselects rows whose key name equals the remembered one; with no match, or a
                 // null id, the selection becomes empty.
-                ac.SelectedObjects = this.KeyPairsTableView.Where(x => x.KeyName == currentKeyPairId).ToArray();
+                this.acKeyPairs.SelectedObjects = this.KeyPairsTableView.Where(x => x.KeyName == currentKeyPairId).ToArray();
             }
 	    }
 
@@ -180,10 +175,10 @@ namespace Daldevel.RemoteDesktopManager
         /// </summary>
         private void ReloadControl()
         {
-            this.DisableControls();
+            this.SetParentControlStates();
         }
 
-        private void DisableControls()
+        private void SetParentControlStates()
         {
             this._parent.SetControlStatesDeep(BuildActionState());
         }

@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AppKit;
-using CoreGraphics;
-using Daldevel.RemoteDesktopManager.Data;
 using Foundation;
 using Client;
 using Amazon.EC2.Model;
-using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Properties;
-#pragma warning disable CS0219
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -41,7 +37,7 @@ namespace Daldevel.RemoteDesktopManager
 
 	    /// <summary>
 	    /// Loads the nib named after this class; only this constructor sets _parent, which
-	    /// DisableControls dereferences.
+	    /// SetParentControlStates dereferences.
 	    /// </summary>
 	    public AwsSecurityGroupsViewController(EmbeddedAwsViewController parent) : base(nameof(AwsSecurityGroupsViewController), NSBundle.MainBundle)
 	    {
@@ -137,14 +133,13 @@ namespace Daldevel.RemoteDesktopManager
 	        // A null list only updates action states and keeps the previous table contents.
 	        if (securityGroups == null)
 	        {
-	            this.DisableControls();
+	            this.SetParentControlStates();
 	            return;
 	        }
 
-	        var count = securityGroups.Count;
-	        if (count == 0)
+	        if (securityGroups.Count == 0)
 	        {
-	            this.DisableControls();
+	            this.SetParentControlStates();
 	            this.SecurityGroupsTableView = new SecurityGroupWrapper[0];
 	            return;
 	        }
@@ -158,9 +153,8 @@ namespace Daldevel.RemoteDesktopManager
 
             if (this.SecurityGroupsTableView != null)
             {
-                var ac = this.acSecurityGroups;
                 // Reselects groups by id; a null id matches nothing, which clears the selection.
-                ac.SelectedObjects = this.SecurityGroupsTableView.Where(x => x.AwsSecurityGroup.GroupId == currentGroupId).ToArray();
+                this.acSecurityGroups.SelectedObjects = this.SecurityGroupsTableView.Where(x => x.AwsSecurityGroup.GroupId == currentGroupId).ToArray();
             }
 	    }
 
@@ -221,11 +215,11 @@ namespace Daldevel.RemoteDesktopManager
         /// </summary>
         private void ReloadControl()
         {
-            this.DisableControls();
+            this.SetParentControlStates();
             this.LoadDataForSecurityGroup(this.CurrentSecurityGroup);
         }
 
-        private void DisableControls()
+        private void SetParentControlStates()
         {
             this._parent.SetControlStatesDeep(BuildActionState());
         }
