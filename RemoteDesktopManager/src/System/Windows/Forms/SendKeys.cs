@@ -2,9 +2,7 @@ using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Services;
 using System.Linq;
-using Daldevel.Utils;
 using System.Collections.Generic;
-using System;
 
 namespace System.Windows.Forms
 {
@@ -16,161 +14,161 @@ namespace System.Windows.Forms
 	{
 		public static void Send(string keys)
 		{
-			char[] diesesIsteZeichen = { '{', '}' };
+			char[] braces = { '{', '}' };
 
 			// Every brace is dropped, not only the outer pair, so "{{ENTER}}" and "EN{TER" both
 			// become "ENTER".
-			IEnumerable<char> chars = keys.Where(chr => !diesesIsteZeichen.Contains(chr));
-			char[] Allegen = chars.ToArray();
-			string Fleisch = new string(Allegen);
+			IEnumerable<char> chars = keys.Where(chr => !braces.Contains(chr));
+			char[] keyChars = chars.ToArray();
+			string keyName = new string(keyChars);
 
 			// Upper-casing makes matching case-insensitive: "{enter}" and "{Enter}" both reach the
 			// ENTER case.
-			Fleisch = Fleisch.ToUpper(); // Natüürlich für die schnelle Vergleiche
+			keyName = keyName.ToUpper();
 
 			// NOOP marks "no match"; any name without a case below stays NOOP and is logged
 			// instead of sent.
-			var word = VirtualKeyCode.NOOP;
+			var keyCode = VirtualKeyCode.NOOP;
 
-			switch (Fleisch)
+			switch (keyName)
 			{
 				case "BACKSPACE":
-					word = VirtualKeyCode.BACK;
+					keyCode = VirtualKeyCode.BACK;
 					break;
 
 				case "CAPSLOCK":
-					word = VirtualKeyCode.CAPITAL;
+					keyCode = VirtualKeyCode.CAPITAL;
 					break;
 
 				case "DEL":
-					word = VirtualKeyCode.DELETE;
+					keyCode = VirtualKeyCode.DELETE;
 					break;
 
 				case "DOWN":
-					word = VirtualKeyCode.DOWN;
+					keyCode = VirtualKeyCode.DOWN;
 					break;
 
 				case "END":
-					word = VirtualKeyCode.END;
+					keyCode = VirtualKeyCode.END;
 					break;
 
 				case "ENTER":
-					word = VirtualKeyCode.RETURN;
+					keyCode = VirtualKeyCode.RETURN;
 					break;
 
 				case "ESC":
-					word = VirtualKeyCode.ESCAPE;
+					keyCode = VirtualKeyCode.ESCAPE;
 					break;
 
 				case "HOME":
-					word = VirtualKeyCode.HOME;
+					keyCode = VirtualKeyCode.HOME;
 					break;
 
 				case "INS":
-					word = VirtualKeyCode.INSERT;
+					keyCode = VirtualKeyCode.INSERT;
 					break;
 
 				case "LEFT":
-					word = VirtualKeyCode.LEFT;
+					keyCode = VirtualKeyCode.LEFT;
 					break;
 
 				case "RIGHT":
-					word = VirtualKeyCode.RIGHT;
+					keyCode = VirtualKeyCode.RIGHT;
 					break;
 
 				case "TAB":
-					word = VirtualKeyCode.TAB;
+					keyCode = VirtualKeyCode.TAB;
 					break;
 
 				case "UP":
-					word = VirtualKeyCode.UP;
+					keyCode = VirtualKeyCode.UP;
 					break;
 
 				case "F1":
-					word = VirtualKeyCode.F1;
+					keyCode = VirtualKeyCode.F1;
 					break;
 
 				case "F2":
-					word = VirtualKeyCode.F2;
+					keyCode = VirtualKeyCode.F2;
 					break;
 
 				case "F3":
-					word = VirtualKeyCode.F3;
+					keyCode = VirtualKeyCode.F3;
 					break;
 
 				case "F4":
-					word = VirtualKeyCode.F4;
+					keyCode = VirtualKeyCode.F4;
 					break;
 
 				case "F5":
-					word = VirtualKeyCode.F5;
+					keyCode = VirtualKeyCode.F5;
 					break;
 
 				case "F6":
-					word = VirtualKeyCode.F6;
+					keyCode = VirtualKeyCode.F6;
 					break;
 
 				case "F7":
-					word = VirtualKeyCode.F7;
+					keyCode = VirtualKeyCode.F7;
 					break;
 
 				case "F8":
-					word = VirtualKeyCode.F8;
+					keyCode = VirtualKeyCode.F8;
 					break;
 
 				case "F9":
-					word = VirtualKeyCode.F9;
+					keyCode = VirtualKeyCode.F9;
 					break;
 
 				case "F10":
-					word = VirtualKeyCode.F10;
+					keyCode = VirtualKeyCode.F10;
 					break;
 
 				case "F11":
-					word = VirtualKeyCode.F11;
+					keyCode = VirtualKeyCode.F11;
 					break;
 
 				case "F12":
-					word = VirtualKeyCode.F12;
+					keyCode = VirtualKeyCode.F12;
 					break;
 
 				case "F13":
-					word = VirtualKeyCode.F13;
+					keyCode = VirtualKeyCode.F13;
 					break;
 
 				case "F14":
-					word = VirtualKeyCode.F14;
+					keyCode = VirtualKeyCode.F14;
 					break;
 
 				case "F15":
-					word = VirtualKeyCode.F15;
+					keyCode = VirtualKeyCode.F15;
 					break;
 
 				case "F16":
-					word = VirtualKeyCode.F16;
+					keyCode = VirtualKeyCode.F16;
 					break;
 
 				case "ADD":
-					word = VirtualKeyCode.ADD;
+					keyCode = VirtualKeyCode.ADD;
 					break;
 
 				case "SUBTRACT":
-					word = VirtualKeyCode.SUBTRACT;
+					keyCode = VirtualKeyCode.SUBTRACT;
 					break;
 
 				case "MULTIPLY":
-					word = VirtualKeyCode.MULTIPLY;
+					keyCode = VirtualKeyCode.MULTIPLY;
 					break;
 
 				case "DIVIDE":
-					word = VirtualKeyCode.DIVIDE;
+					keyCode = VirtualKeyCode.DIVIDE;
 					break;
 			}
 
-			if (word != VirtualKeyCode.NOOP)
+			if (keyCode != VirtualKeyCode.NOOP)
 			{
 				// The key is pressed and released, so it is not left held.
-				SendKeyManager.KeyboardSimulator.KeyDown(word).KeyUp(word);
+				SendKeyManager.KeyboardSimulator.KeyDown(keyCode).KeyUp(keyCode);
 			}
 			else
 			{
