@@ -1,10 +1,6 @@
 using System;
-using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Properties;
-using RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Data;
-using Daldevel.RemoteDesktopManager.Data.Security;
 using Core.Graphics;
 
 namespace RemoteDesktopManager.AddOn
@@ -12,9 +8,6 @@ namespace RemoteDesktopManager.AddOn
 	public class OfficeAddOn : BaseSessionAddOn3
 	{
 
-		/// <summary>
-		/// The same GUID appears literally in AddOnID, so both must be changed together.
-		/// </summary>
 		public const string ADDON_ID = "{1619150F-6EF6-4850-98F7-5E335B72DFB2}";
 
         public OfficeAddOn()
@@ -23,7 +16,7 @@ namespace RemoteDesktopManager.AddOn
 
 		public override string AddOnDescription { get { return "Microsoft Office"; } }
 
-		public override Guid AddOnID { get { return new Guid("{1619150F-6EF6-4850-98F7-5E335B72DFB2}"); } }
+		public override Guid AddOnID { get { return new Guid(ADDON_ID); } }
 
         public override SessionAddOnConnectionCategory ConnectionCategory { get { return SessionAddOnConnectionCategory.SystemTools; } }
 

@@ -1,8 +1,5 @@
 using System;
-using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Properties;
-using RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Data;
 using Core.Graphics;
 
@@ -10,9 +7,6 @@ namespace RemoteDesktopManager.AddOn
 {
 	public class PDFAddOn : BaseSessionAddOn3
 	{
-		/// <summary>
-		/// Kept in step with the literal GUID that AddOnID returns.
-		/// </summary>
 		public const string ADDON_ID = "{040D2392-51A1-4E9A-A1D7-C88C5A9AD0DD}";
 
         public PDFAddOn()
@@ -21,7 +15,7 @@ namespace RemoteDesktopManager.AddOn
 
 		public override string AddOnDescription { get { return "PDF Document"; } }
 
-		public override Guid AddOnID { get { return new Guid("{040D2392-51A1-4E9A-A1D7-C88C5A9AD0DD}"); } }
+		public override Guid AddOnID { get { return new Guid(ADDON_ID); } }
 
         public override SessionAddOnConnectionCategory ConnectionCategory { get { return SessionAddOnConnectionCategory.SystemTools; } }
 

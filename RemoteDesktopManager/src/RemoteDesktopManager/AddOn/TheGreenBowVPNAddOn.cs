@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Runtime.InteropServices;
-using RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Data.Security;
 using Daldevel.RemoteDesktopManager.Kernel;
 using Core.Graphics;
-using Core;
 
 namespace RemoteDesktopManager.AddOn
 {
@@ -39,7 +36,7 @@ namespace RemoteDesktopManager.AddOn
 
 		public override string AddOnDescription { get { return "TheGreenbow IPSec VPN Client, you must have this application installed and licence "; } }
 
-		public override Guid AddOnID { get { return new Guid("{8EF45E41-D957-43a9-9B12-07EB6C07665F}"); } }
+		public override Guid AddOnID { get { return new Guid(ADDON_ID); } }
 
 		public override IImage LargeImage { get { return Daldevel.RemoteDesktopManager.Properties.Resources.VPNTheGreenBowVPNLarge; } }
 
