@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Xml.Serialization;
-using Daldevel.RemoteDesktopManager.Properties;
-using RemoteDesktopManager.Managers;
 using Core.Graphics;
 
 namespace RemoteDesktopManager.AddOn

@@ -1,11 +1,7 @@
 using System;
-using RemoteDesktopManager.Managers;
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Data;
-using Daldevel.RemoteDesktopManager.Data.Security;
-using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Properties;
 
 
 namespace RemoteDesktopManager.AddOn

@@ -2,15 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Data;
-using Daldevel.RemoteDesktopManager.Data.Security;
 using Daldevel.RemoteDesktopManager.Kernel;
-using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Core.Graphics;
 using SecureCRTConfiguration = Daldevel.RemoteDesktopManager.Security.AddOns.Mac.SecureCRT.SecureCRTConfiguration;
-using AppKit;
 using Foundation;
 
 namespace RemoteDesktopManager.AddOn
@@ -175,7 +171,7 @@ namespace RemoteDesktopManager.AddOn
 
 			// A null configuration gives an empty string, but SetPassword and SetUserName
 			// dereference it without checking.
-			if (!(configuration == null))
+			if (configuration != null)
 			{
 				return configuration.Password;
 			}
@@ -187,7 +183,7 @@ namespace RemoteDesktopManager.AddOn
 		{
 			SecureCRTConfiguration configuration = SecureCRTConfiguration.FromXml(parameters);
 
-			if (!(configuration == null))
+			if (configuration != null)
 			{
 				return configuration.UserName;
 			}

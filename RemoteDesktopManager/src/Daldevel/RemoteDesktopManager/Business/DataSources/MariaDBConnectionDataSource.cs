@@ -1,7 +1,4 @@
-using Daldevel.RemoteDesktopManager.Managers;
 using System;
-using System.Xml.Serialization;
-using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {

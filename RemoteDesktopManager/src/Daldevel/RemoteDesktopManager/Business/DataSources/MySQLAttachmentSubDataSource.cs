@@ -1,5 +1,3 @@
-using System.Xml.Serialization;
-using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
