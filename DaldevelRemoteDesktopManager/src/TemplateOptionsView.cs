@@ -1,6 +1,3 @@
-using System;
-using AppKit;
-using CoreGraphics;
 using Foundation;
 using Client;
 
