@@ -8,7 +8,6 @@ using Client.Scaffolds;
 using CoreGraphics;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;
 using Foundation;
@@ -308,7 +307,7 @@ namespace Daldevel.RemoteDesktopManager
         }
 
         // Shows the embedded-credential name and the "change" button only when the source is
-        // Embedded and one has been set. ShowSetEmbededCredential is its complement within the
+        // Embedded and one has been set. ShowSetEmbeddedCredential is its complement within the
         // same mode, and both are false in every other mode.
         [Export("showEmbeddedCredential")]
         public bool ShowEmbeddedCredential
@@ -327,7 +326,7 @@ namespace Daldevel.RemoteDesktopManager
         }
 
         [Export("showSetEmbeddedCredential")]
-        public bool ShowSetEmbededCredential
+        public bool ShowSetEmbeddedCredential
         {
             get
             {
@@ -626,20 +625,20 @@ namespace Daldevel.RemoteDesktopManager
 
         // Handles the observers registered in AwakeFromNib. Any other key path, or a notification
         // from an object other than ConnectionModel, is passed to the base class.
-        public override void ObserveValue(NSString keyPath, NSObject control, NSDictionary change, IntPtr context)
+        public override void ObserveValue(NSString keyPath, NSObject ofObject, NSDictionary change, IntPtr context)
         {
             if (keyPath == "Connection.CredentialConnection" || keyPath == "CredentialSourceModeValue" || keyPath == "ConnectionSubMode")
             {
-                if (control == ConnectionModel)
+                if (ofObject == ConnectionModel)
                 {
-                    OnShowEmbededCredentialPropertyChanged();
-                    OnCredentialBrowseVisiblity();
+                    OnShowEmbeddedCredentialPropertyChanged();
+                    OnCredentialBrowseVisibility();
 
                     if (keyPath == "CredentialSourceModeValue")
                     {
                         // The dynamic-value link is reset only when the credential mode changes. A
                         // change of linked entry alone leaves it alone, so
-                        // OnCredentialBrowseVisiblity above can see the mismatch and clear the
+                        // OnCredentialBrowseVisibility above can see the mismatch and clear the
                         // stale value.
                         CredentialDynamicConnectionID = ConnectionModel.CredentialConnectionID;
                     }
@@ -655,7 +654,7 @@ namespace Daldevel.RemoteDesktopManager
             }
             else if (keyPath == "DisplayMode")
             {
-                if (control == ConnectionModel)
+                if (ofObject == ConnectionModel)
                 {
                     // Dual-monitor choice is allowed only for types that support it and not in
                     // Embedded mode. Unlike Initialize, this check does not exclude Tab.
@@ -666,13 +665,13 @@ namespace Daldevel.RemoteDesktopManager
             }
             else if (keyPath == "Connection.ConnectionSubType")
             {
-                if (control == ConnectionModel)
+                if (ofObject == ConnectionModel)
                 {
                     // This observer was registered with the New option only. The display modes
                     // are worked out again for the new sub-type with the entry's own sub-mode.
-                    NSObject val = change[AppkitConstants.NSKeyValueChangeNewKey];
+                    NSObject newValue = change[AppkitConstants.NSKeyValueChangeNewKey];
 
-                    if (val != null)
+                    if (newValue != null)
                     {
                         OnEmbeddedSupport(Connection.SubMode);
                     }
@@ -681,7 +680,7 @@ namespace Daldevel.RemoteDesktopManager
                 }
             }
 
-            base.ObserveValue(keyPath, control, change, context);
+            base.ObserveValue(keyPath, ofObject, change, context);
         }
 
         // Validates and normalizes the entry before it is saved. Returning false keeps the dialog
@@ -743,7 +742,7 @@ namespace Daldevel.RemoteDesktopManager
             if (!string.IsNullOrEmpty(Connection.CredentialConnectionID))
             {
                 Connection.SetUserName(string.Empty);
-                bool kk = Connection.SetDomain(string.Empty);
+                Connection.SetDomain(string.Empty);
                 Connection.SetPassword(string.Empty);
             }
 
@@ -865,7 +864,7 @@ namespace Daldevel.RemoteDesktopManager
         }
 
         // ReSharper disable once CyclomaticComplexity
-        private void OnCredentialBrowseVisiblity()
+        private void OnCredentialBrowseVisibility()
         {
             // The link-browsing controls are shown only in the linked-session mode. The group
             // label and the group button also need the link id to be the empty GUID, which marks
@@ -974,11 +973,11 @@ namespace Daldevel.RemoteDesktopManager
             AvailableDisplayModes = NSArray.FromNSObjects<EnumValueModel>(result);
         }
 
-        private void OnShowEmbededCredentialPropertyChanged()
+        private void OnShowEmbeddedCredentialPropertyChanged()
         {
             lblEmbededCredentialName.Hidden = !ShowEmbeddedCredential;
             butChangeEmbeddedCredential.Hidden = !ShowEmbeddedCredential;
-            butSetEmbeddedCredential.Hidden = !ShowSetEmbededCredential;
+            butSetEmbeddedCredential.Hidden = !ShowSetEmbeddedCredential;
         }
 
         private void OnShowMyCredentialsButton()
@@ -995,7 +994,7 @@ namespace Daldevel.RemoteDesktopManager
         [Action("butChangeEmbededCredentialClick:")]
         private void butChangeEmbededCredentialClick(NSObject sender)
         {
-            bool ret = ChangeEmbeddedCredential();
+            ChangeEmbeddedCredential();
         }
 
         [Action("btnDeleteSelectedLastPass_Click:")]
@@ -1003,7 +1002,7 @@ namespace Daldevel.RemoteDesktopManager
         {
             ConnectionModel.CredentialDynamicValue = string.Empty;
             ConnectionModel.CredentialDynamicDescription = string.Empty;
-            OnCredentialBrowseVisiblity();
+            OnCredentialBrowseVisibility();
         }
 
         [Action("butJumpClick:")]
@@ -1011,7 +1010,7 @@ namespace Daldevel.RemoteDesktopManager
         {
             using (ConnectionJumpViewController viewController = new ConnectionJumpViewController(Connection.ID, ConnectionModel.Jump))
             {
-                DialogResult ret = viewController.ShowDialog();
+                viewController.ShowDialog();
             }
 
             BtnJumpSetTitle();
@@ -1061,7 +1060,7 @@ namespace Daldevel.RemoteDesktopManager
             Connection.Credentials.CredentialType = selectedItems[0].Credentials.CredentialType;
 
             _embedded = ChangeEmbeddedCredential();
-            OnShowEmbededCredentialPropertyChanged();
+            OnShowEmbeddedCredentialPropertyChanged();
         }
 
         [Action("btnSelectFromList_Click:")]
@@ -1081,7 +1080,7 @@ namespace Daldevel.RemoteDesktopManager
             ConnectionModel.CredentialDynamicValue = result.Value;
             ConnectionModel.CredentialDynamicDescription = result.Description;
             CredentialDynamicConnectionID = ConnectionModel.CredentialConnectionID;
-            OnCredentialBrowseVisiblity();
+            OnCredentialBrowseVisibility();
         }
 
         [Action("butBrowseClick:")]
@@ -1131,7 +1130,7 @@ namespace Daldevel.RemoteDesktopManager
         private void butChooseFileClick(NSObject sender)
         {
             NSOpenPanel panel = NSOpenPanel.OpenPanel;
-            if (panel.RunModal() == 1)
+            if (panel.RunModal() == (int)NSPanelButtonType.Ok)
             {
                 ConnectionModel.DocumentFileName = panel.Url.Path;
             }
@@ -1140,18 +1139,18 @@ namespace Daldevel.RemoteDesktopManager
         [Action("butBrowseCredentialsClick:")]
         private void butBrowseCredentialsClick(NSObject sender)
         {
-            Connection[] lst;
+            Connection[] credentialEntries;
             // The linked-session mode browses the shared data source. Every other mode browses the
             // private vault and stores the choice as the personal credential.
             if (ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.Session)
             {
-                lst = Kernel.ConnectionService.CredentialsAndCredentialDataEntries;
+                credentialEntries = Kernel.ConnectionService.CredentialsAndCredentialDataEntries;
             }
             else
             {
-                lst = Kernel.PrivateConnectionService.CredentialsAndCredentialDataEntries;
+                credentialEntries = Kernel.PrivateConnectionService.CredentialsAndCredentialDataEntries;
             }
-            Connection connection = ActionManager.BrowseCredentials(lst);
+            Connection connection = ActionManager.BrowseCredentials(credentialEntries);
 
             if (connection != null)
             {
