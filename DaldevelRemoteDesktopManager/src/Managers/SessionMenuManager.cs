@@ -39,11 +39,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			// OnlyUserNameAndPassword, which leaves just the combined copy.
 			bool hasAccessCopyPasswordOnly = OptionManager.Options.CredentialCopyOption != CredentialCopyOptionMode.OnlyUserNameAndPassword;
 		
-			CustomSecurity rightsSetting = SecurityService.CustomSecurity;
-		
-			bool canCopyUsername = (states.IsDataEntry || states.IsCredentials) && states.IsSingle && ActionManager.CanCopyUserName(states.SingleConnection);
-			bool canCopyPassword = ActionManager.CanCopyPassword(states.SingleConnection);
-		
 			bool containsCheckedOut = states.ContainsCheckedOut;
 		
 			// The ternary applies to the whole OR chain. If another user holds a check-out on an
@@ -57,15 +52,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			// offline. When online it is always true. When offline it is true only if the
 			// selection allows offline use.
 			bool isOnlineOrOfflineAllowed = states.IsAllowOffline && OfflineManager.IsOffline || !OfflineManager.IsOffline;
-		
-			if (states.ConnectionWithGroup != null)
-			{
-				if (states.SingleConnection != states.ConnectionWithGroup)
-				{
-					bool canCopyPasswordWithGroup = ActionManager.CanCopyPassword(states.ConnectionWithGroup);
-				}
-
-			}
 		
 			// enable / Disable
 		
@@ -240,8 +226,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			MnuAddTodo.Enabled = OfflineService.IsOnlineOrWritableOffline && states.IsSingle && ConnectionService.DataSource.Todo.IsSupported && !PrivateConnectionService.IsCurrent;
 			MnuAddTodo.Visible = TodoManager.IsSupported && (states.IsSingle || states.IsGroupSelected) && !states.IsChildSelected;
 		
-		
-			var hasServerToolSupport = RemoteCommandService.SupportsRemoteCommands(states.Connection);
 		
 			MnuViewInformation.Visible = !states.IsExternalRepository && SecurityManager.CanViewInformations;
 			MnuViewInformation.Enabled = states.CurrentConnectionSupported && states.IsSingle && !states.IsSessionScriptTools;
@@ -507,8 +491,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		
 			MnuServerHomePage.Enabled = false;
 			MnuServerRemoteManagement.Enabled = false;
-		
-			bool hasServerManagementAccess = SecurityRoleService.CanExecuteInventoryReport(states.SingleConnection);
 		
 			MnuInventoryReport.Enabled = states.ToolSingleExecuteAreAvailable;
 			MnuInventoryReport.Visible = SessionToolManager.IsNativeSessionToolVisible(states.Connection, MnuInventoryReport.Tag as string) && states.AllowInventoryReport;

@@ -5,11 +5,6 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 {
 	public static class SecurityRoleService
 	{
-		public static bool CanExecuteInventoryReport(Connection connection)
-		{
-			return connection != null && SecurityRoleManager.HasAccess(SecurityRoleDataSourceRight.Report);
-		}
-
 		public static bool CanViewConnectionHistory(Connection connection)
 		{
 			return connection != null && SecurityRoleManager.HasAccess(SecurityRoleDataSourceRight.ActionViewSessionHistory);

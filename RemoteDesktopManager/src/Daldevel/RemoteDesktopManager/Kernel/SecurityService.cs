@@ -8,8 +8,6 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 	/// </summary>
 	public static class SecurityService
 	{
-		public static CustomSecurity CustomSecurity { get; } = new CustomSecurity();
-
 		public static bool IsAdministrator
 		{
 			get { return ConnectionManager.DataSource != null && ConnectionManager.DataSource.Security.IsSystemAdministrator; }

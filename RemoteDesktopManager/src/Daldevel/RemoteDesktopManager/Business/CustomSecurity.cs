@@ -1,9 +1,0 @@
-namespace Daldevel.RemoteDesktopManager.Business
-{
-	/// <summary>
-	/// The data source's own security settings beyond the user's rights.
-	/// </summary>
-	public class CustomSecurity
-	{
-	}
-}
