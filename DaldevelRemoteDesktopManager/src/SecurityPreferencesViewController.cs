@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using AppKit;
@@ -10,7 +9,6 @@ using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Helpers;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Services;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -238,7 +236,7 @@ namespace Daldevel.RemoteDesktopManager
             }
         }
 
-        bool offlineSecurityChanged;
+        bool offlinePasswordRequired;
 
         string googleAuthenticatorSecret;
 
@@ -556,13 +554,13 @@ namespace Daldevel.RemoteDesktopManager
             if (OptionManager.Options.OfflineSecurity != SelectedOfflineSecurity || OptionManager.Options.PromptForOfflineAccess != promptForOfflineAccess || !string.IsNullOrEmpty(txtEnhancedSecurityPassword.StringValue))
             {
                 // When the saved mode is enhanced, this may ask for the current offline password
-                // first. If that prompt is canceled, offlineSecurityChanged stays true and the
+                // first. If that prompt is canceled, offlinePasswordRequired stays true and the
                 // block below is skipped.
                 ClearOfflineSecured();
 
                 // This is true only when the unlock prompt above was canceled, so the offline
                 // settings are not changed in that case.
-                if (!offlineSecurityChanged)
+                if (!offlinePasswordRequired)
                 {
 	                OptionManager.Options.OfflineSecurity = SelectedOfflineSecurity;
 
@@ -572,7 +570,7 @@ namespace Daldevel.RemoteDesktopManager
 
                     // The flag is true only when enhanced security with a prompt is now active. In
                     // that case the next change must first pass the offline password prompt.
-                    offlineSecurityChanged = promptForOfflineAccess && _selectedOfflineSecurity == OfflineSecurity.EnhancedSecurity;
+                    offlinePasswordRequired = promptForOfflineAccess && _selectedOfflineSecurity == OfflineSecurity.EnhancedSecurity;
 
                     HasChanges = false;
                 }
@@ -597,7 +595,7 @@ namespace Daldevel.RemoteDesktopManager
 
             // After a save, an application password exists exactly when that mode is selected, so
             // the "keep existing" rule in the checks follows it.
-            initialItemDepenentTouchID = SelectedApplicationPasswordType == ApplicationPasswordType.ApplicationPassword;
+            applicationPasswordStored = SelectedApplicationPasswordType == ApplicationPasswordType.ApplicationPassword;
 
             return true;
         }
@@ -620,19 +618,19 @@ namespace Daldevel.RemoteDesktopManager
 
             ModelBinder.BindRadioButtonsToEnum(applicationPassword, this, "applicationPasswordType");
 
-            var offineSecurity = new Dictionary<NSButton, int>
+            var offlineSecurity = new Dictionary<NSButton, int>
             {
                 {rbxDefaultSecurity, (int) OfflineSecurity.DefaultSecurity},
                 {rbxEnhancedSecurity, (int) OfflineSecurity.EnhancedSecurity}
             };
 
-            ModelBinder.BindRadioButtonsToEnum(offineSecurity, this, "offlineSecurity");
+            ModelBinder.BindRadioButtonsToEnum(offlineSecurity, this, "offlineSecurity");
 
             LoadFromLockService();
 
             // The same rule as after a save: the page starts out requiring the offline password
             // prompt when enhanced security with a prompt is already in effect.
-            offlineSecurityChanged = promptForOfflineAccess && _selectedOfflineSecurity == OfflineSecurity.EnhancedSecurity;
+            offlinePasswordRequired = promptForOfflineAccess && _selectedOfflineSecurity == OfflineSecurity.EnhancedSecurity;
 
             AdjustSize();
             
@@ -647,7 +645,7 @@ namespace Daldevel.RemoteDesktopManager
 
             // The prompt repeats until the entered password hashes to the stored offline password
             // hash. Cancel keeps the flag set and Clear resets it, and both leave the loop.
-            if (offlineSecurityChanged)
+            if (offlinePasswordRequired)
             {
 	            bool valid;
 
@@ -657,13 +655,13 @@ namespace Daldevel.RemoteDesktopManager
 
                     if (result.Canceled)
                     {
-                        offlineSecurityChanged = true;
+                        offlinePasswordRequired = true;
                         return;
                     }
 
                     if (result.Cleared)
                     {
-                        offlineSecurityChanged = false;
+                        offlinePasswordRequired = false;
                         return;
                     }
 					
@@ -673,7 +671,7 @@ namespace Daldevel.RemoteDesktopManager
 
                 } while (!valid);
 
-                offlineSecurityChanged = false;
+                offlinePasswordRequired = false;
             }
         }
 
@@ -747,7 +745,7 @@ namespace Daldevel.RemoteDesktopManager
                     // place and the field was never edited. That keeps the existing password. Any
                     // edit that leaves the field empty, or switching to this mode, requires a
                     // password.
-                    if (ApplicationPasswordChanged || !initialItemDepenentTouchID)
+                    if (ApplicationPasswordChanged || !applicationPasswordStored)
                     {
                         DialogHelper.ShowValidationMessage(MsgResources.TheApplicationMasterPasswordIsRequired, null,
                             View.Window);
@@ -816,7 +814,7 @@ namespace Daldevel.RemoteDesktopManager
                 {
                     // This marks that a stored application password exists, which lets an empty
                     // field pass the checks.
-                    initialItemDepenentTouchID = true;
+                    applicationPasswordStored = true;
                     SelectedApplicationPasswordType = ApplicationPasswordType.ApplicationPassword;
                 }
             }
@@ -853,7 +851,7 @@ namespace Daldevel.RemoteDesktopManager
             HasChanges = false;
         }
 
-        bool initialItemDepenentTouchID = false;
+        bool applicationPasswordStored = false;
 
         #endregion Private Methods
     }
