@@ -5,14 +5,11 @@ using System.Text;
 using AppKit;
 using Client;
 using Client.Mac.Controls;
-using CoreGraphics;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;
-using Foundation;
-using ObjCRuntime;
 using DialogResult = System.Windows.Forms.DialogResult;
 
 namespace Daldevel.RemoteDesktopManager.Managers
@@ -135,7 +132,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public readonly ToolStripSeparator SepRDMOBackup = new ToolStripSeparator();
 		readonly ToolStripSeparator sepRDMOBackupEnriched = new ToolStripSeparator();
 
-		readonly System.Collections.Generic.List<IToolStripMenuItem> dynamicWorspaceMenus = new System.Collections.Generic.List<IToolStripMenuItem>();
+		readonly System.Collections.Generic.List<IToolStripMenuItem> dynamicWorkspaceMenus = new System.Collections.Generic.List<IToolStripMenuItem>();
 
 		readonly SessionMenuManager editMenuManager = new SessionMenuManager(SessionMenuMode.Edit);
 		readonly SessionMenuManager importExportMenuManager = new SessionMenuManager(SessionMenuMode.ImportExport);
@@ -242,16 +239,16 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		/// <summary>
 		/// Needs a key window whose controller is an ISplitableForm with a tab container. Without
-		/// one the click does nothing, which matches the enabling rule in SetFileConstrolStates.
+		/// one the click does nothing. The enabling rule in SetFileControlStates checks all but the tab container.
 		/// </summary>
 		public void MnuWorkspacesCreateClick(object sender, EventArgs args)
 		{
-			var cw = NSApplication.SharedApplication.KeyWindow;
+			var keyWindow = NSApplication.SharedApplication.KeyWindow;
 
-			if (cw == null)
+			if (keyWindow == null)
 				return;
 
-			ISplitableForm splittable = cw.WindowController as ISplitableForm;
+			ISplitableForm splittable = keyWindow.WindowController as ISplitableForm;
 
 			if (splittable == null || splittable.SplitableTabContainer == null)
 				return;
@@ -261,15 +258,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			// editor opens, so nothing invalid is ever saved.
 			if (workspace.Root == null || !workspace.Root.IsValid())
 			{
-				bool _ = UIService.ShowErrorMessage(MsgResources.TheWorkspaceIsInvalid);
+				UIService.ShowErrorMessage(MsgResources.TheWorkspaceIsInvalid);
 				return;
 			}
 
 			// The workspace is saved only when the editor sheet returns OK. Cancelling discards
 			// it.
-			if (DialogHelper.RunSheetForController(new WorkspaceEditorViewController(workspace), cw) == DialogResult.OK)
+			if (DialogHelper.RunSheetForController(new WorkspaceEditorViewController(workspace), keyWindow) == DialogResult.OK)
 			{
-				bool _ = WorkspaceManager.SaveWorkspace(workspace);
+				WorkspaceManager.SaveWorkspace(workspace);
 			}
 		}
 
@@ -280,7 +277,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public void MnuWorkspacesManageClick(object sender, EventArgs args)
 		{
 			var viewController = new WorkspacesManagerViewController();
-			var result = DialogHelper.RunSheetForController(viewController);
+			DialogHelper.RunSheetForController(viewController);
 
 			if (viewController.Workspace != null)
 			{
@@ -342,7 +339,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 					Handler = new EventHandler(this.Workspace_Click)
 				};
 				this.MnuWorkspaces.DropDownItems.Add(item);
-				this.dynamicWorspaceMenus.Add(item);
+				this.dynamicWorkspaceMenus.Add(item);
 			}
 
 			this.SetControlStates();
@@ -475,7 +472,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// <summary>
 		/// Sets the File menu states plus the cloud login, backup and account-info items.
 		/// </summary>
-		public void SetFileConstrolStates()
+		public void SetFileControlStates()
 		{
 			this.MnuMyDataSourceInfo.Visible = DataSourceService.DataSource != null;
 			this.MnuMyDataSourceInfo.Enabled = ConnectionManager.IsReady && !OfflineService.IsOffline;
@@ -483,7 +480,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			this.MnuForceRefresh.Enabled = ConnectionManager.DataSource != null;
 			this.MnuDataSources.Enabled = true;
 			this.MnuWorkspaces.Visible = ApplicationService.IsRemoteDesktopManager;
-			// Create Workspace needs the key window's controller to be an ISplitableForm. This mirrors the
+			// Create Workspace needs the key window's controller to be an ISplitableForm. This mirrors part of the
 			// guard in MnuWorkspacesCreateClick.
 			this.MnuWorkspacesCreate.Enabled = NSApplication.SharedApplication.KeyWindow != null && NSApplication.SharedApplication.KeyWindow.WindowController is ISplitableForm;
 
@@ -544,7 +541,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			this.MnuExport.Visible = true;
 			this.MnuExport.Enabled = ConnectionManager.IsReady;
 			// Runs last so the account items reflect the sign-in state used above.
-			this.SetAdditionalFileConstrolStates();
+			this.SetAdditionalFileControlStates();
 		}
 
 		public void SetHelpControlStates()
@@ -600,15 +597,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			this.MnuQuickConnect.Visible = ApplicationManager.IsRemoteDesktopManager;
 			this.MnuViewCredentials.Visible = true;
 			this.MnuViewCredentials.Enabled = isReady;
-			// Despite its name, this flag is true when the global log is unavailable: not ready,
+			// This flag is true when the global log is unavailable: not ready,
 			// no log support, or no AccessGlobalLog right. The local and global log items below
 			// are always shown as an exclusive pair.
-			var bIsLocalLogSupported = !(isReady && DataSourceManager.DataSource?.Log.IsSupported == true && SecurityRoleManager.HasAccess(SecurityRoleDataSourceRight.AccessGlobalLog));
+			var isGlobalLogUnavailable = !(isReady && DataSourceManager.DataSource?.Log.IsSupported == true && SecurityRoleManager.HasAccess(SecurityRoleDataSourceRight.AccessGlobalLog));
 			this.MnuViewConnectionLogLocal.Enabled = isReady;
-			this.MnuViewConnectionLogLocal.Visible = bIsLocalLogSupported;
+			this.MnuViewConnectionLogLocal.Visible = isGlobalLogUnavailable;
 			// The global log is visible whenever available, but disabled while offline.
-			this.MnuViewConnectionLogGlobal.Enabled = !bIsLocalLogSupported && !OfflineManager.IsOffline;
-			this.MnuViewConnectionLogGlobal.Visible = !bIsLocalLogSupported;
+			this.MnuViewConnectionLogGlobal.Enabled = !isGlobalLogUnavailable && !OfflineManager.IsOffline;
+			this.MnuViewConnectionLogGlobal.Visible = !isGlobalLogUnavailable;
 			bool isTodoSupported = TodoManager.IsSupported;
 			this.MnuViewTodoGlobal.Enabled = isTodoSupported;
 			this.MnuViewTodoGlobal.Visible = isTodoSupported;
@@ -624,14 +621,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		/// <summary>
 		/// Edit states are computed first, then each section. Sections read shared static state
-		/// rather than each other's output, except within SetFileConstrolStates.
+		/// rather than each other's output, except within SetFileControlStates.
 		/// </summary>
 		protected override void InternalSetControlStates()
 		{
 			this.EditMenuManager.SetControlStates();
 			this.SetAdministrationControlStates();
 			this.SetApplicationControlStates();
-			this.SetFileConstrolStates();
+			this.SetFileControlStates();
 			this.SetHelpControlStates();
 			this.SetToolsControlStates();
 			this.SetViewControlStates();
@@ -654,7 +651,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				return;
 			}
 
-			var result = DialogHelper.RunSheetForController(new CyberArkMyAccountSettingsViewController());
+			DialogHelper.RunSheetForController(new CyberArkMyAccountSettingsViewController());
 		}
 
 		private static void mnuCyberArkAimAccount_Click(object sender, EventArgs e)
@@ -697,7 +694,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			}
 
 			var viewController = new GoogleDriveMyAccountSettingsViewController();
-			var result = DialogHelper.RunSheetForController(viewController);
+			DialogHelper.RunSheetForController(viewController);
 		}
 
 		private static void mnuKeeperMyAccountSettings_Click(object sender, EventArgs e)
@@ -721,7 +718,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		private static void mnuPasswordGenerator_Click(object sender, EventArgs e)
 		{
-			string password = ActionManager.ShowPasswordGenerator();
+			ActionManager.ShowPasswordGenerator();
 		}
 
 		private static void mnuQuickConnect_Click(object sender, EventArgs e)
@@ -769,7 +766,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			using (var controller = new SecurityManagementViewController(type))
 			{
-				var result = DialogHelper.RunSheetForController(controller);
+				DialogHelper.RunSheetForController(controller);
 
 				RepositoryManager.Refresh(true);
 				MainForm.RefreshRepositories();
@@ -784,7 +781,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// </summary>
 		void ClearDynamicWorkspaces()
 		{
-			this.dynamicWorspaceMenus.Clear();
+			this.dynamicWorkspaceMenus.Clear();
 
 			// The loop walks backwards so that RemoveAt(i) only shifts entries that have already
 			// been visited. Walking forwards would skip the entry after each removal.
@@ -843,7 +840,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			this.MnuLockApplication.Text = UIResources.mnuLockApplication;
 			this.MnuLockApplication.Command = new Command() { Target = this, Handler = new EventHandler(this.mnuLockApplication_Click) };
 			// ShouldEnable re-evaluates lock availability when the item is queried, on top of the
-			// value set in SetFileConstrolStates.
+			// value set in SetFileControlStates.
 			this.MnuLockApplication.ShouldEnable = () => { return LockService.CanLockApplication; };
 
 			this.MnuMyDataSourceInfo.SvgName = SvgNames.MyDataSourceInfo;
@@ -1530,17 +1527,17 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				return;
 			}
 
-			var result = DialogHelper.RunSheetForController(new AuthAnvilPasswordServerMyAccountSettingsViewController());
+			DialogHelper.RunSheetForController(new AuthAnvilPasswordServerMyAccountSettingsViewController());
 		}
 
 		private void mnuOnePasswordAccount_Click(object sender, EventArgs eventArgs)
 		{
-			bool b = UIService.ShowOnePasswordMyAccountSettings();
+			UIService.ShowOnePasswordMyAccountSettings();
 		}
 
 		void MnuChangeMasterKey_Click(object sender, EventArgs eventArgs)
 		{
-			bool b = ActionManager.ChangeMasterKey();
+			ActionManager.ChangeMasterKey();
 		}
 
 		void mnuChangePassword_Click(object sender, EventArgs e)
@@ -1614,7 +1611,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		{
 			using (var extensionManagerController = new ExtensionsManagerViewController())
 			{
-				var result = DialogHelper.RunSheetForController(extensionManagerController);
+				DialogHelper.RunSheetForController(extensionManagerController);
 			}
 		}
 
@@ -1839,7 +1836,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		void mnuPasswordAnalyzer_Click(object sender, EventArgs e)
 		{
-			var result = DialogHelper.RunSheetForController(new PasswordAnalyzerReportViewController());
+			DialogHelper.RunSheetForController(new PasswordAnalyzerReportViewController());
 		}
 
 		void mnuPersonalConnection_Click(object sender, EventArgs e)
@@ -1854,7 +1851,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				return;
 			}
 
-			var result = DialogHelper.RunSheetForController(new PleasantPasswordServerMyAccountSettingsViewController());
+			DialogHelper.RunSheetForController(new PleasantPasswordServerMyAccountSettingsViewController());
 		}
 
 		void mnuPMProUserSettingsManager_Click(object sender, EventArgs e)
@@ -1889,7 +1886,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		void MnuRDMOBackupViewSubscriptionOnClick(object sender, EventArgs e)
 		{
-			bool b = ActionManager.ViewBackupSubscription();
+			ActionManager.ViewBackupSubscription();
 		}
 
 		void MnuRDMOCreateAccountOnClick(object sender, EventArgs e)
@@ -1904,7 +1901,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		void MnuRdmoLoginOnClick(object sender, EventArgs eventArgs)
 		{
-			bool b = ActionManager.RDMOLogin(true);
+			ActionManager.RDMOLogin(true);
 		}
 
 		void MnuRdmoLogoutOnClick(object sender, EventArgs eventArgs)
@@ -1963,7 +1960,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		void mnuSecretServerAccount_Click(object sender, EventArgs e)
 		{
-			var result = DialogHelper.RunSheetForController(new SecretServerMyAccountSettingsViewController());
+			DialogHelper.RunSheetForController(new SecretServerMyAccountSettingsViewController());
 		}
 
 		void mnuSecurityGroups_Click(object sender, EventArgs e)
@@ -1978,7 +1975,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				return;
 			}
 
-			var result = DialogHelper.RunSheetForController(new SecurityProviderViewController());
+			DialogHelper.RunSheetForController(new SecurityProviderViewController());
 		}
 
 		void mnuTeamPassSettingsManager_Click(object sender, EventArgs e)
@@ -1988,7 +1985,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				return;
 			}
 
-			var result = DialogHelper.RunSheetForController(new TeamPassMyAccountSettingsViewController());
+			DialogHelper.RunSheetForController(new TeamPassMyAccountSettingsViewController());
 		}
 
 		void mnuTemplates_Click(object sender, EventArgs e)
@@ -2118,7 +2115,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
-		/// Flips the check mark and persists it at once. SetAdditionalFileConstrolStates later
+		/// Flips the check mark and persists it at once. SetAdditionalFileControlStates later
 		/// re-reads the saved option, so the two stay in step.
 		/// </summary>
 		private void MnuRDMOAutomaticSignInClick(object sender, EventArgs args)
@@ -2132,7 +2129,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// Shows the signed-in account's e-mail and name in both the cloud and backup submenus.
 		/// These rows are informational and always disabled.
 		/// </summary>
-		void SetAdditionalFileConstrolStates()
+		void SetAdditionalFileControlStates()
 		{
 			if (RDMOManager.IsLogged)
 			{
