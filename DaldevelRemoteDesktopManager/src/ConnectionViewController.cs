@@ -269,7 +269,7 @@ namespace Daldevel.RemoteDesktopManager
             {
                 if (IsTemplateMode)
                 {
-                    return ColorConstants.HightlightedGray;
+                    return ColorConstants.HighlightedGray;
                 }
 
                 return NSColor.ControlText;

@@ -10,6 +10,6 @@ namespace Client
 
 	public static class ColorConstants
 	{
-		public static NSColor HightlightedGray { get; } = NSColor.FromRgb(0.5f, 0.5f, 0.5f);
+		public static NSColor HighlightedGray { get; } = NSColor.FromRgb(0.5f, 0.5f, 0.5f);
 	}
 }
