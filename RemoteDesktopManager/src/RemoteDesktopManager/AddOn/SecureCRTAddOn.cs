@@ -244,17 +244,14 @@ namespace RemoteDesktopManager.AddOn
 				{
 					if (line.ToUpper().Contains("S:\"HOSTNAME\"="))
 					{
-						if (line.ToUpper().Contains("S:\"HOSTNAME\"="))
+						string hostname = line.Substring(line.IndexOf("=") + 1).Trim();
+
+						if (string.IsNullOrEmpty(hostname))
 						{
-							string hostname = line.Substring(line.IndexOf("=") + 1).Trim();
-
-							if (string.IsNullOrEmpty(hostname))
-							{
-								return null;
-							}
-
-							return hostname;
+							return null;
 						}
+
+						return hostname;
 					}
 				}
 
